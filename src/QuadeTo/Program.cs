@@ -1,0 +1,47 @@
+using System;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace QuadeTo
+{
+    static class Program
+    {
+        public const string Version = "0.0";
+
+        public static GlobalMouseCatcher MouseCatcher;
+        public static SplashForm splashscreen;
+
+        static bool loadComplete;
+        static bool loadFailed;
+        static void AssetLoader()
+        {
+            splashscreen = new SplashForm();
+            splashscreen.Show();
+            loadComplete = false;
+            loadFailed = false;
+            // Keeps the splash up at least 40 × 25 ms, about one second, pumping messages so it
+            // repaints; a failure cuts this short.
+            for (int i = 0; i < 1000; i += 25)
+            {
+                Application.DoEvents();
+                Thread.Sleep(25);
+                if (loadFailed)
+                    break;
+            }
+            // Then polls every 100 ms and returns only once loading completes or fails.
+            while (true)
+            {
+                if (loadComplete || loadFailed)
+                    break;
+
+                Application.DoEvents();
+                Thread.Sleep(25 * 4);
+            }
+        }
+        delegate void Loader();
+        static void LoaderCompleted(IAsyncResult result)
+        {
+        }
+        public static MenuStructure TELLERAMenu = new MenuStructure();
+    }
+}

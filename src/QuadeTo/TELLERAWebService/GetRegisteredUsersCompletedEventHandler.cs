@@ -1,0 +1,5 @@
+namespace QuadeTo.TELLERAWebService
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.8.9037.0")]
+    public delegate void GetRegisteredUsersCompletedEventHandler(object sender, GetRegisteredUsersCompletedEventArgs e);
+}

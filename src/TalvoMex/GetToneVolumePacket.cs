@@ -1,0 +1,83 @@
+using CIEComms;
+using SELTETIA;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace TalvoMex
+{
+    /// <summary>
+    /// Reads the sounder volume of one device. Listeners get a ToneVolumeCodes value, or null when
+    /// the reply does not match the request.
+    /// </summary>
+    [HandlesResponse(OperatingCodes.RETURN, VariableCodes.FIRETONEVOLUME)]
+    [HandlesResponse(OperatingCodes.GET, VariableCodes.FIRETONEVOLUME)]
+    public class GetToneVolumePacket : Packet
+    {
+        /// <summary>
+        /// Kept so the reply, which echoes address and domain, can be checked against what was
+        /// asked.
+        /// </summary>
+        readonly uint SentAddress;
+        readonly DomainCodes SentDomainCode;
+
+        public GetToneVolumePacket(MessageElement<DomainCodes> DomainCode, uint Address)
+        {
+            MessageElementStandard<AddressType> address = Address;
+            // Taken from the element rather than the raw argument, so the later comparison uses
+            // the value that was actually sent.
+            SentAddress = address;
+            SentDomainCode = DomainCode;
+
+            ThePacketMode = PacketMode.TransparentPacketMode;
+            Ackable = false;
+
+            MessageElement<OperatingCodes> op = OperatingCodes.GET;
+            MessageElement<VariableCodes> jobCode = VariableCodes.FIRETONEVOLUME;
+
+            OnResponse += new ResponsePacketDelegate(GetToneVolumePacket_OnResponse);
+            ByteString command = (ByteString)(byte[])op + (byte[])jobCode + (byte[])address + (byte[])DomainCode;
+            Payload.Add((byte[])command);
+
+            TheOp = op;
+            TheJob = jobCode;
+        }
+
+        private void GetToneVolumePacket_OnResponse(Packet TheResponse)
+        {
+            List<byte> workingCopy = TheResponse.Payload.GetCommand().ToList();
+            int ptr = 0;
+
+            var op = (MessageElement<OperatingCodes>)workingCopy.Skip(ptr).ToArray();
+            ptr += op.Width;
+
+            if (op == OperatingCodes.RETURN)
+            {
+                var jobCode = (MessageElement<VariableCodes>)workingCopy.Skip(ptr).ToArray();
+                ptr += jobCode.Width;
+
+                if (jobCode == VariableCodes.FIRETONEVOLUME)
+                {
+                    var recievedAddress = (MessageElementStandard<AddressType>)workingCopy.Skip(ptr).ToArray();
+                    ptr += recievedAddress.Width;
+                    var recievedDomainCode = (MessageElement<DomainCodes>)workingCopy.Skip(ptr).ToArray();
+                    ptr += recievedDomainCode.Width;
+
+                    // A reply for another device or domain counts as no answer and gives null.
+                    if ((uint)recievedAddress == SentAddress &&
+                        (DomainCodes)recievedDomainCode == SentDomainCode)
+                    {
+                        var volume = (MessageElement<ToneVolumeCodes>)workingCopy.Skip(ptr).ToArray();
+                        TriggerEvent((ToneVolumeCodes)volume);
+                        Finished = true;
+                    }
+                }
+            }
+
+            if (!Finished)
+            {
+                TriggerEvent(null);
+                Finished = true;
+            }
+        }
+    }
+}
