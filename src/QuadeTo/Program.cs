@@ -8,6 +8,28 @@ namespace QuadeTo
     {
         public const string Version = "0.0";
 
+        [STAThread]
+        static void Main()
+        {
+            var app = new System.Windows.Application();
+            MouseCatcher = new GlobalMouseCatcher();
+            Application.AddMessageFilter(MouseCatcher);
+            // BitmapImages belong to the thread that makes them, so the icons load here, not in the Loader.
+            TELLERADeviceIcons.LoadIcons();
+            Loader loader = LoadAssets;
+            loader.BeginInvoke(LoaderCompleted, loader);
+            AssetLoader();
+            if (loadFailed)
+                return;
+            Form1.TheForm1 = new Form1();
+            app.Run(Form1.TheForm1);
+        }
+
+        static void LoadAssets()
+        {
+            DeviceFilterConstructor.InitializeFilter(false);
+        }
+
         public static GlobalMouseCatcher MouseCatcher;
         public static SplashForm splashscreen;
 
@@ -41,6 +63,15 @@ namespace QuadeTo
         delegate void Loader();
         static void LoaderCompleted(IAsyncResult result)
         {
+            try
+            {
+                ((Loader)result.AsyncState).EndInvoke(result);
+                loadComplete = true;
+            }
+            catch (Exception)
+            {
+                loadFailed = true;
+            }
         }
         public static MenuStructure TELLERAMenu = new MenuStructure();
     }
