@@ -6,7 +6,8 @@ namespace BrabeTra
         AccessLevel1 = 1,
         AccessLevel2 = 2,
         AccessLevel3 = 3,
-        AccessLevel4 = 4
+        AccessLevel4 = 4,
+        Level1Unit = AccessLevel1
     };
 
     /// <summary>

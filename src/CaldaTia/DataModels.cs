@@ -2,6 +2,7 @@ using TalvoMex;
 using SELTETIA;
 using System;
 using System.Collections.Generic;
+using System.Windows.Controls;
 
 namespace CaldaTia
 {
@@ -62,7 +63,12 @@ namespace CaldaTia
         Timed,
         Zonal,
         Partial,
-        NotInUse
+        NotInUse,
+        ENABLED = Enabled,
+        DISABLED = Disabled,
+        NotEnabled = Disabled,
+        DisabledForTime = Timed,
+        ZoneDisabled = Zonal
     }
     public enum EnableDisableControlSettings
     {
@@ -80,14 +86,6 @@ namespace CaldaTia
         High,
         Off
     }
-    /// <summary>
-    /// High is 0 and Low is 1, matching VADsounderVolume but reversed from HighLowType.
-    /// </summary>
-    public enum VolumeType
-    {
-        High,
-        Low
-    }
     public enum HwCommsIsPresent
     {
         NotPresent,
@@ -104,7 +102,8 @@ namespace CaldaTia
         LanguageSelect,
         LampBuzzerTest,
         TimerAcknowledge,
-        DoorRelease
+        DoorRelease,
+        First_Fire
     }
     public enum InputFireInfoType
     {
@@ -118,7 +117,8 @@ namespace CaldaTia
         CommunicatorCombinedFaultInput,
         CommunicatorACKInput,
         SoundersOnly,
-        Alert
+        Alert,
+        Evacuate
     }
     public enum InputLatchingType
     {
@@ -181,32 +181,201 @@ namespace CaldaTia
     /// This byte is different in that it determines acknowledgement timeout.
     /// Otherwise it is a straight comparison between IO Module Firmware Settings and Tool.
     /// </summary>
-    public enum CommsOutputSetting
+    public class CommsOutputSetting : BasicDescriptionLookup<CommsOutputSettings>
     {
-        NotConnected,       // 0
-        Connected           // 1
+        private void Setup()
+        {
+            if (Descriptions == null)
+            {
+                Descriptions = new()
+                {
+                    { CommsOutputSettings.NotConnected, "SystemOptions_NotInUse" },
+                    { CommsOutputSettings.Connected, "Communications_InUse" },
+                };
+            }
+        }
+
+        public CommsOutputSetting()
+        {
+            Setup();
+            _Value = CommsOutputSettings.NotConnected;
+        }
+
+        public CommsOutputSetting(CommsOutputSettings Val)
+        {
+            Setup();
+            if (!Enum.IsDefined(typeof(CommsOutputSettings), Val))
+            {
+                throw new TELLERAError(ResultCode.ERROR_INVALID_OPTION);
+            }
+            _Value = Val;
+        }
+
+        public static implicit operator CommsOutputSetting(CommsOutputSettings Val)
+        {
+            return new CommsOutputSetting(Val);
+        }
+
+        public void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.AddedItems.Count > 0)
+            {
+                ValueClass valueClass = (ValueClass)e.AddedItems[0];
+                _Value = (CommsOutputSettings)valueClass.Value;
+            }
+        }
     }
-    public enum CommsChannelSetting
+
+    public class CommsChannelSetting : BasicDescriptionLookup<CommsChannelSettings>
     {
-        NotUsed,            // 0
-        Input1,             // 1
-        Input2,             // 2
+        private void Setup()
+        {
+            if (Descriptions == null)
+            {
+                Descriptions = new()
+                {
+                    { CommsChannelSettings.NotUsed, "CommsChannelSetting_NotUsed" },
+                    { CommsChannelSettings.Input1, "CommsChannelSetting_Input1" },
+                    { CommsChannelSettings.Input2, "CommsChannelSetting_Input2" },
+                };
+            }
+        }
+
+        public CommsChannelSetting()
+        {
+            Setup();
+            _Value = CommsChannelSettings.NotUsed;
+        }
+
+        public CommsChannelSetting(CommsChannelSettings Val)
+        {
+            Setup();
+            if (!Enum.IsDefined(typeof(CommsChannelSettings), Val))
+            {
+                throw new TELLERAError(ResultCode.ERROR_INVALID_OPTION);
+            }
+            _Value = Val;
+        }
+
+        public static implicit operator CommsChannelSetting(CommsChannelSettings Val)
+        {
+            return new CommsChannelSetting(Val);
+        }
+
+        public static implicit operator CommsChannelSetting(int Val)
+        {
+            return new CommsChannelSetting((CommsChannelSettings)Val);
+        }
+
+        public void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.AddedItems.Count > 0)
+            {
+                ValueClass valueClass = (ValueClass)e.AddedItems[0];
+                _Value = (CommsChannelSettings)valueClass.Value;
+            }
+        }
     }
-    public enum CommsInputInvertSetting
+
+    public class CommsInputInvertSetting : BasicDescriptionLookup<CommsInputInvertSettings>
     {
-        OnClose,
-        OnOpen
+        private void Setup()
+        {
+            if (Descriptions == null)
+            {
+                Descriptions = new()
+                {
+                    { CommsInputInvertSettings.OnClose, "CommsInputInvert_OnClose" },
+                    { CommsInputInvertSettings.OnOpen, "CommsInputInvert_OnOpen" },
+                };
+            }
+        }
+
+        public CommsInputInvertSetting()
+        {
+            Setup();
+            _Value = CommsInputInvertSettings.OnClose;
+        }
+
+        public CommsInputInvertSetting(CommsInputInvertSettings Val)
+        {
+            Setup();
+            if (!Enum.IsDefined(typeof(CommsInputInvertSettings), Val))
+            {
+                throw new TELLERAError(ResultCode.ERROR_INVALID_OPTION);
+            }
+            _Value = Val;
+        }
+
+        public static implicit operator CommsInputInvertSetting(CommsInputInvertSettings Val)
+        {
+            return new CommsInputInvertSetting(Val);
+        }
+
+        public static implicit operator CommsInputInvertSetting(int Val)
+        {
+            return new CommsInputInvertSetting((CommsInputInvertSettings)Val);
+        }
+
+        public void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.AddedItems.Count > 0)
+            {
+                ValueClass valueClass = (ValueClass)e.AddedItems[0];
+                _Value = (CommsInputInvertSettings)valueClass.Value;
+            }
+        }
     }
-    public enum CommsEOLSetting
+
+    public class CommsEOLSetting : BasicDescriptionLookup<CommsEOLSettings>
     {
-        NoEOL,
-        OpenCircuitEOL,
-        OpenShortCircuitEOL
+        private void Setup()
+        {
+            if (Descriptions == null)
+            {
+                Descriptions = new()
+                {
+                    { CommsEOLSettings.NoEOL, "CommsEolSetting_NoEOL" },
+                    { CommsEOLSettings.OpenCircuitEOL, "CommsEolSetting_OpenCircuitEOL" },
+                    { CommsEOLSettings.OpenShortCircuitEOL, "CommsEolSetting_OpenShortCircuitEOL" },
+                };
+            }
+        }
+
+        public CommsEOLSetting()
+        {
+            Setup();
+            _Value = CommsEOLSettings.NoEOL;
+        }
+
+        public CommsEOLSetting(CommsEOLSettings Val)
+        {
+            Setup();
+            if (!Enum.IsDefined(typeof(CommsEOLSettings), Val))
+            {
+                throw new TELLERAError(ResultCode.ERROR_INVALID_OPTION);
+            }
+            _Value = Val;
+        }
+
+        public static implicit operator CommsEOLSetting(CommsEOLSettings Val)
+        {
+            return new CommsEOLSetting(Val);
+        }
+
+        public void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.AddedItems.Count > 0)
+            {
+                ValueClass valueClass = (ValueClass)e.AddedItems[0];
+                _Value = (CommsEOLSettings)valueClass.Value;
+            }
+        }
     }
+
     /// <summary>
-    /// A default instance is all zeros: NotPresent, both outputs NotConnected, every input NotUsed,
-    /// OnClose and NoEOL, and AckTimeout 0. It uses the singular-named enums above, not
-    /// CommsOutputSettings and its plural siblings.
+    /// A default instance is NotPresent with AckTimeout 0 and no settings objects. It uses the
+    /// singular-named setting classes above, which wrap CommsOutputSettings and its plural siblings.
     /// </summary>
     public struct HwCommsModuleSettingsStruct
     {
@@ -251,7 +420,9 @@ namespace CaldaTia
         ThirdPartyIO = 21,
         CallPointBlue = 22,
         IZM = 99,
-        VZM = 98
+        VZM = 98,
+        SmokeHeatDetector = DualDetector,
+        IZM_WIRED = 97
     }
     public enum FireInfoType
     {	
@@ -259,7 +430,8 @@ namespace CaldaTia
         Info,
         FireDetector,
         CIE,
-        Unused
+        Unused,
+        NoDomain
     }
     public enum TELLERAFaults {
         AllNormal,
@@ -330,13 +502,15 @@ namespace CaldaTia
         Auto,
         Manual,
         ChanScan,
-        InUse
+        InUse,
+        Disabled
     }
     public enum DaylightSavingModeType
     {
         Off,
         On,
-        Auto
+        Auto,
+        Automatic = Auto
     }
     /// <summary>
     /// Sunday 0 to Saturday 6 is the same numbering as System.DayOfWeek, so a cast between them
@@ -378,13 +552,16 @@ namespace CaldaTia
     {
         HeatOnly,
         SmokeOnly,
-        SmokeAndHeat
+        SmokeAndHeat,
+        OpticalOnly,
+        Heat = HeatOnly
     }
     public enum CoincidenceType
     {
         Off,
         AnyTwoDevices,
-        AnyTwoInAZone
+        AnyTwoInAZone,
+        DelayedEither
     }
     public enum AlertTypes
     {
@@ -433,12 +610,6 @@ namespace CaldaTia
         Yes,
         No,
         NA
-    }
-    public enum Voltages
-    {
-        NA,
-        V230,
-        V24
     }
     public enum VADsounderVolume
     {
@@ -540,7 +711,8 @@ namespace CaldaTia
         Configuration,
         SignalStatus,
         FaultStatus,
-        BackupPaths
+        BackupPaths,
+        TELLERAFullView
     }
     /// <summary>
     /// Each letter's value is its alphabet position, with Empty as 0: A is 1, H is 8 and Z is 26,

@@ -51,7 +51,8 @@ namespace CaldaTia
         Unknown = -1,
         Offline = 0,
         LowSignal = 1,
-        GoodSignal = 2
+        GoodSignal = 2,
+        NoDevice
     }
 
     public enum Mounting
@@ -65,7 +66,10 @@ namespace CaldaTia
     {
         Global = 0,
         Zonal = 1,
-        TwoStage = 2
+        TwoStage = 2,
+        ThisZoneAndOtherServiceZones,
+        OneStage = Global,
+        ThisZone = Zonal
     }
 
     public enum SounderDurationType
@@ -77,7 +81,9 @@ namespace CaldaTia
     public enum OutputOffType
     {
         ResetEvent = 0,
-        SilenceEvent = 1
+        SilenceEvent = 1,
+        Latching,
+        FirstTime
     }
 
     public enum ZoneEnableDisableSettings
@@ -142,7 +148,9 @@ namespace CaldaTia
     public enum ZoneMonitorPanelLEDType
     {
         Off = 0,
-        On = 1
+        On = 1,
+        LEDsOff = Off,
+        LEDsOn = On
     }
 
     public enum Output_Number

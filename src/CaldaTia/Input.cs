@@ -17,7 +17,16 @@ namespace CaldaTia
         {
             Input_Detector,
             Input_Callpoint,
-            Input_Input
+            Input_Input,
+            InputEnd,
+            Input_Beacon,
+            Input_CO,
+            Input_EOL,
+            Input_Monitor,
+            Input_O2,
+            Input_Sounder,
+            Input_Tamper,
+            Input_CallPoint = Input_Callpoint
         }
 
         private string _Name = "";

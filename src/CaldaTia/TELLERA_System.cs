@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Xml;
+using CaldaTia;
+
+namespace TELLERA_System.TELLERA_System_Structure
+{
+    /// <summary>
+    /// A fire or information zone of the system. Zone 0 of each type is the one devices are in
+    /// until they are put into another; only the zones from 1 up can be edited.
+    /// </summary>
+    public class Zone
+    {
+        public enum ZoneType
+        {
+            Fire,
+            Info
+        }
+
+        private const int ZONENAME_MAXLENGTH = 16;
+
+        public delegate void ZoneChangedDelegate(Zone TheZone);
+        public event ZoneChangedDelegate ZoneChangedEvent;
+
+        public uint ID { get; private set; }
+        public ZoneType TheType { get; private set; }
+        public StructuredText ZoneName { get; set; }
+        public EnableDisableSetting Enabled { get; set; }
+        public TimeSpan DisableTime { get; set; }
+        public SounderOperationTypeSetting DefaultSounderMode { get; set; }
+        public CoincidenceTypeSetting Coincidence { get; set; }
+
+        /// <summary>
+        /// "Z1" for fire zone 1, "I1" for information zone 1.
+        /// </summary>
+        public string ShortName
+        {
+            get { return (TheType == ZoneType.Fire ? "Z" : "I") + ID.ToString(); }
+        }
+
+        internal Zone(ZoneType Type, uint Id)
+        {
+            TheType = Type;
+            ID = Id;
+            ZoneName = new StructuredText("", ZONENAME_MAXLENGTH, TextValidator.PanelTextValidator, TextValidator.ValidCharacters);
+            Enabled = EnableDisableSettings.Enabled;
+            DefaultSounderMode = SounderOperationType.Global;
+            Coincidence = CoincidenceType.Off;
+        }
+
+        public void TriggerZoneChanged(Zone TheZone)
+        {
+            ZoneChangedEvent?.Invoke(TheZone);
+        }
+
+        public void OnSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            if (e.AddedItems.Count > 0)
+            {
+                Enabled = (EnableDisableSettings)((BasicDescriptionLookup<EnableDisableSettings>.ValueClass)e.AddedItems[0]).Value;
+                TriggerZoneChanged(this);
+            }
+        }
+
+        public void WriteXMLDetails(XmlTextWriter XMLOutput)
+        {
+            XMLOutput.WriteStartElement("Zone");
+            XMLOutput.WriteAttributeString("Type", TheType.ToString());
+            XMLOutput.WriteAttributeString("ID", ID.ToString());
+            XMLOutput.WriteAttributeString("Name", ZoneName.ToString());
+            XMLOutput.WriteAttributeString("SounderMode", DefaultSounderMode.Value.ToString());
+            XMLOutput.WriteAttributeString("Coincidence", Coincidence.Value.ToString());
+            XMLOutput.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Reads what WriteXMLDetails wrote, with the reader on the Zone element. Type and ID
+        /// pick the zone and are not read here.
+        /// </summary>
+        public void ImportDetailsFromXML(XmlTextReader XMLInput)
+        {
+            string Attribute = XMLInput.GetAttribute("Name");
+            if (Attribute != null) ZoneName.SetString(Attribute);
+            Attribute = XMLInput.GetAttribute("SounderMode");
+            if (Attribute != null) DefaultSounderMode = (SounderOperationType)Enum.Parse(typeof(SounderOperationType), Attribute);
+            Attribute = XMLInput.GetAttribute("Coincidence");
+            if (Attribute != null) Coincidence = (CoincidenceType)Enum.Parse(typeof(CoincidenceType), Attribute);
+        }
+
+        public override string ToString()
+        {
+            return ZoneName.ToString();
+        }
+    }
+
+    /// <summary>
+    /// The zones of a configuration: zone 0 to the given number of each type.
+    /// </summary>
+    public class ZoneCollection
+    {
+        private readonly List<Zone> _List = new List<Zone>();
+
+        public ZoneCollection(int FireZones, int InfoZones)
+        {
+            for (uint i = 0; i <= FireZones; i++)
+                _List.Add(new Zone(Zone.ZoneType.Fire, i));
+            for (uint i = 0; i <= InfoZones; i++)
+                _List.Add(new Zone(Zone.ZoneType.Info, i));
+        }
+
+        public List<Zone> List { get { return _List; } }
+        public List<Zone> FireList { get { return _List.Where(z => z.TheType == Zone.ZoneType.Fire).ToList(); } }
+        public List<Zone> InfoList { get { return _List.Where(z => z.TheType == Zone.ZoneType.Info).ToList(); } }
+
+        public Collection<Zone> ListOnlyEditable(Zone.ZoneType Type)
+        {
+            return new Collection<Zone>(_List.Where(z => z.TheType == Type && z.ID != 0).ToList());
+        }
+
+        public Zone ParticularZone(Zone.ZoneType Type, uint Id)
+        {
+            return _List.FirstOrDefault(z => z.TheType == Type && z.ID == Id);
+        }
+    }
+
+    /// <summary>
+    /// A fire or information output group. Group 0 is "not grouped"; only the groups from 1 up
+    /// can be edited.
+    /// </summary>
+    public class Group
+    {
+        public enum GroupType
+        {
+            Fire,
+            Info
+        }
+
+        private const int GROUPNAME_MAXLENGTH = 16;
+
+        public delegate void GroupChangedDelegate(Group TheGroup);
+        public event GroupChangedDelegate GroupChangedEvent;
+
+        public uint ID { get; private set; }
+        public GroupType TheType { get; private set; }
+        public StructuredText GroupName { get; set; }
+        public EnableDisableSetting Delayed { get; set; }
+
+        private EnableDisableSetting _Enabled = EnableDisableSettings.Enabled;
+        /// <summary>
+        /// Setting it tells the GroupChangedEvent listeners.
+        /// </summary>
+        public EnableDisableSetting Enabled
+        {
+            get { return _Enabled; }
+            set
+            {
+                _Enabled = value;
+                GroupChangedEvent?.Invoke(this);
+            }
+        }
+
+        internal Group(GroupType Type, uint Id)
+        {
+            TheType = Type;
+            ID = Id;
+            GroupName = new StructuredText("", GROUPNAME_MAXLENGTH, TextValidator.PanelTextValidator, TextValidator.ValidCharacters);
+            Delayed = EnableDisableSettings.Disabled;
+        }
+
+        public void WriteXMLDetails(XmlTextWriter XMLOutput)
+        {
+            XMLOutput.WriteStartElement("Group");
+            XMLOutput.WriteAttributeString("Type", TheType.ToString());
+            XMLOutput.WriteAttributeString("ID", ID.ToString());
+            XMLOutput.WriteAttributeString("Name", GroupName.ToString());
+            XMLOutput.WriteAttributeString("Delayed", Delayed.Value.ToString());
+            XMLOutput.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Reads what WriteXMLDetails wrote, with the reader on the Group element.
+        /// </summary>
+        public void ImportDetailsFromXML(XmlTextReader XMLInput)
+        {
+            string Attribute = XMLInput.GetAttribute("Name");
+            if (Attribute != null) GroupName.SetString(Attribute);
+            Attribute = XMLInput.GetAttribute("Delayed");
+            if (Attribute != null) Delayed = (EnableDisableSettings)Enum.Parse(typeof(EnableDisableSettings), Attribute);
+        }
+
+        public override string ToString()
+        {
+            return GroupName.ToString();
+        }
+    }
+
+    /// <summary>
+    /// The groups of a configuration: group 0 to the given number of each type.
+    /// </summary>
+    public class GroupCollection
+    {
+        private readonly List<Group> _List = new List<Group>();
+
+        public GroupCollection(int FireGroups, int InfoGroups)
+        {
+            for (uint i = 0; i <= FireGroups; i++)
+                _List.Add(new Group(Group.GroupType.Fire, i));
+            for (uint i = 0; i <= InfoGroups; i++)
+                _List.Add(new Group(Group.GroupType.Info, i));
+        }
+
+        public List<Group> List { get { return _List; } }
+        public List<Group> FireList { get { return _List.Where(g => g.TheType == Group.GroupType.Fire).ToList(); } }
+        public List<Group> InfoList { get { return _List.Where(g => g.TheType == Group.GroupType.Info).ToList(); } }
+
+        public List<Group> ListOnlyEditable(Group.GroupType Type)
+        {
+            return _List.Where(g => g.TheType == Type && g.ID != 0).ToList();
+        }
+
+        public Group ParticularGroup(Group.GroupType Type, uint Id)
+        {
+            return _List.FirstOrDefault(g => g.TheType == Type && g.ID == Id);
+        }
+    }
+}
