@@ -1,0 +1,144 @@
+using System.ComponentModel;
+using System.Windows;
+using TELLERA_System.TELLERA_System_Structure;
+
+namespace CaldaTia
+{
+    /// <summary>
+    /// The settings new devices start with (the "Set device defaults" dialog). Device classes
+    /// read them through the static properties, most with `using static CaldaTia.DeviceDefaults`.
+    /// </summary>
+    public static class DeviceDefaults
+    {
+        private static DefaultSettings _Current;
+
+        /// <summary>
+        /// The defaults in force; the built-in ones until others are set.
+        /// </summary>
+        public static DefaultSettings Current
+        {
+            get { return _Current ??= new DefaultSettings(); }
+            set { _Current = value; }
+        }
+
+        public static Zone FireZone { get { return Current.FireZone; } }
+        public static Zone InfoZone { get { return Current.InfoZone; } }
+        public static DetectionTypeSetting DetectionType { get { return Current.DetectionType; } }
+        public static SmokeSetting SmokeSetting { get { return Current.SmokeSetting; } }
+        public static HeatSetting HeatSetting { get { return Current.HeatSetting; } }
+        public static AudibleVisualTypeSetting AudioVisualType { get { return Current.AudioVisualType; } }
+        public static VolumeTypeSetting SounderVolume { get { return Current.SounderVolume; } }
+        public static EnableDisableSetting SelfSoundMode { get { return Current.SelfSoundMode; } }
+        public static ToneSetting StandAloneTone { get { return Current.StandAloneTone; } }
+        public static EnableDisableSetting IndivSounderDelay { get { return Current.IndivSounderDelay; } }
+        public static EnableDisableSetting IndivBeaconDelay { get { return Current.IndivBeaconDelay; } }
+        public static VADSetting BeaconFlash { get { return Current.BeaconFlash; } }
+        public static ColourSetting MCPBodyColour { get { return Current.MCPBodyColour; } }
+        public static FireFaultTypeSetting Output1Type { get { return Current.Output1Type; } }
+        public static FireFaultTypeSetting Output2Type { get { return Current.Output2Type; } }
+    }
+
+    /// <summary>
+    /// Firmware version and identity of the panel or of a device, as read from it.
+    /// </summary>
+    public class VersionValues
+    {
+        public uint VersionMajor;
+        public uint VersionMinor;
+        public uint VersionHotFix;
+        public uint VersionBuildNumber;
+        public uint IntSPTVersionMajor;
+        public uint IntSPTVersionMinor;
+        public uint ExtSPTVersionMajor;
+        public uint ExtSPTVersionMinor;
+        public string PanelName = "";
+        public string PanelIdent = "";
+        public PanelTypeSettings PanelType;
+        public PanelBrandSettings PanelBrand;
+        public PanelCompatibilitySettings Compatibility;
+        public FirmwareLevelType FirmwareLevel;
+
+        /// <summary>
+        /// "major.minor.hotfix.build", e.g. "6.1.0.123".
+        /// </summary>
+        public string VersionNumber
+        {
+            get { return VersionMajor + "." + VersionMinor + "." + VersionHotFix + "." + VersionBuildNumber; }
+        }
+    }
+
+    /// <summary>
+    /// A device's version reply: the version and the device it came from.
+    /// </summary>
+    public class DeviceVersionValues : VersionValues
+    {
+        public uint TheAddress;
+        public TalvoMex.CIEComms.DomainCodes TheDomain;
+    }
+
+    /// <summary>
+    /// One zone or device a remote indicator can follow, as a row of its check list.
+    /// </summary>
+    public class RIMIndicatorData : INotifyPropertyChanged
+    {
+        public enum RIMIndicationType
+        {
+            Zone_Type,
+            Addr_Type
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        private string _Name;
+        private int _Address;
+        private bool _IsChecked;
+        private bool _IsEnabled = true;
+        private bool _HasChanged;
+        private Visibility _IsVisible = Visibility.Visible;
+        private RIMIndicationType _Type;
+
+        public RIMIndicatorData(string name, int address, bool isChecked, RIMIndicationType type)
+        {
+            _Name = name;
+            _Address = address;
+            _IsChecked = isChecked;
+            _Type = type;
+        }
+
+        public string Name { get { return _Name; } set { _Name = value; OnPropertyChanged(nameof(Name)); } }
+        public int Address { get { return _Address; } set { _Address = value; OnPropertyChanged(nameof(Address)); } }
+
+        /// <summary>
+        /// Changing it marks the row as changed.
+        /// </summary>
+        public bool IsChecked
+        {
+            get { return _IsChecked; }
+            set
+            {
+                if (_IsChecked != value)
+                    HasChanged = true;
+                _IsChecked = value;
+                OnPropertyChanged(nameof(IsChecked));
+            }
+        }
+
+        public bool IsEnabled { get { return _IsEnabled; } set { _IsEnabled = value; OnPropertyChanged(nameof(IsEnabled)); } }
+        public bool HasChanged { get { return _HasChanged; } set { _HasChanged = value; OnPropertyChanged(nameof(HasChanged)); } }
+        public Visibility IsVisible { get { return _IsVisible; } set { _IsVisible = value; OnPropertyChanged(nameof(IsVisible)); } }
+        public RIMIndicationType Type { get { return _Type; } set { _Type = value; OnPropertyChanged(nameof(Type)); } }
+
+        private void OnPropertyChanged(string name)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        }
+    }
+
+    /// <summary>
+    /// The data context of the device editor's controls: the device being edited.
+    /// </summary>
+    public class DeviceEditorData
+    {
+        public TELLERABasicDevice Device { get; set; }
+    }
+}
