@@ -1,7 +1,7 @@
 using QuadeTo;
 using QuadeTo.UIComponents.WPF;
 using TalvoMex;
-using EMSSKU;
+using TalvoMex.Commands;
 using BrabeTra;
 using SELTETIA;
 using System;
@@ -13,7 +13,6 @@ using System.Windows.Media.Imaging;
 using System.Xml;
 using System.Threading;
 using System.Windows.Controls;
-using SELTETIA_TELLERA_TYPES;
 using Properties = QuadeTo.Properties;
 
 namespace CaldaTia
@@ -838,7 +837,7 @@ namespace CaldaTia
             FunctionButtons[0] = (ButtonFunctionsTypeSetting)ButtonFixedFunctionsType.LanguageSelect;
             FunctionButtons[1] = (ButtonFunctionsTypeSetting)ButtonFixedFunctionsType.LampBuzzerTest;
 
-            PossibleZoneTypes = new List<FireInfoType>() { FireInfoType.Fire };
+            PossibleZoneTypes = new List<FireInfoType>() { CaldaTia.FireInfoType.Fire };
             PointAllocations = "1111";
 
             // The second line of text is limited to the LCD width on the CIE
@@ -1291,7 +1290,7 @@ namespace CaldaTia
                     // built from this package value. An unknown package name falls back to the CIE
                     // package instead of ending the load. Every other Enum.Parse in this method
                     // throws on an unknown name, and that stops the import at that attribute.
-                    Software_Package = (QuadeTo.Software_Package_State)(SoftwarePackages)Enum.Parse(typeof(SoftwarePackages), CIEXMLText);
+                    Software_Package = (CaldaTia.Software_Package_State)(SoftwarePackages)Enum.Parse(typeof(SoftwarePackages), CIEXMLText);
                 }
                 catch (Exception e1)
                 {
@@ -2263,11 +2262,11 @@ namespace CaldaTia
                 switch (ResoundSounderOperation.Value)
                 {
                     case SounderOperationType.Global:
-                        _ValidCoincidence = BasicDescriptionLookup<CoincidenceType>.Choices.Where(choice => choice.Value == CoincidenceType.Off || choice.Value == CoincidenceType.DelayedEither || choice.Value == CoincidenceType.AnyTwoInAZone).ToList();
+                        _ValidCoincidence = BasicDescriptionLookup<CoincidenceType>.Choices.Where(choice => (CoincidenceType)choice.Value == CoincidenceType.Off || (CoincidenceType)choice.Value == CoincidenceType.DelayedEither || (CoincidenceType)choice.Value == CoincidenceType.AnyTwoInAZone).ToList();
                         break;
                     case SounderOperationType.ThisZone:
                     case SounderOperationType.ThisZoneAndOtherServiceZones:
-                        _ValidCoincidence = BasicDescriptionLookup<CoincidenceType>.Choices.Where(choice => choice.Value == CoincidenceType.Off || choice.Value == CoincidenceType.AnyTwoInAZone).ToList();
+                        _ValidCoincidence = BasicDescriptionLookup<CoincidenceType>.Choices.Where(choice => (CoincidenceType)choice.Value == CoincidenceType.Off || (CoincidenceType)choice.Value == CoincidenceType.AnyTwoInAZone).ToList();
                         break;
                 }
                 return _ValidCoincidence;

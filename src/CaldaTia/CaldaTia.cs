@@ -7,14 +7,12 @@ using System.Resources;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml;
-using DeviceLog;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 using System.Reflection;
-using QuadeTo.Containers;
 
 namespace CaldaTia
 {

@@ -1,7 +1,6 @@
 using QuadeTo;
 using TELLERA_System;
 using TELLERA_System.TELLERA_System_Structure;
-using ExtendedButton;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -194,7 +193,7 @@ namespace CaldaTia
         {
             // Only the first added item is read, so the drop-down must report the new choice first
             // in AddedItems.
-            ExtendedButton.BasicDescriptionLookup<CommsSettings>.ValueClass NewSelection = (ExtendedButton.BasicDescriptionLookup<CommsSettings>.ValueClass)e.AddedItems[0];
+            BasicDescriptionLookup<CommsSettings>.ValueClass NewSelection = (BasicDescriptionLookup<CommsSettings>.ValueClass)e.AddedItems[0];
             ARCConnection = NewSelection.Value;
             // if the comms isn't external hardwired, we should not have a valid input that the CIE can react to for the ARC connection
             // so ensure the CIE input is set to fire, sets the UI and updates the display
@@ -727,7 +726,7 @@ namespace CaldaTia
         {
             // Assigns through the property so the clash rules and the panel input update run.
             // Writing the field directly would skip both.
-            ExtendedButton.BasicDescriptionLookup<CommsChannelSettings>.ValueClass NewSelection = (ExtendedButton.BasicDescriptionLookup<CommsChannelSettings>.ValueClass)e.AddedItems[0];
+            BasicDescriptionLookup<CommsChannelSettings>.ValueClass NewSelection = (BasicDescriptionLookup<CommsChannelSettings>.ValueClass)e.AddedItems[0];
             HwFireRoutingInput = NewSelection.Value;
         }
         /// <summary>
@@ -737,7 +736,7 @@ namespace CaldaTia
         /// <param name="e"></param>
         public void HwAckRoutingInput_OnSelectionChanged(Object sender, SelectionChangedEventArgs e)
         {
-            ExtendedButton.BasicDescriptionLookup<CommsChannelSettings>.ValueClass NewSelection = (ExtendedButton.BasicDescriptionLookup<CommsChannelSettings>.ValueClass)e.AddedItems[0];
+            BasicDescriptionLookup<CommsChannelSettings>.ValueClass NewSelection = (BasicDescriptionLookup<CommsChannelSettings>.ValueClass)e.AddedItems[0];
             HwAckRoutingInput = NewSelection.Value;
         }
         /// <summary>
@@ -747,7 +746,7 @@ namespace CaldaTia
         /// <param name="e"></param>
         public void HwFaultRoutingInput_OnSelectionChanged(Object sender, SelectionChangedEventArgs e)
         {
-            ExtendedButton.BasicDescriptionLookup<CommsChannelSettings>.ValueClass NewSelection = (ExtendedButton.BasicDescriptionLookup<CommsChannelSettings>.ValueClass)e.AddedItems[0];
+            BasicDescriptionLookup<CommsChannelSettings>.ValueClass NewSelection = (BasicDescriptionLookup<CommsChannelSettings>.ValueClass)e.AddedItems[0];
             HwFaultRoutingInput = NewSelection.Value;
         }
         /// <summary>
@@ -759,7 +758,7 @@ namespace CaldaTia
         {
             // Goes through the property so the fire and fault invert link is kept when they share
             // a channel.
-            ExtendedButton.BasicDescriptionLookup<CommsInputInvertSettings>.ValueClass NewSelection = (ExtendedButton.BasicDescriptionLookup<CommsInputInvertSettings>.ValueClass)e.AddedItems[0];
+            BasicDescriptionLookup<CommsInputInvertSettings>.ValueClass NewSelection = (BasicDescriptionLookup<CommsInputInvertSettings>.ValueClass)e.AddedItems[0];
             HwFireRoutingInvert = NewSelection.Value;
         }
         /// <summary>
@@ -769,7 +768,7 @@ namespace CaldaTia
         /// <param name="e"></param>
         public void HwAckRoutingInvert_OnSelectionChanged(Object sender, SelectionChangedEventArgs e)
         {
-            ExtendedButton.BasicDescriptionLookup<CommsInputInvertSettings>.ValueClass NewSelection = (ExtendedButton.BasicDescriptionLookup<CommsInputInvertSettings>.ValueClass)e.AddedItems[0];
+            BasicDescriptionLookup<CommsInputInvertSettings>.ValueClass NewSelection = (BasicDescriptionLookup<CommsInputInvertSettings>.ValueClass)e.AddedItems[0];
             HwAckRoutingInvert = NewSelection.Value;
         }
         /// <summary>
@@ -779,7 +778,7 @@ namespace CaldaTia
         /// <param name="e"></param>
         public void HwFaultRoutingInvert_OnSelectionChanged(Object sender, SelectionChangedEventArgs e)
         {
-            ExtendedButton.BasicDescriptionLookup<CommsInputInvertSettings>.ValueClass NewSelection = (ExtendedButton.BasicDescriptionLookup<CommsInputInvertSettings>.ValueClass)e.AddedItems[0];
+            BasicDescriptionLookup<CommsInputInvertSettings>.ValueClass NewSelection = (BasicDescriptionLookup<CommsInputInvertSettings>.ValueClass)e.AddedItems[0];
             HwFaultRoutingInvert = NewSelection.Value;
         }
 

@@ -634,6 +634,11 @@ namespace CaldaTia
             return new ToneSetting((ToneSettings)Val);
         }
 
+        public static implicit operator ToneSetting(ToneSettings Val)
+        {
+            return new ToneSetting(Val);
+        }
+
         /// <summary>
         /// Only the first added item counts. A cleared selection keeps the current tone.
         /// </summary>

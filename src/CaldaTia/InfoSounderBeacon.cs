@@ -1,6 +1,4 @@
-using TELLERAPortClassLibrary.Class;
 using SELTETIA;
-using SELTETIA.Devices;
 using System;
 using System.Collections.Generic;
 using System.Windows.Media.Imaging;
@@ -55,7 +53,7 @@ namespace CaldaTia
             Outputs[1] = new Output_Beacon(1, 1);
 
             SetupDefaultLocation();
-            PossibleZoneTypes = new List<FireInfoType> { FireInfoType.Info };
+            PossibleZoneTypes = new List<FireInfoType> { CaldaTia.FireInfoType.Info };
 
             // Input_Detector rewrites only the first two characters of this string and keeps the
             // last two, so it must stay at least four characters long.

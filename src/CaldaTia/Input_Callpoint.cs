@@ -1,5 +1,4 @@
 using SELTETIA;
-using SELTETIA.Devices;
 using CaldaTia;
 
 namespace CaldaTia

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SELTETIA;
-using SELTETIA.Devices;
 
 namespace CaldaTia
 {

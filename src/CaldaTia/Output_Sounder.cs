@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using SELTETIA;
-using SELTETIA.Devices;
 using TELLERA_System.TELLERA_System_Structure;
 using QuadeTo;
 

@@ -36,7 +36,7 @@ namespace CaldaTia
             DeviceIcon = new System.Windows.Media.Imaging.BitmapImage(new Uri(DeviceIconPath));
             // Freezing makes the BitmapImage read-only, so WPF can share it across threads.
             DeviceIcon.Freeze();
-            PossibleZoneTypes = new List<FireInfoType> { FireInfoType.Fire ,FireInfoType.Info};
+            PossibleZoneTypes = new List<FireInfoType> { CaldaTia.FireInfoType.Fire ,CaldaTia.FireInfoType.Info};
             PointAllocations = "1000";
             SKU_Number = "SC-12-1100-0001-99";
         }

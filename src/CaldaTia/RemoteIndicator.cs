@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using TELLERA_System;
-using USBClassLibrary;
 
 
 
@@ -129,7 +128,7 @@ namespace CaldaTia
             // Slot 0 holds a beacon output rather than the plain output other devices use.
             Outputs[0] = new Output_Beacon(0, 0);
             SetupDefaultLocation();
-            PossibleZoneTypes = new List<FireInfoType> { FireInfoType.Fire};
+            PossibleZoneTypes = new List<FireInfoType> { CaldaTia.FireInfoType.Fire};
             InZoneID = DeviceDefaults.FireZone;
             PointAllocations = "1000";
             _SKU_Number = "SC-62-0210-0001-99";
@@ -140,7 +139,7 @@ namespace CaldaTia
         /// <summary>
         /// Builds the same initial state as the parameterless constructor.
         /// </summary>
-        public RemoteIndicator(QuadeTo.DefaultSettings defaults) //v1.2.122.12895 OT2794
+        public RemoteIndicator(CaldaTia.DefaultSettings defaults) //v1.2.122.12895 OT2794
         {
             DeviceType = new DeviceTypeSetting(DeviceTypeSettings.RemoteIndicator);
             DeviceIconPath = "pack://application:,,,/Graphics\\Device Icons\\rim_white_render.png";
@@ -148,7 +147,7 @@ namespace CaldaTia
             DeviceIcon.Freeze();
             Outputs[0] = new Output_Beacon(0, 0);
             SetupDefaultLocation();
-            PossibleZoneTypes = new List<FireInfoType> { FireInfoType.Fire };
+            PossibleZoneTypes = new List<FireInfoType> { CaldaTia.FireInfoType.Fire };
             InZoneID = DeviceDefaults.FireZone;
             PointAllocations = "1000";
             _SKU_Number = "SC-62-0210-0001-99";

@@ -42,7 +42,7 @@ namespace CaldaTia
             LocationTexts[1] = Inputs[1].LocationTexts[0];
             // Only Info zones are allowed, so the default zone is the info zone rather than the
             // fire zone the other devices use.
-            PossibleZoneTypes = new List<FireInfoType> { FireInfoType.Info };
+            PossibleZoneTypes = new List<FireInfoType> { CaldaTia.FireInfoType.Info };
             InZoneID = DeviceDefaults.InfoZone;
             PointAllocations = "1100";
             _SKU_Number = "SC-43-0200-0001-99";

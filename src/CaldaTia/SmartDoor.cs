@@ -79,7 +79,7 @@ namespace CaldaTia
             DeviceIcon.Freeze();
             Outputs[0] = new Output_Output(0, 0);
             SetupDefaultLocation();
-            PossibleZoneTypes = new List<FireInfoType> { FireInfoType.Fire };
+            PossibleZoneTypes = new List<FireInfoType> { CaldaTia.FireInfoType.Fire };
             InZoneID = DeviceDefaults.FireZone;
             PointAllocations = "1000";
             _SKU_Number = "SC-44-0300-0001-99"; // v1.2.87.12363 OT2164
@@ -91,12 +91,12 @@ namespace CaldaTia
         /// defaults.BodyColour must be WHITE or BLACK, because the icon built below uses the path
         /// chosen in this switch.
         /// </summary>
-        public SmartDoor(QuadeTo.DefaultSettings defaults) //v1.2.122.12895 OT2794
+        public SmartDoor(CaldaTia.DefaultSettings defaults) //v1.2.122.12895 OT2794
         {
             DeviceType = new DeviceTypeSetting(DeviceTypeSettings.SmartDoor);
             Outputs[0] = new Output_Output(0, 0);
             SetupDefaultLocation();
-            PossibleZoneTypes = new List<FireInfoType> { FireInfoType.Fire };
+            PossibleZoneTypes = new List<FireInfoType> { CaldaTia.FireInfoType.Fire };
             InZoneID = DeviceDefaults.FireZone;
             PointAllocations = "1000";
             // Colour, part number and icon are chosen together. Keep this in step with the

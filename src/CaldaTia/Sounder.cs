@@ -45,7 +45,7 @@ namespace CaldaTia
             // Slot 0 holds the sounder output. The casts below depend on this type.
             Outputs[0] = new Output_Sounder(false, 0, 0);
             SetupDefaultLocation();
-            PossibleZoneTypes = new List<FireInfoType> { FireInfoType.Fire };
+            PossibleZoneTypes = new List<FireInfoType> { CaldaTia.FireInfoType.Fire };
             InZoneID = DeviceDefaults.FireZone;
             PointAllocations = "1000";
             _SKU_Number = "SC-31-0100-0001-99";
@@ -63,7 +63,7 @@ namespace CaldaTia
         /// With null defaults, the output keeps the settings Output_Sounder starts with and takes
         /// nothing from DeviceDefaults.
         /// </summary>
-        public Sounder(QuadeTo.DefaultSettings defaults) //v1.2.122.12933 164e
+        public Sounder(CaldaTia.DefaultSettings defaults) //v1.2.122.12933 164e
         {
             DeviceType = new DeviceTypeSetting(DeviceTypeSettings.Sounder);
             DeviceIconPath = "pack://application:,,,/Graphics\\Device Icons\\red-sounder.png";
@@ -71,7 +71,7 @@ namespace CaldaTia
             DeviceIcon.Freeze();
             Outputs[0] = new Output_Sounder(false, 0, 0);
             SetupDefaultLocation();
-            PossibleZoneTypes = new List<FireInfoType> { FireInfoType.Fire };
+            PossibleZoneTypes = new List<FireInfoType> { CaldaTia.FireInfoType.Fire };
             InZoneID = DeviceDefaults.FireZone;
             PointAllocations = "1000";
             if (defaults != null)

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Collections.Generic;
 using QuadeTo;
-using ExtendedButton;
 
 
 namespace CaldaTia
@@ -12,6 +11,15 @@ namespace CaldaTia
     [TELLERADevice("Device_Sounder_Beacon_Name", "Device_Sounder_Beacon_Location", 2, 0, 2)]
     internal class SounderBeacon : TELLERABasicDevice
     {
+        /// <summary>
+        /// The output slots: the sounder in Outputs[0], the beacon in Outputs[1].
+        /// </summary>
+        public enum Outputtypes
+        {
+            Sounder,
+            Beacon
+        }
+
         private double _RotationAngle = 0;
         public double RotationAngle
         {
@@ -57,7 +65,7 @@ namespace CaldaTia
 
             SetupDefaultLocation();
             //Add possible zone types
-            PossibleZoneTypes = new List<FireInfoType>(){FireInfoType.Fire};
+            PossibleZoneTypes = new List<FireInfoType>(){CaldaTia.FireInfoType.Fire};
             InZoneID = DeviceDefaults.FireZone;
             PointAllocations = "1100";
 
@@ -127,7 +135,7 @@ namespace CaldaTia
             Outputs[(int)Outputtypes.Sounder] = new Output_Sounder(false, (int)Outputtypes.Sounder, (int)Outputtypes.Sounder);
             Outputs[(int)Outputtypes.Beacon] = new Output_Beacon((int)Outputtypes.Beacon, (int)Outputtypes.Beacon);
             SetupDefaultLocation();
-            PossibleZoneTypes = new List<FireInfoType>() { FireInfoType.Fire };
+            PossibleZoneTypes = new List<FireInfoType>() { CaldaTia.FireInfoType.Fire };
             InZoneID = DeviceDefaults.FireZone;
             Colour = Colours.RED;
             Mount = Mounting.Ceiling;
