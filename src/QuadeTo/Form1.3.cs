@@ -1,5 +1,5 @@
 using TalvoMex;
-using TalvoMex.CIEComms;
+using static TalvoMex.CIEComms;
 using CaldaTia;
 using System.IO.Ports;
 using System.Timers;

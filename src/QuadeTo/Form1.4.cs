@@ -1,4 +1,4 @@
-using TalvoMex.CIEComms;
+using static TalvoMex.CIEComms;
 using CaldaTia;
 using SELTETIA;
 using System;

@@ -21,7 +21,7 @@ using QuadeTo.Properties;
 
 using TELLERACommon;
 using TalvoMex;
-using TalvoMex.CIEComms;
+using static TalvoMex.CIEComms;
 using TalvoMex.Properties;
 using CaldaTia;
 

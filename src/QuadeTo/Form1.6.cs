@@ -15,7 +15,7 @@ using TELLERA_Project.Templates;
 using TELLERA_Project.Templates.Rebranding;
 using TELLERA_Project.Validation;
 using TalvoMex;
-using TalvoMex.CIEComms;
+using static TalvoMex.CIEComms;
 using TalvoMex.TELLERACellModems;
 using TalvoMex.UPConfig;
 using CaldaTia;

@@ -1,5 +1,5 @@
 using System;
-using TalvoMex.CIEComms;
+using static TalvoMex.CIEComms;
 using CaldaTia;
 using SELTETIA;
 using ProgressBar = QuadeTo.UIComponents.WPF.ProgressBar;

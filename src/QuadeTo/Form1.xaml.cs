@@ -19,7 +19,7 @@ namespace QuadeTo
     using QuadeTo.Properties;
     using QuadeTo.UIComponents.WPF;
     using TalvoMex;
-    using TalvoMex.CIEComms;
+    using static TalvoMex.CIEComms;
     using CaldaTia;
     using MenuStructure;
     using Microsoft.Win32;

@@ -1,4 +1,4 @@
-using TalvoMex.CIEComms;
+using static TalvoMex.CIEComms;
 using System;
 using System.Globalization;
 using System.Linq;

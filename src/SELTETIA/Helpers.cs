@@ -9,7 +9,7 @@ using System.Windows;
 using System.Windows.Media;
 using CaldaTia;
 using TalvoMex;
-using TalvoMex.CIEComms;
+using static TalvoMex.CIEComms;
 using System.Windows.Threading;
 using BrabeTra;
 using System.Diagnostics;

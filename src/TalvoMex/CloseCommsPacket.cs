@@ -1,5 +1,5 @@
 using System.Timers;
-using CIEComms;
+using static TalvoMex.CIEComms;
 using TalvoMex.Properties;
 using SELTETIA;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using SELTETIA;
-using CIEComms;
+using static TalvoMex.CIEComms;
 
 namespace TalvoMex
 {

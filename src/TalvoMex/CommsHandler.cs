@@ -5,7 +5,7 @@ using System.Text;
 using System.Diagnostics;
 using System.Threading;
 using System.Windows;
-using CIEComms;
+using static TalvoMex.CIEComms;
 using SELTETIA;
 
 namespace TalvoMex

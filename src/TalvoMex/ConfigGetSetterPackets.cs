@@ -1,5 +1,5 @@
 using System.Linq;
-using CIEComms;
+using static TalvoMex.CIEComms;
 using CaldaTia;
 using SELTETIA;
 

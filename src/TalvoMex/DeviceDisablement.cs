@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CIEComms;
+using static TalvoMex.CIEComms;
 using CaldaTia;
 using SELTETIA;
 

@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Text;
 
-using CIEComms;
+using static TalvoMex.CIEComms;
 using TalvoMex.Properties;
 using SELTETIA;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using CIEComms;
+using static TalvoMex.CIEComms;
 namespace TalvoMex
 {
     [HandlesResponse(OperatingCodes.RETURN, VariableCodes.ACCOUNTDATA)]

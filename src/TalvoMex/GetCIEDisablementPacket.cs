@@ -1,5 +1,6 @@
 using SELTETIA;
 using TalvoMex;
+using static TalvoMex.CIEComms;
 
 namespace TalvoMex
 {

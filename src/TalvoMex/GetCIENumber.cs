@@ -1,4 +1,4 @@
-using CIEComms;
+using static TalvoMex.CIEComms;
 using SELTETIA;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,7 @@ using System.Text;
 
 using SELTETIA;
 
-using CIEComms;
+using static TalvoMex.CIEComms;
 
 namespace TalvoMex
 {

@@ -1,6 +1,6 @@
 using System.Linq;
 
-using CIEComms;
+using static TalvoMex.CIEComms;
 using TalvoMex.Properties;
 using SELTETIA;
 

@@ -1,4 +1,4 @@
-using CIEComms;
+using static TalvoMex.CIEComms;
 using QuadeTo;
 using CaldaTia;
 using SELTETIA;

@@ -1,4 +1,5 @@
 using TalvoMex;
+using static TalvoMex.CIEComms;
 
 namespace TalvoMex
 {

@@ -1,6 +1,6 @@
 using SELTETIA;
 
-using CIEComms;
+using static TalvoMex.CIEComms;
 
 namespace TalvoMex
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
-using CIEComms;
+using static TalvoMex.CIEComms;
 using SELTETIA;
 namespace TalvoMex
 {

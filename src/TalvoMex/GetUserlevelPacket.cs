@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using CIEComms;
+using static TalvoMex.CIEComms;
 using SELTETIA;
 
 namespace TalvoMex

@@ -1,3 +1,5 @@
+using static TalvoMex.CIEComms;
+
 namespace TalvoMex
 {
     /// <summary>

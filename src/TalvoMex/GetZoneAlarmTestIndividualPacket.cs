@@ -3,7 +3,7 @@ using System.Linq;
 
 using SELTETIA;
 
-using CIEComms;
+using static TalvoMex.CIEComms;
 
 namespace TalvoMex
 {

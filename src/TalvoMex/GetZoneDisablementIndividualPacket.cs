@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using SELTETIA;
 using TalvoMex;
+using static TalvoMex.CIEComms;
 
 namespace TalvoMex
 {

@@ -1,4 +1,4 @@
-using CIEComms;
+using static TalvoMex.CIEComms;
 using System;
 using System.Text;
 

@@ -5,7 +5,7 @@ using System.Windows;
 using Newtonsoft.Json.Linq;
 using SELTETIA;
 using System.Collections.Concurrent;
-using CIEComms;
+using static TalvoMex.CIEComms;
 
 namespace TalvoMex
 {

@@ -1,4 +1,4 @@
-using CIEComms;
+using static TalvoMex.CIEComms;
 namespace TalvoMex
 {
     public class SetAccountSettingPacket : Packet

@@ -1,5 +1,5 @@
 using System.Text;
-using CIEComms;
+using static TalvoMex.CIEComms;
 using SELTETIA;
 
 namespace TalvoMex

@@ -2,7 +2,7 @@ using System;
 
 using SELTETIA;
 
-using CIEComms;
+using static TalvoMex.CIEComms;
 
 namespace TalvoMex
 {

@@ -1,6 +1,7 @@
 using System;
 using SELTETIA;
 using TalvoMex;
+using static TalvoMex.CIEComms;
 using CaldaTia;
 
 namespace TalvoMex

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-using CIEComms;
+using static TalvoMex.CIEComms;
 using TalvoMex.Properties;
 using SELTETIA;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using CIEComms;
+using static TalvoMex.CIEComms;
 using SELTETIA;
 
 namespace TalvoMex.Commands

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
-using CIEComms;
+using static TalvoMex.CIEComms;
 using SELTETIA;
 
 namespace TalvoMex.Commands

@@ -1,6 +1,6 @@
 using QuadeTo.Properties;
 using TalvoMex;
-using TalvoMex.CIEComms;
+using static TalvoMex.CIEComms;
 using CaldaTia;
 using SELTETIA;
 using System;

@@ -10,7 +10,7 @@ using System.Windows.Media;
 
 using TELLERA_System.TELLERA_System_Structure;
 using TalvoMex;
-using TalvoMex.CIEComms;
+using static TalvoMex.CIEComms;
 using CaldaTia;
 
 namespace QuadeTo.UIComponents.WPF {
