@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using SecureBlackbox;
 
 namespace SELTETIA
 {
