@@ -9,13 +9,14 @@ namespace TalvoMex
     {
         //First byte of all packets is 'Who'
         [DataWidth(1)] public enum DomainCodes { CIE = 0, RANGE_EXTENDER, PHYSICAL_FIRE_DEVICE, PHYSICAL_INFO_DEVICE, FIRE_ZONE, INFO_ZONE, VIRTUAL_FIRE_DEVICE, VIRTUAL_INFO_DEVICE, FIRE_GROUP, INFORMATION_GROUP, THIRD_PARTY_IO_DEVICE,
+            Domain1 = RANGE_EXTENDER, CONTROL = CIE,
             /// <summary>
             /// Values run 0 to 10 in declaration order; INVALID is set apart at 99.
             /// </summary>
             INVALID = 99 };
 
         //Enum based on whether we want to change the disablement
-        [DataWidth(1)] public enum BoolSetting { OFF = 0, ON };
+        [DataWidth(1)] public enum BoolSetting { OFF = 0, ON, Disabled = OFF, Enabled = ON, SETTING_BIT_FALSE = OFF, SETTING_BIT_TRUE = ON };
 
         [DataWidth(1)]public enum DateFormatCodes { DDMMYY, MMDDYY, YYMMDD };
 
@@ -129,5 +130,57 @@ namespace TalvoMex
         /// DISABLED is 0, then ENABLED 1 up to INDIVIDUAL 4.
         /// </summary>
         [DataWidth(1)] public enum DisableSetting { DISABLED = 0, ENABLED, TIMED, ZONAL, INDIVIDUAL};
+
+        // Field widths of the numbers and texts that have no code list of their own. A
+        // MessageElementStandard of one of these carries the number (or the space-padded text).
+        [DataWidth(3)] public enum AddressType { };
+        [DataWidth(2)] public enum ZoneIdType { };
+        [DataWidth(2)] public enum GroupIdType { };
+        [DataWidth(3)] public enum UserNumberValue { };
+        [DataWidth(2)] public enum UserLevelValue { };
+        [DataWidth(8)] public enum UserFunctionValue { };
+        [DataWidth(8)] public enum UserPINCodeValue { };
+        [DataWidth(6)] public enum DeviceIdent { };
+        [DataWidth(2)] public enum RadioChannelType { };
+        [DataWidth(3)] public enum SignalLevel { };
+        [DataWidth(3)] public enum RSSILevelValue { };
+        [DataWidth(4)] public enum DeviceDisablementTimeType { };
+        [DataWidth(4)] public enum ZoneDisablementTimeType { };
+        [DataWidth(2)] public enum VersionMajor { };
+        [DataWidth(2)] public enum VersionMinor { };
+        [DataWidth(2)] public enum VersionHotfix { };
+        [DataWidth(2)] public enum VersionHotFix { };
+        [DataWidth(6)] public enum VersionBuildNumber { };
+        [DataWidth(2)] public enum ToneNumberType { };
+        [DataWidth(2)] public enum HourSetting { };
+        [DataWidth(2)] public enum MinuteSetting { };
+        [DataWidth(2)] public enum DaySetting { };
+        [DataWidth(2)] public enum MonthSetting { };
+        [DataWidth(2)] public enum ShortYearSetting { };
+        [DataWidth(2)] public enum DSTHourSetting { };
+        [DataWidth(1)] public enum DoWSetting { };
+        [DataWidth(4)] public enum TimeZoneType { };
+        [DataWidth(3)] public enum SilenceDelayTimeType { };
+        [DataWidth(2)] public enum CIENumberType { };
+        [DataWidth(2)] public enum ConfigurationsCount { };
+        [DataWidth(3)] public enum ConfigurationActivationProgress { };
+        [DataWidth(2)] public enum ConfigurationDevicesToAdd { };
+        [DataWidth(2)] public enum ConfigurationDevicesTried { };
+        [DataWidth(2)] public enum ConfigurationDevicesFailed { };
+        [DataWidth(3)] public enum DevicesCount { };
+        [DataWidth(4)] public enum CommandsCount { };
+        [DataWidth(8)] public enum PCBNumber { };
+        [DataWidth(2)] public enum PackageNumber { };
+        [DataWidth(2)] public enum SoftwarePackageType { };
+        [DataWidth(2)] public enum LanguagePackNumber { };
+        [DataWidth(4)] public enum ValidateResult { };
+        [DataWidth(2)] public enum CIEFireZones { };
+        [DataWidth(2)] public enum CIEInfoZones { };
+        [DataWidth(3)] public enum FireDevices { };
+        [DataWidth(3)] public enum InfoDevices { };
+        [DataWidth(2)] public enum GSMSignalStrength { };
+        [DataWidth(2)] public enum HwCommsSettingAckTimeout { };
+        [DataWidth(40)] public enum AccountSettingMessage { };
+        [DataWidth(18)] public enum SKUSettingMessage { };
     }
 }

@@ -500,6 +500,12 @@ namespace TalvoMex
             CONFIG_CRC = 57,
             CONFIGURATION_FILENAME = 58,
             NULL_JOB = 99,
+            // Names the older callers use for the same codes.
+            DATA = RETURN,
+            END = ENDOFDATA,
+            NAK = ERROR,
+            INVALID = ERROR,
+            BACKUPPATHSRCV = GETBACKUPPATHS,
         }
 
         [DataWidth(1u)]
@@ -514,6 +520,7 @@ namespace TalvoMex
         {
             SounderType = 0,
             GeneralType = 1,
+            Sounder = SounderType,
         }
 
         [Flags]
@@ -525,6 +532,8 @@ namespace TalvoMex
             NormalMode = 1,
             AdvancedMode = 2,
             AdvNormMode = 3,
+            Only_one_basic_mode_user_pin_required = NormalMode,
+            Multiple_user_pin_codes_required = AdvancedMode,
         }
 
         [DataWidth(2u)]
@@ -662,6 +671,8 @@ namespace TalvoMex
             DailyTimedReleaseOff = 0,
             DailyTimedReleaseOn = 1,
             PlungerReleaseMonitorOn = 2,
+            PlungerReleaseMonitor = PlungerReleaseMonitorOn,
+            DisableReleaseMonitor = 0,
         }
 
         [DataWidth(1u)]
