@@ -937,5 +937,67 @@ namespace TalvoMex
             NotSound = 0,
             WillSound = 1,
         }
+
+        /// <summary>
+        /// The state of one long job (download, upload, status reads) as the progress bars see
+        /// it. Setting PacketCountSoFar raises ProgressStepEvent; ProgressComplete ends the job,
+        /// marks how it ended and raises the completion events.
+        /// </summary>
+        public class IProgress
+        {
+            public enum ProgressDialogType { Progress_Single, Progress_Dual, Progress_Triple }
+
+            public delegate void ProgressCompleteCallback();
+            public delegate void ProgressCompletedEventDelegate(string Status, CompletionType HowEnded);
+            public delegate void ProgressStepEventDelegate(int StartCount, int ExpectedCount, int CurrentCount, string Status, CompletionType HowEnded);
+
+            public event ProgressCompleteCallback ProgressCompletedCallback;
+            public event ProgressCompletedEventDelegate ProgressCompletedEvent;
+            public event ProgressStepEventDelegate ProgressStepEvent;
+
+            public ProgressDialogType ProgressType;
+            public VariableCodes CurrentJob;
+            public string ProgressStatus = "";
+            public int ExpectedPacketCount;
+            public bool InProgress = true;
+            public bool IsAborted;
+            public bool IsCompleted;
+            public bool IsStopped;
+            public bool IsTimeout;
+
+            int _PacketCountSoFar;
+            public int PacketCountSoFar
+            {
+                get { return _PacketCountSoFar; }
+                set
+                {
+                    _PacketCountSoFar = value;
+                    ProgressStepEvent?.Invoke(0, ExpectedPacketCount, value, ProgressStatus, CompletionType.InProgress);
+                }
+            }
+
+            public void ProgressComplete(string Status, CompletionType HowEnded)
+            {
+                InProgress = false;
+                switch (HowEnded)
+                {
+                    case CompletionType.Success:
+                    case CompletionType.Completed:
+                        IsCompleted = true;
+                        break;
+                    case CompletionType.Stopped:
+                        IsStopped = true;
+                        break;
+                    case CompletionType.Timeout:
+                        IsTimeout = true;
+                        break;
+                    case CompletionType.Aborted:
+                        IsAborted = true;
+                        break;
+                }
+                ProgressCompletedEvent?.Invoke(Status, HowEnded);
+                ProgressCompletedCallback?.Invoke();
+            }
+        }
     }
 }
