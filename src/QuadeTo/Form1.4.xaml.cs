@@ -29,7 +29,7 @@ using EMSSCT;
 
 using TELLERATaskCommon;
 
-using MenuStructure;
+using static QuadeTo.MenuStructure;
 
 using SELTETIA;
 
@@ -249,9 +249,9 @@ namespace QuadeTo
                     // A new list is built and assigned through the property rather than added to
                     // in place. SetupTabbedMenu then rebuilds from it.
                     List<TELLERAMenuItem> items = new List<TELLERAMenuItem>();
-                    items.AddRange(MenuStructure.MenuStructure.FavoriteMenuItems);
+                    items.AddRange(MenuStructure.FavoriteMenuItems);
                     items.Add(MenuItemToAddorRemove);
-                    MenuStructure.MenuStructure.FavoriteMenuItems = items;
+                    MenuStructure.FavoriteMenuItems = items;
                     SetupTabbedMenu();
                 }
             }

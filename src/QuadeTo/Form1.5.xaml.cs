@@ -3,8 +3,6 @@ using QuadeTo.DevelopmentProcesses.Project;
 using QuadeTo.Global;
 using QuadeTo.UI;
 using QuadeTo.Util;
-using TELLERAConfigResources;
-using TELLERAConfigResources.Global;
 using SELTETIA;
 using System;
 using System.Linq;
@@ -144,7 +142,7 @@ namespace QuadeTo
         {
             // In this file an upload means reading from the panel, so upload outcomes are logged
             // under ReadConfigFromPanel and download outcomes under WriteConfigToPanel.
-            ConnectionLog?.Add(new ConnectionLogger.ConnectionLogEvent(TELLERAConfigResources.MenuStructure.MenuEvents.ReadConfigFromPanel, new CompletionTypeSetting(CompletionType.UploadSuccess).Description));
+            ConnectionLog?.Add(new ConnectionLogger.ConnectionLogEvent(QuadeTo.MenuStructure.MenuEvents.ReadConfigFromPanel, new CompletionTypeSetting(CompletionType.UploadSuccess).Description));
 
             QuadeTo.UIComponents.WPF.TELLERAMessageBox MessageBox = new(TheProject.TheConfig, QuadeTo.Resources.MoreTextStrings.MessageBox_001, Properties.Resources.MessageBox_Notification_Title);
             // Naming happens in the click handler whichever button is pressed; the DialogResult is
@@ -208,7 +206,7 @@ namespace QuadeTo
             catch (Exception Ex) { SELTETIA.Helpers.WriteErrorLog(Ex); }
 
             if (ConnectionLog != null)
-                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(TELLERAConfigResources.MenuStructure.MenuEvents.ReadConfigFromPanel,
+                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(QuadeTo.MenuStructure.MenuEvents.ReadConfigFromPanel,
                     new CompletionTypeSetting(CompletionType.UploadFailed).Description));
 
             _ = new ModalDialog(QuadeTo.Resources.MoreTextStrings.WarningMessage_011,
@@ -220,7 +218,7 @@ namespace QuadeTo
             catch (Exception Ex) { SELTETIA.Helpers.WriteErrorLog(Ex); }
 
             if (ConnectionLog != null)
-                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(TELLERAConfigResources.MenuStructure.MenuEvents.ReadConfigFromPanel,
+                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(QuadeTo.MenuStructure.MenuEvents.ReadConfigFromPanel,
                         new CompletionTypeSetting(CompletionType.UploadCancelled).Description));
 
             // The port is closed before the dialog is raised, so the panel link is released while
@@ -236,7 +234,7 @@ namespace QuadeTo
             catch (Exception Ex) { SELTETIA.Helpers.WriteErrorLog(Ex); }
 
             if (ConnectionLog != null)
-                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(TELLERAConfigResources.MenuStructure.MenuEvents.ReadConfigFromPanel,
+                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(QuadeTo.MenuStructure.MenuEvents.ReadConfigFromPanel,
                             new CompletionTypeSetting(CompletionType.UploadAborted).Description));
 
             TheProject.TheCommsStream.CloseCommsPort();
@@ -326,7 +324,7 @@ namespace QuadeTo
             }
 
             if (ConnectionLog != null)
-                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(TELLERAConfigResources.MenuStructure.MenuEvents.WriteConfigToPanel,
+                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(QuadeTo.MenuStructure.MenuEvents.WriteConfigToPanel,
                     new CompletionTypeSetting(CompletionType.DownloadFailed).Description));
         }
         private void ShowDownloadTimeout(string additional_text = "")
@@ -357,7 +355,7 @@ namespace QuadeTo
             }
 
             if (ConnectionLog != null)
-                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(TELLERAConfigResources.MenuStructure.MenuEvents.WriteConfigToPanel,
+                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(QuadeTo.MenuStructure.MenuEvents.WriteConfigToPanel,
                     new CompletionTypeSetting(CompletionType.Timeout).Description));
         }
         private void ShowDownloadAborted(string additional_text = "")
@@ -388,7 +386,7 @@ namespace QuadeTo
             }
 
             if (ConnectionLog != null)
-                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(TELLERAConfigResources.MenuStructure.MenuEvents.WriteConfigToPanel,
+                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(QuadeTo.MenuStructure.MenuEvents.WriteConfigToPanel,
                     new CompletionTypeSetting(CompletionType.DownloadAborted).Description));
         }
         private void ShowDownloadInFire(string? additional_text = "")
@@ -419,7 +417,7 @@ namespace QuadeTo
             }
 
             if (ConnectionLog != null)
-                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(TELLERAConfigResources.MenuStructure.MenuEvents.WriteConfigToPanel,
+                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(QuadeTo.MenuStructure.MenuEvents.WriteConfigToPanel,
                     new CompletionTypeSetting(CompletionType.FireCondition).Description));
         }
         private void ShowDownloadStopped(string? additional_text = "")
@@ -450,7 +448,7 @@ namespace QuadeTo
             }
 
             if (ConnectionLog != null)
-                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(TELLERAConfigResources.MenuStructure.MenuEvents.WriteConfigToPanel,
+                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(QuadeTo.MenuStructure.MenuEvents.WriteConfigToPanel,
                     new CompletionTypeSetting(CompletionType.DownloadStopped).Description));
         }
         private void ShowDownloadCancelled(string? additional_text = "")
@@ -481,7 +479,7 @@ namespace QuadeTo
             }
 
             if (ConnectionLog != null)
-                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(TELLERAConfigResources.MenuStructure.MenuEvents.WriteConfigToPanel,
+                ConnectionLog.Add(new ConnectionLogger.ConnectionLogEvent(QuadeTo.MenuStructure.MenuEvents.WriteConfigToPanel,
                     new CompletionTypeSetting(CompletionType.DownloadStopped).Description));
         }
         private void ShowModalDialog(string Message, ModalDialog.MessageBoxButtons Buttons, string Header)

@@ -16,7 +16,7 @@ using QuadeTo.Resources;
 using CaldaTia;
 using Microsoft.Win32;
 using QuadeTo.UIComponents.WPF;
-using MenuStructure;
+using static QuadeTo.MenuStructure;
 using SELTETIA;
 using Newtonsoft.Json;
 using MessageBoxResult = System.Windows.MessageBoxResult;

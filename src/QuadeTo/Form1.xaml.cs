@@ -21,7 +21,7 @@ namespace QuadeTo
     using TalvoMex;
     using TalvoMex.CIEComms;
     using CaldaTia;
-    using MenuStructure;
+    using static QuadeTo.MenuStructure;
     using Microsoft.Win32;
     using Newtonsoft.Json;
     using USBClassLibrary;

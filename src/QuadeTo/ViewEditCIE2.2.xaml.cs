@@ -1,6 +1,6 @@
 using CaldaTia;
 using CaldaTia.Wireless;
-using MenuStructure;
+using static QuadeTo.MenuStructure;
 using SELTETIA;
 using System;
 using System.Collections.Generic;

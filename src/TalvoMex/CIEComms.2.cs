@@ -4,7 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using QuadeTo;
-using QuadeTo.MenuStructure;
+using static QuadeTo.MenuStructure;
 using QuadeTo.ConnectionLogger;
 using TELLERA_System.TELLERA_System_Structure;
 using CaldaTia;

@@ -25,7 +25,7 @@ namespace QuadeTo.UIComponents.WPF
         /// <summary>
         /// Temporary button pane config.
         /// </summary>
-        public MenuStructure.EMSMenuItem[] loginMenuItems;
+        public MenuStructure.TELLERAMenuItem[] loginMenuItems;
         /// <summary>
         /// Function which is fired on the close notification triggers.  Closes the form and informs
         /// waiting listeners that the box was cancelled.

@@ -1,5 +1,4 @@
 using QuadeTo.UIComponents;
-using QuadeTo.UIComponents.WPF.MenuStructure;
 using System.Windows.Controls;
 
 using System.Windows;
