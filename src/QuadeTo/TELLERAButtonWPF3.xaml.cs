@@ -17,7 +17,7 @@ namespace QuadeTo
 	/// <summary>
 	/// Interaction logic for TELLERAButtonWPF3.xaml
 	/// </summary>
-	public partial class TELLERAButton3 : UserControl
+	public partial class TELLERAButton : UserControl
 	{
 		public delegate void MouseEventDelegate(object sender, MouseButtonEventArgs e);
 		public event MouseEventDelegate OnDoubleClick;
@@ -38,7 +38,7 @@ namespace QuadeTo
 			set => _ClickedEvent = value;
 		}
 
-		public TELLERAButton3()
+		public TELLERAButton()
 		{
 			InitializeComponent();
 			// A left-button up starts this 250 ms window. If a double-click arrives before it
@@ -397,7 +397,7 @@ namespace QuadeTo
 			}
 		}
 
-		public static BitmapImage CreateImage(Color TheColour, BitmapImage _BackgroundImage, BitmapImage _ShineImage, BitmapImage _IconImage, Color IconColourOverride, byte IconOpacity)
+		public static BitmapImage CreateImage(Color TheColour, BitmapImage _BackgroundImage, BitmapImage _ShineImage, BitmapImage _IconImage, Color IconColourOverride = default, byte IconOpacity = No_Opacity)
 		{
 			return null;
 		}

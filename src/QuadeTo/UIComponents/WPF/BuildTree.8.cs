@@ -348,7 +348,7 @@ namespace QuadeTo.UIComponents.WPF
         {
             List<TreeViewItem> Children = new List<TreeViewItem>();
             List<int> Indices = new List<int>();
-            List<EMSBasicDevice> Devices = new List<EMSBasicDevice>();
+            List<TELLERABasicDevice> Devices = new List<TELLERABasicDevice>();
             ItemCollection ParentItemCollection;
             TreeViewItem ParentNode = null;
             List<string> ExpandedNodes = new List<string>();
@@ -378,7 +378,7 @@ namespace QuadeTo.UIComponents.WPF
                 ParentItemCollection = FireDevicesItem.Items;
                 RecursivelyFindExpandedNodes(FireDevicesItem, ref ExpandedNodes);
                 // First Remove all of the Sounder/Output Devices - need to find them at the root level of the FireDevices item
-                Collection<EMSBasicDevice> SearchDevices = _TheConfig.GetAllSounderAndOutputDevices(FireInfoType.Fire);
+                Collection<TELLERABasicDevice> SearchDevices = _TheConfig.GetAllSounderAndOutputDevices(FireInfoType.Fire);
                 // Matches are gathered first because the item collection cannot be changed while
                 // it is being enumerated. Indices, Children and Devices are filled together and
                 // stay aligned by position.
@@ -402,7 +402,7 @@ namespace QuadeTo.UIComponents.WPF
                     // at 2 and 5, after replacing 2 the item at 5 is still the next one.
                     FireDevicesItem.Items.Remove(child);
                     int loc = Indices[0];
-                    EMSBasicDevice child_device = Devices[0];
+                    TELLERABasicDevice child_device = Devices[0];
                     // Reading the front entry and then removing it keeps Indices and Devices in
                     // step with Children.
                     BuildDeviceItemTree child_tree = new BuildDeviceItemTree(_TheConfig, TheTree, child_device, 1, 20, _TheWidth, DiffType.Configuration, DeviceTypeSettings.CIE, true, TheBuildTree);

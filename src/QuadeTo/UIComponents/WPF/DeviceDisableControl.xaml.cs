@@ -775,10 +775,10 @@ namespace QuadeTo.UIComponents.WPF
             DeviceColumnDevice.CellTemplate = TemplateDevice;
             DescriptionBinding.Mode = BindingMode.TwoWay;
             DescriptionBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-            FrameworkElementFactory DisplayTextDevice = new FrameworkElementFactory(typeof(DeviceDisableIcon));
-            DisplayTextDevice.SetBinding(DeviceDisableIcon.IconPathProperty, DeviceIconBinding);
-            DisplayTextDevice.SetValue(DeviceDisableIcon.DescriptionProperty, DescriptionBinding);
-            DisplayTextDevice.SetBinding(DeviceDisableIcon.RowHeightProperty, RowHeightBinding);   
+            FrameworkElementFactory DisplayTextDevice = new FrameworkElementFactory(typeof(PanelDisableIcon));
+            DisplayTextDevice.SetBinding(PanelDisableIcon.IconPathProperty, DeviceIconBinding);
+            DisplayTextDevice.SetValue(PanelDisableIcon.DescriptionProperty, DescriptionBinding);
+            DisplayTextDevice.SetBinding(PanelDisableIcon.RowHeightProperty, RowHeightBinding);   
             TemplateDevice.VisualTree = DisplayTextDevice;          
             DeviceColumnDevice.Width = 210;
             TheDataGrid.Columns.Add(DeviceColumnDevice);

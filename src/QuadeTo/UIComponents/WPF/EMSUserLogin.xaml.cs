@@ -59,7 +59,7 @@ namespace QuadeTo.UIComponents.WPF
                 Login_Button.IsEnabled = true;
             else
                 Login_Button.IsEnabled = false;
-            HeaderBar.OnClose += new EMS_UI_HeaderBar.CloseDialogDelegate(this.HeaderBar_OnClose); //React to the header bar close message.
+            HeaderBar.OnClose += new TELLERA_UI_HeaderBar.CloseDialogDelegate(this.HeaderBar_OnClose); //React to the header bar close message.
         }
 
         private void EMSUserLogin_Loaded(object sender, RoutedEventArgs e)

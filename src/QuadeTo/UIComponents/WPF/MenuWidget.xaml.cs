@@ -16,7 +16,7 @@ namespace QuadeTo.UIComponents.WPF
         /// </summary>
         public MenuWidget()
         {
-            // The three EMSButton children are only declared in XAML. This class sets no content
+            // The three TELLERAButton children are only declared in XAML. This class sets no content
             // or handlers on them.
             InitializeComponent();
         }

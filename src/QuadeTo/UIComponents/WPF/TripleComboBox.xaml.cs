@@ -109,13 +109,13 @@ namespace QuadeTo.UIComponents.WPF
         }
 
         // Sets the DataContext for the first Combobox
-        public EMSBasicDevice ComboBoxDataContext
+        public TELLERABasicDevice ComboBoxDataContext
         {
-            get { return (EMSBasicDevice)GetValue(ComboBoxDataContextProperty); }
+            get { return (TELLERABasicDevice)GetValue(ComboBoxDataContextProperty); }
             set { SetValue(ComboBoxDataContextProperty, value); }
         }
 
-        public static readonly DependencyProperty ComboBoxDataContextProperty = DependencyProperty.Register("ComboBoxDataContext", typeof(EMSBasicDevice),
+        public static readonly DependencyProperty ComboBoxDataContextProperty = DependencyProperty.Register("ComboBoxDataContext", typeof(TELLERABasicDevice),
             typeof(TripleComboBox), new FrameworkPropertyMetadata(null, new PropertyChangedCallback(ComboBox1DataContextChanged)));
 
         private static void ComboBox1DataContextChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
@@ -234,13 +234,13 @@ namespace QuadeTo.UIComponents.WPF
         }
 
         // Sets the DataContext for the second Combobox
-        public EMSBasicDevice ComboBox2DataContext
+        public TELLERABasicDevice ComboBox2DataContext
         {
-            get { return (EMSBasicDevice)GetValue(ComboBox2DataContextProperty); }
+            get { return (TELLERABasicDevice)GetValue(ComboBox2DataContextProperty); }
             set { SetValue(ComboBox2DataContextProperty, value); }
         }
 
-        public static readonly DependencyProperty ComboBox2DataContextProperty = DependencyProperty.Register("ComboBox2DataContext", typeof(EMSBasicDevice),
+        public static readonly DependencyProperty ComboBox2DataContextProperty = DependencyProperty.Register("ComboBox2DataContext", typeof(TELLERABasicDevice),
             typeof(TripleComboBox), new FrameworkPropertyMetadata(null, new PropertyChangedCallback(ComboBox2DataContextChanged)));
 
         private static void ComboBox2DataContextChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
@@ -401,13 +401,13 @@ namespace QuadeTo.UIComponents.WPF
         }
 
         // Sets the DataContext for the third Combobox
-        public EMSBasicDevice ComboBox3DataContext
+        public TELLERABasicDevice ComboBox3DataContext
         {
-            get { return (EMSBasicDevice)GetValue(ComboBox3DataContextProperty); }
+            get { return (TELLERABasicDevice)GetValue(ComboBox3DataContextProperty); }
             set { SetValue(ComboBox3DataContextProperty, value); }
         }
 
-        public static readonly DependencyProperty ComboBox3DataContextProperty = DependencyProperty.Register("ComboBox3DataContext", typeof(EMSBasicDevice),
+        public static readonly DependencyProperty ComboBox3DataContextProperty = DependencyProperty.Register("ComboBox3DataContext", typeof(TELLERABasicDevice),
             typeof(TripleComboBox), new FrameworkPropertyMetadata(null, new PropertyChangedCallback(ComboBox3DataContextChanged)));
 
         private static void ComboBox3DataContextChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)

@@ -4,15 +4,15 @@ using System.Windows.Controls;
 
 namespace QuadeTo.UIComponents.WPF {
     /// <summary>
-    /// Interaction logic for EMS_UI_CheckBoxEnable.xaml
+    /// Interaction logic for TELLERA_UI_CheckBox.xaml
     /// </summary>
-    public partial class EMS_UI_EnableCheckBox : UserControl {
+    public partial class TELLERA_UI_CheckBox : UserControl {
 
         // bool checkbox value
         public static readonly
         DependencyProperty SetValueProperty = DependencyProperty.Register(nameof(SetValue), 
                                                                           typeof(bool), 
-                                                                          typeof(EMS_UI_EnableCheckBox),
+                                                                          typeof(TELLERA_UI_CheckBox),
                                                                           new FrameworkPropertyMetadata(true, 
                                                                                                         FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
                                                                                                         OnValueChanged));
@@ -29,7 +29,7 @@ namespace QuadeTo.UIComponents.WPF {
 
         private readonly string theContent = "Enabled";
 
-        public EMS_UI_EnableCheckBox() {
+        public TELLERA_UI_CheckBox() {
             InitializeComponent();
             theCheckBox.Content = theContent;
             // Brings the box in line with the default value before any binding applies.
@@ -37,7 +37,7 @@ namespace QuadeTo.UIComponents.WPF {
         }
 
         private static void OnValueChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e) {
-            EMS_UI_EnableCheckBox instance = (EMS_UI_EnableCheckBox)obj;
+            TELLERA_UI_CheckBox instance = (TELLERA_UI_CheckBox)obj;
             instance.UpdateView();
         }
 

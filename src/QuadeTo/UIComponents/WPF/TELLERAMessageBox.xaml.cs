@@ -22,7 +22,7 @@ namespace QuadeTo.UIComponents.WPF
     /// 
     /// Uses FormattedText to generate the size of the thing.
     /// </summary>
-    public partial class EMSMessageBox : System.Windows.Controls.UserControl
+    public partial class TELLERAMessageBox : System.Windows.Controls.UserControl
     {
         /// <summary>
         /// The configuration which handles the notification queue for this message box.
@@ -52,7 +52,7 @@ namespace QuadeTo.UIComponents.WPF
         /// <param name="Message">The text to print as the main message body.</param>
         /// <param name="Header">The string to use as the header/title of the message.</param>
         /// <param name="UseDelim">Whether to split the message on "|" (true) or ignore it (false).</param>
-        public EMSMessageBox(Configuration TargetConfiguration, string Message, string Header = "", bool UseDelim = true) : this(TargetConfiguration, Message, MessageBoxButtons.OK, Header, UseDelim: UseDelim)
+        public TELLERAMessageBox(Configuration TargetConfiguration, string Message, string Header, bool UseDelim = true) : this(TargetConfiguration, Message, MessageBoxButtons.OK, Header, UseDelim: UseDelim)
         {
         }
         /// <summary>
@@ -61,7 +61,7 @@ namespace QuadeTo.UIComponents.WPF
         /// <param name="TargetConfiguration">The configuration which controls notifications (usually mainwindow.Config1)</param>
         /// <param name="Message">The text to print as the main message body.</param>
         /// <param name="Header">The string to use as the header/title of the message.</param>
-        public EMSMessageBox(Configuration TargetConfiguration, string Message, string Header = "") : this(TargetConfiguration, Message, MessageBoxButtons.OK, Header, UseDelim: true)
+        public TELLERAMessageBox(Configuration TargetConfiguration, string Message, string Header = "") : this(TargetConfiguration, Message, MessageBoxButtons.OK, Header, UseDelim: true)
         {
         }
         /// <summary>
@@ -84,7 +84,7 @@ namespace QuadeTo.UIComponents.WPF
         /// <param name="ButtonTexts">A list of text strings to manually override any buttons texts with (up to 3 texts).</param>
         /// <param name="ShowOnTop">Whether or not to set this message as the top notification.</param>
         /// <param name="UseDelim">Whether to split the message on "|" (true) or ignore it (false).</param>
-        public EMSMessageBox(Configuration TargetConfiguration, string Message, MessageBoxButtons Buttons = MessageBoxButtons.OK, string Header = "", bool ShowCheckbox = false, bool ShowDisableTime = false, Form1.OpenDialogDoneDelegate OnOpen = null, List<string> ButtonTexts = null, bool ShowOnTop = false, bool UseDelim = true)
+        public TELLERAMessageBox(Configuration TargetConfiguration, string Message, MessageBoxButtons Buttons, string Header = "", bool ShowCheckbox = false, bool ShowDisableTime = false, Form1.OpenDialogDoneDelegate OnOpen = null, List<string> ButtonTexts = null, bool ShowOnTop = false, bool UseDelim = true)
         {
             // Must run first, since every line below reads or sets elements named in the XAML.
             InitializeComponent();
@@ -114,7 +114,7 @@ namespace QuadeTo.UIComponents.WPF
                 TextArea.Width = 425; //Move up to how long the full width of the text message should be.
             }
             //Do not change Header, body, or height values after this point EXCEPT for timer ones.
-            TextArea.FontSize = 14; //Make sure the font that the user sees is the same as the one  EMSMessageBox.MeasureString actually measures.
+            TextArea.FontSize = 14; //Make sure the font that the user sees is the same as the one  TELLERAMessageBox.MeasureString actually measures.
             TextArea.Height = 5; //Do not change unless you also change the TextArea height in the xaml or constant padding.
             DialogGrid.Height = 95; // Set the header bar grid size to have the right amount of offset for header from height of 75 pixels, body contains 20px of its own
             VB1.Height = 95; //Set the background grid height to have the extra borders.
@@ -138,7 +138,7 @@ namespace QuadeTo.UIComponents.WPF
             HeaderBar.TheTitle = Header; //Set the text of the header bar to be the given one.
             // Closing from the header bar goes to HeaderBar_OnClose, which reports
             // DialogResult.Close through OnClose rather than OnClick.
-            HeaderBar.OnClose += new EMS_UI_HeaderBar.CloseDialogDelegate(this.HeaderBar_OnClose); //React to the header bar close message.
+            HeaderBar.OnClose += new TELLERA_UI_HeaderBar.CloseDialogDelegate(this.HeaderBar_OnClose); //React to the header bar close message.
             // Start from the generic results. A case below swaps in a named result only when it
             // uses the resource texts, except OK, which always returns OK. With custom ButtonTexts
             // the listener gets Button_1, Button_2 or Button_3.

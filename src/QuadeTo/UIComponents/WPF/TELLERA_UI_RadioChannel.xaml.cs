@@ -12,12 +12,12 @@ namespace QuadeTo.UIComponents.WPF
     /// <summary>
     /// Interaction logic for the radio channel selector
     /// </summary>
-    public partial class EMS_UI_RadioChannel : System.Windows.Controls.UserControl
+    public partial class TELLERA_UI_RadioChannel : System.Windows.Controls.UserControl
     {
         public Type DeviceType;
 
         private Configuration TheConfiguration;
-        private EMSBasicDevice TheDevice;
+        private TELLERABasicDevice TheDevice;
 
         private uint CurrentChannel;
         private bool _CurrentChannelSet;
@@ -47,7 +47,7 @@ namespace QuadeTo.UIComponents.WPF
             uint NewChannel
         );
 
-        public EMS_UI_RadioChannel()
+        public TELLERA_UI_RadioChannel()
         {
             InitializeComponent();
         }
@@ -60,7 +60,7 @@ namespace QuadeTo.UIComponents.WPF
         public void SetupUIComponent
         (
             Configuration TargetConfiguration,
-            EMSBasicDevice TargetDevice,
+            TELLERABasicDevice TargetDevice,
             uint ChanIndex,
             ChannelSelection ChanType
         )
@@ -69,7 +69,7 @@ namespace QuadeTo.UIComponents.WPF
             TheDevice = TargetDevice;
             // ChanType's numeric value is used as the index into RadioChannels. It must match the
             // order of the groups held by the device.
-            EMSBasicDevice.EMSRadioChannels Channels = TheDevice.RadioChannels[(int)ChanType];
+            TELLERABasicDevice.EMSRadioChannels Channels = TheDevice.RadioChannels[(int)ChanType];
             ChannelIndex = ChanIndex;
             ChannelType = ChanType;
             uint Channel1 = 0;
@@ -203,7 +203,7 @@ namespace QuadeTo.UIComponents.WPF
         {
             // OnChange fires only after the new value has been stored and shown. An invalid
             // channel throws before anything changes.
-            if (EMSBasicDevice.ValidateChannel(Channel))
+            if (TELLERABasicDevice.ValidateChannel(Channel))
             {
                 CurrentChannel = Channel;
                 CurrentChannelSet = true;
@@ -212,7 +212,7 @@ namespace QuadeTo.UIComponents.WPF
             }
             else
             {
-                throw new SELTETIA.EMSError(SELTETIA.ResultCode.ERROR_INVALID_OPTION);
+                throw new SELTETIA.TELLERAError(SELTETIA.ResultCode.ERROR_INVALID_OPTION);
             }
         }
 
@@ -224,7 +224,7 @@ namespace QuadeTo.UIComponents.WPF
 
         private void UpdateChannel(uint Channel)
         {
-            if (EMSBasicDevice.ValidateChannel(Channel))
+            if (TELLERABasicDevice.ValidateChannel(Channel))
             {
                 if (Channel != 0x1000)
                 {
@@ -234,7 +234,7 @@ namespace QuadeTo.UIComponents.WPF
                     // check.
                     if (!TheConfiguration.CheckRadioChannelisUnique(TheDevice, Channel))
                     {
-                        throw new SELTETIA.EMSError(SELTETIA.ResultCode.ERROR_INVALID_OPTION);
+                        throw new SELTETIA.TELLERAError(SELTETIA.ResultCode.ERROR_INVALID_OPTION);
                     }
 
                     SetChannel(Channel);
@@ -252,7 +252,7 @@ namespace QuadeTo.UIComponents.WPF
             }
             else
             {
-                throw new SELTETIA.EMSError(SELTETIA.ResultCode.ERROR_INVALID_OPTION);
+                throw new SELTETIA.TELLERAError(SELTETIA.ResultCode.ERROR_INVALID_OPTION);
             }
         }
 
@@ -317,10 +317,10 @@ namespace QuadeTo.UIComponents.WPF
             }
             catch (SystemException sx)
             {
-                // Only the exact EMSError type counts as a rejection. For it the entry turns red
+                // Only the exact TELLERAError type counts as a rejection. For it the entry turns red
                 // and keeps focus. Parse or overflow errors, or any subclass, restore the last
                 // accepted value instead.
-                if (sx.GetType() == typeof(SELTETIA.EMSError))
+                if (sx.GetType() == typeof(SELTETIA.TELLERAError))
                 {
                     ChannelValue.Focus();
                     ChannelValue.Foreground = Brushes.Red;
@@ -372,7 +372,7 @@ namespace QuadeTo.UIComponents.WPF
             }
             catch (SystemException sx)
             {
-                if (sx.GetType() == typeof(SELTETIA.EMSError))
+                if (sx.GetType() == typeof(SELTETIA.TELLERAError))
                 {
                     ChannelValue.Focus();
                     ChannelValue.Foreground = Brushes.Red;

@@ -12,9 +12,9 @@ using System.Windows.Input;
 namespace QuadeTo.UIComponents.WPF
 {
     /// <summary>
-    /// Interaction logic for EMS_UI_IdentStruct.xaml
+    /// Interaction logic for TELLERA_UI_IdentStruct.xaml
     /// </summary>
-    public partial class EMS_UI_IdentStruct : UserControl
+    public partial class TELLERA_UI_IdentStruct : UserControl
     {
         public delegate void OnChangeDelegate(StructuredText Ident);
         public delegate bool OnValidateDelegate(string Ident);
@@ -27,12 +27,12 @@ namespace QuadeTo.UIComponents.WPF
         public event OnValidateDelegate OnValidate;
         public event RoutedEventHandler IdentChanged
         { add { AddHandler(IdentChangedEvent, value); } remove { RemoveHandler(IdentChangedEvent, value); } }
-        public static readonly RoutedEvent IdentChangedEvent = EventManager.RegisterRoutedEvent("IdentChanged", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(EMS_UI_IdentStruct));
+        public static readonly RoutedEvent IdentChangedEvent = EventManager.RegisterRoutedEvent("IdentChanged", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(TELLERA_UI_IdentStruct));
         private void RaiseIdentChangedEvent(StructuredTextChangedEventArgs e) { RaiseEvent(e); }
-        public static DependencyProperty TheIdentProperty = DependencyProperty.Register("TheIdent", typeof(StructuredText), typeof(EMS_UI_IdentStruct), new PropertyMetadata(null, OnIdentPropertyChanged));
+        public static DependencyProperty TheIdentProperty = DependencyProperty.Register("TheIdent", typeof(StructuredText), typeof(TELLERA_UI_IdentStruct), new PropertyMetadata(null, OnIdentPropertyChanged));
         private static void OnIdentPropertyChanged(DependencyObject ident, DependencyPropertyChangedEventArgs e)
         {
-            EMS_UI_IdentStruct _this = ident as EMS_UI_IdentStruct;
+            TELLERA_UI_IdentStruct _this = ident as TELLERA_UI_IdentStruct;
 
             _this.TheIdent = e.NewValue as StructuredText;
             // Each new bound value also becomes the comparison baseline, including the empty one
@@ -45,13 +45,13 @@ namespace QuadeTo.UIComponents.WPF
             get { return GetValue(TheIdentProperty) as StructuredText; }
             set { SetValue(TheIdentProperty, value); }
         }
-        public static readonly DependencyProperty BackGroundProperty = DependencyProperty.Register("BackGround", typeof(SolidColorBrush), typeof(EMS_UI_IdentStruct), new FrameworkPropertyMetadata(Brushes.White, FrameworkPropertyMetadataOptions.AffectsRender, OnBackGroundChanged));
+        public static readonly DependencyProperty BackGroundProperty = DependencyProperty.Register("BackGround", typeof(SolidColorBrush), typeof(TELLERA_UI_IdentStruct), new FrameworkPropertyMetadata(Brushes.White, FrameworkPropertyMetadataOptions.AffectsRender, OnBackGroundChanged));
         private static void OnBackGroundChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
-            EMS_UI_IdentStruct EMS_UI_IdentStruct = (EMS_UI_IdentStruct)obj;
+            TELLERA_UI_IdentStruct TELLERA_UI_IdentStruct = (TELLERA_UI_IdentStruct)obj;
             // The callback runs only on a change, so the White default is not copied to the
             // TextBox by this code.
-            EMS_UI_IdentStruct.IdentTextBox.Background = EMS_UI_IdentStruct.BackGroundValue;
+            TELLERA_UI_IdentStruct.IdentTextBox.Background = TELLERA_UI_IdentStruct.BackGroundValue;
         }
         public SolidColorBrush BackGroundValue
         {
@@ -59,7 +59,7 @@ namespace QuadeTo.UIComponents.WPF
             // SetCurrentValue changes the value without replacing a binding set on this property.
             set { SetCurrentValue(BackGroundProperty, value); }
         }
-        public EMS_UI_IdentStruct()
+        public TELLERA_UI_IdentStruct()
         {
             InitializeComponent();
             // MaxLength limits typing and pasting only; Text set from code can be longer.
@@ -131,7 +131,7 @@ namespace QuadeTo.UIComponents.WPF
                     InvalidateVisual();
                 }
             }
-            catch (EMSError e)
+            catch (TELLERAError e)
             {
                 IdentTextBox.Text = CurrentIdent.ToString("X6");
                 isValid = false;
@@ -230,10 +230,10 @@ namespace QuadeTo.UIComponents.WPF
             }
             catch (SystemException sysEx)
             {
-                // Only an exception of exactly type EMSError keeps the typed text, shown in red.
+                // Only an exception of exactly type TELLERAError keeps the typed text, shown in red.
                 // Any other, including the format error rethrown from SetIdent(string), restores
                 // the last accepted value. Both cases return focus to the box.
-                if (sysEx.GetType() == typeof(EMSError))
+                if (sysEx.GetType() == typeof(TELLERAError))
                 {
                     IdentTextBox.Focus();
                     IdentTextBox.Foreground = new SolidColorBrush(Colors.Red);

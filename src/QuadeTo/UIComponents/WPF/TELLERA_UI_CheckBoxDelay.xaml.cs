@@ -5,12 +5,12 @@ namespace QuadeTo.UIComponents.WPF {
     /// <summary>
     /// Simple Checkbox with accompany Lable to support user interaction
     /// </summary>
-    public partial class EMS_UI_CheckBoxDelay : UserControl {
+    public partial class TELLERA_UI_CheckBoxDelay : UserControl {
         // bool checkbox value
         public static readonly
         DependencyProperty SetValueProperty = DependencyProperty.Register(nameof(SetValue),
                                                                           typeof(bool),
-                                                                          typeof(EMS_UI_CheckBoxDelay),
+                                                                          typeof(TELLERA_UI_CheckBoxDelay),
                                                                           new FrameworkPropertyMetadata(true,
                                                                                                         FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, 
                                                                                                         OnValueChanged));
@@ -29,14 +29,14 @@ namespace QuadeTo.UIComponents.WPF {
         public static readonly
             DependencyProperty TextProperty = DependencyProperty.Register(nameof(Text), 
                                                                           typeof(string), 
-                                                                          typeof(EMS_UI_CheckBoxDelay),
+                                                                          typeof(TELLERA_UI_CheckBoxDelay),
                                                                           new FrameworkPropertyMetadata("", 
                                                                                                         FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, 
                                                                                                         OnValueChanged));
 
         private readonly string theContent = "Delayed";
 
-        public EMS_UI_CheckBoxDelay() {
+        public TELLERA_UI_CheckBoxDelay() {
             InitializeComponent();
             theCheckBox.Content = theContent;
             // Pushes the defaults into the checkbox before any binding arrives. This also replaces
@@ -49,7 +49,7 @@ namespace QuadeTo.UIComponents.WPF {
         /// check state and the label.
         /// </summary>
         private static void OnValueChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e) {
-            EMS_UI_CheckBoxDelay instance = (EMS_UI_CheckBoxDelay)obj;
+            TELLERA_UI_CheckBoxDelay instance = (TELLERA_UI_CheckBoxDelay)obj;
             instance.UpdateView();
         }
 

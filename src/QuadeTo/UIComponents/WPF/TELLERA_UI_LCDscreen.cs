@@ -10,7 +10,7 @@ using CaldaTia;
 
 namespace QuadeTo.UIComponents.WPF
 {
-  public partial class EMS_UI_LCDscreen : UserControl
+  public partial class TELLERA_UI_LCDscreen : UserControl
   {
     #region Delegates And Routed Events
     /// <summary>
@@ -20,23 +20,23 @@ namespace QuadeTo.UIComponents.WPF
     public delegate void OnNodeChangedDelegate(object sender);
 
     public static readonly RoutedEvent TextChangedEvent =
-      EventManager.RegisterRoutedEvent("TextChanged", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(EMS_UI_LCDscreen));
+      EventManager.RegisterRoutedEvent("TextChanged", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(TELLERA_UI_LCDscreen));
 
     public static readonly DependencyProperty LCDStructTextProperty =
-      DependencyProperty.Register("LCDStructText", typeof(StructuredText), typeof(EMS_UI_LCDscreen),
+      DependencyProperty.Register("LCDStructText", typeof(StructuredText), typeof(TELLERA_UI_LCDscreen),
         new FrameworkPropertyMetadata(null, new PropertyChangedCallback(OnTextValueChanged)));
 
     public static readonly DependencyProperty DeviceProperty =
-      DependencyProperty.Register("Device", typeof(EMSBasicDevice), typeof(EMS_UI_LCDscreen),
+      DependencyProperty.Register("Device", typeof(TELLERABasicDevice), typeof(TELLERA_UI_LCDscreen),
         new FrameworkPropertyMetadata(null, new PropertyChangedCallback(DeviceChanged)));
 
     public static readonly DependencyProperty LocationIndexProperty =
-      DependencyProperty.Register("LocationIndex", typeof(int), typeof(EMS_UI_LCDscreen),
+      DependencyProperty.Register("LocationIndex", typeof(int), typeof(TELLERA_UI_LCDscreen),
         new FrameworkPropertyMetadata(-1, new PropertyChangedCallback(LocationIndexChanged)));
     #endregion
 
     #region Fields
-    private EMSBasicDevice _theDevice;
+    private TELLERABasicDevice _theDevice;
     private Configuration TheConfiguration;
     private int _KeyboardLanguage;
     private string InitialString;
@@ -131,7 +131,7 @@ namespace QuadeTo.UIComponents.WPF
     #endregion
 
     #region Properties
-    public EMSBasicDevice TheDevice
+    public TELLERABasicDevice TheDevice
     {
       get { return _theDevice; }
       set { _theDevice = value; }
@@ -212,20 +212,20 @@ namespace QuadeTo.UIComponents.WPF
     /// <summary>
     /// The text is stored in LCD form and the getter converts it back, so length limits apply to
     /// the LCD form. Setting it truncates to MaxLength, repaints, and copies the text into
-    /// _theStructuredText. An SELTETIA.EMSError from that copy is shown in a dialog, not thrown.
+    /// _theStructuredText. An SELTETIA.TELLERAError from that copy is shown in a dialog, not thrown.
     /// </summary>
     public string TextToShow
     {
       get
       {
-        return EMSBasicDevice.ConvertLCDStringToString(_theDisplayText);
+        return TELLERABasicDevice.ConvertLCDStringToString(_theDisplayText);
       }
       set
       {
         if (value == null)
           value = "";
 
-        string lcdText = EMSBasicDevice.ConvertStringToLCDstring(value);
+        string lcdText = TELLERABasicDevice.ConvertStringToLCDstring(value);
         if (lcdText.Length <= MaxLength)
           _theDisplayText = lcdText;
         else
@@ -236,9 +236,9 @@ namespace QuadeTo.UIComponents.WPF
         try
         {
           if (_theStructuredText != null)
-            _theStructuredText.SetString(EMSBasicDevice.ConvertLCDStringToString(_theDisplayText));
+            _theStructuredText.SetString(TELLERABasicDevice.ConvertLCDStringToString(_theDisplayText));
         }
-        catch (SELTETIA.EMSError ex)
+        catch (SELTETIA.TELLERAError ex)
         {
           new ModalDialog(ex.Message, ex.Title);
         }
@@ -255,7 +255,7 @@ namespace QuadeTo.UIComponents.WPF
       get
       {
         StructuredText result = new StructuredText(_theStructuredText);
-        result.SetString(EMSBasicDevice.ConvertLCDStringToString(_theDisplayText));
+        result.SetString(TELLERABasicDevice.ConvertLCDStringToString(_theDisplayText));
         return result;
       }
       // Null is ignored. The text is kept as InitialString for Escape and cut to the value's
@@ -265,7 +265,7 @@ namespace QuadeTo.UIComponents.WPF
         if (value == null) return;
 
         InitialString = value.ToString();
-        string lcdText = EMSBasicDevice.ConvertStringToLCDstring(value.ToString());
+        string lcdText = TELLERABasicDevice.ConvertStringToLCDstring(value.ToString());
         _ValidCharacters = value.ValidCharacters;
 
         if (lcdText.Length <= value.MaxLength)
@@ -336,19 +336,19 @@ namespace QuadeTo.UIComponents.WPF
 
     private static void OnTextValueChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
     {
-      EMS_UI_LCDscreen screen = (EMS_UI_LCDscreen)obj;
+      TELLERA_UI_LCDscreen screen = (TELLERA_UI_LCDscreen)obj;
       screen.StructuredTextToShow = screen.TextValue;
     }
 
-    public EMSBasicDevice LCDScreenDevice
+    public TELLERABasicDevice LCDScreenDevice
     {
-      get { return (EMSBasicDevice)GetValue(DeviceProperty); }
+      get { return (TELLERABasicDevice)GetValue(DeviceProperty); }
       set { SetValue(DeviceProperty, value); }
     }
 
     private static void DeviceChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
     {
-      EMS_UI_LCDscreen screen = (EMS_UI_LCDscreen)sender;
+      TELLERA_UI_LCDscreen screen = (TELLERA_UI_LCDscreen)sender;
       screen.TheDevice = screen.LCDScreenDevice;
     }
 
@@ -360,13 +360,13 @@ namespace QuadeTo.UIComponents.WPF
 
     private static void LocationIndexChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
     {
-      EMS_UI_LCDscreen screen = (EMS_UI_LCDscreen)sender;
+      TELLERA_UI_LCDscreen screen = (TELLERA_UI_LCDscreen)sender;
       screen.LocationIndex = screen.LCDLocationIndex;
     }
     #endregion
 
     #region Constructor And Setup
-    public EMS_UI_LCDscreen()
+    public TELLERA_UI_LCDscreen()
     {
       InitializeComponent();
 
@@ -399,14 +399,14 @@ namespace QuadeTo.UIComponents.WPF
       Mouse.SetCursor(Cursors.IBeam);
     }
 
-    public void EditLocationText(EMSBasicDevice thedevice, int location)
+    public void EditLocationText(TELLERABasicDevice thedevice, int location)
     {
       _theDevice = thedevice;
       _LocationIndex = location;
       StructuredTextToShow = _theDevice.LocationTexts[_LocationIndex];
     }
 
-    public void SetupUIComponent(Configuration TargetProject, EMSBasicDevice TargetDevice)
+    public void SetupUIComponent(Configuration TargetProject, TELLERABasicDevice TargetDevice)
     {
       TheConfiguration = TargetProject;
       TheDevice = TargetDevice;
@@ -434,7 +434,7 @@ namespace QuadeTo.UIComponents.WPF
     /// </summary>
     private void CutCommand_Executed(object sender, ExecutedRoutedEventArgs e)
     {
-      if (sender is EMS_UI_LCDscreen screen)
+      if (sender is TELLERA_UI_LCDscreen screen)
       {
         if (TheDevice != null && LocationIndex >= 0)
         {
@@ -461,7 +461,7 @@ namespace QuadeTo.UIComponents.WPF
 
     private void CopyCommand_Executed(object sender, ExecutedRoutedEventArgs e)
     {
-      if (sender is EMS_UI_LCDscreen screen)
+      if (sender is TELLERA_UI_LCDscreen screen)
       {
         if (TheDevice != null && LocationIndex >= 0)
         {
@@ -490,7 +490,7 @@ namespace QuadeTo.UIComponents.WPF
     /// </summary>
     private void PasteCommand_Executed(object sender, ExecutedRoutedEventArgs e)
     {
-      if (sender is EMS_UI_LCDscreen screen)
+      if (sender is TELLERA_UI_LCDscreen screen)
       {
         IDataObject data = Clipboard.GetDataObject();
         if (data.GetDataPresent(DataFormats.Text))
@@ -528,7 +528,7 @@ namespace QuadeTo.UIComponents.WPF
 
     private void UndoCommand_Executed(object sender, ExecutedRoutedEventArgs e)
     {
-      if (sender is EMS_UI_LCDscreen screen && UndoText != "")
+      if (sender is TELLERA_UI_LCDscreen screen && UndoText != "")
       {
         if (TheDevice != null && LocationIndex >= 0)
         {
@@ -593,15 +593,15 @@ namespace QuadeTo.UIComponents.WPF
       {
         menu.DataContext = editorData.Device.GetStructuredLocation((uint)LocationIndex);
         menu.IsEnabled = true;
-        menu.PlacementTarget = sender as EMS_UI_LCDscreen;
+        menu.PlacementTarget = sender as TELLERA_UI_LCDscreen;
         menu.IsOpen = true;
       }
 
-      if (DataContext is EMSBasicDevice device)
+      if (DataContext is TELLERABasicDevice device)
       {
         menu.DataContext = device.GetStructuredLocation((uint)LocationIndex);
         menu.IsEnabled = true;
-        menu.PlacementTarget = sender as EMS_UI_LCDscreen;
+        menu.PlacementTarget = sender as TELLERA_UI_LCDscreen;
         menu.IsOpen = true;
       }
     }
@@ -963,7 +963,7 @@ namespace QuadeTo.UIComponents.WPF
                 if (OnChange != null && changed)
                   OnChange(TextToShow, nextField);
               }
-              catch (SELTETIA.EMSError ex)
+              catch (SELTETIA.TELLERAError ex)
               {
                 new ModalDialog(ex.Message, ex.Title);
               }

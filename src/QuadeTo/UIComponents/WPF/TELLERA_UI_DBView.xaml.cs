@@ -4,9 +4,9 @@ using System.Windows.Controls;
 
 namespace QuadeTo.UIComponents.WPF {
     /// <summary>
-    /// Interaction logic for EMS_UI_DBView.xaml
+    /// Interaction logic for TELLERA_UI_DBView.xaml
     /// </summary>
-    public partial class EMS_UI_DBView : UserControl {
+    public partial class TELLERA_UI_DBView : UserControl {
 
         /// <summary>
         /// Reads the attached Canvas position, which is NaN until it has been set.
@@ -19,7 +19,7 @@ namespace QuadeTo.UIComponents.WPF {
 
         public static readonly DependencyProperty LineEnd1Property = DependencyProperty.Register(nameof(LineEnd1),
                                                                                                  typeof(Point),
-                                                                                                 typeof(EMS_UI_DBView),
+                                                                                                 typeof(TELLERA_UI_DBView),
                                                                                                  new FrameworkPropertyMetadata(new Point(0, 0),
                                                                                                                                OnLine1EndChanged));
 
@@ -30,7 +30,7 @@ namespace QuadeTo.UIComponents.WPF {
 
         public static readonly DependencyProperty LineEnd2Property = DependencyProperty.Register(nameof(LineEnd2),
                                                                                                  typeof(Point),
-                                                                                                 typeof(EMS_UI_DBView),
+                                                                                                 typeof(TELLERA_UI_DBView),
                                                                                                  new FrameworkPropertyMetadata(new Point(0, 0),
                                                                                                                                OnLine2EndChanged));
         public Point LineEnd2 {
@@ -47,7 +47,7 @@ namespace QuadeTo.UIComponents.WPF {
             double CenterX = 0.0, CenterY = 0.0;
 
             var pt1 = (Point)e.NewValue;
-            var pt2 = ((EMS_UI_DBView)sender).LineEnd2;
+            var pt2 = ((TELLERA_UI_DBView)sender).LineEnd2;
 
             if (pt2.X > pt1.X)
                 CenterX = pt2.X - ((pt2.X - pt1.X) / 2);
@@ -61,12 +61,12 @@ namespace QuadeTo.UIComponents.WPF {
 
             // Relies on the image having an explicit Width and Height; otherwise these are NaN and
             // so is the position.
-            CenterX -= ((EMS_UI_DBView)sender).db_image.Width / 2;
-            CenterY -= ((EMS_UI_DBView)sender).db_image.Height / 2;
+            CenterX -= ((TELLERA_UI_DBView)sender).db_image.Width / 2;
+            CenterY -= ((TELLERA_UI_DBView)sender).db_image.Height / 2;
 
             // These attached values only take effect while the control is a child of a Canvas.
-            Canvas.SetLeft((EMS_UI_DBView)sender, CenterX);
-            Canvas.SetTop((EMS_UI_DBView)sender, CenterY);
+            Canvas.SetLeft((TELLERA_UI_DBView)sender, CenterX);
+            Canvas.SetTop((TELLERA_UI_DBView)sender, CenterY);
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace QuadeTo.UIComponents.WPF {
         private static void OnLine2EndChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e) {
             double CenterX = 0.0, CenterY = 0.0;
 
-            var pt1 = ((EMS_UI_DBView)sender).LineEnd1;
+            var pt1 = ((TELLERA_UI_DBView)sender).LineEnd1;
             var pt2 = (Point)e.NewValue;
 
             if (pt2.X > pt1.X)
@@ -89,11 +89,11 @@ namespace QuadeTo.UIComponents.WPF {
             else
                 CenterY = pt1.Y - ((pt1.Y - pt2.Y) / 2);
 
-            CenterX -= ((EMS_UI_DBView)sender).db_image.Width / 2;
-            CenterY -= ((EMS_UI_DBView)sender).db_image.Height / 2;
+            CenterX -= ((TELLERA_UI_DBView)sender).db_image.Width / 2;
+            CenterY -= ((TELLERA_UI_DBView)sender).db_image.Height / 2;
 
-            Canvas.SetLeft((EMS_UI_DBView)sender, CenterX);
-            Canvas.SetTop((EMS_UI_DBView)sender, CenterY);
+            Canvas.SetLeft((TELLERA_UI_DBView)sender, CenterX);
+            Canvas.SetTop((TELLERA_UI_DBView)sender, CenterY);
 
         }
 
@@ -105,11 +105,11 @@ namespace QuadeTo.UIComponents.WPF {
 
         #region Constructors
 
-        public EMS_UI_DBView() {
+        public TELLERA_UI_DBView() {
             InitializeComponent();
         }
 
-        public EMS_UI_DBView(Canvas TheDestinationCanvas) {
+        public TELLERA_UI_DBView(Canvas TheDestinationCanvas) {
             InitializeComponent();
             TheCanvas = TheDestinationCanvas;
         } 
