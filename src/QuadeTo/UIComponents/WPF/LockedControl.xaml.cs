@@ -1,4 +1,3 @@
-using QuadeTo.UIComponents.UIForms;
 using System;
 using System.Windows;
 using System.Windows.Media.Imaging;
