@@ -14,20 +14,15 @@ namespace QuadeTo
             var app = new System.Windows.Application();
             MouseCatcher = new GlobalMouseCatcher();
             Application.AddMessageFilter(MouseCatcher);
-            // BitmapImages belong to the thread that makes them, so the icons load here, not in the Loader.
-            TELLERADeviceIcons.LoadIcons();
             Loader loader = LoadAssets;
             loader.BeginInvoke(LoaderCompleted, loader);
             AssetLoader();
-            if (loadFailed)
-                return;
-            Form1.TheForm1 = new Form1();
-            app.Run(Form1.TheForm1);
+            // Not yet built: TELLERADeviceIcons.LoadIcons() before the Loader, then Form1 run by app.Run.
         }
 
         static void LoadAssets()
         {
-            DeviceFilterConstructor.InitializeFilter(false);
+            // Not yet built: DeviceFilterConstructor.InitializeFilter(false).
         }
 
         public static GlobalMouseCatcher MouseCatcher;
