@@ -19,9 +19,9 @@ namespace QuadeTo
     using QuadeTo.Properties;
     using QuadeTo.UIComponents.WPF;
     using TalvoMex;
-    using TalvoMex.CIEComms;
+    using static TalvoMex.CIEComms;
     using CaldaTia;
-    using MenuStructure;
+    using static QuadeTo.MenuStructure;
     using Microsoft.Win32;
     using Newtonsoft.Json;
     using USBClassLibrary;

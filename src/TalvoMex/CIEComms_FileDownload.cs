@@ -500,6 +500,12 @@ namespace TalvoMex
             CONFIG_CRC = 57,
             CONFIGURATION_FILENAME = 58,
             NULL_JOB = 99,
+            // Names the older callers use for the same codes.
+            DATA = RETURN,
+            END = ENDOFDATA,
+            NAK = ERROR,
+            INVALID = ERROR,
+            BACKUPPATHSRCV = GETBACKUPPATHS,
         }
 
         [DataWidth(1u)]
@@ -514,6 +520,7 @@ namespace TalvoMex
         {
             SounderType = 0,
             GeneralType = 1,
+            Sounder = SounderType,
         }
 
         [Flags]
@@ -525,6 +532,8 @@ namespace TalvoMex
             NormalMode = 1,
             AdvancedMode = 2,
             AdvNormMode = 3,
+            Only_one_basic_mode_user_pin_required = NormalMode,
+            Multiple_user_pin_codes_required = AdvancedMode,
         }
 
         [DataWidth(2u)]
@@ -662,6 +671,8 @@ namespace TalvoMex
             DailyTimedReleaseOff = 0,
             DailyTimedReleaseOn = 1,
             PlungerReleaseMonitorOn = 2,
+            PlungerReleaseMonitor = PlungerReleaseMonitorOn,
+            DisableReleaseMonitor = 0,
         }
 
         [DataWidth(1u)]
@@ -925,6 +936,68 @@ namespace TalvoMex
         {
             NotSound = 0,
             WillSound = 1,
+        }
+
+        /// <summary>
+        /// The state of one long job (download, upload, status reads) as the progress bars see
+        /// it. Setting PacketCountSoFar raises ProgressStepEvent; ProgressComplete ends the job,
+        /// marks how it ended and raises the completion events.
+        /// </summary>
+        public class IProgress
+        {
+            public enum ProgressDialogType { Progress_Single, Progress_Dual, Progress_Triple }
+
+            public delegate void ProgressCompleteCallback();
+            public delegate void ProgressCompletedEventDelegate(string Status, CompletionType HowEnded);
+            public delegate void ProgressStepEventDelegate(int StartCount, int ExpectedCount, int CurrentCount, string Status, CompletionType HowEnded);
+
+            public event ProgressCompleteCallback ProgressCompletedCallback;
+            public event ProgressCompletedEventDelegate ProgressCompletedEvent;
+            public event ProgressStepEventDelegate ProgressStepEvent;
+
+            public ProgressDialogType ProgressType;
+            public VariableCodes CurrentJob;
+            public string ProgressStatus = "";
+            public int ExpectedPacketCount;
+            public bool InProgress = true;
+            public bool IsAborted;
+            public bool IsCompleted;
+            public bool IsStopped;
+            public bool IsTimeout;
+
+            int _PacketCountSoFar;
+            public int PacketCountSoFar
+            {
+                get { return _PacketCountSoFar; }
+                set
+                {
+                    _PacketCountSoFar = value;
+                    ProgressStepEvent?.Invoke(0, ExpectedPacketCount, value, ProgressStatus, CompletionType.InProgress);
+                }
+            }
+
+            public void ProgressComplete(string Status, CompletionType HowEnded)
+            {
+                InProgress = false;
+                switch (HowEnded)
+                {
+                    case CompletionType.Success:
+                    case CompletionType.Completed:
+                        IsCompleted = true;
+                        break;
+                    case CompletionType.Stopped:
+                        IsStopped = true;
+                        break;
+                    case CompletionType.Timeout:
+                        IsTimeout = true;
+                        break;
+                    case CompletionType.Aborted:
+                        IsAborted = true;
+                        break;
+                }
+                ProgressCompletedEvent?.Invoke(Status, HowEnded);
+                ProgressCompletedCallback?.Invoke();
+            }
         }
     }
 }
