@@ -347,69 +347,6 @@ namespace CaldaTia
         }
     }
 
-    public class MountingSetting : BasicDescriptionLookup<Mounting>
-    {
-        /// <summary>
-        /// Wall and ceiling for the sounder beacons; none for other devices.
-        /// </summary>
-        public static List<ValueClass> MountingChoices(TELLERABasicDevice dev)
-        {
-            new MountingSetting();
-            List<ValueClass> retval = new List<ValueClass>();
-            switch (dev.DeviceType.Value)
-            {
-                case DeviceTypeSettings.SounderBeacon:
-                case DeviceTypeSettings.InfoSounderBeacon:
-                    retval = Choices.Where(choice => choice.Value == (int)Mounting.Wall || choice.Value == (int)Mounting.Ceiling).ToList();
-                    break;
-            }
-            return retval;
-        }
-
-        private void Setup()
-        {
-            if (Descriptions == null)
-            {
-                Descriptions = new()
-                {
-                    { Mounting.Wall, "Wall" },
-                    { Mounting.Ceiling, "Ceiling" },
-                    { Mounting.NA, "N/A" },
-                };
-            }
-        }
-
-        public MountingSetting()
-        {
-            Setup();
-            _Value = Mounting.Wall;
-        }
-
-        public MountingSetting(Mounting Val)
-        {
-            Setup();
-            if (!Enum.IsDefined(typeof(Mounting), Val))
-            {
-                throw new TELLERAError(ResultCode.ERROR_INVALID_OPTION);
-            }
-            _Value = Val;
-        }
-
-        public static implicit operator MountingSetting(Mounting Val)
-        {
-            return new MountingSetting(Val);
-        }
-
-        public void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            if (e.AddedItems.Count > 0)
-            {
-                ValueClass valueClass = (ValueClass)e.AddedItems[0];
-                _Value = (Mounting)valueClass.Value;
-            }
-        }
-    }
-
     public class SounderOperationTypeSetting : BasicDescriptionLookup<SounderOperationType>
     {
         private void Setup()
@@ -1181,63 +1118,6 @@ namespace CaldaTia
         public static implicit operator SignalState(SignalSetting Val)
         {
             return new SignalState(Val);
-        }
-    }
-
-    public class VoltageSetting : BasicDescriptionLookup<Voltages>
-    {
-        /// <summary>
-        /// 230 V and 24 V for the range extender; none for other devices.
-        /// </summary>
-        public static List<ValueClass> VoltageChoices(TELLERABasicDevice dev)
-        {
-            new VoltageSetting();
-            if (dev is RangeExtender)
-                return Choices.Where(choice => choice.Value == (int)Voltages.V230 || choice.Value == (int)Voltages.V24).ToList();
-            return new List<ValueClass>();
-        }
-
-        private void Setup()
-        {
-            if (Descriptions == null)
-            {
-                Descriptions = new()
-                {
-                    { Voltages.V230, "Voltages_V230" },
-                    { Voltages.V24, "Voltages_V24" },
-                    { Voltages.NA, "Voltages_NA" },
-                };
-            }
-        }
-
-        public VoltageSetting()
-        {
-            Setup();
-            _Value = Voltages.V230;
-        }
-
-        public VoltageSetting(Voltages Val)
-        {
-            Setup();
-            if (!Enum.IsDefined(typeof(Voltages), Val))
-            {
-                throw new TELLERAError(ResultCode.ERROR_INVALID_OPTION);
-            }
-            _Value = Val;
-        }
-
-        public static implicit operator VoltageSetting(Voltages Val)
-        {
-            return new VoltageSetting(Val);
-        }
-
-        public void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            if (e.AddedItems.Count > 0)
-            {
-                ValueClass valueClass = (ValueClass)e.AddedItems[0];
-                _Value = (Voltages)valueClass.Value;
-            }
         }
     }
 
