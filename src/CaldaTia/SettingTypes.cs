@@ -1196,6 +1196,91 @@ namespace CaldaTia
     }
 
     /// <summary>
+    /// A device fault or state as the panel reports it, with its localized text.
+    /// </summary>
+    public class Fault : BasicDescriptionLookup<TELLERAFaults>
+    {
+        private void Setup()
+        {
+            if (Descriptions == null)
+            {
+                Descriptions = new()
+                {
+                    { TELLERAFaults.AllNormal, "FaultStateAllNormal" },
+                    { TELLERAFaults.Uncommissioned, "FaultStateUnCommissioned" },
+                    { TELLERAFaults.Alarm, "FaultStateAlarm" },
+                    { TELLERAFaults.Prealarm, "FaultStatePreAlarm" },
+                    { TELLERAFaults.Disabled, "FaultStateDisabled" },
+                    { TELLERAFaults.InTest, "FaultStateInTest" },
+                    { TELLERAFaults.BattMissing, "FaultStateBattMissing" },
+                    { TELLERAFaults.BattLow, "FaultStateBattLow" },
+                    { TELLERAFaults.BattWarning, "FaultStateBattWarning" },
+                    { TELLERAFaults.BattFault, "FaultStateBattFault" },
+                    { TELLERAFaults.MainsFail, "FaultStateMainsFail" },
+                    { TELLERAFaults.SignalMissing, "FaultStateSignalMissing" },
+                    { TELLERAFaults.SignalLow, "FaultStateSignalLow" },
+                    { TELLERAFaults.SignalMedium, "FaultStateSignalMedium" },
+                    { TELLERAFaults.CksumError, "FaultStateCKSumError" },
+                    { TELLERAFaults.SmokeFault, "FaultStateSmokeFault" },
+                    { TELLERAFaults.HeatFault, "FaultStateHeatFault" },
+                    { TELLERAFaults.CalibrationFault, "FaultStateCalFault" },
+                    { TELLERAFaults.Input1ocFault, "FaultStateIn1OCFault" },
+                    { TELLERAFaults.Input2ocFault, "FaultStateIn2OCFault" },
+                    { TELLERAFaults.Input1scFault, "FaultStateIn1SCFault" },
+                    { TELLERAFaults.Input2scFault, "FaultStateIn2SCFault" },
+                    { TELLERAFaults.Output1ocFault, "FaultStateOut1OCFault" },
+                    { TELLERAFaults.Output2ocFault, "FaultStateOut2OCFault" },
+                    { TELLERAFaults.Output1scFault, "FaultStateOut1SCFault" },
+                    { TELLERAFaults.Output2scFault, "FaultStateOut2SCFault" },
+                    { TELLERAFaults.Input1Active, "FaultStateIn1Active" },
+                    { TELLERAFaults.Input2Active, "FaultStateIn2Active" },
+                    { TELLERAFaults.Output1Active, "FaultStateOut1Active" },
+                    { TELLERAFaults.Output2Active, "FaultStateOut2Active" },
+                    { TELLERAFaults.Fault, "FaultStateFault" },
+                    { TELLERAFaults.SounderFault, "FaultStateSounderFault" },
+                    { TELLERAFaults.BeaconFault, "FaultStateBeaconFault" },
+                    { TELLERAFaults.BatteryHighRes, "FaultStateBattHighRes" },
+                    { TELLERAFaults._24VoltIn1Fault, "FaultState24Vin1Fault" },
+                    { TELLERAFaults._24voltIn2Fault, "FaultState24Vin2Fault" },
+                    { TELLERAFaults.Contamination, "FaultStateContamination" },
+                    { TELLERAFaults.Tamper, "FaultStateTamper" },
+                    { TELLERAFaults.CommsFailArc, "FaultStateCommsFailARC" },
+                    { TELLERAFaults.CommsFailSpt, "FaultStateCommsFailSPT" },
+                    { TELLERAFaults.BackupBattMissing, "FaultStateBackupBattMissing" },
+                    { TELLERAFaults.BackupBattLow, "FaultStateBackupBattLow" },
+                    { TELLERAFaults.Input1Disabled, "FaultStateIn1Dis" },
+                    { TELLERAFaults.Input2Disabled, "FaultStateIn2Dis" },
+                    { TELLERAFaults.Output1Disabled, "FaultStateOut1Dis" },
+                    { TELLERAFaults.Output2Disabled, "FaultStateOut2Dis" },
+                    { TELLERAFaults.NotFound, "FaultNotFound" },
+                    { TELLERAFaults.WrongType, "FaultStateWrongType" },
+                    { TELLERAFaults.Relay1Fault, "FaultStateRelay1" },
+                    { TELLERAFaults.Relay2Fault, "FaultStateRelay2" },
+                    { TELLERAFaults.PlungerUp, "Plunger Up" },
+                    { TELLERAFaults.PlungerFault, "Plunger Fault" },
+                    { TELLERAFaults.SuperCapFault, "Super Capacitor Fault" },
+                    { TELLERAFaults.MotorUp, "Motor Up" },
+                    { TELLERAFaults.MotorJammed, "Motor Jammed" },
+                    { TELLERAFaults.BatteryCavityOpen, "Battery Cavity Open" },
+                    { TELLERAFaults.MotorDrivenUp, "Motor Driven Up" },
+                    { TELLERAFaults.InfoAlert, "FaultStateAlert" },
+                };
+            }
+        }
+
+        public Fault(TELLERAFaults Val)
+        {
+            Setup();
+            _Value = Val;
+        }
+
+        public static implicit operator Fault(TELLERAFaults Val)
+        {
+            return new Fault(Val);
+        }
+    }
+
+    /// <summary>
     /// The wiring of the hardware comms module, as the panel reports it.
     /// </summary>
     public class HWCommsSettings

@@ -898,7 +898,7 @@ namespace QuadeTo
                             // Null entries are skipped, so they produce no row.
                             if (device != null)
                             {
-                                SignalStrengthSettings TheStrength = device.SignalStatus.Value;
+                                SignalSetting TheStrength = device.SignalStatus.Value;
 
                                 TELLERABasicDevice ParentDevice = device.GetParentDevice();
 

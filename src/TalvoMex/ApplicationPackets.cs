@@ -621,7 +621,7 @@ namespace TalvoMex
                {
                   DomainType = DomainCodes.CIE;
                }
-               else if (TheDevice.FireInfoType.Value == CaldaTia.FireInfoTypes.Fire)
+               else if (TheDevice.FireInfoType.Value == CaldaTia.FireInfoType.Fire)
                {
                   DomainType = DomainCodes.PHYSICAL_FIRE_DEVICE;
                }
@@ -676,7 +676,7 @@ namespace TalvoMex
             TheDevice = _SelectedDevices[CurrentIndex++];
             if (TheDevice != null)
             {
-               if (TheDevice.FireInfoType.Value == CaldaTia.FireInfoTypes.Fire)
+               if (TheDevice.FireInfoType.Value == CaldaTia.FireInfoType.Fire)
                {
                   DomainType = DomainCodes.PHYSICAL_FIRE_DEVICE;
                }

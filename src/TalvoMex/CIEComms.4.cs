@@ -789,7 +789,7 @@ namespace TalvoMex
                                                 break;
                                         }
 
-                                        if (TheDevice.Inputs[InputOffset].Input_Type == CaldaTia.Input.InputType.Input_Detector)
+                                        if (TheDevice.Inputs[InputOffset].Input_Type == CaldaTia.Input.InputTypes.Input_Detector)
                                         {
                                             // SmokeCell / heat cell etc
 
@@ -871,7 +871,7 @@ namespace TalvoMex
                                                 break;
                                         }
 
-                                        if (TheDevice.Inputs[InputOffset].Input_Type == CaldaTia.Input.InputType.Input_Detector)
+                                        if (TheDevice.Inputs[InputOffset].Input_Type == CaldaTia.Input.InputTypes.Input_Detector)
                                         {
                                             // Every detector except a heat-only one gets a smoke
                                             // setting.
@@ -963,7 +963,7 @@ namespace TalvoMex
                                                 break;
                                         }
 
-                                        if (TheDevice.Inputs[InputOffset].Input_Type == CaldaTia.Input.InputType.Input_Detector)
+                                        if (TheDevice.Inputs[InputOffset].Input_Type == CaldaTia.Input.InputTypes.Input_Detector)
                                         {
                                             // Every detector except a smoke-only one gets a heat
                                             // setting.

@@ -68,7 +68,7 @@ namespace TalvoMex
 				// The range extender check must come first, before the fire/info split.
 				if (TheDevice is CaldaTia.RangeExtender)
 					DomainType = DomainCodes.RANGE_EXTENDER;
-				else if (TheDevice.FireInfoType.Value == CaldaTia.TELLERADevice.FireInfoTypes.Fire)
+				else if (TheDevice.FireInfoType.Value == CaldaTia.FireInfoType.Fire)
 					DomainType = DomainCodes.PHYSICAL_FIRE_DEVICE;
 				else
 					DomainType = DomainCodes.PHYSICAL_INFO_DEVICE;

@@ -224,7 +224,7 @@ namespace QuadeTo.UIComponents.WPF
             {
                 //THis is a backup manager tree - so build a different tree for this...
 
-                CaldaTia.CIEBasic PanelDevice = TheConfig.GetCIEDevice();
+                CaldaTia.TELLERABasicDevice PanelDevice = TheConfig.GetCIEDevice();
                 List<CaldaTia.TELLERABasicDevice> PanelDevices;
                 PanelDevices = TheConfig.GetDevicesByParent(PanelDevice, true);
 
