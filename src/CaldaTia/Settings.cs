@@ -16,6 +16,11 @@ namespace CaldaTia
 			return new ColourSetting(Val);
 		}
 
+		public static implicit operator ColourSetting(int Val)
+		{
+			return new ColourSetting((Colours)Val);
+		}
+
 		// Explicit lookup based on Val.
 		public ColourSetting(Colours Val)
 		{

@@ -58,6 +58,11 @@ namespace CaldaTia
             return new SmokeSetting(Val);
         }
 
+        public static explicit operator SmokeSetting(int Val)
+        {
+            return new SmokeSetting((SmokeSettings)Val);
+        }
+
         public void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (e.AddedItems.Count > 0)

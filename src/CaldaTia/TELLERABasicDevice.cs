@@ -161,6 +161,11 @@ namespace CaldaTia
             }
         }
 
+        public int MaxLocationSize
+        {
+            get { return (int)MaxLocationTextLength; }
+        }
+
         public uint NumberOfLocationPoints
         {
             get { return (uint)LocationTexts.Length; }

@@ -137,14 +137,12 @@ namespace TELLERA_System.TELLERA_System_Structure
             Info
         }
 
-        private const int GROUPNAME_MAXLENGTH = 16;
-
         public delegate void GroupChangedDelegate(Group TheGroup);
         public event GroupChangedDelegate GroupChangedEvent;
 
         public uint ID { get; private set; }
         public GroupType TheType { get; private set; }
-        public StructuredText GroupName { get; set; }
+        public string GroupName { get; set; } = "";
         public EnableDisableSetting Delayed { get; set; }
 
         private EnableDisableSetting _Enabled = EnableDisableSettings.Enabled;
@@ -165,7 +163,6 @@ namespace TELLERA_System.TELLERA_System_Structure
         {
             TheType = Type;
             ID = Id;
-            GroupName = new StructuredText("", GROUPNAME_MAXLENGTH, TextValidator.PanelTextValidator, TextValidator.ValidCharacters);
             Delayed = EnableDisableSettings.Disabled;
         }
 
@@ -174,7 +171,7 @@ namespace TELLERA_System.TELLERA_System_Structure
             XMLOutput.WriteStartElement("Group");
             XMLOutput.WriteAttributeString("Type", TheType.ToString());
             XMLOutput.WriteAttributeString("ID", ID.ToString());
-            XMLOutput.WriteAttributeString("Name", GroupName.ToString());
+            XMLOutput.WriteAttributeString("Name", GroupName);
             XMLOutput.WriteAttributeString("Delayed", Delayed.Value.ToString());
             XMLOutput.WriteEndElement();
         }
@@ -185,14 +182,14 @@ namespace TELLERA_System.TELLERA_System_Structure
         public void ImportDetailsFromXML(XmlTextReader XMLInput)
         {
             string Attribute = XMLInput.GetAttribute("Name");
-            if (Attribute != null) GroupName.SetString(Attribute);
+            if (Attribute != null) GroupName = Attribute;
             Attribute = XMLInput.GetAttribute("Delayed");
             if (Attribute != null) Delayed = (EnableDisableSettings)Enum.Parse(typeof(EnableDisableSettings), Attribute);
         }
 
         public override string ToString()
         {
-            return GroupName.ToString();
+            return GroupName;
         }
     }
 
