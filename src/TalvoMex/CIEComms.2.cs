@@ -262,7 +262,7 @@ namespace TalvoMex
                         // Only the file name without folder or extension is sent, with the
                         // configuration's timestamp. For example, a ConfigFilename of "Site A.cfg"
                         // sends "Site A".
-                        DownloadConfigPacket = new ConfigurationFilenamePacket(TheConfiguration.FileTimeStamp, Path.GetFileNameWithoutExtension(TheConfiguration.ConfigFilename));
+                        DownloadConfigPacket = new ConfigurationFilenamePacket(TheConfiguration.FileTimeStamp, System.IO.Path.GetFileNameWithoutExtension(TheConfiguration.ConfigFilename));
                         DownloadConfigPacket.SetEvent(NewDownloadConfigPacket_OnEvent);
                         DownloadStage = DownloadStages.DOWNLOAD_RADIOIDENT;
                         PacketCount++;

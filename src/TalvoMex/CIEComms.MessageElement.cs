@@ -88,6 +88,11 @@ namespace TalvoMex
                 SetNumber(Convert.ToInt64(Value));
             }
 
+            public MessageElement(byte[] Data) : base(typeof(T))
+            {
+                SetBytes(Data);
+            }
+
             MessageElement() : base(typeof(T))
             {
             }
@@ -99,9 +104,7 @@ namespace TalvoMex
 
             public static implicit operator MessageElement<T>(byte[] Data)
             {
-                MessageElement<T> Element = new MessageElement<T>();
-                Element.SetBytes(Data);
-                return Element;
+                return new MessageElement<T>(Data);
             }
 
             public static implicit operator MessageElement<T>(string Text)

@@ -1,7 +1,5 @@
 using System;
-using ExtendedButton;
 using QuadeTo;
-using USBClassLibrary;
 using System.IO;
 using SELTETIA;
 

@@ -114,10 +114,10 @@ namespace TalvoMex
                     {
                         foreach (TELLERABasicDevice ControlledDevice in TheConfig.GetAllDevicesExludingParents(true))
                         {
-                            // When the panel reports an extended code of at least EcMAX_TX, each
+                            // When the panel reports an extended code of at least EXTENDED_DEVICEDISABLEMENT, each
                             // device gets one whole-device entry. Below that, each device gets one
                             // entry per input, one per output, and then one whole-device entry.
-                            if (Form1.TheForm1.MaxExtendedCode >= CIEComms.ExtendedCodes.EcMAX_TX)
+                            if (Form1.TheForm1.MaxExtendedCode >= CIEComms.ExtendedVariableCodes.EXTENDED_DEVICEDISABLEMENT)
                             {
                                 DevicePointControlList.Enqueue(new DevicePointControl(ControlledDevice.GetAddress(), ControlledDevice.FireInfoType, true, true));
                             }

@@ -1,6 +1,5 @@
 using System.Timers;
 using static TalvoMex.CIEComms;
-using TalvoMex.Properties;
 using SELTETIA;
 
 namespace TalvoMex

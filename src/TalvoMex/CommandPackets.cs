@@ -29,7 +29,7 @@ namespace TalvoMex
             // The request body is the operating code followed by the variable code. TheOp and
             // TheJob record the same two values. GET requests in this file use Ackable false, and
             // the two SET packets use true.
-            ThePacket = (byte[])OpCode + (byte[])JobType;
+            ThePacket = (ByteString)(byte[])OpCode + (byte[])JobType;
             Payload.Add(ThePacket);
 
             TheOp = OpCode;
@@ -115,7 +115,7 @@ namespace TalvoMex
             ByteString ThePacket;
             // The order in the message is SET, SOFTWAREPACKAGE, package number, and then the key
             // string appended after them.
-            ThePacket = (byte[])OpCode + (byte[])JobType + (byte[])SetPackage + Encryptionkey;
+            ThePacket = (ByteString)(byte[])OpCode + (byte[])JobType + (byte[])SetPackage + Encryptionkey;
             Payload.Add(ThePacket);
 
             TheOp = OpCode;
@@ -148,7 +148,7 @@ namespace TalvoMex
             OnResponse += new ResponsePacketDelegate(GetCIESerialPacket_OnResponse);
 
             ByteString ThePacket;
-            ThePacket = (byte[])OpCode + (byte[])JobType;
+            ThePacket = (ByteString)(byte[])OpCode + (byte[])JobType;
             Payload.Add(ThePacket);
 
             TheOp = OpCode;
@@ -209,7 +209,7 @@ namespace TalvoMex
             OnResponse += new ResponsePacketDelegate(GetZoneQuantityPacket_OnResponse);
 
             ByteString ThePacket;
-            ThePacket = (byte[])OpCode + (byte[])JobType;
+            ThePacket = (ByteString)(byte[])OpCode + (byte[])JobType;
             Payload.Add(ThePacket);
 
             TheOp = OpCode;
@@ -290,7 +290,7 @@ namespace TalvoMex
 
             ByteString ThePacket;
             // The hex text follows the two codes directly, with no length field.
-            ThePacket = (byte[])OpCode + (byte[])JobType + LongSerial;
+            ThePacket = (ByteString)(byte[])OpCode + (byte[])JobType + LongSerial;
             Payload.Add(ThePacket);
 
             TheOp = OpCode;
@@ -344,7 +344,7 @@ namespace TalvoMex
             ByteString ThePacket;
             // The request order is INDIVIDUAL, address, domain. The reply carries address and then
             // domain after its two codes.
-            ThePacket = (byte[])OpCode + (byte[])JobType + (byte[])Method + (byte[])Address + (byte[])Domain;
+            ThePacket = (ByteString)(byte[])OpCode + (byte[])JobType + (byte[])Method + (byte[])Address + (byte[])Domain;
             Payload.Add(ThePacket);
 
             TheOp = OpCode;
@@ -449,7 +449,7 @@ namespace TalvoMex
             ByteString ThePacket;
             // The domain is appended after ALL. The parameterless form below sends no domain at
             // all.
-            ThePacket = (byte[])OpCode + (byte[])JobType + (byte[])Method + (byte[])Domain;
+            ThePacket = (ByteString)(byte[])OpCode + (byte[])JobType + (byte[])Method + (byte[])Domain;
             Payload.Add(ThePacket);
 
             TheOp = OpCode;
@@ -472,7 +472,7 @@ namespace TalvoMex
             OnResponse += new ResponsePacketDelegate(GetDeviceStatusAllPacket_OnResponse);
 
             ByteString ThePacket;
-            ThePacket = (byte[])OpCode + (byte[])JobType + (byte[])Method;
+            ThePacket = (ByteString)(byte[])OpCode + (byte[])JobType + (byte[])Method;
             Payload.Add(ThePacket);
 
             TheOp = OpCode;
@@ -550,7 +550,7 @@ namespace TalvoMex
             OnResponse += new ResponsePacketDelegate(GetExtenderStatusIndividualPacket_OnResponse);
 
             ByteString ThePacket;
-            ThePacket = (byte[])OpCode + (byte[])JobType + (byte[])Method;
+            ThePacket = (ByteString)(byte[])OpCode + (byte[])JobType + (byte[])Method;
             Payload.Add(ThePacket);
 
             TheOp = OpCode;
@@ -585,7 +585,7 @@ namespace TalvoMex
             OnResponse += new ResponsePacketDelegate(GetExtenderStatusAllPacket_OnResponse);
 
             ByteString ThePacket;
-            ThePacket = (byte[])OpCode + (byte[])JobType + (byte[])Method;
+            ThePacket = (ByteString)(byte[])OpCode + (byte[])JobType + (byte[])Method;
             Payload.Add(ThePacket);
 
             TheOp = OpCode;
@@ -617,7 +617,7 @@ namespace TalvoMex
             OnResponse += new ResponsePacketDelegate(GetCIEStatusPacket_OnResponse);
 
             ByteString ThePacket;
-            ThePacket = (byte[])OpCode + (byte[])JobType;
+            ThePacket = (ByteString)(byte[])OpCode + (byte[])JobType;
             Payload.Add(ThePacket);
 
             TheOp = OpCode;
@@ -649,7 +649,7 @@ namespace TalvoMex
             OnResponse += new ResponsePacketDelegate(GetZonalStatusIndividualPacket_OnResponse);
 
             ByteString ThePacket;
-            ThePacket = (byte[])OpCode + (byte[])JobType + (byte[])Method;
+            ThePacket = (ByteString)(byte[])OpCode + (byte[])JobType + (byte[])Method;
             Payload.Add(ThePacket);
 
             TheOp = OpCode;

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Text;
 
 using static TalvoMex.CIEComms;
-using TalvoMex.Properties;
 using SELTETIA;
 
 namespace TalvoMex

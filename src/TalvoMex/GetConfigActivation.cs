@@ -13,8 +13,8 @@ namespace TalvoMex
 		private readonly System.Timers.Timer GetCompletion = new System.Timers.Timer(1000f);
 		public GetConfigActivation(ICommsStream TheComms, CIEComms.IProgress _TheProgressBar, string DialogText, bool UseTimer, int TimeoutInterval, ProgressTerminateCallback _OnTimeout)
 		{
-			TalvoMex.CIEComms.Progress = _TheProgressBar;
-			TalvoMex.CIEComms.Progress.ProgressStatus = DialogText;
+			Progress = _TheProgressBar;
+			Progress.ProgressStatus = DialogText;
 			InProgress = true;
 
 			// Comms stream is needed to send packets of data
@@ -40,10 +40,10 @@ namespace TalvoMex
 			// Request config activation
 			GetProgress = new GetConfigActivationProgress();
 			GetProgress.ProgressStepEvent += new GetConfigActivationProgress.ProgressStepEventDelegate(GetProgress_ProgressStepEvent);
-			_TheComms.SendPacket(GetProgress, Repeat: false);
+			_TheComms.SendPacket(GetProgress, false);
 
-			TalvoMex.CIEComms.Progress.PacketCountSoFar = 0;
-			TalvoMex.CIEComms.Progress.ExpectedPacketCount = 100;
+			Progress.PacketCountSoFar = 0;
+			Progress.ExpectedPacketCount = 100;
 		}
 
 		public delegate void Activationdelegate(bool IsValid);
@@ -84,7 +84,7 @@ namespace TalvoMex
 
 		private void GetProgress_ProgressStepEvent(int count)
 		{
-			TalvoMex.CIEComms.Progress.PacketCountSoFar = count;
+			Progress.PacketCountSoFar = count;
 			// TimeoutReset stays zero when no timer was asked for, and the counter is then left
 			// alone.
 			if (TimeoutReset > 0)

@@ -12,8 +12,8 @@ namespace TalvoMex
 		private readonly System.Timers.Timer GetCompletion = new System.Timers.Timer(2000f);
 		public GetConfigLogin(ICommsStream TheComms, CIEComms.IProgress _TheProgressBar, string DialogText)
 		{
-			TalvoMex.CIEComms.Progress = _TheProgressBar;
-			TalvoMex.CIEComms.Progress.ProgressStatus = DialogText;
+			Progress = _TheProgressBar;
+			Progress.ProgressStatus = DialogText;
 			InProgress = true;
 
 			// Comms stream is needed to send packets of data
@@ -24,8 +24,8 @@ namespace TalvoMex
 			GetLogin.ProgressLoginEvent += new GetConfigLoginProgress.ProgressLoginEventDelegate(GetLogin_ProgressLoginEvent);
 			_TheComms.SendPacket(GetLogin, false);
 
-			TalvoMex.CIEComms.Progress.PacketCountSoFar = 0;
-			TalvoMex.CIEComms.Progress.ExpectedPacketCount = 100;
+			Progress.PacketCountSoFar = 0;
+			Progress.ExpectedPacketCount = 100;
 		}
 
 		public delegate void LoginDelegate(bool IsValid, GetConfigLoginProgress.LoginProgress LoginProgress);
@@ -53,8 +53,8 @@ namespace TalvoMex
 			else
 				PercentageDone = loginprogress.PercentageDone;
 
-			TalvoMex.CIEComms.Progress.PacketCountSoFar = PercentageDone;
-			if (PercentageDone < 100 && !TalvoMex.CIEComms.Progress.IsStopped)
+			Progress.PacketCountSoFar = PercentageDone;
+			if (PercentageDone < 100 && !Progress.IsStopped)
 			{
 				// The handler is removed before it is added so that exactly one handler is
 				// attached, and each tick sends only one query.
@@ -77,7 +77,7 @@ namespace TalvoMex
 			GetCompletion.Elapsed -= GetCompletion_Elapsed;
 			// These are checked again because the display may have been stopped, or InProgress
 			// cleared, during the two-second wait.
-			if (PercentageDone < 100 && !TalvoMex.CIEComms.Progress.IsStopped && InProgress)
+			if (PercentageDone < 100 && !Progress.IsStopped && InProgress)
 			{
 				// Request config login progress
 				var GetLogin = new GetConfigLoginProgress();

@@ -66,7 +66,7 @@ namespace TalvoMex
                 MessageElement<OperatingCodes> Op = Command.Skip(BytesUsed).ToArray();
                 BytesUsed += Op.Width;
 
-                switch (Op)
+                switch ((OperatingCodes)Op)
                 {
                     case OperatingCodes.RETURNLONG:
 

@@ -50,7 +50,7 @@ namespace TalvoMex
 
             // Field order is address, point, domain, and the reply is read back in that same order
             // before the setting and time.
-            ByteString command = (byte[]) op_code + (byte[]) job_code + (byte[]) Address + (byte[]) Point + (byte[]) Domain;
+            ByteString command = (ByteString)(byte[]) op_code + (byte[]) job_code + (byte[]) Address + (byte[]) Point + (byte[]) Domain;
             Payload.Add(command);
 
             this.TheOp = op_code;

@@ -74,8 +74,8 @@ namespace TalvoMex
 
                     MessageElementStandard<BoolSetting> ReturnedEnergySavingModeEnabledFault = Payload.Skip(Idx).ToArray();
                     
-                    Response TheResponse = new Response() { TheFault = ReturnedEnergySavingModeEnabledFault, TheSetting = ReturnedEnergySavingModeEnabled };
-                    TriggerEvent(TheResponse);
+                    Response TheResult = new Response() { TheFault = ReturnedEnergySavingModeEnabledFault, TheSetting = ReturnedEnergySavingModeEnabled };
+                    TriggerEvent(TheResult);
                     
                     Finished = true;
                 }

@@ -1,7 +1,6 @@
 using System.Linq;
 
 using static TalvoMex.CIEComms;
-using TalvoMex.Properties;
 using SELTETIA;
 
 namespace TalvoMex

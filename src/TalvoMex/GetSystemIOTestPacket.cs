@@ -22,7 +22,7 @@ namespace TalvoMex
             MessageElement<OperatingCodes> type = OperatingCodes.INDIVIDUAL;
             OnResponse += GetSystemIOTestIndividualPacket_OnResponse;
 
-            ByteString command = (byte[]) op_code + (byte[]) job_code + (byte[]) type;
+            ByteString command = (ByteString)(byte[]) op_code + (byte[]) job_code + (byte[]) type;
             Payload.Add(command);
 
             this.TheOp = op_code;
@@ -56,7 +56,7 @@ namespace TalvoMex
             MessageElement<OperatingCodes> type = OperatingCodes.ALL;
             OnResponse += GetSystemIOTestAllPacket_OnResponse;
 
-            ByteString command = (byte[]) op_code + (byte[]) job_code + (byte[]) type;
+            ByteString command = (ByteString)(byte[]) op_code + (byte[]) job_code + (byte[]) type;
             Payload.Add(command);
 
             this.TheOp = op_code;

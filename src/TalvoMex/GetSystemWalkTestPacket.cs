@@ -23,7 +23,7 @@ namespace TalvoMex
             MessageElementStandard<ZoneIdType> zone = (uint)Zone;
             OnResponse += GetSystemWalkTestIndividualPacket_OnResponse;
 
-            ByteString command = (byte[]) op_code + (byte[]) job_code + (byte[]) type + (byte[]) zone + (byte[]) Domain;
+            ByteString command = (ByteString)(byte[]) op_code + (byte[]) job_code + (byte[]) type + (byte[]) zone + (byte[]) Domain;
             Payload.Add(command);
 
             this.TheOp = op_code;
@@ -54,7 +54,7 @@ namespace TalvoMex
             MessageElement<OperatingCodes> type = OperatingCodes.ALL;
             OnResponse += GetSystemWalkTestAllPacket_OnResponse;
 
-            ByteString command = (byte[]) op_code + (byte[]) job_code + (byte[]) type;
+            ByteString command = (ByteString)(byte[]) op_code + (byte[]) job_code + (byte[]) type;
             Payload.Add(command);
 
             this.TheOp = op_code;
@@ -121,7 +121,7 @@ namespace TalvoMex
             MessageElementStandard<BoolSetting> set = setting ? (uint)1 : 0;
             OnResponse += SetSystemWalkTestPacket_OnResponse;
  
-            ByteString command = (byte[]) op_code + (byte[]) job_code + (byte[]) Zone + (byte[]) domain + (byte[]) set;
+            ByteString command = (ByteString)(byte[]) op_code + (byte[]) job_code + (byte[]) Zone + (byte[]) domain + (byte[]) set;
             Payload.Add(command);
 
             this.TheOp = op_code;
@@ -154,7 +154,7 @@ namespace TalvoMex
             MessageElement<OperatingCodes> type = OperatingCodes.ALL;
             OnResponse += SetSystemWalkTestAllPacket_OnResponse;
 
-            ByteString command = (byte[])op_code + (byte[])job_code + (byte[])type;
+            ByteString command = (ByteString)(byte[])op_code + (byte[])job_code + (byte[])type;
             Payload.Add(command);
 
             this.TheOp = op_code;

@@ -43,7 +43,7 @@ namespace TalvoMex
             MessageElement<OperatingCodes> type = OperatingCodes.INDIVIDUAL;
             OnResponse += GetZoneAlarmTestIndividualPacket_OnResponse;
 
-            ByteString command = (byte[]) op_code + (byte[]) job_code + (byte[]) type + (byte[]) ZoneId + (byte[]) Domain;
+            ByteString command = (ByteString)(byte[]) op_code + (byte[]) job_code + (byte[]) type + (byte[]) ZoneId + (byte[]) Domain;
             Payload.Add(command);
 
             this.TheOp = op_code;

@@ -104,8 +104,8 @@ namespace TalvoMex
                     {
                         MessageElementStandard<ZoneIdType> ReturnedZone = Payload.Skip(Idx).ToArray();
 
-                        Response TheResponse = new Response() { Address = ReturnedAddress, Domain = ReturnedDomain, Point = ReturnedPoint, Zone = ReturnedZone };
-                        TriggerEvent(TheResponse);
+                        Response TheResult = new Response() { Address = ReturnedAddress, Domain = ReturnedDomain, Point = ReturnedPoint, Zone = ReturnedZone };
+                        TriggerEvent(TheResult);
                         Finished = true;
                     }
                 }

@@ -120,7 +120,7 @@ namespace TalvoMex
         public event CompletionDelegate OnComplete;
         public event OnGoingToSendDelegate OnAboutToSend;
 
-        protected void TriggerEvent(object ReturnedData)
+        protected void TriggerEvent(object ReturnedData = null)
         {
             if (OnEvent != null) OnEvent(ReturnedData);
         }

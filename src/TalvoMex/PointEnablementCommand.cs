@@ -857,7 +857,7 @@ namespace TalvoMex
                                         // Any reply value other than Enabled is stored as
                                         // Disabled. Timed and zonal states are not recovered from
                                         // this field.
-                                        EnableDisableSetting Setting = (EnableDisableSettings) PointState.TheSetting == EnableDisableSettings.Enabled
+                                        EnableDisableSetting Setting = (EnableDisableSettings)(int) PointState.TheSetting == EnableDisableSettings.Enabled
                                             ? EnableDisableSettings.Enabled
                                             : EnableDisableSettings.Disabled;
 
@@ -873,7 +873,7 @@ namespace TalvoMex
                                 {
                                     if (output.Point == pt)
                                     {
-                                        EnableDisableSetting Setting = (EnableDisableSettings) PointState.TheSetting == EnableDisableSettings.Enabled
+                                        EnableDisableSetting Setting = (EnableDisableSettings)(int) PointState.TheSetting == EnableDisableSettings.Enabled
                                             ? EnableDisableSettings.Enabled
                                             : EnableDisableSettings.Disabled;
 
@@ -902,7 +902,7 @@ namespace TalvoMex
                                     // are still searched afterwards.
                                     if (input.Point == pt)
                                     {
-                                        EnableDisableSetting Setting = (EnableDisableSettings) PointState.TheSetting == EnableDisableSettings.Enabled
+                                        EnableDisableSetting Setting = (EnableDisableSettings)(int) PointState.TheSetting == EnableDisableSettings.Enabled
                                             ? EnableDisableSettings.Enabled
                                             : EnableDisableSettings.Disabled;
 
@@ -919,7 +919,7 @@ namespace TalvoMex
                                 {
                                     if (output.Point == pt)
                                     {
-                                        EnableDisableSetting Setting = (EnableDisableSettings) PointState.TheSetting == EnableDisableSettings.Enabled
+                                        EnableDisableSetting Setting = (EnableDisableSettings)(int) PointState.TheSetting == EnableDisableSettings.Enabled
                                             ? EnableDisableSettings.Enabled
                                             : EnableDisableSettings.Disabled;
 
@@ -942,7 +942,7 @@ namespace TalvoMex
                                 {
                                     if (input.Point == pt)
                                     {
-                                        EnableDisableSetting Setting = (EnableDisableSettings) PointState.TheSetting == EnableDisableSettings.Enabled
+                                        EnableDisableSetting Setting = (EnableDisableSettings)(int) PointState.TheSetting == EnableDisableSettings.Enabled
                                             ? EnableDisableSettings.Enabled
                                             : EnableDisableSettings.Disabled;
 
@@ -965,7 +965,7 @@ namespace TalvoMex
                                 {
                                     if (output.Point == pt)
                                     {
-                                        EnableDisableSetting Setting = (EnableDisableSettings) PointState.TheSetting == EnableDisableSettings.Enabled
+                                        EnableDisableSetting Setting = (EnableDisableSettings)(int) PointState.TheSetting == EnableDisableSettings.Enabled
                                             ? EnableDisableSettings.Enabled
                                             : EnableDisableSettings.Disabled;
 

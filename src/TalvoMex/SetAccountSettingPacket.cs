@@ -8,7 +8,7 @@ namespace TalvoMex
         {
             // The message field has a fixed width, read from a zero-valued AccountSettingMessage
             // element.
-            uint msg_width = ((MessageElementStandard<AccountSettingMessage>)0).Width;
+            uint msg_width = (uint)((MessageElementStandard<AccountSettingMessage>)0).Width;
             //Populate the basic requirements of every packet
             ThePacketMode = PacketMode.TransparentPacketMode;
 

@@ -21,7 +21,7 @@ namespace TalvoMex
             MessageElement<VariableCodes> job_code = VariableCodes.POINTDISABLEMENT;
             OnResponse += SetPointDisablementPacket_OnResponse;
 
-            ByteString command = (byte[])op_code + (byte[])job_code + (byte[])Address + (byte[])Point + (byte[])Domain + (byte[])Setting + (byte[])time;
+            ByteString command = (ByteString)(byte[])op_code + (byte[])job_code + (byte[])Address + (byte[])Point + (byte[])Domain + (byte[])Setting + (byte[])time;
             Payload.Add(command);
 
             this.TheOp = op_code;

@@ -1,5 +1,4 @@
 using static TalvoMex.CIEComms;
-using TalvoMex.Properties;
 using SELTETIA;
 
 namespace TalvoMex

@@ -18,7 +18,7 @@ namespace TalvoMex
             MessageElement<VariableCodes> job_code = VariableCodes.SYSTEMIOTEST;
             OnResponse += SetSystemIOTestPacket_OnResponse;
 
-            ByteString data = (byte[]) op_code + (byte[]) job_code;
+            ByteString data = (ByteString)(byte[]) op_code + (byte[]) job_code;
             Payload.Add(data);
 
             this.TheOp = op_code;
@@ -47,7 +47,7 @@ namespace TalvoMex
             MessageElement<OperatingCodes> type = OperatingCodes.ALL;
             OnResponse += SetSystemIOTestAllPacket_OnResponse;
 
-            ByteString data = (byte[]) op_code + (byte[]) job_code + (byte[]) type;
+            ByteString data = (ByteString)(byte[]) op_code + (byte[]) job_code + (byte[]) type;
             Payload.Add(data);
 
             this.TheOp = op_code;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 
 using static TalvoMex.CIEComms;
-using TalvoMex.Properties;
 using SELTETIA;
 
 namespace TalvoMex
