@@ -25,7 +25,7 @@ namespace QuadeTo.UIComponents.WPF
         /// <summary>
         /// Temporary button pane config.
         /// </summary>
-        public MenuStructure.EMSMenuItem[] loginMenuItems;
+        public MenuStructure.TELLERAMenuItem[] loginMenuItems;
         /// <summary>
         /// Function which is fired on the close notification triggers.  Closes the form and informs
         /// waiting listeners that the box was cancelled.
@@ -59,7 +59,7 @@ namespace QuadeTo.UIComponents.WPF
                 Login_Button.IsEnabled = true;
             else
                 Login_Button.IsEnabled = false;
-            HeaderBar.OnClose += new EMS_UI_HeaderBar.CloseDialogDelegate(this.HeaderBar_OnClose); //React to the header bar close message.
+            HeaderBar.OnClose += new TELLERA_UI_HeaderBar.CloseDialogDelegate(this.HeaderBar_OnClose); //React to the header bar close message.
         }
 
         private void EMSUserLogin_Loaded(object sender, RoutedEventArgs e)
