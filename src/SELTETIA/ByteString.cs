@@ -110,11 +110,6 @@ namespace SELTETIA
             return new ByteString(Data);
         }
 
-        public static implicit operator ByteString(string Text)
-        {
-            return new ByteString(Text);
-        }
-
         public static ByteString operator +(ByteString a, ByteString b)
         {
             ByteString Result = new ByteString(a._Data);

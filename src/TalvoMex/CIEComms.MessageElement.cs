@@ -188,6 +188,11 @@ namespace TalvoMex
                 return new MessageElementStandard<T>(Value);
             }
 
+            public static implicit operator MessageElementStandard<T>(T Value)
+            {
+                return new MessageElementStandard<T>(Value);
+            }
+
             public static implicit operator MessageElementStandard<T>(byte[] Data)
             {
                 return new MessageElementStandard<T>(Data);
