@@ -9,6 +9,7 @@ using QuadeTo.ConnectionLogger;
 using TELLERA_System.TELLERA_System_Structure;
 using CaldaTia;
 using BrabeTra;
+using TalvoMex.Commands;
 using Point = System.Windows.Point;
 
 namespace TalvoMex

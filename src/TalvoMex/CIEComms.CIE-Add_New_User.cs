@@ -2,6 +2,7 @@ using QuadeTo;
 using TalvoMex;
 using System;
 using CaldaTia;
+using TalvoMex.Commands;
 
 namespace TalvoMex
 {

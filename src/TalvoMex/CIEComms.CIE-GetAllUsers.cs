@@ -1,6 +1,7 @@
 using QuadeTo;
 using TalvoMex;
 using CaldaTia;
+using TalvoMex.Commands;
 
 namespace TalvoMex
 {

@@ -1,4 +1,5 @@
 using CaldaTia;
+using TalvoMex.Commands;
 
 namespace TalvoMex
 {
