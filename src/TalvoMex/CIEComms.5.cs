@@ -919,6 +919,64 @@ namespace TalvoMex
 
 				_TheComms.SendPacket(ThePacket, false);
 			}
+
+			public delegate void GetWZMPulsedOutputDelegate(WZMPulseTime Fire, WZMPulseTime Fault);
+
+			public void ThePacket_Event(object ReturnData)
+			{
+				// As the other WZM readers: a reply that did not parse raises nothing.
+				if (ReturnData != null)
+				{
+					var Times = (WZMPulseTime[])ReturnData;
+					ReturnMode?.Invoke(Times[0], Times[1]);
+				}
+			}
+		}
+
+		/// <summary>
+		/// GETLONG WZM_PULSED_OUTPUT. The reply is raised as the fire and fault pulse times, or
+		/// null on any mismatch.
+		/// </summary>
+		public class GetWZMPulsedOutputPacket : Packet
+		{
+			public GetWZMPulsedOutputPacket()
+			{
+				ThePacketMode = PacketMode.TransparentPacketMode;
+				MessageElement<OperatingCodes> TheOperatingCodes = OperatingCodes.GETLONG;
+				MessageElement<ExtendedVariableCodes> TheVarCode = ExtendedVariableCodes.WZM_PULSED_OUTPUT;
+
+				OnResponse += GetWZMPulsedOutputPacket_OnResponse;
+				Payload.Add(TheOperatingCodes + TheVarCode);
+			}
+
+			public void GetWZMPulsedOutputPacket_OnResponse(Packet TheResponse)
+			{
+				if (TheResponse.Payload.PayloadType == Payload.PayloadTypes.Normal)
+				{
+					var message = TheResponse.Payload.GetCommand().ToList();
+					int MessageIndex = 0;
+					MessageElement<OperatingCodes> MyOpsCode1 = message.Skip(MessageIndex).ToArray();
+					MessageIndex += MyOpsCode1.Width;
+					if ((OperatingCodes)MyOpsCode1 == OperatingCodes.RETURNLONG)
+					{
+						MessageElement<ExtendedVariableCodes> VarCode = message.Skip(MessageIndex).ToArray();
+						MessageIndex += VarCode.Width;
+						if ((ExtendedVariableCodes)VarCode == ExtendedVariableCodes.WZM_PULSED_OUTPUT)
+						{
+							MessageElement<WZMPulseTime> Fire = message.Skip(MessageIndex).ToArray();
+							MessageIndex += Fire.Width;
+							MessageElement<WZMPulseTime> Fault = message.Skip(MessageIndex).ToArray();
+							TriggerEvent(new WZMPulseTime[] { Fire, Fault });
+							Finished = true;
+						}
+					}
+				}
+				if (!Finished)
+				{
+					TriggerEvent(null);
+					Finished = true;
+				}
+			}
 		}
 	}
 }

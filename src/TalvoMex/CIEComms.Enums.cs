@@ -182,5 +182,8 @@ namespace TalvoMex
         [DataWidth(2)] public enum HwCommsSettingAckTimeout { };
         [DataWidth(40)] public enum AccountSettingMessage { };
         [DataWidth(18)] public enum SKUSettingMessage { };
+
+        // Scans per CHANNELSSCAN request; the channel scan screen averages the replies itself.
+        [DataWidth(2)] public enum ChannelScanIterations { TELLERA_IFACE_CHANSCAN_COUNT = 1 };
     }
 }

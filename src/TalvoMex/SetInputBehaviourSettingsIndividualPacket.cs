@@ -10,7 +10,7 @@ namespace TalvoMex
         /// Writes both input behaviours for one zone. The wire order is op, variable, INDIVIDUAL
         /// marker, zone, domain, input 1, input 2, which mirrors what the get packet reads back.
         /// </summary>
-        public SetInputBehaviourSettingsIndividualPacket(DomainCodes DomainCode, AddressType Address, InputBehaviour Input1, InputBehaviour Input2)
+        public SetInputBehaviourSettingsIndividualPacket(DomainCodes DomainCode, int Address, InputBehaviour Input1, InputBehaviour Input2)
         {
             MessageElement<OperatingCodes> CommandSetCommand = OperatingCodes.SETLONG;
             MessageElement<ExtendedVariableCodes> CommandVariable = ExtendedVariableCodes.INPUT_BEHAVIOUR_SETTINGS;
