@@ -13,7 +13,7 @@ namespace TalvoMex
         /// step. The next packet is therefore built only after the panel has answered the previous
         /// one.
         /// </summary>
-        public class DownloadAllDevicesToCIE : CIEComms
+        public partial class DownloadAllDevicesToCIE : CIEComms
         {
             #region Members
             readonly ICommsStream _TheComms;
