@@ -921,16 +921,6 @@ namespace TalvoMex
 			}
 
 			public delegate void GetWZMPulsedOutputDelegate(WZMPulseTime Fire, WZMPulseTime Fault);
-
-			public void ThePacket_Event(object ReturnData)
-			{
-				// As the other WZM readers: a reply that did not parse raises nothing.
-				if (ReturnData != null)
-				{
-					var Times = (WZMPulseTime[])ReturnData;
-					ReturnMode?.Invoke(Times[0], Times[1]);
-				}
-			}
 		}
 
 		/// <summary>
