@@ -1,0 +1,237 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using CaldaTia;
+using QuadeTo.UIComponents.WPF;
+
+namespace QuadeTo
+{
+    /// <summary>
+    /// What the configuration asks of the main window: the views, the notification area, the
+    /// questions before changes are lost and the project browser for opening and saving files.
+    /// </summary>
+    public partial class Configuration : DependencyObject, IDisposable
+    {
+        #region Dirty state
+
+        /// <summary>
+        /// Unsaved changes; the tree view and the window title show it.
+        /// </summary>
+        public bool IsDirty
+        {
+            get { return (bool)GetValue(IsDirtyProperty); }
+            set { SetValue(IsDirtyProperty, value); }
+        }
+
+        public bool DirtyFlag
+        {
+            get { return IsDirty; }
+            set { SetDirtyFlag(value); }
+        }
+
+        public void SetDirtyFlag(bool Value)
+        {
+            IsDirty = Value;
+            if (Value)
+                _Updated = true;
+        }
+
+        /// <summary>
+        /// Asks whether to save changes not yet saved: Yes, No or Cancel; No when there are none.
+        /// Saving is left to the caller.
+        /// </summary>
+        public MessageBoxResult CheckIfSaveRequired()
+        {
+            if (IsDirty || _Updated)
+                return Form1.TheForm1.GetUserResponse(Properties.Resources.WantToSaveChanges, Properties.Resources.WarningMessage_000, MessageBoxButton.YesNoCancel);
+            return MessageBoxResult.No;
+        }
+
+        /// <summary>
+        /// True unless the user cancels; a Yes saves first.
+        /// </summary>
+        public bool IsOKToLoseChanges
+        {
+            get
+            {
+                MessageBoxResult Result = CheckIfSaveRequired();
+                if (Result == MessageBoxResult.Yes)
+                {
+                    if (IsDefaultName)
+                        TheProject.SaveAs();
+                    else
+                        TheProject.Save(Path.Combine(FilePath, ConfigFilename));
+                }
+                return Result != MessageBoxResult.Cancel;
+            }
+        }
+
+        private bool ConfirmDelete()
+        {
+            return Form1.TheForm1.GetUserResponse(Properties.Resources.DeleteDevicesConfirmation, Properties.Resources.WarningMessage_000, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+        }
+
+        #endregion
+
+        #region Open and save through the project browser
+
+        /// <summary>
+        /// Lets the user pick a configuration file and reads it. Once read, the file's folder
+        /// becomes the project, the browser callback gets the file name and, with ToView, the
+        /// listeners of onNewProject show it.
+        /// </summary>
+        public bool Load(bool ToView, FileLoadedCallback OnLoaded)
+        {
+            AddBrowserCallback(OnLoaded);
+            string OldProjectName = OriginalProjectName = ProjectName;
+            ProjectBrowserNew Browser = new ProjectBrowserNew(this, OldProjectName, ProjectBrowserNew.BrowserMode.Open);
+            Browser.onOK += (Sender, FullPathName) =>
+            {
+                if (LoadStandard(FullPathName))
+                {
+                    FilePath = Path.GetDirectoryName(FullPathName);
+                    ConfigFilename = Path.GetFileName(FullPathName);
+                    ProjectName = Path.GetFileName(FilePath);
+                    OnBrowserCallback?.Invoke(FullPathName);
+                    if (ToView)
+                        onNewProject?.Invoke();
+                }
+                else
+                {
+                    ProjectName = OldProjectName;
+                    new ModalDialog(Properties.Resources.FileError + " " + FullPathName, Properties.Resources.ErrorMessage_000);
+                }
+            };
+            Browser.onCancel += (Sender) => { ProjectName = OldProjectName; };
+            return true;
+        }
+
+        /// <summary>
+        /// Lets the user name the configuration anew in a project folder and saves it there.
+        /// </summary>
+        public bool SaveConfigAs()
+        {
+            ProjectBrowserNew Browser = new ProjectBrowserNew(this, ProjectName, ProjectBrowserNew.BrowserMode.SaveConfig);
+            Browser.onOK += (Sender, FullPathName) =>
+            {
+                FilePath = Path.GetDirectoryName(FullPathName);
+                ConfigFilename = Path.GetFileName(FullPathName);
+                ProjectName = Path.GetFileName(FilePath);
+                TheProject.Save(FullPathName);
+                Form1.TheForm1.SetTitle(ProjectName, ConfigFilename, IsDirty);
+            };
+            return true;
+        }
+
+        #endregion
+
+        #region Views
+
+        private TELLERAWorkArea _HomeView;
+
+        public TELLERAWorkArea CurrentView
+        {
+            get { return Form1.TheForm1.CurrentView; }
+        }
+
+        /// <summary>
+        /// The view the device editors go back to: the one shown when editing began.
+        /// </summary>
+        public TELLERAWorkArea GetHomeView
+        {
+            get { return _HomeView ?? CurrentView; }
+        }
+
+        public void ClearDeviceHomeView()
+        {
+            _HomeView = null;
+        }
+
+        public void RequestView(TELLERAWorkArea NewView)
+        {
+            Form1.TheForm1.EnableView(NewView);
+        }
+
+        public void ShowPage(TELLERAWorkArea Page)
+        {
+            Form1.TheForm1.EnableView(Page);
+        }
+
+        private void RememberHomeView()
+        {
+            if (_HomeView == null || CurrentView is TELLERAMatrixViewNew || CurrentView is TELLERAPlanViewNew)
+                _HomeView = CurrentView;
+        }
+
+        public void ViewAndEditCIE(CIE TheCIE)
+        {
+            RememberHomeView();
+            RequestView(new ViewEditCIE2(this, TheCIE, Properties.Resources.Page_MatrixView, Properties.Resources.DeviceEdit_Next));
+        }
+
+        public void ViewAndEditCIE2(ViewEditCIE2 CIEForm)
+        {
+            RememberHomeView();
+            RequestView(CIEForm);
+        }
+
+        public void ViewAndEditDevice(TELLERABasicDevice TheDevice)
+        {
+            if (TheDevice is CIE TheCIE)
+            {
+                ViewAndEditCIE(TheCIE);
+                return;
+            }
+            RememberHomeView();
+            RequestView(new ViewEditDevice2(TheDevice));
+        }
+
+        #endregion
+
+        #region Notification area
+
+        public delegate void OpenNotificationDelegate(UIElement DialogBox, Form1.OpenDialogDoneDelegate OnOpened, bool ShowOnTop);
+        public delegate void CloseNotificationDelegate(NotificationClosedDelegate HasClosed);
+
+        /// <summary>
+        /// The main window shows and takes away the dialogs in its notification area.
+        /// </summary>
+        public event OpenNotificationDelegate onOpenNotificationRequest;
+        public event CloseNotificationDelegate onCloseNotificationRequest;
+        public event CloseNotificationDelegate onRemoveNotificationRequest;
+
+        public void RequestOpenNotification(object Control, Form1.OpenDialogDoneDelegate OnOpen = null, bool ShowOnTop = false)
+        {
+            onOpenNotificationRequest?.Invoke(Control as UIElement, OnOpen, ShowOnTop);
+        }
+
+        /// <summary>
+        /// Closes the top dialog once its closing animation has run.
+        /// </summary>
+        public void RequestCloseNotification()
+        {
+            onCloseNotificationRequest?.Invoke(null);
+        }
+
+        public void RequestCloseNotification(NotificationClosedDelegate HasClosed)
+        {
+            onCloseNotificationRequest?.Invoke(HasClosed);
+        }
+
+        public void RequestCloseNotification(object Control, NotificationClosedDelegate HasClosed = null)
+        {
+            onCloseNotificationRequest?.Invoke(HasClosed);
+        }
+
+        /// <summary>
+        /// Takes the top dialog away at once.
+        /// </summary>
+        public void CloseNotification(NotificationClosedDelegate HasClosed)
+        {
+            onRemoveNotificationRequest?.Invoke(HasClosed);
+        }
+
+        #endregion
+    }
+}
