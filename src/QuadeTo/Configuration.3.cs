@@ -2,33 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
-using TELLERAConfigDiffTool;
 using System.Xml.Serialization;
 using System.IO;
-using static CaldaTia.NetworkDevice;
-using static TELLERAPrintForm.PrintFormWindow;
 using CaldaTia;
 using System.Drawing;
 using System.Windows.Controls;
-using ScanSetupTool;
 using System.Drawing.Printing;
 using System.Windows.Forms;
-using static ScanSetupTool.Bar;
-using static VisionAdded.ScanTool.Code;
-using static EMSIZM001Tool.EMSIZM001;
 using SELTETIA;
-using TELLERAPrintForm;
 using System.Collections.ObjectModel;
 using System.Linq;
-using QuadeTo.Files.Source.View;
 using System.Diagnostics;
 using System.Data.SqlTypes;
 using QuadeTo.Properties;
-using QuadeTo.Visual___Code.Source.Views;
 using System.Windows.Media;
 using Newtonsoft.Json;
-using SELTETIA.Settings;
-using static Project.Project;
+using static QuadeTo.Project;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement.StartPanel;
 
 namespace QuadeTo
@@ -42,7 +31,7 @@ namespace QuadeTo
         // This is for printing the Backup Paths
         //
         //****************************************************************************************************
-        private enum PrintStage { Header1, Header2, Info, Page };
+        private enum PrintStage { Header1, Header2, Header3, Body, Footer, Info, Page };
 
         public void PrintBackupPaths()
         {

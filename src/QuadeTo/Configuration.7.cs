@@ -8,8 +8,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using CaldaTia;
 using System.Xml.Serialization;
-using SecureBlackbox;
-using SecureBlackbox.SSHClient;
 using Newtonsoft.Json;
 
 namespace QuadeTo

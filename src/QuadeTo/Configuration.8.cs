@@ -4,9 +4,9 @@ using System.Collections.ObjectModel;
 using System.Diagnostics.Contracts;
 using System.Xml;
 using System.IO;  // Required for StreamReader
+using Path = System.IO.Path;
 using System.Threading;
 
-using CaldaTia.ResourceWrapper;
 using TalvoMex;
 using CaldaTia;
 using SELTETIA;
@@ -15,14 +15,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms.Integration;
 
-using ExtendedButton;
-using QuadeTo.Helpers;
 using QuadeTo.Resources;
-using TELLERAConfigDiffTool;
 
-using SecureBlackbox;
 
-using QuadeTo.UIComponents.WinForm;
 using QuadeTo.UIComponents.WPF;
 
 

@@ -84,7 +84,7 @@ namespace QuadeTo
         public const int MAXIMUM_DEVICES = 64;
 
         public Project TheProject;
-        public Collection<TELLERABasicDevice> AllDevices = new Collection<TELLERABasicDevice>();
+        public List<TELLERABasicDevice> AllDevices = new List<TELLERABasicDevice>();
         public CIE TheCIEDevice;
         public ZoneCollection Zones;
         public GroupCollection Groups;
@@ -591,37 +591,37 @@ namespace QuadeTo
             return new Collection<TELLERABasicDevice>(GetAllSounderAndOutputDevices().Where(d => d.FireInfoType.Value == Type).ToList());
         }
 
-        public Collection<TELLERABasicDevice> GetAllCallPoints()
+        public Collection<TELLERABasicDevice> GetAllCallPoints(bool Sorted)
         {
-            return DevicesWith<Input_Callpoint>(true);
+            return DevicesWith<Input_Callpoint>(Sorted);
         }
 
-        public Collection<TELLERABasicDevice> GetAllDetectorDevices()
+        public Collection<TELLERABasicDevice> GetAllDetectorDevices(bool Sorted)
         {
-            return DevicesWith<Input_Detector>(true);
+            return DevicesWith<Input_Detector>(Sorted);
         }
 
-        public Collection<TELLERABasicDevice> GetAllAudioVisualDevices()
+        public Collection<TELLERABasicDevice> GetAllAudioVisualDevices(bool Sorted)
         {
-            return new Collection<TELLERABasicDevice>(GetAllDevicesExludingParents(true)
+            return new Collection<TELLERABasicDevice>(GetAllDevicesExludingParents(Sorted)
                 .Where(d => d.FireInfoType.Value == FireInfoType.Fire && d.Outputs.Any(o => o is Output_Sounder || o is Output_Beacon)).ToList());
         }
 
-        public Collection<TELLERABasicDevice> GetAllAuxiliaryDevices()
+        public Collection<TELLERABasicDevice> GetAllAuxiliaryDevices(bool Sorted)
         {
-            return new Collection<TELLERABasicDevice>(GetAllDevicesExludingParents(true)
+            return new Collection<TELLERABasicDevice>(GetAllDevicesExludingParents(Sorted)
                 .Where(d => d.FireInfoType.Value == FireInfoType.Fire && (d.Inputs.Any(i => i is Input_Input) || d.Outputs.Any(o => o is Output_Output))).ToList());
         }
 
-        public Collection<TELLERABasicDevice> GetAllInformationDevices()
+        public Collection<TELLERABasicDevice> GetAllInformationDevices(bool Sorted)
         {
-            return GetAllInfoDevices(true);
+            return GetAllInfoDevices(Sorted);
         }
 
-        private Collection<TELLERABasicDevice> DevicesWith<TInput>(bool FireOnly)
+        private Collection<TELLERABasicDevice> DevicesWith<TInput>(bool Sorted)
         {
-            return new Collection<TELLERABasicDevice>(GetAllDevicesExludingParents(true)
-                .Where(d => (!FireOnly || d.FireInfoType.Value == FireInfoType.Fire) && d.Inputs.Any(i => i is TInput)).ToList());
+            return new Collection<TELLERABasicDevice>(GetAllDevicesExludingParents(Sorted)
+                .Where(d => d.FireInfoType.Value == FireInfoType.Fire && d.Inputs.Any(i => i is TInput)).ToList());
         }
 
         #endregion

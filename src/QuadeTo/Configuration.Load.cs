@@ -153,13 +153,11 @@ namespace QuadeTo
             TELLERABasicDevice Reporter = AllDevices.FirstOrDefault(d => d.GetTypeAddress() == Reader.GetAttribute("Device"));
             if (Reporter == null)
                 return;
-            TELLERABackupPath ThePath = new TELLERABackupPath();
-            ThePath.ReportDevice = Reporter;
-            ThePath.BackupDevice = AllDevices.FirstOrDefault(d => d.GetTypeAddress() == Reader.GetAttribute("BackupDevice"));
+            TELLERABasicDevice Backup = AllDevices.FirstOrDefault(d => d.GetTypeAddress() == Reader.GetAttribute("BackupDevice"));
             int Level;
-            if (int.TryParse(Reader.GetAttribute("SignalLevel"), out Level))
-                ThePath.BackupLevel = Level;
-            Reporter.BackupPaths.Add(ThePath);
+            int.TryParse(Reader.GetAttribute("SignalLevel"), out Level);
+            if (Backup != null)
+                Reporter.BackupPaths.Add(new TELLERABackupPath(Reporter, Backup, SignalSetting.Invalid, Level));
         }
 
         /// <summary>

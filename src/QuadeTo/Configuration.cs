@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
-using static TELLERA_System.TELLERA_System_Structure;
+using TELLERA_System.TELLERA_System_Structure;
 
 namespace QuadeTo
 {

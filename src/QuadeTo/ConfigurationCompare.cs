@@ -565,7 +565,7 @@ namespace QuadeTo
 
                 foreach (var group in (type == FireInfoType.Fire ? TheCompareConfig.Groups.FireList : TheCompareConfig.Groups.InfoList))
                 {
-                    TheNewItem = new InfoStruct { Property = Properties.Resources.PanelGroup_Name, Value = group.GroupName };
+                    TheNewItem = new InfoStruct { Property = Properties.Resources.PanelGroup_Name, Value = group.GroupName.ToString() };
                     TheNewItem.Name = NameType + group.ID.ToString() + "_Name";
                     TheDict.Add(TheNewItem.Name, TheNewItem);
 

@@ -33,9 +33,18 @@ namespace QuadeTo
         public string Text;
         public bool IsHeader;
         public Font Font;
+        /// <summary>
+        /// The picture printed beside the line, if any.
+        /// </summary>
+        public System.Uri Image;
 
         public PrintLine() : this(0, "")
         {
+        }
+
+        public PrintLine(System.Uri image, int indent, string text) : this(indent, text)
+        {
+            Image = image;
         }
 
         public PrintLine(int indent, string text, bool isHeader = false)

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Xml;
 using QuadeTo.UIComponents.WPF;
 using CaldaTia;
-using CaldaTia.Revisions;
 using SELTETIA;
 
 
@@ -177,7 +176,7 @@ namespace QuadeTo
             Dictionary<String, SKU_NumberType> map = new Dictionary<string, SKU_NumberType>();
             if (sorted)
             {
-                LegalDeviceTypes.Sort(this.SortByDisplayOrder);
+                LegalDeviceTypes.Sort(SortByDisplayOrder);
             }
 
             // Without a CIE device in the configuration, an empty list is returned.

@@ -16,11 +16,8 @@ using System.Windows.Forms;
 
 using USBClassLibrary;
 using System.Linq;
-using TELLERA_System.TELLERA_System_Implementations.Classes._Existing;
 using TELLERA_System.TELLERA_System_Structure;
-using static TELLERA_System.TELLERA_System_Implementations.Classes._Existing.Directory;
 using CaldaTia;
-using TELLERAPanelComms.VirtualPanelApplication;
 
 #endregion
 
