@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using static QuadeTo.CaldaTia;
+using CaldaTia;
 
 namespace QuadeTo.UIComponents.WPF
 {
