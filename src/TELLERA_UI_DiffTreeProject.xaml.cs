@@ -1,4 +1,4 @@
-using System;  using System.Windows;  using System.Windows.Controls;  using System.Windows.Input;  using System.IO;  using System.Linq;  using System.Collections.Generic;  using InteliSense;  using CbusLibrary;  using TorraRel;  namespace QuadeTo.UIComponents.WPF {
+using System;  using System.Windows;  using System.Windows.Controls;  using System.Windows.Input;  using System.IO;  using System.Linq;  using System.Collections.Generic;  using TorraRel;  namespace QuadeTo.UIComponents.WPF {
 /// <summary>
 /// Interaction logic for TELLERA_UI_DiffTreeProject.xaml
 /// </summary>

@@ -8,7 +8,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 
 using QuadeTo.Properties;
-using static QuadeTo.UIComponents.WPF.IndividualEventConfigurationEditor;
 
 namespace QuadeTo.UIComponents.WPF
 {

@@ -20,20 +20,20 @@ namespace QuadeTo.UIComponents.WPF
             // indent. For example, with `_TheWidth` 300 and `indent_size` 16, the root header is
             // 300 wide, the Fire/Info headers 284, zone rows 268 and device rows 252.
             indent = indent_level * indent_size;
-            HeaderTreeItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.CIE_Zone_Tab, Name = "CIE_Zone_Tab" };
+            HeaderTreeItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.CIE_Zone_Tab, Name = "CIE_Zone_Tab" };
             // Each step down is an increment followed by recomputing `indent`. The two must stay
             // together, or the next items get the previous level's width.
             indent_level++;
             indent = indent_level * indent_size;
 
-            HeaderTreeViewItem headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.PanelZoneTabs_Fire, Name = "PanelZoneTabs_Fire" };
+            HeaderTreeViewItem headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.PanelZoneTabs_Fire, Name = "PanelZoneTabs_Fire" };
             indent_level++;
             indent = indent_level * indent_size;
             InfoTreeViewItem infoTreeViewItem;
             foreach (var zone in _TheConfig.Zones.FireList)
             {
                 infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-                infoTreeViewItem.Property.Text = Resources.Device_Edit_007 + " " + zone.ID.ToString();
+                infoTreeViewItem.Property.Text = Properties.Resources.Device_Edit_007 + " " + zone.ID.ToString();
                 // Only trailing space characters are removed. Leading spaces and other trailing
                 // whitespace stay in the displayed name.
                 infoTreeViewItem.Value.Text = zone.ZoneName.ToString().TrimEnd(' ');
@@ -58,10 +58,10 @@ namespace QuadeTo.UIComponents.WPF
                         switch (device.FireInfoType.Value)
                         {
                             case CaldaTia.FireInfoType.Fire:
-                                FireInfo = Resources.Device_Edit_035;
+                                FireInfo = Properties.Resources.Device_Edit_035;
                                 break;
                             case CaldaTia.FireInfoType.Info:
-                                FireInfo = Resources.Device_Edit_036;
+                                FireInfo = Properties.Resources.Device_Edit_036;
                                 break;
                             default:
                                 // For any other type the label becomes a single leading space
@@ -96,14 +96,14 @@ namespace QuadeTo.UIComponents.WPF
 
             HeaderTreeItem.Items.Add(headerTreeViewItem);
 
-            headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.PanelZoneTabs_Info, Name = "PanelZoneTabs_Info" };
+            headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.PanelZoneTabs_Info, Name = "PanelZoneTabs_Info" };
             indent_level++;
             indent = indent_level * indent_size;
             // `PopulateZones` is not consulted for info zones, so they never get device rows.
             foreach (var zone in _TheConfig.Zones.InfoList)
             {
                 infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-                infoTreeViewItem.Property.Text = Resources.Device_Edit_007 + " " + zone.ID.ToString();
+                infoTreeViewItem.Property.Text = Properties.Resources.Device_Edit_007 + " " + zone.ID.ToString();
                 infoTreeViewItem.Value.Text = zone.ZoneName.ToString().TrimEnd(' ');
                 // The "FZone_" and "IZone_" prefixes keep a fire zone and an info zone with the
                 // same ID from sharing a `Name`.
@@ -139,40 +139,40 @@ namespace QuadeTo.UIComponents.WPF
             indent = indent_level * indent_size;
             // This replaces whatever `HeaderTreeItem` held from an earlier build. Callers keep the
             // returned reference.
-            HeaderTreeItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.CIE_Account_Tab, Name = "CIE_Account_Tab" };
+            HeaderTreeItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.CIE_Account_Tab, Name = "CIE_Account_Tab" };
             indent_level++;
             indent = indent_level * indent_size;
 
-            headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.Account_gbLocation, Name = "Account_gbLocation" };
+            headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.Account_gbLocation, Name = "Account_gbLocation" };
             indent_level++;
             indent = indent_level * indent_size;
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_Company;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_Company;
             infoTreeViewItem.Value.Text = cie.AccountSettings.Company.ToString();
             infoTreeViewItem.Name = "Account_Company";
             headerTreeViewItem.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_Address1;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_Address1;
             infoTreeViewItem.Value.Text = cie.AccountSettings.AddressLine1.ToString();
             infoTreeViewItem.Name = "Account_Address1";
             headerTreeViewItem.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_Address2;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_Address2;
             infoTreeViewItem.Value.Text = cie.AccountSettings.AddressLine2.ToString();
             infoTreeViewItem.Name = "Account_Address2";
             headerTreeViewItem.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_Town;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_Town;
             infoTreeViewItem.Value.Text = cie.AccountSettings.Town.ToString();
             infoTreeViewItem.Name = "Account_Town";
             headerTreeViewItem.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_PostCode;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_PostCode;
             infoTreeViewItem.Value.Text = cie.AccountSettings.PostCode.ToString();
             infoTreeViewItem.Name = "Account_PostCode";
             headerTreeViewItem.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_Country;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_Country;
             infoTreeViewItem.Value.Text = cie.AccountSettings.Country.ToString();
             infoTreeViewItem.Name = "Account_Country";
             headerTreeViewItem.Items.Add(infoTreeViewItem);
@@ -185,17 +185,17 @@ namespace QuadeTo.UIComponents.WPF
             // From here on every group follows the same shape. Each step in and out of a
             // sub-header must be balanced before the next group header is built, or later groups
             // drift deeper.
-            headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.Account_gbInstallerID, Name = "Account_gbInstallerID" };
+            headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.Account_gbInstallerID, Name = "Account_gbInstallerID" };
             indent_level++;
             indent = indent_level * indent_size;
 
             // Every group below repeats the same Int/Ext header texts, so only `Name` tells these
             // headers apart. Each one gets a name that combines the path with its group.
-            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.PanelDisables_IntComms, Name = "Communications_Int_Ident" };
+            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.PanelDisables_IntComms, Name = "Communications_Int_Ident" };
             indent_level++;
             indent = indent_level * indent_size;
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_InstallerID;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_InstallerID;
             infoTreeViewItem.Value.Text = cie.AccountSettings.InstallerID[CaldaTia.InternalExternalType.Int];
             infoTreeViewItem.Name = "Account_InstallerID_Int";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
@@ -207,11 +207,11 @@ namespace QuadeTo.UIComponents.WPF
             indent = indent_level * indent_size;
             // Ext mirrors Int at the same depth. Both read the same settings, keyed by
             // `InternalExternalType`, so the two paths are shown side by side and never merged.
-            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.PanelDisables_ExtComms, Name = "Communications_Ext_Ident" };
+            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.PanelDisables_ExtComms, Name = "Communications_Ext_Ident" };
             indent_level++;
             indent = indent_level * indent_size;
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_InstallerID;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_InstallerID;
             infoTreeViewItem.Value.Text = cie.AccountSettings.InstallerID[CaldaTia.InternalExternalType.Ext];
             infoTreeViewItem.Name = "Account_InstallerID_Ext";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
@@ -223,25 +223,25 @@ namespace QuadeTo.UIComponents.WPF
 
             HeaderTreeItem.Items.Add(headerTreeViewItem);
 
-            headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.Account_gbPanelIP, Name = "Account_gbPanelIP" };
+            headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.Account_gbPanelIP, Name = "Account_gbPanelIP" };
             indent_level++;
             indent = indent_level * indent_size;
 
-            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.PanelDisables_IntComms, Name = "Communications_Int_PanelIP" };
+            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.PanelDisables_IntComms, Name = "Communications_Int_PanelIP" };
             indent_level++;
             indent = indent_level * indent_size;
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_IP_Address;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_IP_Address;
             infoTreeViewItem.Value.Text = cie.AccountSettings.IP_Address_CIE[CaldaTia.InternalExternalType.Int].ToString();
             infoTreeViewItem.Name = "Account_IP_Address_Int";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_Gateway;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_Gateway;
             infoTreeViewItem.Value.Text = cie.AccountSettings.Default_Gateway[CaldaTia.InternalExternalType.Int].ToString();
             infoTreeViewItem.Name = "Account_Gateway_Int";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_Netmask;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_Netmask;
             infoTreeViewItem.Value.Text = cie.AccountSettings.Netmask[CaldaTia.InternalExternalType.Int].ToString();
             infoTreeViewItem.Name = "Account_Netmask_Int";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
@@ -250,22 +250,22 @@ namespace QuadeTo.UIComponents.WPF
 
             headerTreeViewItem.Items.Add(headerTreeViewItem2);
 
-            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.PanelDisables_ExtComms, Name = "Communications_Ext_PanelIP" };
+            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.PanelDisables_ExtComms, Name = "Communications_Ext_PanelIP" };
             indent_level++;
             indent = indent_level * indent_size;
 
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_IP_Address;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_IP_Address;
             infoTreeViewItem.Value.Text = cie.AccountSettings.IP_Address_CIE[CaldaTia.InternalExternalType.Ext].ToString();
             infoTreeViewItem.Name = "Account_IP_Address_Ext";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_Gateway;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_Gateway;
             infoTreeViewItem.Value.Text = cie.AccountSettings.Default_Gateway[CaldaTia.InternalExternalType.Ext].ToString();
             infoTreeViewItem.Name = "Account_Gateway_Ext";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_Netmask;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_Netmask;
             infoTreeViewItem.Value.Text = cie.AccountSettings.Netmask[CaldaTia.InternalExternalType.Ext].ToString();
             infoTreeViewItem.Name = "Account_Netmask_Ext";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
@@ -280,21 +280,21 @@ namespace QuadeTo.UIComponents.WPF
 
             HeaderTreeItem.Items.Add(headerTreeViewItem);
 
-            headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.Account_gbIPConn, Name = "Account_gbIPConn" };
+            headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.Account_gbIPConn, Name = "Account_gbIPConn" };
             indent_level++;
             indent = indent_level * indent_size;
 
-            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.PanelDisables_IntComms, Name = "Communications_Int_IP" };
+            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.PanelDisables_IntComms, Name = "Communications_Int_IP" };
             indent_level++;
             indent = indent_level * indent_size;
 
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_IP_by_IP;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_IP_by_IP;
             infoTreeViewItem.Value.Text = cie.AccountSettings.IP_Addresses_via_IP[CaldaTia.InternalExternalType.Int];
             infoTreeViewItem.Name = "Account_IP_by_IP_Int";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_Port_by_IP;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_Port_by_IP;
             infoTreeViewItem.Value.Text = cie.AccountSettings.IP_Ports_via_IP[CaldaTia.InternalExternalType.Int];
             infoTreeViewItem.Name = "Account_Port_by_IP_Int";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
@@ -302,16 +302,16 @@ namespace QuadeTo.UIComponents.WPF
             indent = indent_level * indent_size;
 
             headerTreeViewItem.Items.Add(headerTreeViewItem2);
-            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.PanelDisables_ExtComms, Name = "Communications_Ext_IP" };
+            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.PanelDisables_ExtComms, Name = "Communications_Ext_IP" };
             indent_level++;
             indent = indent_level * indent_size;
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_IP_by_IP;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_IP_by_IP;
             infoTreeViewItem.Value.Text = cie.AccountSettings.IP_Addresses_via_IP[CaldaTia.InternalExternalType.Ext];
             infoTreeViewItem.Name = "Account_IP_by_IP_Ext";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_Port_by_IP;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_Port_by_IP;
             infoTreeViewItem.Value.Text = cie.AccountSettings.IP_Ports_via_IP[CaldaTia.InternalExternalType.Ext];
             infoTreeViewItem.Name = "Account_Port_by_IP_Ext";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
@@ -323,26 +323,26 @@ namespace QuadeTo.UIComponents.WPF
 
             HeaderTreeItem.Items.Add(headerTreeViewItem);
 
-            headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.Account_gbGPRSConn, Name = "Account_gbGPRSConn" };
+            headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.Account_gbGPRSConn, Name = "Account_gbGPRSConn" };
             indent_level++;
             indent = indent_level * indent_size;
 
-            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.PanelDisables_IntComms, Name = "Communications_Int_GPRS" };
+            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.PanelDisables_IntComms, Name = "Communications_Int_GPRS" };
             indent_level++;
             indent = indent_level * indent_size;
 
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_GPRS_Accesspoint;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_GPRS_Accesspoint;
             infoTreeViewItem.Value.Text = cie.AccountSettings.GPRS_Accesspoint[CaldaTia.InternalExternalType.Int];
             infoTreeViewItem.Name = "Account_GPRS_Accesspoint_Int";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_IP_by_GPRS;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_IP_by_GPRS;
             infoTreeViewItem.Value.Text = cie.AccountSettings.IP_Addresses_via_GPRS[CaldaTia.InternalExternalType.Int];
             infoTreeViewItem.Name = "Account_IP_by_GPRS_Int";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_Port_by_GPRS;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_Port_by_GPRS;
             infoTreeViewItem.Value.Text = cie.AccountSettings.IP_Ports_via_GPRS[CaldaTia.InternalExternalType.Int];
             infoTreeViewItem.Name = "Account_Port_by_GPRS_Int";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
@@ -350,21 +350,21 @@ namespace QuadeTo.UIComponents.WPF
             indent = indent_level * indent_size;
             headerTreeViewItem.Items.Add(headerTreeViewItem2);
 
-            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.PanelDisables_ExtComms, Name = "Communications_Ext_GPRS" };
+            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.PanelDisables_ExtComms, Name = "Communications_Ext_GPRS" };
             indent_level++;
             indent = indent_level * indent_size;
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_GPRS_Accesspoint;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_GPRS_Accesspoint;
             infoTreeViewItem.Value.Text = cie.AccountSettings.GPRS_Accesspoint[CaldaTia.InternalExternalType.Ext];
             infoTreeViewItem.Name = "Account_GPRS_Accesspoint_Ext";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_IP_by_GPRS;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_IP_by_GPRS;
             infoTreeViewItem.Value.Text = cie.AccountSettings.IP_Addresses_via_GPRS[CaldaTia.InternalExternalType.Ext];
             infoTreeViewItem.Name = "Account_IP_by_GPRS_Ext";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_Port_by_GPRS;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_Port_by_GPRS;
             infoTreeViewItem.Value.Text = cie.AccountSettings.IP_Ports_via_GPRS[CaldaTia.InternalExternalType.Ext];
             infoTreeViewItem.Name = "Account_Port_by_GPRS_Ext";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
@@ -376,45 +376,45 @@ namespace QuadeTo.UIComponents.WPF
 
             HeaderTreeItem.Items.Add(headerTreeViewItem);
 
-            headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.Account_gbOther, Name = "Account_gbOther" };
+            headerTreeViewItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.Account_gbOther, Name = "Account_gbOther" };
             indent_level++;
             indent = indent_level * indent_size;
 
             // The Other group carries six rows per path, and the Int and Ext lists keep the same
             // order so the two columns read alike.
-            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.PanelDisables_IntComms, Name = "Communications_Int_Other" };
+            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.PanelDisables_IntComms, Name = "Communications_Int_Other" };
             indent_level++;
             indent = indent_level * indent_size;
 
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_PathsList;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_PathsList;
             infoTreeViewItem.Value.Text = cie.AccountSettings.PathsList[CaldaTia.InternalExternalType.Int];
             infoTreeViewItem.Name = "Account_PathsList_Int";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
 
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Communications_ARCName;
+            infoTreeViewItem.Property.Text = Properties.Resources.Communications_ARCName;
             infoTreeViewItem.Value.Text = cie.AccountSettings.ARCConfig[CaldaTia.InternalExternalType.Int];
             infoTreeViewItem.Name = "Account_ARCConfig_Int";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_MACAddress;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_MACAddress;
             infoTreeViewItem.Value.Text = cie.AccountSettings.MAC_Address[CaldaTia.InternalExternalType.Int];
             infoTreeViewItem.Name = "Account_MACAddress_Int";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_PanelType;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_PanelType;
             infoTreeViewItem.Value.Text = cie.AccountSettings.PanelType[CaldaTia.InternalExternalType.Int];
             infoTreeViewItem.Name = "Account_PanelType_Int";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_SIM_GSM_Number;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_SIM_GSM_Number;
             infoTreeViewItem.Value.Text = cie.AccountSettings.SIM_GSM_Number[CaldaTia.InternalExternalType.Int];
             infoTreeViewItem.Name = "Account_SIM_GSM_Number_Int";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_ProtocolVersion;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_ProtocolVersion;
             infoTreeViewItem.Value.Text = cie.AccountSettings.ProtocolVersion[CaldaTia.InternalExternalType.Int];
             infoTreeViewItem.Name = "Account_ProtocolVersion_Int";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
@@ -423,37 +423,37 @@ namespace QuadeTo.UIComponents.WPF
             indent = indent_level * indent_size;
 
             headerTreeViewItem.Items.Add(headerTreeViewItem2);
-            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.PanelDisables_ExtComms, Name = "Communications_Ext_Other" };
+            headerTreeViewItem2 = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.PanelDisables_ExtComms, Name = "Communications_Ext_Other" };
             indent_level++;
             indent = indent_level * indent_size;
 
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_PathsList;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_PathsList;
             infoTreeViewItem.Value.Text = cie.AccountSettings.PathsList[CaldaTia.InternalExternalType.Ext];
             infoTreeViewItem.Name = "Account_PathsList_Ext";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Communications_ARCName;
+            infoTreeViewItem.Property.Text = Properties.Resources.Communications_ARCName;
             infoTreeViewItem.Value.Text = cie.AccountSettings.ARCConfig[CaldaTia.InternalExternalType.Ext];
             infoTreeViewItem.Name = "Account_ARCConfig_Ext";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_MACAddress;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_MACAddress;
             infoTreeViewItem.Value.Text = cie.AccountSettings.MAC_Address[CaldaTia.InternalExternalType.Ext];
             infoTreeViewItem.Name = "Account_MACAddress_Ext";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_PanelType;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_PanelType;
             infoTreeViewItem.Value.Text = cie.AccountSettings.PanelType[CaldaTia.InternalExternalType.Ext];
             infoTreeViewItem.Name = "Account_PanelType_Ext";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_SIM_GSM_Number;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_SIM_GSM_Number;
             infoTreeViewItem.Value.Text = cie.AccountSettings.SIM_GSM_Number[CaldaTia.InternalExternalType.Ext];
             infoTreeViewItem.Name = "Account_SIM_GSM_Number_Ext";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);
             infoTreeViewItem = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoTreeViewItem.Property.Text = Resources.Account_ProtocolVersion;
+            infoTreeViewItem.Property.Text = Properties.Resources.Account_ProtocolVersion;
             infoTreeViewItem.Value.Text = cie.AccountSettings.ProtocolVersion[CaldaTia.InternalExternalType.Ext];
             infoTreeViewItem.Name = "Account_ProtocolVersion_Ext";
             headerTreeViewItem2.Items.Add(infoTreeViewItem);

@@ -1,13 +1,7 @@
 using QuadeTo.UIComponents.WPF;
-using CaldaTia.BusyWin;
-using CaldaTia.StructuredText;
 using CaldaTia;
-using CaldaTia.Utilities;
-using SharedObjects.ObjectModel;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Controls;
-using UIComponents.WPF;
-using Panel = CaldaTia.Panel;
 using QuadeTo.Properties;
 
 namespace QuadeTo.UIComponents.WPF
@@ -42,7 +36,7 @@ namespace QuadeTo.UIComponents.WPF
             indent = indent_level * indent_size;
             // This overwrites the HeaderTreeItem field on every call, so only the most recent
             // branch is held there.
-            HeaderTreeItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.CIE_Account_Tab, Name = "CIE_Account_Tab" };
+            HeaderTreeItem = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.CIE_Account_Tab, Name = "CIE_Account_Tab" };
 
             #region CIE_Account_Tab_indent_level
             // Everything inside the root starts one level deeper. Tag records that depth on each
@@ -54,7 +48,7 @@ namespace QuadeTo.UIComponents.WPF
             // Each group header is created before the level is raised, so it takes the group's
             // width. The items inside it are created after the increment, so they take the next
             // width.
-            header = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.Account_gbLocation, Name = "Account_gbLocation" };
+            header = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.Account_gbLocation, Name = "Account_gbLocation" };
             indent_level++;
             indent = indent_level * indent_size;
 
@@ -62,7 +56,7 @@ namespace QuadeTo.UIComponents.WPF
             // The level and indent must already be raised at this point, because the constructor
             // argument fixes the width.
             textChild = new TextTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            textChild.Property.Text = Resources.Account_Company;
+            textChild.Property.Text = Properties.Resources.Account_Company;
             textChild.Text = TheCIEConfig.AccountSettings.Company;
             textChild.Name = "Account_Company";
             textChild.CanEdit = true;
@@ -75,7 +69,7 @@ namespace QuadeTo.UIComponents.WPF
 
             #region Account_Address1
             textChild = new TextTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            textChild.Property.Text = Resources.Account_Address1;
+            textChild.Property.Text = Properties.Resources.Account_Address1;
             textChild.Text = TheCIEConfig.AccountSettings.AddressLine1;
             textChild.Name = "Account_Address1";
             textChild.CanEdit = true;
@@ -85,7 +79,7 @@ namespace QuadeTo.UIComponents.WPF
 
             #region Account_Address2
             textChild = new TextTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            textChild.Property.Text = Resources.Account_Address2;
+            textChild.Property.Text = Properties.Resources.Account_Address2;
             textChild.Text = TheCIEConfig.AccountSettings.AddressLine2;
             textChild.Name = "Account_Address2";
             textChild.CanEdit = true;
@@ -95,7 +89,7 @@ namespace QuadeTo.UIComponents.WPF
 
             #region Account_Town
             textChild = new TextTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            textChild.Property.Text = Resources.Account_Town;
+            textChild.Property.Text = Properties.Resources.Account_Town;
             textChild.Text = TheCIEConfig.AccountSettings.Town;
             textChild.Name = "Account_Town";
             textChild.CanEdit = true;
@@ -105,7 +99,7 @@ namespace QuadeTo.UIComponents.WPF
 
             #region Account_PostCode
             textChild = new TextTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            textChild.Property.Text = Resources.Account_PostCode;
+            textChild.Property.Text = Properties.Resources.Account_PostCode;
             textChild.Text = TheCIEConfig.AccountSettings.PostCode;
             textChild.Name = "Account_PostCode";
             textChild.CanEdit = true;
@@ -115,7 +109,7 @@ namespace QuadeTo.UIComponents.WPF
 
             #region Account_Country
             textChild = new TextTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            textChild.Property.Text = Resources.Account_Country;
+            textChild.Property.Text = Properties.Resources.Account_Country;
             textChild.Text = TheCIEConfig.AccountSettings.Country;
             textChild.Name = "Account_Country";
             textChild.CanEdit = true;
@@ -133,7 +127,7 @@ namespace QuadeTo.UIComponents.WPF
             #region Account_gbInstallerID
             // The installer ID group shows one value per communications path. Each path gets its
             // own sub-header holding the leaf.
-            header = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.Account_gbInstallerID, Name = "Account_gbInstallerID" };
+            header = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.Account_gbInstallerID, Name = "Account_gbInstallerID" };
             indent_level++;
             indent = indent_level * indent_size;
 
@@ -147,7 +141,7 @@ namespace QuadeTo.UIComponents.WPF
             // InfoTreeViewItem rows get neither CanEdit nor a change handler here. Installer IDs
             // are therefore shown but cannot be edited from this tree.
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_InstallerID;
+            infoChild.Property.Text = Properties.Resources.Account_InstallerID;
             // The value is selected by path. Int and Ext index separate entries of the same
             // setting.
             infoChild.Value.Text = TheCIEConfig.AccountSettings.InstallerID[global::CaldaTia.InternalExternalType.Int];
@@ -170,7 +164,7 @@ namespace QuadeTo.UIComponents.WPF
             indent = indent_level * indent_size;
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_InstallerID;
+            infoChild.Property.Text = Properties.Resources.Account_InstallerID;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.InstallerID[global::CaldaTia.InternalExternalType.Ext];
             infoChild.Name = "Account_InstallerID_Ext";
             child.Items.Add(infoChild);
@@ -189,7 +183,7 @@ namespace QuadeTo.UIComponents.WPF
             #region Account_gbPanelIP
             // The panel's own IP address, gateway and netmask are the only per-path settings in
             // this branch that can be edited.
-            header = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.Account_gbPanelIP, Name = "Account_gbPanelIP" };
+            header = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.Account_gbPanelIP, Name = "Account_gbPanelIP" };
             indent_level++;
             indent = indent_level * indent_size;
 
@@ -201,7 +195,7 @@ namespace QuadeTo.UIComponents.WPF
             // All three rows for one path share the same width, because the level is raised once
             // for the whole path header.
             textChild = new TextTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            textChild.Property.Text = Resources.Account_IP_Address;
+            textChild.Property.Text = Properties.Resources.Account_IP_Address;
             textChild.Text = TheCIEConfig.AccountSettings.IP_Address_CIE[global::CaldaTia.InternalExternalType.Int];
             textChild.Name = "Account_IP_Address_Int";
             textChild.CanEdit = true;
@@ -209,7 +203,7 @@ namespace QuadeTo.UIComponents.WPF
             child.Items.Add(textChild);
 
             textChild = new TextTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            textChild.Property.Text = Resources.Account_Gateway;
+            textChild.Property.Text = Properties.Resources.Account_Gateway;
             textChild.Text = TheCIEConfig.AccountSettings.Default_Gateway[global::CaldaTia.InternalExternalType.Int];
             textChild.Name = "Account_Gateway_Int";
             textChild.CanEdit = true;
@@ -217,7 +211,7 @@ namespace QuadeTo.UIComponents.WPF
             child.Items.Add(textChild);
 
             textChild = new TextTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            textChild.Property.Text = Resources.Account_Netmask;
+            textChild.Property.Text = Properties.Resources.Account_Netmask;
             textChild.Text = TheCIEConfig.AccountSettings.Netmask[global::CaldaTia.InternalExternalType.Int];
             textChild.Name = "Account_Netmask_Int";
             textChild.CanEdit = true;
@@ -236,7 +230,7 @@ namespace QuadeTo.UIComponents.WPF
             indent = indent_level * indent_size;
 
             textChild = new TextTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            textChild.Property.Text = Resources.Account_IP_Address;
+            textChild.Property.Text = Properties.Resources.Account_IP_Address;
             textChild.Text = TheCIEConfig.AccountSettings.IP_Address_CIE[global::CaldaTia.InternalExternalType.Ext];
             textChild.Name = "Account_IP_Address_Ext";
             textChild.CanEdit = true;
@@ -244,7 +238,7 @@ namespace QuadeTo.UIComponents.WPF
             child.Items.Add(textChild);
 
             textChild = new TextTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            textChild.Property.Text = Resources.Account_Gateway;
+            textChild.Property.Text = Properties.Resources.Account_Gateway;
             textChild.Text = TheCIEConfig.AccountSettings.Default_Gateway[global::CaldaTia.InternalExternalType.Ext];
             textChild.Name = "Account_Gateway_Ext";
             textChild.CanEdit = true;
@@ -252,7 +246,7 @@ namespace QuadeTo.UIComponents.WPF
             child.Items.Add(textChild);
 
             textChild = new TextTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            textChild.Property.Text = Resources.Account_Netmask;
+            textChild.Property.Text = Properties.Resources.Account_Netmask;
             textChild.Text = TheCIEConfig.AccountSettings.Netmask[global::CaldaTia.InternalExternalType.Ext];
             textChild.Name = "Account_Netmask_Ext";
             textChild.CanEdit = true;
@@ -273,7 +267,7 @@ namespace QuadeTo.UIComponents.WPF
             #region Account_gbIPConn
             // The IP connection group is display-only. Its address and port rows for both paths
             // are info rows with no edit handler.
-            header = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.Account_gbIPConn, Name = "Account_gbIPConn" };
+            header = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.Account_gbIPConn, Name = "Account_gbIPConn" };
             indent_level++;
             indent = indent_level * indent_size;
 
@@ -285,13 +279,13 @@ namespace QuadeTo.UIComponents.WPF
             // The address and the port are separate rows. Both read the same path index, so they
             // describe the same connection.
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_IP_by_IP;
+            infoChild.Property.Text = Properties.Resources.Account_IP_by_IP;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.IP_Addresses_via_IP[global::CaldaTia.InternalExternalType.Int];
             infoChild.Name = "Account_IP_by_IP_Int";
             child.Items.Add(infoChild);
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_Port_by_IP;
+            infoChild.Property.Text = Properties.Resources.Account_Port_by_IP;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.IP_Ports_via_IP[global::CaldaTia.InternalExternalType.Int];
             infoChild.Name = "Account_Port_by_IP_Int";
             child.Items.Add(infoChild);
@@ -306,13 +300,13 @@ namespace QuadeTo.UIComponents.WPF
             indent = indent_level * indent_size;
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_IP_by_IP;
+            infoChild.Property.Text = Properties.Resources.Account_IP_by_IP;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.IP_Addresses_via_IP[global::CaldaTia.InternalExternalType.Ext];
             infoChild.Name = "Account_IP_by_IP_Ext";
             child.Items.Add(infoChild);
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_Port_by_IP;
+            infoChild.Property.Text = Properties.Resources.Account_Port_by_IP;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.IP_Ports_via_IP[global::CaldaTia.InternalExternalType.Ext];
             infoChild.Name = "Account_Port_by_IP_Ext";
             child.Items.Add(infoChild);
@@ -330,7 +324,7 @@ namespace QuadeTo.UIComponents.WPF
             #region Account_gbGPRSConn
             // The GPRS connection group has three display-only rows per path: access point,
             // address and port.
-            header = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.Account_gbGPRSConn, Name = "Account_gbGPRSConn" };
+            header = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.Account_gbGPRSConn, Name = "Account_gbGPRSConn" };
             indent_level++;
             indent = indent_level * indent_size;
 
@@ -342,19 +336,19 @@ namespace QuadeTo.UIComponents.WPF
             // These rows follow the same pattern as the IP connection rows, with the access point
             // listed first.
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_GPRS_Accesspoint;
+            infoChild.Property.Text = Properties.Resources.Account_GPRS_Accesspoint;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.GPRS_Accesspoint[global::CaldaTia.InternalExternalType.Int];
             infoChild.Name = "Account_GPRS_Accesspoint_Int";
             child.Items.Add(infoChild);
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_IP_by_GPRS;
+            infoChild.Property.Text = Properties.Resources.Account_IP_by_GPRS;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.IP_Addresses_via_GPRS[global::CaldaTia.InternalExternalType.Int];
             infoChild.Name = "Account_IP_by_GPRS_Int";
             child.Items.Add(infoChild);
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_Port_by_GPRS;
+            infoChild.Property.Text = Properties.Resources.Account_Port_by_GPRS;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.IP_Ports_via_GPRS[global::CaldaTia.InternalExternalType.Int];
             infoChild.Name = "Account_Port_by_GPRS_Int";
             child.Items.Add(infoChild);
@@ -370,19 +364,19 @@ namespace QuadeTo.UIComponents.WPF
             indent = indent_level * indent_size;
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_GPRS_Accesspoint;
+            infoChild.Property.Text = Properties.Resources.Account_GPRS_Accesspoint;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.GPRS_Accesspoint[global::CaldaTia.InternalExternalType.Ext];
             infoChild.Name = "Account_GPRS_Accesspoint_Ext";
             child.Items.Add(infoChild);
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_IP_by_GPRS;
+            infoChild.Property.Text = Properties.Resources.Account_IP_by_GPRS;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.IP_Addresses_via_GPRS[global::CaldaTia.InternalExternalType.Ext];
             infoChild.Name = "Account_IP_by_GPRS_Ext";
             child.Items.Add(infoChild);
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_Port_by_GPRS;
+            infoChild.Property.Text = Properties.Resources.Account_Port_by_GPRS;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.IP_Ports_via_GPRS[global::CaldaTia.InternalExternalType.Ext];
             infoChild.Name = "Account_Port_by_GPRS_Ext";
             child.Items.Add(infoChild);
@@ -400,7 +394,7 @@ namespace QuadeTo.UIComponents.WPF
             #region Account_gbOther
             // The remaining panel details are grouped under one header. Each of its five rows is
             // shown separately for the internal and the external path.
-            header = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Resources.Account_gbOther, Name = "Account_gbOther" };
+            header = new HeaderTreeViewItem(_TheWidth - indent) { Tag = indent_level, Text = Properties.Resources.Account_gbOther, Name = "Account_gbOther" };
             indent_level++;
             indent = indent_level * indent_size;
 
@@ -412,31 +406,31 @@ namespace QuadeTo.UIComponents.WPF
             // The paths list, MAC address, panel type, SIM number and protocol version are
             // display-only here, indexed by path like the other settings.
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_PathsList;
+            infoChild.Property.Text = Properties.Resources.Account_PathsList;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.PathsList[global::CaldaTia.InternalExternalType.Int];
             infoChild.Name = "Account_PathsList_Int";
             child.Items.Add(infoChild);
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_MACAddress;
+            infoChild.Property.Text = Properties.Resources.Account_MACAddress;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.MAC_Address[global::CaldaTia.InternalExternalType.Int];
             infoChild.Name = "Account_MACAddress_Int";
             child.Items.Add(infoChild);
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_PanelType;
+            infoChild.Property.Text = Properties.Resources.Account_PanelType;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.PanelType[global::CaldaTia.InternalExternalType.Int];
             infoChild.Name = "Account_PanelType_Int";
             child.Items.Add(infoChild);
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_SIM_GSM_Number;
+            infoChild.Property.Text = Properties.Resources.Account_SIM_GSM_Number;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.SIM_GSM_Number[global::CaldaTia.InternalExternalType.Int];
             infoChild.Name = "Account_SIM_GSM_Number_Int";
             child.Items.Add(infoChild);
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_ProtocolVersion;
+            infoChild.Property.Text = Properties.Resources.Account_ProtocolVersion;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.ProtocolVersion[global::CaldaTia.InternalExternalType.Int];
             infoChild.Name = "Account_ProtocolVersion_Int";
             child.Items.Add(infoChild);
@@ -454,31 +448,31 @@ namespace QuadeTo.UIComponents.WPF
             indent = indent_level * indent_size;
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_PathsList;
+            infoChild.Property.Text = Properties.Resources.Account_PathsList;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.PathsList[global::CaldaTia.InternalExternalType.Ext];
             infoChild.Name = "Account_PathsList_Ext";
             child.Items.Add(infoChild);
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_MACAddress;
+            infoChild.Property.Text = Properties.Resources.Account_MACAddress;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.MAC_Address[global::CaldaTia.InternalExternalType.Ext];
             infoChild.Name = "Account_MACAddress_Ext";
             child.Items.Add(infoChild);
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_PanelType;
+            infoChild.Property.Text = Properties.Resources.Account_PanelType;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.PanelType[global::CaldaTia.InternalExternalType.Ext];
             infoChild.Name = "Account_PanelType_Ext";
             child.Items.Add(infoChild);
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_SIM_GSM_Number;
+            infoChild.Property.Text = Properties.Resources.Account_SIM_GSM_Number;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.SIM_GSM_Number[global::CaldaTia.InternalExternalType.Ext];
             infoChild.Name = "Account_SIM_GSM_Number_Ext";
             child.Items.Add(infoChild);
 
             infoChild = new InfoTreeViewItem(_TheWidth - indent) { Tag = indent_level };
-            infoChild.Property.Text = Resources.Account_ProtocolVersion;
+            infoChild.Property.Text = Properties.Resources.Account_ProtocolVersion;
             infoChild.Value.Text = TheCIEConfig.AccountSettings.ProtocolVersion[global::CaldaTia.InternalExternalType.Ext];
             infoChild.Name = "Account_ProtocolVersion_Ext";
             child.Items.Add(infoChild);

@@ -2,7 +2,6 @@ using TalvoMex;
 using static TalvoMex.CIEComms;
 using CaldaTia;
 using TELLERA_System;
-using Form1RK;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

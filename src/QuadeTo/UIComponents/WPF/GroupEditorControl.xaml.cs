@@ -1,10 +1,6 @@
 using TELLERA_System.TELLERA_System_Structure;
-using TELLERA_UI_Logging;
-using TELLERAClasses;
 using TalvoMex;
 using CaldaTia;
-using TELLERAExtensions;
-using TELLERAProtocols;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using System.Windows.Media;
 using System.Windows.Media.Effects;
 using CaldaTia;
 using SELTETIA;
-using CaldaTia.KeyFob;
 using System.Windows.Controls.Primitives;
 
 namespace QuadeTo.UIComponents.WPF

@@ -1,4 +1,4 @@
-using QuadeTo.CaldaTia;
+using CaldaTia;
 using QuadeTo.Properties;
 using System.Linq;
 using System.Windows;
@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Input;
 using System;
-using QuadeTo.BrabeTra;
+using BrabeTra;
 
 namespace QuadeTo.UIComponents.WPF
 {

@@ -6,7 +6,6 @@ using System.Windows.Media;
 using CaldaTia;
 using System.Globalization;
 using SELTETIA;
-using dte;
 using System.Windows.Input;
 
 namespace QuadeTo.UIComponents.WPF

@@ -10,7 +10,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Markup;
-using QuadeTo.SUPPORTING;
 using TELLERA_System.TELLERA_System_Structure;
 using CheckState = System.Windows.Forms.CheckState;
 using Label = System.Windows.Forms.Label;
