@@ -387,6 +387,8 @@ namespace QuadeTo.UIComponents.WPF
       MouseDoubleClick += new MouseButtonEventHandler(EMS_UI_LocationLED_MouseDoubleClick);
       MouseLeftButtonDown += new MouseButtonEventHandler(EMS_UI_LCDscreen_MouseLeftButtonDown);
       LostFocus += new RoutedEventHandler(EMS_UI_LCDscreen_LostFocus);
+      // The handler method hides the event's name in this class, so it is attached through base.
+      base.LostKeyboardFocus += LostKeyboardFocus;
 
       _KeyboardLanguage = System.Globalization.CultureInfo.CurrentCulture.KeyboardLayoutId;
       _theStructuredText = new StructuredText("", MaxTextLength, new StructuredText.ValidateText(TextValidator.PanelTextValidator), "");
