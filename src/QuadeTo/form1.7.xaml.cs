@@ -1,16 +1,4 @@
 using QuadeTo.Properties;
-using TELLERA_Project;
-using TELLERA_Project.CompositeControls;
-using TELLERA_Project.DialogBoxes;
-using TELLERA_Project.DialogBoxes.ConfigDownload;
-using TELLERA_Project.DialogBoxes.DevelopmentTools;
-using TELLERA_Project.DialogBoxes.DeviceActions;
-using TELLERA_Project.DialogBoxes.HelpSystem.Manual;
-using TELLERA_Project.DialogBoxes.User;
-using TELLERA_Project.MenuIntegration;
-using TELLERA_Project.Ribbon;
-using TELLERA_Project.Templates;
-using TELLERA_Project.Templates.Rebranding;
 using TalvoMex;
 using CaldaTia;
 using BrabeTra;
@@ -102,72 +90,10 @@ namespace QuadeTo
         private static QuadeTo.UIComponents.WPF.TELLERA_UI_BrowserHeader.SortType _SortType = QuadeTo.UIComponents.WPF.TELLERA_UI_BrowserHeader.SortType.ByName;
 
         /// <summary>
-        /// These fields are built in code by InitializeComponent, which also wires their events.
+        /// Builds the layout of the main form and connects its events, in code; the window is
+        /// built from Form1.xaml, which declares the named elements used here.
         /// </summary>
-        internal Grid FormGrid;
-        internal Grid TheGrid;
-        internal ColumnDefinition WorkCol;
-        internal Image FrontScreenCityFlash;
-        internal Image FrontScreenCityBeta;
-        internal MenuPanelFile MainPageFileMenu;
-        internal ConnectionControl ConnectionController;
-        internal MenuScreenSwitch MainPageScreenMenu;
-        internal QuadeTo.UIComponents.WPF.NotificationIcon NotificationsIcon;
-        internal Border WorkArea;
-        /// <summary>
-        /// NotificationArea's actual size drives both the help browser sizing and the notification
-        /// viewer sizing.
-        /// </summary>
-        internal Border NotificationArea;
-        internal Grid NotificationWorkArea;
-        internal TextBox LegendText;
-        internal QuadeTo.UIComponents.WPF.TELLERA_UI_LanguageSelector LanguageIcon;
-        internal MenuPanelLevel2 menuPanelLevel21;
-        /// <summary>
-        /// Lives inside NotificationWorkArea; OpenNotificationsViewer sizes it from
-        /// NotificationArea each time it opens.
-        /// </summary>
-        internal NotificationViewer NotificationsViewer;
-        internal DockPanel BottomMenuDock;
-        internal MenuPanelLevel3 menuPanelLevel31;
-        internal QuadeTo.UIComponents.WPF.TELLERA_UI_TabbedMenu TabbedMenu;
-        internal menuEditMenu EditorMenu;
-        internal StackPanel ControlsArea;
-        internal Grid HelpGrid;
-        /// <summary>
-        /// First column of HelpGrid; UpdateBrowser sets its minimum and maximum widths from
-        /// NotificationArea's width.
-        /// </summary>
-        internal ColumnDefinition HelpBackground;
-        internal ColumnDefinition HelpSplitter;
-        internal ColumnDefinition HelpColumn;
-        /// <summary>
-        /// Placed in column 1 of HelpGrid, between HelpBackground and HelpCanvas.
-        /// </summary>
-        internal QuadeTo.UIComponents.WPF.HelpHandle HelpHandle;
-        /// <summary>
-        /// Column 2 of HelpGrid. Its SizeChanged handler defers the browser resize until layout has
-        /// settled.
-        /// </summary>
-        internal Border HelpCanvas;
-        internal StackPanel HelpStack;
-        internal Button HelpCloseButton;
-        internal Button HelpHomeButton;
-        internal WebBrowser HelpBrowser;
-        /// <summary>
-        /// Added to FormGrid after TheGrid, so in the same cell it is drawn over the main layout.
-        /// </summary>
-        internal Grid FullScreenDisplay;
-        internal Border FullScreenWorkArea;
-        /// <summary>
-        /// Last child of FormGrid, so it is drawn above both TheGrid and FullScreenDisplay.
-        /// </summary>
-        internal TextBox textBox1;
-
-        /// <summary>
-        /// Builds the layout of the main form and connects its events
-        /// </summary>
-        public void InitializeComponent()
+        public void InitializeComponentInCode()
         {
             SizeChanged += Window_SizeChanged;
             ContentRendered += Window_ContentRendered;
@@ -218,7 +144,7 @@ namespace QuadeTo
             TheGrid.Children.Add(NotificationArea);
 
             BottomMenuDock = new DockPanel();
-            menuPanelLevel31 = new MenuPanelLevel3();
+            menuPanelLevel31 = new MenuPanelLevel3Standard();
             BottomMenuDock.Children.Add(menuPanelLevel31);
             TabbedMenu = new QuadeTo.UIComponents.WPF.TELLERA_UI_TabbedMenu();
             BottomMenuDock.Children.Add(TabbedMenu);

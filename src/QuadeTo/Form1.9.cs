@@ -1,0 +1,471 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.IO;
+using System.Timers;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Media.Animation;
+using CaldaTia;
+using TalvoMex;
+using static TalvoMex.CIEComms;
+using Path = System.IO.Path;
+
+namespace QuadeTo
+{
+    /// <summary>
+    /// The window's start-up and the members the rest of the program reaches it through: the
+    /// project, the current view, the menu state, the progress dialogs and the connection display.
+    /// </summary>
+    public partial class Form1
+    {
+        /// <summary>
+        /// The one main window; set first thing in the constructor.
+        /// </summary>
+        public static Form1 TheForm1;
+
+        /// <summary>
+        /// The open project (its configuration, comms stream and CIE comms).
+        /// </summary>
+        public Project TheProject;
+
+        /// <summary>
+        /// The same project as TheProject, under the name other parts use.
+        /// </summary>
+        public Project TheProj
+        {
+            get { return TheProject; }
+            set { TheProject = value; }
+        }
+
+        /// <summary>
+        /// The culture the resource strings are read in.
+        /// </summary>
+        public CultureInfo TheAppCulture;
+
+        /// <summary>
+        /// An event put off until a connection is made or the channel is free again.
+        /// </summary>
+        public MenuStructure.MenuEvents NextEvent = MenuStructure.MenuEvents.None;
+
+        /// <summary>
+        /// Set while a configuration write to the panel is under way.
+        /// </summary>
+        public bool StartToWrite;
+
+        /// <summary>
+        /// Comms diagnostics are switched on for each new connection.
+        /// </summary>
+        public bool OpenDebuggerOnConnect;
+
+        public bool ShowTopLevelMenu = true;
+        public bool ShowPageFileMenu = true;
+
+        /// <summary>
+        /// False while the CIE editor hides the menus.
+        /// </summary>
+        public bool TheCurrentMenuShow = true;
+
+        /// <summary>
+        /// The tab last shown by the device grid editor; it opens on it again.
+        /// </summary>
+        public int LastGridViewTabIndex;
+
+        public MenuStructure.TELLERAMenuItem[] FileMenuItems;
+        public MenuStructure.TELLERAMenuItem[] ScreenMenuItems;
+        public MenuStructure.TELLERAMenuItem[] EditMenuItems;
+
+        /// <summary>
+        /// The panels found on serial ports; Connect is offered when there is exactly one.
+        /// </summary>
+        public List<CIECandidate> SerialCIEsList = new List<CIECandidate>();
+
+        /// <summary>
+        /// The connection history (ConnectionLog.txt).
+        /// </summary>
+        public ConnectionLogger ConnectionLog;
+
+        /// <summary>
+        /// The progress of the comms job that is running.
+        /// </summary>
+        public IProgress TheProgressBar;
+
+        public TELLERAProgressBarNew ProgressFormSingle;
+        public TELLERAProgressBarDual ProgressFormDual;
+        public TELLERAProgressBarTriple ProgressFormTriple;
+
+        /// <summary>
+        /// The default settings per device type, used when a device is added with its defaults.
+        /// </summary>
+        public ArrayList DeviceDefaultSettings = new ArrayList();
+
+        /// <summary>
+        /// The defaults edited with SetDeviceDefaults.
+        /// </summary>
+        public DefaultSettings DeviceDefaults = new DefaultSettings();
+
+        public event OnGoHome GotoHome;
+        public event OnGoNext GotoNext;
+        public event OnGoPrior GotoPrior;
+
+        /// <summary>
+        /// Raised when the panel reports an event that starts the next step of a job (firmware upgrade).
+        /// </summary>
+        public event DoNextJobDelegate DoNextJob;
+
+        public EnableDisableSetting CompactTree
+        {
+            get { return _CompactTree; }
+            set { _CompactTree = value; }
+        }
+
+        /// <summary>
+        /// The highest extended variable code the connected panel knows.
+        /// </summary>
+        public ExtendedVariableCodes MaxExtendedCode
+        {
+            get { return _MaxExtCode; }
+            set { _MaxExtCode = value; }
+        }
+
+        public FirmwareLevelType ConnectedPanelVersion
+        {
+            get { return _connectedpanelversion; }
+            set { _connectedpanelversion = value; }
+        }
+
+        /// <summary>
+        /// The size of the work area, kept up to date by Window_SizeChanged.
+        /// </summary>
+        public static double Workarea_Width
+        {
+            get { return _workarea_width; }
+        }
+
+        public static double Workarea_Height
+        {
+            get { return _workarea_height; }
+        }
+
+        public static UIComponents.WPF.TELLERA_UI_BrowserHeader.SortType SortType
+        {
+            get { return _SortType; }
+            set { _SortType = value; }
+        }
+
+        public static UIComponents.WPF.TELLERA_UI_BrowserHeader.Direction SortDirection
+        {
+            get { return _SortDirection; }
+            set { _SortDirection = value; }
+        }
+
+        public Form1()
+        {
+            TheForm1 = this;
+            TheAppCulture = CultureInfo.CurrentUICulture;
+            ConnectionLog = new ConnectionLogger();
+            UserNotifications = new ObservableCollection<UserNotificationType>();
+            _CompactTree = new EnableDisableSetting(EnableDisableSettings.Disabled);
+
+            InitializeComponent();
+
+            StandardPanel3Control = menuPanelLevel31;
+            Panel3Control = StandardPanel3Control;
+
+            // The storyboards are started without a containing element, so each gets its target here.
+            Storyboard.SetTarget((Storyboard)FindResource("NotificationStoryBoard"), NotificationArea);
+            Storyboard.SetTarget((Storyboard)FindResource("CloseNotificationStoryBoard"), NotificationArea);
+            Storyboard.SetTarget((Storyboard)FindResource("ViewNotificationsStory"), NotificationsViewer);
+            Storyboard.SetTarget((Storyboard)FindResource("UnViewNotificationsStory"), NotificationsViewer);
+            Storyboard.SetTarget((Storyboard)FindResource("ShowHelpStory"), HelpGrid);
+            Storyboard.SetTarget((Storyboard)FindResource("UnShowHelpStory"), HelpGrid);
+
+            // The menus report which button was pressed; these choose the menu item's event.
+            MainPageFileMenu.FileMenuSelect += MainPageFileMenu_FileMenuSelect;
+            MainPageScreenMenu.ScreenMenuSelect += MainPageScreenMenu_ScreenMenuSelect;
+            EditorMenu.EditMenuSelect += EditorMenu_EditMenuSelect;
+            menuPanelLevel21.TopLevelSelect += index => SelectTopLevelEvent((MenuStructure.MenuLevelIndex)index);
+            menuPanelLevel21.Level2Select += index => SelectLevel2Event((MenuStructure.MenuLevelIndex)index);
+            menuPanelLevel31.Level3Select += index => ProcessEvent(Program.TELLERAMenu.Level3Items[index].ClickedEvent);
+            NotificationsIcon.MouseLeftButtonUp += (sender, e) => OpenNotificationsViewer();
+            ConnectionController.ConnectionStatus.OnCloseComms += ProcessEvent;
+
+            TheProject = new Project();
+            EnableView(new TELLERAStartupView());
+        }
+
+        /// <summary>
+        /// The view in the work area.
+        /// </summary>
+        public TELLERAWorkArea TheCurrentView
+        {
+            get { return _TheCurrentView; }
+        }
+
+        public TELLERAWorkArea CurrentView
+        {
+            get { return _TheCurrentView; }
+        }
+
+        /// <summary>
+        /// The view shown before the current one.
+        /// </summary>
+        public TELLERAWorkArea PreviousView
+        {
+            get { return previousview; }
+        }
+
+        /// <summary>
+        /// Puts the view in the work area, makes it the configuration's current view and redraws
+        /// the menus for it.
+        /// </summary>
+        public TELLERAWorkArea EnableView(TELLERAWorkArea NewView)
+        {
+            previousview = _TheCurrentView;
+            _TheCurrentView = NewView;
+            _TheWorkArea = NewView;
+            WorkArea.Child = NewView;
+            TheProject.TheConfig.CurrentView = NewView;
+            UpdateMenuDisplay(0);
+            return NewView;
+        }
+
+        /// <summary>
+        /// Redraws the current view; the reason is written to the debug output.
+        /// </summary>
+        public void RefreshView(string Reason)
+        {
+            System.Diagnostics.Debug.WriteLine("RefreshView: " + Reason);
+            _TheCurrentView?.RefreshView();
+        }
+
+        /// <summary>
+        /// The title bar names the project and configuration file; a star marks unsaved changes.
+        /// </summary>
+        public void SetTitle(string ProjectName, string FileName, bool IsDirty)
+        {
+            Title = Properties.Resources.Splash_SoftwareTitle + " - " + ProjectName + " : " + FileName + (IsDirty ? " *" : "");
+        }
+
+        /// <summary>
+        /// Marks the screen menu button of the given event as the selected one.
+        /// </summary>
+        public void SetScreenMenuSelection(MenuStructure.MenuEvents TheEvent)
+        {
+            if (ScreenMenuItems == null)
+            {
+                return;
+            }
+            for (int i = 0; i < ScreenMenuItems.Length; i++)
+            {
+                TELLERAButton2 TheButton = MainPageScreenMenu.GetButton(i);
+                if (TheButton != null)
+                {
+                    TheButton.Selected = (ScreenMenuItems[i].ClickedEvent == TheEvent);
+                }
+            }
+        }
+
+        public void ShowHideEditMenu(Visibility TheVisibility)
+        {
+            EditorMenu.Visibility = TheVisibility;
+        }
+
+        public void ShowHideTabbedMenu(Visibility TheVisibility)
+        {
+            TabbedMenu.Visibility = TheVisibility;
+        }
+
+        /// <summary>
+        /// Removes the prior/home/next handlers of the last editor.
+        /// </summary>
+        public void ClearAllGotos()
+        {
+            GotoHome = null;
+            GotoNext = null;
+            GotoPrior = null;
+        }
+
+        /// <summary>
+        /// Shows or hides the help panel beside the work area.
+        /// </summary>
+        public void ShowHelp()
+        {
+            HelpModeEnabled = !HelpModeEnabled;
+            if (HelpModeEnabled)
+            {
+                sb_ShowHelp = (Storyboard)FindResource("ShowHelpStory");
+                sb_ShowHelp.Completed += new EventHandler(Sb_ShowHelpCompleted);
+                HelpGrid.Visibility = Visibility.Visible;
+                sb_ShowHelp.Begin();
+            }
+            else
+            {
+                sb_UnShowHelp = (Storyboard)FindResource("UnShowHelpStory");
+                sb_UnShowHelp.Completed -= new EventHandler(Sb_UnShowHelpCompleted);
+                sb_UnShowHelp.Completed += new EventHandler(Sb_UnShowHelpCompleted);
+                sb_UnShowHelp.Begin();
+            }
+        }
+
+        /// <summary>
+        /// Closes the comms channel and shows the window as not connected.
+        /// </summary>
+        public void DisconnectComms()
+        {
+            CloseComms();
+        }
+
+        /// <summary>
+        /// Shows the connected panel, or that there is none, on the connection indicator.
+        /// </summary>
+        public void UpdateCIENumber(string TheText, bool IsConnected, int Timeout)
+        {
+            ConnectionController.ChannelIsConnected = IsConnected;
+            if (IsConnected)
+            {
+                ConnectionController.ConnectionStatus.ConnectedTo(TheText);
+            }
+            else
+            {
+                ConnectionController.ConnectionStatus.Disconnected();
+            }
+            UpdateCIETimeout(IsConnected, Timeout);
+            UpdateMenuDisplay(0);
+        }
+
+        /// <summary>
+        /// Shows the channel timeout clock while connected.
+        /// </summary>
+        public void UpdateCIETimeout(bool IsConnected, int Timeout)
+        {
+            ConnectionController.TimeoutStatus.Connected = IsConnected;
+            ConnectionController.TimeoutStatus.SetActiveTime(Timeout);
+        }
+
+        /// <summary>
+        /// Brings the connection display in line with the comms stream, after the link was lost.
+        /// </summary>
+        public void UpdateConnection()
+        {
+            if ((TheProject.TheCommsStream != null) && TheProject.TheCommsStream.IsOpened)
+            {
+                UpdateCIENumber(TheProject.TheCommsStream.ConnectedPanel, true, TheProject.TheCommsStream.ChannelTimeout);
+            }
+            else
+            {
+                UpdateCIENumber("", false, 0);
+            }
+        }
+
+        /// <summary>
+        /// Each message from the panel restarts the keep-alive countdown, when one runs.
+        /// </summary>
+        public void ResetKeepAliveTimer()
+        {
+            if (KeepAliveTimer != null)
+            {
+                KeepAliveTimer.Stop();
+                KeepAliveTimer.Start();
+            }
+        }
+
+        /// <summary>
+        /// Opens the single bar progress dialog; callers on comms threads are passed to the window's thread.
+        /// </summary>
+        public void ShowProgressBar(Configuration TheConfig, string Header, string Message, bool use_timer, int timeout,
+            TELLERAProgressBarNew.ProgressCompletionDelegate OnCompletion, OpenDialogDoneDelegate OnOpen, bool isvisible)
+        {
+            Dispatcher.Invoke(new Action(() =>
+            {
+                ProgressFormSingle = new TELLERAProgressBarNew(TheConfig, Header, use_timer, timeout, OnCompletion, Message, isvisible, OnOpen);
+            }));
+        }
+
+        public void ShowDualProgressBar(Configuration TheConfig, string Header, bool use_timer, int timeout,
+            TELLERAProgressBarDual.ProgressCompletionDelegate OnCompletion)
+        {
+            Dispatcher.Invoke(new Action(() =>
+            {
+                ProgressFormDual = new TELLERAProgressBarDual(TheConfig, Header, use_timer, timeout, OnCompletion, Properties.Resources.MessageBox_Waiting);
+            }));
+        }
+
+        public void ShowTripleProgressBar(Configuration TheConfig, string Header, bool use_timer, int timeout,
+            TELLERAProgressBarTriple.ProgressCompletionDelegate OnCompletion)
+        {
+            Dispatcher.Invoke(new Action(() =>
+            {
+                ProgressFormTriple = new TELLERAProgressBarTriple(TheConfig, Header, use_timer, timeout, OnCompletion, Properties.Resources.MessageBox_Waiting);
+            }));
+        }
+
+        /// <summary>
+        /// A message with an OK button.
+        /// </summary>
+        public void ShowModalDialog(string Message, string Header)
+        {
+            ShowModalDialog(Message, ModalDialog.MessageBoxButtons.OK, Header);
+        }
+
+        /// <summary>
+        /// A message from the comms code, with the program's name as its heading.
+        /// </summary>
+        public void ShowModalDialog(string Message)
+        {
+            ShowModalDialog(Message, Properties.Resources.Splash_SoftwareTitle);
+        }
+
+        /// <summary>
+        /// The licence check of an upload: the panel's package matches no licensed package, so 5 s
+        /// after the size message the panel is disconnected, as the Disconnect menu item does.
+        /// </summary>
+        private void CloseNow_Elapsed(object sender, ElapsedEventArgs e)
+        {
+            CloseNow.Stop();
+            CloseNow.Elapsed -= CloseNow_Elapsed;
+            CloseNow.Dispose();
+            CloseNow = null;
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                ProcessEvent(MenuStructure.MenuEvents.DisconnectCIE);
+            }));
+        }
+
+        /// <summary>
+        /// A click outside a dialog ends the help text lock.
+        /// </summary>
+        private void NewView_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            LockedHelpText = null;
+        }
+
+        private static void OnNotificationsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            (d as Form1)?.NotificationsIcon?.SetToolTip(false);
+        }
+
+        /// <summary>
+        /// Goes on with the event log fetch once the panel has sent its ident.
+        /// </summary>
+        private void GetEventLogFromCIE(Configuration config, ICommsStream CommsStream, string Ident, DateTime Timestamp)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                SingleBarProgressHandler Handler = new SingleBarProgressHandler(Properties.Resources.ProgressBar_EventLog, Properties.Resources.MessageBox_Waiting, true, THIRTY_SECONDS, null);
+                TheProgressBar = new IProgress();
+                Handler.ProgressHandler = TheProgressBar;
+                string filename = Path.Combine(Path.GetTempPath(), Ident + "_EventLog.txt");
+                EventLogGetter = new GetEventLog(CommsStream, NewEventLog, filename, Ident, Timestamp, TheProgressBar);
+            }));
+        }
+
+        public void Dispose()
+        {
+            ConnectionLog = null;
+            TheProject?.Dispose();
+        }
+    }
+}
