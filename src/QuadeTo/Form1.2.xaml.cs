@@ -1,8 +1,6 @@
 using QuadeTo.Resources;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using SecureBlackbox.SSHClient;
-using SecureBlackbox.SSHCommon;
 using System;
 using System.Data;
 using System.IO;
@@ -15,7 +13,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Threading;
-using static QuadeTo.TextBoxFilterConstructor;
 using static SELTETIA.Helpers;
 using static SELTETIA.UiServices;
 

@@ -19,23 +19,17 @@ using System.Xml.Schema;
 
 using QuadeTo.Properties;
 
-using TELLERACommon;
 using TalvoMex;
 using static TalvoMex.CIEComms;
-using TalvoMex.Properties;
 using CaldaTia;
 
-using EMSSCT;
 
-using TELLERATaskCommon;
 
 using static QuadeTo.MenuStructure;
 
 using SELTETIA;
 
-using SecureBlackbox.SSHClient;
 
-using USBComms;
 
 using Timer = System.Timers.Timer;
 using TreeView = System.Windows.Controls.TreeView;

@@ -1,15 +1,9 @@
-using QuadeTo.DataProcessing;
-using QuadeTo.DevelopmentProcesses.Project;
-using QuadeTo.Global;
-using QuadeTo.UI;
-using QuadeTo.Util;
 using SELTETIA;
 using System;
 using System.Linq;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
-using static QuadeTo.UI.DiagnosticTool;
 using static QuadeTo.UIComponents.WPF.TELLERAMessageBox;
 using IProgressType = TalvoMex.CIEComms.IProgress;
 

@@ -1,26 +1,7 @@
-using TELLERA_Project;
-using TELLERA_Project.Bootload;
-using TELLERA_Project.CompositeControls;
-using TELLERA_Project.DevelopmentModeSupport;
-using TELLERA_Project.DialogBoxes;
-using TELLERA_Project.DialogBoxes.DeviceActions;
-using TELLERA_Project.DialogBoxes.HelpSystem.AboutScreen;
-using TELLERA_Project.DialogBoxes.HelpSystem.Manual;
-using TELLERA_Project.DialogBoxes.User;
-using TELLERA_Project.Editors;
-using TELLERA_Project.MenuIntegration;
-using TELLERA_Project.Project;
-using TELLERA_Project.Ribbon;
-using TELLERA_Project.Templates;
-using TELLERA_Project.Templates.Rebranding;
-using TELLERA_Project.Validation;
 using TalvoMex;
 using static TalvoMex.CIEComms;
-using TalvoMex.TELLERACellModems;
-using TalvoMex.UPConfig;
 using CaldaTia;
 using BrabeTra;
-using EMSXMLLibrary;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -35,8 +16,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
-using USB;
-using ProgressBar = QuadeTo.UIComponents.WPF.ProgressBar;
 
 namespace QuadeTo
 {

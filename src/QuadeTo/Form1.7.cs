@@ -2,7 +2,6 @@ using System;
 using static TalvoMex.CIEComms;
 using CaldaTia;
 using SELTETIA;
-using ProgressBar = QuadeTo.UIComponents.WPF.ProgressBar;
 
 namespace QuadeTo
 {

@@ -13,13 +13,10 @@ using System.Runtime.Serialization.Json;
 using SELTETIA;
 using System.Windows.Forms;
 
-using ESCAPI;
 using System.Windows.Input;
 
-using NPGFile;
 using USBClassLibrary;
 using TalvoMex;
-using TELLERAData;
 
 using System.Reflection;
 using System.Xml;
@@ -44,10 +41,6 @@ using Label = System.Windows.Controls.Label;
 using EllipseGeometry = System.Windows.Media.EllipseGeometry;
 using Window = System.Windows.Window;
 using Image = System.Windows.Controls.Image;
-using NPGFileNew;
-using NPGFileNew.ConventionalNPGTypes;
-using NPGFileNew.GPNPGTypes;
-using SecureBlackbox.IdentityCertificate;
 
 using static QuadeTo.Form1.SystemRegistration;
 
