@@ -1,4 +1,3 @@
-using TELLERAPackages;
 using CaldaTia;
 using QuadeTo.UIComponents;
 using SELTETIA;

@@ -155,7 +155,7 @@ namespace QuadeTo
                 if (!thedlg.Filter.Contains(ext))
                 {
                     // ReSharper disable once ObjectCreationAsStatement
-                    new ModalDialog(ext.ToUpper() + " " + Resources.ImportPlanImages_InvalidFilename, Resources.ImportPlanImages_InvalidFile);
+                    new ModalDialog(ext.ToUpper() + " " + Properties.Resources.ImportPlanImages_InvalidFilename, Properties.Resources.ImportPlanImages_InvalidFile);
                     return;
                 }
 
@@ -176,8 +176,8 @@ namespace QuadeTo
                 catch (Exception excep)
                 {
                     // ReSharper disable once ObjectCreationAsStatement
-                    new ModalDialog(Resources.ImportPlanImages_FileError + excep.Message,
-                        Resources.ErrorMessage_000);
+                    new ModalDialog(Properties.Resources.ImportPlanImages_FileError + excep.Message,
+                        Properties.Resources.ErrorMessage_000);
                     return;
                 }
 
@@ -185,8 +185,8 @@ namespace QuadeTo
                 if ((TheBitmap.PixelHeight > 1000) || (TheBitmap.PixelWidth > 1500))
                 {
                     // ReSharper disable once ObjectCreationAsStatement
-                    new ModalDialog(Resources.ErrorMessage_MapTooLarge,
-                        Resources.ErrorMessage_000);
+                    new ModalDialog(Properties.Resources.ErrorMessage_MapTooLarge,
+                        Properties.Resources.ErrorMessage_000);
                     return;
                 }
 
@@ -207,10 +207,10 @@ namespace QuadeTo
                             // floor still takes this file name, so it points at the file already
                             // in the folder.
                             if (Form1.TheForm1.GetUserResponse(
-                                    Resources.InfoMessage_002 + "|" +
-                                    Resources.InfoMessage_004 + " "
-                                    + TargetFilename + "||" + Resources.InfoMessage_003,
-                                    Resources.InfoMessage_000, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                                    Properties.Resources.InfoMessage_002 + "|" +
+                                    Properties.Resources.InfoMessage_004 + " "
+                                    + TargetFilename + "||" + Properties.Resources.InfoMessage_003,
+                                    Properties.Resources.InfoMessage_000, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                                 System.IO.File.Copy(thedlg.FileName, TargetFilename, true);
                         }
                         else
@@ -229,8 +229,8 @@ namespace QuadeTo
                 catch (Exception)
                 {
                     // ReSharper disable once ObjectCreationAsStatement
-                    new ModalDialog(Resources.ErrorMessage_018,
-                        Resources.ErrorMessage_000);
+                    new ModalDialog(Properties.Resources.ErrorMessage_018,
+                        Properties.Resources.ErrorMessage_000);
                 }
 
                 //...and start a whole new image
@@ -291,9 +291,9 @@ namespace QuadeTo
                 {
                     // ReSharper disable once ObjectCreationAsStatement
                     new ModalDialog(
-                        Resources.ErrorMessage_019 + "\n\r" + ProjectFileName + "\n\r" + Resources.Error_Text +
+                        Properties.Resources.ErrorMessage_019 + "\n\r" + ProjectFileName + "\n\r" + Properties.Resources.Error_Text +
                         ": " + e.Message,
-                        Resources.ErrorMessage_000);
+                        Properties.Resources.ErrorMessage_000);
                 }
                 return;
             }

@@ -58,7 +58,7 @@ namespace QuadeTo
 			OnRefreshViewEvent += new RefreshViewDelegate(UpdateView);
 		}
 
-		public override void SetConfiguration(Project RequiredProject, CaldaTia.Configuration RequiredConfiguration)
+		public override void SetConfiguration(Project RequiredProject, Configuration RequiredConfiguration)
 		{
 			TheConfiguration = RequiredConfiguration;
 			BackupPathControl.Setup(TheConfiguration);

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.IO.Ports;
 using System.Linq;
 using System.Windows.Media.Animation;
-using ExtendedButton;
 using System.Timers;
 using System.Threading;
 

@@ -12,7 +12,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using QuadeTo.UIComponents.WPF;
 using CaldaTia;
-using ProjectSettings;
 
 namespace QuadeTo {
     /// <summary>

@@ -61,7 +61,7 @@ namespace QuadeTo
                 Back_Button.ButtonImage = TELLERAMenuItem.Img_Button1.GetImage();
                 Back_Button.HoverOverlay.Source = TELLERAMenuItem.Img_Button1_overlay1.GetImage();
                 Back_Button.Overlay1.Source = TELLERAMenuItem.Img_Button1_overlay1.GetImage();
-                Back_Button.text = Resources.ButtonHome_Text;
+                Back_Button.text = Properties.Resources.ButtonHome_Text;
                 Back_Button.TextMode = false;
                 Back_Button.Colour = GreyButtonColour; // Grey
 
@@ -71,7 +71,7 @@ namespace QuadeTo
                 Forward_Button.ButtonImage = TELLERAMenuItem.Img_Button1.GetImage();
                 Forward_Button.HoverOverlay.Source = TELLERAMenuItem.Img_Button1_overlay1.GetImage();
                 Forward_Button.Overlay1.Source = TELLERAMenuItem.Img_Button1_overlay1.GetImage();
-                Forward_Button.text = Resources.ButtonHome_Text;
+                Forward_Button.text = Properties.Resources.ButtonHome_Text;
                 Forward_Button.TextMode = false;
                 Forward_Button.Colour = GreyButtonColour; //Grey
 

@@ -97,7 +97,7 @@ namespace QuadeTo
             TheDownloadStepDel(0);
             TheVerifyStepDel(0);
 
-            CancelButton.Content = Resources.CancelButton_Text;
+            CancelButton.Content = Properties.Resources.CancelButton_Text;
             TheConfiguration = TargetConfiguration;
             TheConfiguration.RequestOpenNotification(this, null, false);
             // SpinWait counts iterations, not milliseconds, so this is a very short busy wait.

@@ -425,7 +425,6 @@ namespace QuadeTo
         /// Shared by all four play buttons. Clicking the playing button again stops the sound and
         /// clears it. Clicking another button deselects the previous one.
         /// </summary>
-        ExtendedButton LastButtonPressed;
         private void InfoPlayButton_OnSingleClick(object sender, MouseButtonEventArgs e)
         {
             // Runs before either branch, so pressing any button always stops the tone already

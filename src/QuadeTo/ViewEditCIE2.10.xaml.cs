@@ -6,10 +6,7 @@ namespace QuadeTo
     using System.Windows;
     using System.Windows.Controls;
     using System.Media;
-    using ErrorBuilder;
     using System.Windows.Threading;
-    using WpfApplication1;
-    using ButtonPanel;
     using QuadeTo.UIComponents;
     using QuadeTo.UIComponents.WPF;
     using Point = System.Windows.Point;

@@ -1,5 +1,4 @@
 using TalvoMex;
-using TELLERAResources;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -1,5 +1,4 @@
 using CaldaTia;
-using CaldaTia.Wireless;
 using static QuadeTo.MenuStructure;
 using SELTETIA;
 using System;
@@ -11,8 +10,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using static CaldaTia.Wireless.AudioOutput;
-using Bulk;
 using QuadeTo.UIComponents.WPF;
 
 namespace QuadeTo

@@ -9,13 +9,9 @@ using QuadeTo.UIComponents.WPF;
 using static QuadeTo.Properties.Resources;
 using static CaldaTia.TELLERABasicDevice;
 using System.Globalization;
-using QuadeTo.Folder1.CIECIE;
-using CaldaTia.Activation.CIECIE;
 using static SELTETIA.Helpers;
-using QV;
 using CaldaTia.Zone;
 using System.Windows.Input;
-using static SELTETIA.WPF_Helpers;
 
 namespace QuadeTo
 {

@@ -16,35 +16,6 @@ namespace QuadeTo
     /// </summary>
     public partial class ViewEditCIE2
     {
-        private CaldaTia.CIE _TheCIEDevice;
-        private Configuration _TheConfiguration;
-        public CaldaTia.CIE TheCIEDevice
-        {
-            get
-            {
-                return _TheCIEDevice;
-            }
-            // Setting the device does not refresh any controls.
-            set
-            {
-
-                _TheCIEDevice = value;
-
-            }
-        }
-
-        /// <summary>
-        /// Read-only here. The configuration is used for account settings refresh, device lookup
-        /// and message boxes.
-        /// </summary>
-        public Configuration TheConfiguration
-        {
-            get
-            {
-                return _TheConfiguration;
-            }
-        }
-
         private void SiteSelector_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (e.AddedItems.Count > 0)

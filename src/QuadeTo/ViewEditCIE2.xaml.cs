@@ -2,9 +2,7 @@ using QuadeTo.Properties;
 using QuadeTo.UIComponents;
 using QuadeTo.UIComponents.WPF;
 using CaldaTia;
-using CaldaTia.Controllers;
 using SELTETIA;
-using SELTETIA.CrestronTSW;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -18,7 +16,6 @@ using System.Windows.Forms;
 using System.Windows.Markup;
 using System.Windows.Media;
 using static QuadeTo.Program;
-using static SELTETIA.SELTETIAFunctions;
 using MessageBox = System.Windows.MessageBox;
 using Timer = System.Windows.Forms.Timer;
 
@@ -106,14 +103,14 @@ namespace QuadeTo
                 if (TargetConfiguration.GetHomeView.Name.ToString() == "TELLERAMatrixViewNew")
                 {
                     //This can be only one of 2things: either the 'matrix' button
-                    Form1.TheForm1.EditorMenu.BackPageName.Text = Resources.Page_MatrixView;
-                    Form1.TheForm1.EditorMenu.ForwardPageName.Text = Resources.Page_MatrixView;
+                    Form1.TheForm1.EditorMenu.BackPageName.Text = Properties.Resources.Page_MatrixView;
+                    Form1.TheForm1.EditorMenu.ForwardPageName.Text = Properties.Resources.Page_MatrixView;
                 }
                 else if (TargetConfiguration.GetHomeView.Name.ToString() == "TELLERAPlanViewNew")
                 {
                     //This can be only one of 2things: either the 'planview' button
-                    Form1.TheForm1.EditorMenu.BackPageName.Text = Resources.Page_PlanView;
-                    Form1.TheForm1.EditorMenu.ForwardPageName.Text = Resources.Page_PlanView;
+                    Form1.TheForm1.EditorMenu.BackPageName.Text = Properties.Resources.Page_PlanView;
+                    Form1.TheForm1.EditorMenu.ForwardPageName.Text = Properties.Resources.Page_PlanView;
                 }
                 Form1.TheForm1.EditorMenu.HomeButton.IsEnabled = true;
                 Form1.TheForm1.EditorMenu.HomeButton.Colour = MenuStructure.RedButtonColour;
@@ -135,8 +132,8 @@ namespace QuadeTo
             {
                 // With no home view and no wizard, both page labels point back to the matrix view.
                 Form1.TheForm1.UpdateEditorMenuDisplay();
-                Form1.TheForm1.EditorMenu.BackPageName.Text = Resources.Page_MatrixView;
-                Form1.TheForm1.EditorMenu.ForwardPageName.Text = Resources.Page_MatrixView;
+                Form1.TheForm1.EditorMenu.BackPageName.Text = Properties.Resources.Page_MatrixView;
+                Form1.TheForm1.EditorMenu.ForwardPageName.Text = Properties.Resources.Page_MatrixView;
             }
             #endregion
 
@@ -168,14 +165,12 @@ namespace QuadeTo
         #region Timer
 
         //Set up refreshing of RTC clock
-        public delegate void OnUpdateClockDelegate(string NewTime, string NewDate);
         public event OnUpdateClockDelegate OnUpdateClock;
 
         #endregion
 
         #region EVENTS
         //creates an event to report changes to the matrix or plan view
-        public delegate void OnUpdateDelegate(object sender, EventArgs e);
         public event OnUpdateDelegate OnUpdate;
 
         /// <summary>

@@ -13,15 +13,8 @@ using QuadeTo.UIComponents.WPF;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Markup;
-using ExtendedButtonLibrary;
-using ExtendedButtonLibrary.WPF.Native;
 using System.Net.NetworkInformation;
-using SecureBlackbox.SSHClient;
 using System.Windows.Media.Effects;
-using Outils.REGextra;
-using Outils.Strings;
-using static QuadeTo.DowloadConfiguration;
-using static QuadeTo.GatewayOptions;
 using System.Media;
 using Newtonsoft.Json;
 

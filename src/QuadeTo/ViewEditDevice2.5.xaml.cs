@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using WpfApplication1;
 namespace QuadeTo
 {
     /// <summary>

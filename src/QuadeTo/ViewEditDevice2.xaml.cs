@@ -48,8 +48,8 @@ namespace QuadeTo
         {
             InitializeComponent();
 
-            RimZonesText.Text     = Resources.RIM_None;
-            RimAddressesText.Text = Resources.RIM_None;
+            RimZonesText.Text     = Properties.Resources.RIM_None;
+            RimAddressesText.Text = Properties.Resources.RIM_None;
 
             var toolTipZoneSelection = new ToolTip
             {
@@ -68,11 +68,11 @@ namespace QuadeTo
 
             var ttHelp = new ToolTip
             {
-                Content = Resources.Device_IdentHelp
+                Content = Properties.Resources.Device_IdentHelp
             };
             var ttClose = new ToolTip
             {
-                Content = Resources.IdentHelpText_Close
+                Content = Properties.Resources.IdentHelpText_Close
             };
 
             IdentHelpButton.IconImage = DefaultHelpImage;
@@ -91,11 +91,11 @@ namespace QuadeTo
 
             var ttHelp = new ToolTip
             {
-                Content = Resources.Device_IdentHelp
+                Content = Properties.Resources.Device_IdentHelp
             };
             var ttClose = new ToolTip
             {
-                Content = Resources.IdentHelpText_Close
+                Content = Properties.Resources.IdentHelpText_Close
             };
 
             IdentHelpButton.IconImage = DefaultHelpImage;
