@@ -10,20 +10,20 @@ using TELLERA_System.TELLERA_System_Structure;
 namespace CaldaTia
 {
     /// <summary>
-    /// The settings new devices start with (the "Set device defaults" dialog). Device classes
-    /// read them through the static properties, most with `using static CaldaTia.DeviceDefaults`.
+    /// The settings new devices start with (the "Set device defaults" dialog, kept as
+    /// Form1.DeviceDefaults). Device classes read them through the static properties, most with
+    /// `using static CaldaTia.DeviceDefaults`.
     /// </summary>
     public static class DeviceDefaults
     {
-        private static DefaultSettings _Current;
+        private static DefaultSettings _BuiltIn;
 
         /// <summary>
-        /// The defaults in force; the built-in ones until others are set.
+        /// The main form's defaults; the built-in ones while there is no main form.
         /// </summary>
         public static DefaultSettings Current
         {
-            get { return _Current ??= new DefaultSettings(); }
-            set { _Current = value; }
+            get { return QuadeTo.Form1.TheForm1?.DeviceDefaults ?? (_BuiltIn ??= new DefaultSettings()); }
         }
 
         public static Zone FireZone { get { return Current.FireZone; } }
