@@ -1090,8 +1090,8 @@ namespace CaldaTia
             {
                 Descriptions = new()
                 {
-                    { SignalSetting.Invalid, "SignalStrength_Unknown" },
-                    { SignalSetting.Unknown, "SignalStrength_NoReading" },
+                    { SignalSetting.Invalid, "SignalStrength_NoReading" },
+                    { SignalSetting.Unknown, "SignalStrength_Unknown" },
                     { SignalSetting.Offline, "SignalStrength_Offline" },
                     { SignalSetting.LowSignal, "SignalStrength_Low" },
                     { SignalSetting.GoodSignal, "SignalStrength_Good" },
