@@ -463,6 +463,14 @@ namespace CaldaTia
 
         #region Radio channels
 
+        /// <summary>
+        /// A user channel (1 to 32) or AUTOSET, as TELLERARadioChannel accepts.
+        /// </summary>
+        public static bool ValidateChannel(uint Channel)
+        {
+            return (Channel >= TELLERARadioChannel.MIN_CHANNEL && Channel <= TELLERARadioChannel.MAX_CHANNEL) || Channel == (uint)TELLERARadioChannel.ChannelCodes.AUTOSET;
+        }
+
         public uint GetChannel(int index, ChannelSelection Selection)
         {
             uint[] channels;

@@ -3,6 +3,7 @@ namespace SELTETIA
     public static class NumericConstant
     {
         public const int NUMERIC_ZERO = 0;
+        public const int MINUS_ONE = -1;
     }
 
     /// <summary>

@@ -26,6 +26,7 @@ namespace SELTETIA
         ERROR_IN_FIRE_STATE,
         ERROR_INVALID_IDENT,
         ERROR_INVALID_CHARACTER,
-        ERROR_UNKNOWN
+        ERROR_UNKNOWN,
+        NOERROR = ERROR_OK
     };
 }
