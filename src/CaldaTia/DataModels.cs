@@ -497,6 +497,13 @@ namespace CaldaTia
         /// </summary>
         LastFault
     };
+    /// <summary>
+    /// The connection timeout shown beside the panel number; RANGE_UNKNOWN while none is known.
+    /// </summary>
+    public enum StatusRanges
+    {
+        RANGE_UNKNOWN
+    }
     public enum ChannelSelection
     {
         Auto,
