@@ -25,6 +25,19 @@ namespace CaldaTia
         public delegate void IdentChangedDelegate(TELLERABasicDevice device, uint oldident);
 
         /// <summary>
+        /// The five channel slots of one channel set; the channel editor asks them which channels
+        /// a slot may take.
+        /// </summary>
+        public class EMSRadioChannels
+        {
+            public TELLERARadioChannel _Channel1 = new TELLERARadioChannel();
+            public TELLERARadioChannel _Channel2 = new TELLERARadioChannel();
+            public TELLERARadioChannel _Channel3 = new TELLERARadioChannel();
+            public TELLERARadioChannel _Channel4 = new TELLERARadioChannel();
+            public TELLERARadioChannel _Channel5 = new TELLERARadioChannel();
+        }
+
+        /// <summary>
         /// Position of the device on the estimate view, one per possible parent.
         /// </summary>
         public class EstimateCoordinates
@@ -190,6 +203,16 @@ namespace CaldaTia
         public uint ChannelScan1, ChannelScan2, ChannelScan3, ChannelScan4, ChannelScan5;
         public uint ChannelUsed1, ChannelUsed2, ChannelUsed3, ChannelUsed4, ChannelUsed5;
 
+        /// <summary>
+        /// One set of channel slots per ChannelSelection, indexed by its number.
+        /// </summary>
+        public EMSRadioChannels[] RadioChannels;
+
+        /// <summary>
+        /// The serial number entered for the device.
+        /// </summary>
+        public string SerialNumber { get; private set; } = "";
+
         // Status read from the panel.
         public SignalState SignalStatus { get; set; } = SignalSetting.Unknown;
         public int SignalLevelIn { get; set; }
@@ -240,6 +263,9 @@ namespace CaldaTia
             TELLERADeviceAttribute attr = GetAttributes() as TELLERADeviceAttribute;
             Inputs = new Input[attr == null ? 0 : attr.NumberOfInputs];
             Outputs = new Output[attr == null ? 0 : attr.NumberOfOutputs];
+            RadioChannels = new EMSRadioChannels[Enum.GetValues(typeof(ChannelSelection)).Length];
+            for (int i = 0; i < RadioChannels.Length; i++)
+                RadioChannels[i] = new EMSRadioChannels();
             EstCoords = new EstimateCoordinates[MAX_PARENTS];
             PathLosses = new PathLoss[MAX_PARENTS];
             for (int i = 0; i < MAX_PARENTS; i++)
@@ -509,6 +535,11 @@ namespace CaldaTia
                     switch (index) { case 0: ChannelAuto1 = Channel; break; case 1: ChannelAuto2 = Channel; break; case 2: ChannelAuto3 = Channel; break; case 3: ChannelAuto4 = Channel; break; case 4: ChannelAuto5 = Channel; break; }
                     break;
             }
+        }
+
+        public void SetSerial(string Serial)
+        {
+            SerialNumber = Serial;
         }
 
         /// <summary>

@@ -33,6 +33,11 @@ namespace TELLERA_System.TELLERA_System_Structure
         public CoincidenceTypeSetting Coincidence { get; set; }
 
         /// <summary>
+        /// Addresses of the remote indicators that follow this zone (at most four).
+        /// </summary>
+        public List<int> RIMTriggers { get; set; } = new List<int>();
+
+        /// <summary>
         /// "Z1" for fire zone 1, "I1" for information zone 1.
         /// </summary>
         public string ShortName
@@ -72,6 +77,7 @@ namespace TELLERA_System.TELLERA_System_Structure
             XMLOutput.WriteAttributeString("Name", ZoneName.ToString());
             XMLOutput.WriteAttributeString("SounderMode", DefaultSounderMode.Value.ToString());
             XMLOutput.WriteAttributeString("Coincidence", Coincidence.Value.ToString());
+            XMLOutput.WriteAttributeString("RIMTriggers", string.Join(",", RIMTriggers));
             XMLOutput.WriteEndElement();
         }
 
@@ -87,6 +93,8 @@ namespace TELLERA_System.TELLERA_System_Structure
             if (Attribute != null) DefaultSounderMode = (SounderOperationType)Enum.Parse(typeof(SounderOperationType), Attribute);
             Attribute = XMLInput.GetAttribute("Coincidence");
             if (Attribute != null) Coincidence = (CoincidenceType)Enum.Parse(typeof(CoincidenceType), Attribute);
+            Attribute = XMLInput.GetAttribute("RIMTriggers");
+            if (!string.IsNullOrEmpty(Attribute)) RIMTriggers = Attribute.Split(',').Select(int.Parse).ToList();
         }
 
         public override string ToString()
