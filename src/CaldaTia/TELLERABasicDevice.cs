@@ -325,9 +325,14 @@ namespace CaldaTia
         /// </summary>
         public void SetIdent(StructuredText NewIdent)
         {
+            SetIdent(NewIdent.ToString());
+        }
+
+        public void SetIdent(string NewIdent)
+        {
             uint oldident;
             uint.TryParse(_Ident.ToString(), System.Globalization.NumberStyles.HexNumber, null, out oldident);
-            _Ident.SetString(NewIdent.ToString());
+            _Ident.SetString(NewIdent);
             IdentChangedEvent?.Invoke(this, oldident);
         }
 
