@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using QuadeTo;
 using static QuadeTo.MenuStructure;
-using QuadeTo.ConnectionLogger;
+using static QuadeTo.ConnectionLogger;
 using TELLERA_System.TELLERA_System_Structure;
 using CaldaTia;
 using BrabeTra;
@@ -2585,7 +2585,7 @@ namespace TalvoMex
                                         // In this first sweep, only list users with UserIndex
                                         // above 4 and a code feature of L2 or higher get a level
                                         // packet; the others are scanned past.
-                                        if ((AddUser.UserIndex > 4) && (AddUser.CodeFeature.Value >= CodeFeatureType.L2))
+                                        if ((AddUser.UserIndex > 4) && (AddUser.CodeFeature.Value >= AccessLevels.AccessLevel2))
                                         {
                                             Found = true;
 
@@ -2719,7 +2719,7 @@ namespace TalvoMex
                                         // PINs are sent only for users above index 4 with SetPIN
                                         // true, and only when the signed-in operator's CodeFeature
                                         // is not below the user's.
-                                        if ((AddUser.UserIndex > 4) && (AddUser.SetPIN) && !(QuadeTo.Form1.CurrentUser.CodeFeature < AddUser.CodeFeature))
+                                        if ((AddUser.UserIndex > 4) && (AddUser.SetPIN) && !(QuadeTo.Form1.CurrentUser.CodeFeature.Value < AddUser.CodeFeature.Value))
                                         {
                                             if (_TheComms.GetType() == typeof(StoredCommsPort))
                                             {
@@ -2772,7 +2772,7 @@ namespace TalvoMex
                                         // UserIndex is already past this user, so UserIndex > 4
                                         // holds for every user in this sweep. The CodeFeature
                                         // comparison is what filters users out.
-                                        if (!(QuadeTo.Form1.CurrentUser.CodeFeature < AddUser.CodeFeature) && (UserIndex > 4))
+                                        if (!(QuadeTo.Form1.CurrentUser.CodeFeature.Value < AddUser.CodeFeature.Value) && (UserIndex > 4))
                                         {
                                             if (_TheComms.GetType() == typeof(StoredCommsPort))
                                             {

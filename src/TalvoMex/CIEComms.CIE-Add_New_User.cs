@@ -202,7 +202,7 @@ namespace TalvoMex
                             // A logged-in user may only grant a level up to their own. Passing
                             // AckDis matches neither type test above, so the re-entry goes
                             // straight to the StageFailed branch and reports Permissions.
-                            if ((Form1.CurrentUser.CodeFeature < _AddUser.CodeFeature))
+                            if ((Form1.CurrentUser.CodeFeature.Value < _AddUser.CodeFeature.Value))
                             {
                                 UserStage = Stages.StageFailed;
 
@@ -224,7 +224,7 @@ namespace TalvoMex
 
                         case Stages.StageUserPin:
                             // The same level check is made again before the PIN is sent.
-                            if (Form1.CurrentUser.CodeFeature < _AddUser.CodeFeature)
+                            if (Form1.CurrentUser.CodeFeature.Value < _AddUser.CodeFeature.Value)
                             {
                                 UserStage = Stages.StageFailed;
 

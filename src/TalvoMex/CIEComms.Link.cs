@@ -11,7 +11,7 @@ namespace TalvoMex
         /// The domain a device is addressed in: the panel, a range extender, or a fire or info
         /// device.
         /// </summary>
-        private static DomainCodes DeviceDomain(TELLERABasicDevice TheDevice)
+        internal static DomainCodes DeviceDomain(TELLERABasicDevice TheDevice)
         {
             if (TheDevice is CIE)
                 return DomainCodes.CIE;

@@ -45,7 +45,7 @@ namespace TalvoMex
 
             #region Stages
             /// <summary>
-            /// CurrentDownloadStage drives DownloadConfigPacket_OnEvent. The input and output
+            /// CurrentDownloadStage drives NewDownloadConfigPacket_OnEvent. The input and output
             /// stages track progress within the current device only.
             /// </summary>
             private CIEComms.Stages CurrentDownloadStage;
@@ -451,11 +451,11 @@ namespace TalvoMex
                                 }
                                 if (InputPacket != null)
                                 {
-                                    InputPacket.SetEvent(DownloadConfigPacket_OnEvent);
+                                    InputPacket.SetEvent(NewDownloadConfigPacket_OnEvent);
                                 }
                                 else
                                 {
-                                    DownloadConfigPacket_OnEvent(ReturnedData);
+                                    NewDownloadConfigPacket_OnEvent(ReturnedData);
                                 }
                             }
                         }
@@ -568,7 +568,7 @@ namespace TalvoMex
                                 {
                                     // When self-sound mode is off, tone 0 is sent. When it is on,
                                     // the configured tone is sent as its int value.
-                                    if (((Output_Sounder)TheDevice.Outputs[OutputOffset]).SelfSoundMode.Value == true)
+                                    if (((Output_Sounder)TheDevice.Outputs[OutputOffset]).SelfSoundMode.Value == EnableDisableSettings.Enabled)
                                     {
                                         OutputPacket = new SetStandAloneModeIndividualPacket(DomainType, (uint)TheDevice.GetAddress(), (int)((Output_Sounder)TheDevice.Outputs[OutputOffset]).StandAloneTone.Value);
                                     }
@@ -599,7 +599,7 @@ namespace TalvoMex
                                     OutputDelayCodes SitrnerDelay = OutputDelayCodes.NotDelayed;
                                     OutputDelayCodes BeaconDelay = OutputDelayCodes.NotDelayed;
 
-                                    if (((Output_Sounder)TheDevice.Outputs[OutputOffset]).IndividualSounderDelay.Value == true)
+                                    if (((Output_Sounder)TheDevice.Outputs[OutputOffset]).IndividualSounderDelay.Value == EnableDisableSettings.Enabled)
                                     {
                                         SitrnerDelay = OutputDelayCodes.Delayed;
                                     }
@@ -610,7 +610,7 @@ namespace TalvoMex
 
                                         if (BeaconOption != null)
                                         { 
-                                            if (BeaconOption.IndividualBeaconDelay.Value)
+                                            if (BeaconOption.IndividualBeaconDelay.Value == EnableDisableSettings.Enabled)
                                             {
                                                 BeaconDelay = OutputDelayCodes.Delayed;
                                             }
@@ -643,17 +643,17 @@ namespace TalvoMex
                                         OutputDelayCodes SitrnerDelay = OutputDelayCodes.NotDelayed;
                                         OutputDelayCodes BeaconDelay = OutputDelayCodes.NotDelayed;
 
-                                        if (Output0.IndividualSounderDelay.Value == true)
+                                        if (Output0.IndividualSounderDelay.Value == EnableDisableSettings.Enabled)
                                         {
                                             SitrnerDelay = OutputDelayCodes.Delayed;
                                         }
-                                        if (Output1.IndividualBeaconDelay.Value)
+                                        if (Output1.IndividualBeaconDelay.Value == EnableDisableSettings.Enabled)
                                         {
                                             BeaconDelay = OutputDelayCodes.Delayed;
                                         }
                                         OutputPacket = new SetIndividualDelayPacket((uint)TheDevice.GetAddress(), DomainType, SitrnerDelay, BeaconDelay);
                                     }
-                                    else if (((Output_Beacon)TheDevice.Outputs[OutputOffset]).IndividualBeaconDelay.Value == true)
+                                    else if (((Output_Beacon)TheDevice.Outputs[OutputOffset]).IndividualBeaconDelay.Value == EnableDisableSettings.Enabled)
                                     {
                                         OutputPacket = new SetIndividualDelayPacket((uint)TheDevice.GetAddress(), DomainType, OutputDelayCodes.NotDelayed, OutputDelayCodes.Delayed);
                                     }
@@ -664,7 +664,7 @@ namespace TalvoMex
                                 }
                                 else
                                 {
-                                    if (((Output_Beacon)TheDevice.Outputs[OutputOffset]).IndividualBeaconDelay.Value == true)
+                                    if (((Output_Beacon)TheDevice.Outputs[OutputOffset]).IndividualBeaconDelay.Value == EnableDisableSettings.Enabled)
                                     {
                                         OutputPacket = new SetIndividualDelayPacket((uint)TheDevice.GetAddress(), DomainType, OutputDelayCodes.NotDelayed, OutputDelayCodes.Delayed);
                                     }
@@ -808,13 +808,13 @@ namespace TalvoMex
                         }
                         if (OutputPacket != null)
                         {
-                            OutputPacket.SetEvent(DownloadConfigPacket_OnEvent);
+                            OutputPacket.SetEvent(NewDownloadConfigPacket_OnEvent);
                         }
                         else
                         {
                             // With no packet to wait on, the configuration handler is called at
                             // once with true as its data.
-                            DownloadConfigPacket_OnEvent(true);
+                            NewDownloadConfigPacket_OnEvent(true);
                         }
                     }
                 }

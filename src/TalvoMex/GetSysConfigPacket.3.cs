@@ -1,0 +1,160 @@
+using static TalvoMex.CIEComms;
+using CaldaTia;
+using SELTETIA;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace TalvoMex
+{
+    public partial class GetSysConfigPacket : Packet
+    {
+        /// <summary>
+        /// The panel returns the configuration one record per command, in the form the download
+        /// wrote it (optionally behind RETURN SYSTEMCONFIGURATION), and ends with ENDOFDATA. Each
+        /// record steps the progress. The devices (ADDDEVICE), the panel's radio ident and the
+        /// location texts go into the configuration; other records are passed over. At the end
+        /// the configuration is raised as the result.
+        /// </summary>
+        private void GetSysConfigPacket_OnResponse(Packet TheResponse)
+        {
+            if (TheResponse.Payload.NumberOfCommands == 0)
+            {
+                return;
+            }
+
+            List<byte> Command = TheResponse.Payload.GetCommand().ToList();
+            int Position = 0;
+
+            MessageElement<OperatingCodes> Op = Command.Skip(Position).ToArray();
+            Position += Op.Width;
+
+            if (((OperatingCodes)Op == OperatingCodes.RETURN || (OperatingCodes)Op == OperatingCodes.SET) && Command.Count > Position)
+            {
+                MessageElement<VariableCodes> Wrapper = Command.Skip(Position).ToArray();
+                if ((VariableCodes)Wrapper == VariableCodes.SYSTEMCONFIGURATION)
+                {
+                    Position += Wrapper.Width;
+                    if (Command.Count == Position)
+                    {
+                        return;
+                    }
+                    Op = Command.Skip(Position).ToArray();
+                    Position += Op.Width;
+                }
+            }
+
+            ProgressStepEvent?.Invoke();
+
+            switch ((OperatingCodes)Op)
+            {
+                case OperatingCodes.ENDOFDATA:
+                    TriggerEvent(TheConfig);
+                    Finished = true;
+                    break;
+
+                case OperatingCodes.ADDDEVICE:
+                    AddReturnedDevice(Command.Skip(Position).ToList());
+                    break;
+
+                case OperatingCodes.SET:
+                case OperatingCodes.RETURN:
+                    MessageElement<VariableCodes> Job = Command.Skip(Position).ToArray();
+                    Position += Job.Width;
+                    switch ((VariableCodes)Job)
+                    {
+                        case VariableCodes.RADIOIDENT:
+                            TheConfig.TheCIEDevice.SetIdent(new ConvertPanelToText(Command.Skip(Position).ToArray()).UTF8String.Trim());
+                            break;
+
+                        case VariableCodes.LOCATIONTEXT:
+                            SetReturnedLocationText(Command.Skip(Position).ToList());
+                            break;
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Type, address, domain, ident, parent path, zone, point allocations (the layout of
+        /// AddDevicePacket). The panel's own record sets its ident; any other makes the device.
+        /// </summary>
+        private void AddReturnedDevice(List<byte> Record)
+        {
+            int Position = 0;
+            MessageElement<DeviceTypeCodes> Type = Record.Skip(Position).ToArray();
+            Position += Type.Width;
+            MessageElementStandard<AddressType> Address = Record.Skip(Position).ToArray();
+            Position += Address.Width;
+            MessageElement<DomainCodes> Domain = Record.Skip(Position).ToArray();
+            Position += Domain.Width;
+            MessageElementStandard<DeviceIdent> IdentField = 0;
+            string Ident = new ConvertPanelToText(Record.Skip(Position).Take(IdentField.Width).ToArray()).UTF8String;
+            Position += IdentField.Width;
+            // The parent path goes out as two decimal digits (Path).
+            int Parent = int.Parse(System.Text.Encoding.ASCII.GetString(Record.Skip(Position).Take(2).ToArray()));
+            Position += 2;
+            MessageElementStandard<ZoneIdType> ZoneId = Record.Skip(Position).ToArray();
+            Position += ZoneId.Width;
+            string PointAllocations = new ConvertPanelToText(Record.Skip(Position).ToArray()).UTF8String;
+
+            if ((DomainCodes)Domain == DomainCodes.CIE)
+            {
+                TheConfig.TheCIEDevice.SetIdent(Ident);
+                return;
+            }
+
+            bool Info = (DomainCodes)Domain == DomainCodes.PHYSICAL_INFO_DEVICE;
+            TELLERABasicDevice TheDevice;
+            switch ((DeviceTypeCodes)Type)
+            {
+                case DeviceTypeCodes.Callpoint: TheDevice = new Callpoint(); break;
+                case DeviceTypeCodes.Sounder: TheDevice = new Sounder(); break;
+                case DeviceTypeCodes.SounderBeacon: TheDevice = new SounderBeacon(); break;
+                case DeviceTypeCodes.DualDetector: TheDevice = new DualDetector(); break;
+                case DeviceTypeCodes.DualDetectorSounder: TheDevice = new DualDetectorSounder(); break;
+                case DeviceTypeCodes.DualDetectorSounderBeacon: TheDevice = new DualDetectorSounderBeacon(); break;
+                case DeviceTypeCodes.DualIOUnit: TheDevice = new DualIOUnit(Info ? FireInfoType.Info : FireInfoType.Fire); break;
+                case DeviceTypeCodes.RangeExtender: TheDevice = new RangeExtender(); break;
+                case DeviceTypeCodes.InfoSingleInputUnit: TheDevice = new SingleInputInformationDevice(); break;
+                case DeviceTypeCodes.InfoCallpoint: TheDevice = new InfoCallpoint(); break;
+                case DeviceTypeCodes.InfoSounderBeacon: TheDevice = new InfoSounderBeacon(); break;
+                case DeviceTypeCodes.SmartDoor: TheDevice = new SmartDoor(); break;
+                case DeviceTypeCodes.RemoteIndicator: TheDevice = new RemoteIndicator(); break;
+                default: return;
+            }
+
+            TheDevice.SetIdent(Ident);
+            TheDevice.PointAllocations = PointAllocations;
+            // The path is the address of the range extender the device hangs off (0: the panel).
+            TELLERABasicDevice ParentDevice = TheConfig.GetAllDevices().FirstOrDefault(d => d is RangeExtender && d.GetAddress() == Parent);
+            if (ParentDevice != null)
+            {
+                TheDevice.SetParentDevice(ParentDevice);
+            }
+            if ((int)ZoneId > 0)
+            {
+                TheDevice.InZoneID = TheConfig.Zones.ParticularZone(Info ? TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Info : TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Fire, (uint)ZoneId);
+            }
+            TheConfig.AddDevice(TheDevice, (int)Address);
+        }
+
+        /// <summary>
+        /// Domain (one hex digit), address, point (one digit), text: the layout of
+        /// SetLocationTextPacket.
+        /// </summary>
+        private void SetReturnedLocationText(List<byte> Record)
+        {
+            int Domain = int.Parse(((char)Record[0]).ToString(), System.Globalization.NumberStyles.HexNumber);
+            MessageElementStandard<AddressType> Address = Record.Skip(1).ToArray();
+            int Position = 1 + Address.Width;
+            uint Point = (uint)(Record[Position] - '0');
+            string Text = new ConvertPanelToText(Record.Skip(Position + 1).ToArray()).UTF8String;
+
+            TELLERABasicDevice TheDevice = TheConfig.GetAllDevicesAndCIE(false).FirstOrDefault(d => d.GetAddress() == (int)Address && CIEComms.DeviceDomain(d) == (DomainCodes)Domain);
+            if (TheDevice != null && Point < TheDevice.NumberOfLocationPoints)
+            {
+                TheDevice.SetLocation(Point, Text);
+            }
+        }
+    }
+}
