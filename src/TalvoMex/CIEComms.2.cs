@@ -2636,7 +2636,7 @@ namespace TalvoMex
                                     do
                                     {
                                         AddUser = TheUnusedUserList[UserIndex2++];
-                                        if (AddUser.CodeFeature.Value == CodeFeatureType.Unused)
+                                        if (AddUser.CodeFeature.Value == AccessLevels.AccessLevel0)
                                         {
                                             Found = true;
                                         }
