@@ -321,21 +321,11 @@ namespace QuadeTo
             TheCIEDevice = null;
         }
 
-        /// <summary>
-        /// Drops the view callbacks so a configuration that is replaced keeps no view alive.
-        /// </summary>
-        private void ClearViewCallbacks()
-        {
-            onDeviceUpdateRequired = null;
-            onDeleteSelectedDevicesRequested = null;
-            onDeviceAdded = null;
-            onDeviceRemoved = null;
-            onNewProject = null;
-        }
-
         public void Dispose()
         {
-            ClearViewCallbacks();
+            ClearDeviceAddCallbacks();
+            onDeleteSelectedDevicesRequested = null;
+            onNewProject = null;
             DeleteAll();
             font?.Dispose();
             fontB?.Dispose();

@@ -2127,7 +2127,7 @@ namespace SELTETIA
         /// ending each entry. Any failure while writing is ignored, so logging never throws to the
         /// caller.
         /// </summary>
-        public static void WriteErrorLog(Exception e, string Message = "")
+        public static void WriteErrorLog(this Exception e, string Message = "")
         {
             try
             {
