@@ -64,6 +64,26 @@ namespace QuadeTo
             public double BG_YOffset;
             public double ZoomFactor = 1.0;
             public double ZoomRatio = 1.0;
+            public double PixelHeight;
+            public double PixelWidth;
+
+            public void SetFactors(double XOffset, double YOffset, double Zoom, double Ratio, double Height, double Width)
+            {
+                BG_XOffset = XOffset;
+                BG_YOffset = YOffset;
+                ZoomFactor = Zoom;
+                ZoomRatio = Ratio;
+                PixelHeight = Height;
+                PixelWidth = Width;
+            }
+
+            /// <summary>
+            /// Back to no image: no offset, no zoom.
+            /// </summary>
+            public void Reset()
+            {
+                SetFactors(0.0, 0.0, 1.0, 1.0, 0, 0);
+            }
         }
 
         #endregion
