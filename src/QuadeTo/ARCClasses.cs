@@ -6,7 +6,6 @@ using System.Linq;
 using System.Xml;
 using System.Reflection;
 using System.IO;
-using TELLERAPackages;
 
 namespace QuadeTo
 {

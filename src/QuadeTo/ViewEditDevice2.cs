@@ -1,6 +1,5 @@
 using CaldaTia;
 using Newtonsoft.Json;
-using SBSSHCommon;
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
@@ -10,28 +9,23 @@ using System.Security.Cryptography;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Dev = CaldaTia.Devices;
 using CP = CaldaTia.Callpoint;
 using IC = CaldaTia.InfoCallpoint;
 using DD = CaldaTia.DualDetector;
 using DDS = CaldaTia.DualDetectorSounder;
 using SD = CaldaTia.Sounder;
-using CD = CaldaTia.CombinedDevice;
 using DIO = CaldaTia.DualIOUnit;
-using IIOU = CaldaTia.InfoSingleIOUnit;
 using RI = CaldaTia.RemoteIndicator;
 using SU = CaldaTia.SounderBeacon;
-using INS = CaldaTia.InfoSounder;
 using RE = CaldaTia.RangeExtender;
 using DDSU = CaldaTia.DualDetectorSounderBeacon;
-using PSU = CaldaTia.PowerSupply;
 
 namespace QuadeTo
 {
     /// <summary>
     /// View / Edit Overhaul VersionX
     /// </summary>
-    public partial class ViewEditDevice2 : EMSWorkArea
+    public partial class ViewEditDevice2 : TELLERAWorkArea
     {
         #region Part1
 
