@@ -347,69 +347,6 @@ namespace CaldaTia
         }
     }
 
-    public class MountingSetting : BasicDescriptionLookup<Mounting>
-    {
-        /// <summary>
-        /// Wall and ceiling for the sounder beacons; none for other devices.
-        /// </summary>
-        public static List<ValueClass> MountingChoices(TELLERABasicDevice dev)
-        {
-            new MountingSetting();
-            List<ValueClass> retval = new List<ValueClass>();
-            switch (dev.DeviceType.Value)
-            {
-                case DeviceTypeSettings.SounderBeacon:
-                case DeviceTypeSettings.InfoSounderBeacon:
-                    retval = Choices.Where(choice => choice.Value == (int)Mounting.Wall || choice.Value == (int)Mounting.Ceiling).ToList();
-                    break;
-            }
-            return retval;
-        }
-
-        private void Setup()
-        {
-            if (Descriptions == null)
-            {
-                Descriptions = new()
-                {
-                    { Mounting.Wall, "Wall" },
-                    { Mounting.Ceiling, "Ceiling" },
-                    { Mounting.NA, "N/A" },
-                };
-            }
-        }
-
-        public MountingSetting()
-        {
-            Setup();
-            _Value = Mounting.Wall;
-        }
-
-        public MountingSetting(Mounting Val)
-        {
-            Setup();
-            if (!Enum.IsDefined(typeof(Mounting), Val))
-            {
-                throw new TELLERAError(ResultCode.ERROR_INVALID_OPTION);
-            }
-            _Value = Val;
-        }
-
-        public static implicit operator MountingSetting(Mounting Val)
-        {
-            return new MountingSetting(Val);
-        }
-
-        public void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            if (e.AddedItems.Count > 0)
-            {
-                ValueClass valueClass = (ValueClass)e.AddedItems[0];
-                _Value = (Mounting)valueClass.Value;
-            }
-        }
-    }
-
     public class SounderOperationTypeSetting : BasicDescriptionLookup<SounderOperationType>
     {
         private void Setup()
@@ -1184,63 +1121,6 @@ namespace CaldaTia
         }
     }
 
-    public class VoltageSetting : BasicDescriptionLookup<Voltages>
-    {
-        /// <summary>
-        /// 230 V and 24 V for the range extender; none for other devices.
-        /// </summary>
-        public static List<ValueClass> VoltageChoices(TELLERABasicDevice dev)
-        {
-            new VoltageSetting();
-            if (dev is RangeExtender)
-                return Choices.Where(choice => choice.Value == (int)Voltages.V230 || choice.Value == (int)Voltages.V24).ToList();
-            return new List<ValueClass>();
-        }
-
-        private void Setup()
-        {
-            if (Descriptions == null)
-            {
-                Descriptions = new()
-                {
-                    { Voltages.V230, "Voltages_V230" },
-                    { Voltages.V24, "Voltages_V24" },
-                    { Voltages.NA, "Voltages_NA" },
-                };
-            }
-        }
-
-        public VoltageSetting()
-        {
-            Setup();
-            _Value = Voltages.V230;
-        }
-
-        public VoltageSetting(Voltages Val)
-        {
-            Setup();
-            if (!Enum.IsDefined(typeof(Voltages), Val))
-            {
-                throw new TELLERAError(ResultCode.ERROR_INVALID_OPTION);
-            }
-            _Value = Val;
-        }
-
-        public static implicit operator VoltageSetting(Voltages Val)
-        {
-            return new VoltageSetting(Val);
-        }
-
-        public void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            if (e.AddedItems.Count > 0)
-            {
-                ValueClass valueClass = (ValueClass)e.AddedItems[0];
-                _Value = (Voltages)valueClass.Value;
-            }
-        }
-    }
-
     public class EnableDisableControlSetting : BasicDescriptionLookup<EnableDisableControlSettings>
     {
         private void Setup()
@@ -1312,6 +1192,91 @@ namespace CaldaTia
         public static implicit operator BrandSetting(Brand Val)
         {
             return new BrandSetting(Val);
+        }
+    }
+
+    /// <summary>
+    /// A device fault or state as the panel reports it, with its localized text.
+    /// </summary>
+    public class Fault : BasicDescriptionLookup<TELLERAFaults>
+    {
+        private void Setup()
+        {
+            if (Descriptions == null)
+            {
+                Descriptions = new()
+                {
+                    { TELLERAFaults.AllNormal, "FaultStateAllNormal" },
+                    { TELLERAFaults.Uncommissioned, "FaultStateUnCommissioned" },
+                    { TELLERAFaults.Alarm, "FaultStateAlarm" },
+                    { TELLERAFaults.Prealarm, "FaultStatePreAlarm" },
+                    { TELLERAFaults.Disabled, "FaultStateDisabled" },
+                    { TELLERAFaults.InTest, "FaultStateInTest" },
+                    { TELLERAFaults.BattMissing, "FaultStateBattMissing" },
+                    { TELLERAFaults.BattLow, "FaultStateBattLow" },
+                    { TELLERAFaults.BattWarning, "FaultStateBattWarning" },
+                    { TELLERAFaults.BattFault, "FaultStateBattFault" },
+                    { TELLERAFaults.MainsFail, "FaultStateMainsFail" },
+                    { TELLERAFaults.SignalMissing, "FaultStateSignalMissing" },
+                    { TELLERAFaults.SignalLow, "FaultStateSignalLow" },
+                    { TELLERAFaults.SignalMedium, "FaultStateSignalMedium" },
+                    { TELLERAFaults.CksumError, "FaultStateCKSumError" },
+                    { TELLERAFaults.SmokeFault, "FaultStateSmokeFault" },
+                    { TELLERAFaults.HeatFault, "FaultStateHeatFault" },
+                    { TELLERAFaults.CalibrationFault, "FaultStateCalFault" },
+                    { TELLERAFaults.Input1ocFault, "FaultStateIn1OCFault" },
+                    { TELLERAFaults.Input2ocFault, "FaultStateIn2OCFault" },
+                    { TELLERAFaults.Input1scFault, "FaultStateIn1SCFault" },
+                    { TELLERAFaults.Input2scFault, "FaultStateIn2SCFault" },
+                    { TELLERAFaults.Output1ocFault, "FaultStateOut1OCFault" },
+                    { TELLERAFaults.Output2ocFault, "FaultStateOut2OCFault" },
+                    { TELLERAFaults.Output1scFault, "FaultStateOut1SCFault" },
+                    { TELLERAFaults.Output2scFault, "FaultStateOut2SCFault" },
+                    { TELLERAFaults.Input1Active, "FaultStateIn1Active" },
+                    { TELLERAFaults.Input2Active, "FaultStateIn2Active" },
+                    { TELLERAFaults.Output1Active, "FaultStateOut1Active" },
+                    { TELLERAFaults.Output2Active, "FaultStateOut2Active" },
+                    { TELLERAFaults.Fault, "FaultStateFault" },
+                    { TELLERAFaults.SounderFault, "FaultStateSounderFault" },
+                    { TELLERAFaults.BeaconFault, "FaultStateBeaconFault" },
+                    { TELLERAFaults.BatteryHighRes, "FaultStateBattHighRes" },
+                    { TELLERAFaults._24VoltIn1Fault, "FaultState24Vin1Fault" },
+                    { TELLERAFaults._24voltIn2Fault, "FaultState24Vin2Fault" },
+                    { TELLERAFaults.Contamination, "FaultStateContamination" },
+                    { TELLERAFaults.Tamper, "FaultStateTamper" },
+                    { TELLERAFaults.CommsFailArc, "FaultStateCommsFailARC" },
+                    { TELLERAFaults.CommsFailSpt, "FaultStateCommsFailSPT" },
+                    { TELLERAFaults.BackupBattMissing, "FaultStateBackupBattMissing" },
+                    { TELLERAFaults.BackupBattLow, "FaultStateBackupBattLow" },
+                    { TELLERAFaults.Input1Disabled, "FaultStateIn1Dis" },
+                    { TELLERAFaults.Input2Disabled, "FaultStateIn2Dis" },
+                    { TELLERAFaults.Output1Disabled, "FaultStateOut1Dis" },
+                    { TELLERAFaults.Output2Disabled, "FaultStateOut2Dis" },
+                    { TELLERAFaults.NotFound, "FaultNotFound" },
+                    { TELLERAFaults.WrongType, "FaultStateWrongType" },
+                    { TELLERAFaults.Relay1Fault, "FaultStateRelay1" },
+                    { TELLERAFaults.Relay2Fault, "FaultStateRelay2" },
+                    { TELLERAFaults.PlungerUp, "Plunger Up" },
+                    { TELLERAFaults.PlungerFault, "Plunger Fault" },
+                    { TELLERAFaults.SuperCapFault, "Super Capacitor Fault" },
+                    { TELLERAFaults.MotorUp, "Motor Up" },
+                    { TELLERAFaults.MotorJammed, "Motor Jammed" },
+                    { TELLERAFaults.BatteryCavityOpen, "Battery Cavity Open" },
+                    { TELLERAFaults.MotorDrivenUp, "Motor Driven Up" },
+                    { TELLERAFaults.InfoAlert, "FaultStateAlert" },
+                };
+            }
+        }
+
+        public Fault(TELLERAFaults Val)
+        {
+            Setup();
+            _Value = Val;
+        }
+
+        public static implicit operator Fault(TELLERAFaults Val)
+        {
+            return new Fault(Val);
         }
     }
 
