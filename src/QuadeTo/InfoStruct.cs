@@ -8,7 +8,7 @@ namespace QuadeTo
     /// One setting shown as a tree row: its label (Property) and value text, or, where CanEdit, the
     /// choices and the chosen one of a drop-down. Name identifies the setting.
     /// </summary>
-    public class InfoStruct
+    public partial class InfoStruct
     {
         public string Name;
         public string Property;

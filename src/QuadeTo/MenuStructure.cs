@@ -11,7 +11,7 @@ namespace QuadeTo
     /// current section), the file, edit and screen menus and the device lists of the tabbed menu.
     /// Captions are the resource strings named beside each item.
     /// </summary>
-    public class MenuStructure
+    public partial class MenuStructure
     {
         /// <summary>
         /// Positions in Level1Items and Level2Items. UpdateMenuDisplay also takes a value as the
@@ -67,7 +67,7 @@ namespace QuadeTo
         /// </summary>
         public static Dictionary<MenuEvents, string> MenuDictionary = new Dictionary<MenuEvents, string>();
 
-        public class TELLERAMenuItem
+        public partial class TELLERAMenuItem
         {
             public MenuEvents ClickedEvent { get; set; }
             public string Description;
@@ -80,7 +80,16 @@ namespace QuadeTo
             public Type MenuType;
             internal TELLERAMenuItem[] SubItems;
 
-            public BitmapImage TheButton, TheSelectedButton, TheDepressedButton, TheHighLiteButton, TheHighLitedSelectedButton, TheGreyedOutButton;
+            // The button faces are drawn on first use, once the application's resources exist.
+            public BitmapImage TheButton { get { if (_TheButton == null) Draw(GreyButtonColour, ref _TheButton); return _TheButton; } }
+            public BitmapImage TheSelectedButton { get { if (_TheSelectedButton == null) Draw(CurrentBlueButtonColour, ref _TheSelectedButton); return _TheSelectedButton; } }
+            public BitmapImage TheDepressedButton { get { if (_TheDepressedButton == null) Draw(GreyButtonColour, ref _TheDepressedButton); return _TheDepressedButton; } }
+            public BitmapImage TheHighLiteButton { get { if (_TheHighLiteButton == null) Draw(BlueButtonColour, ref _TheHighLiteButton); return _TheHighLiteButton; } }
+            public BitmapImage TheHighLitedSelectedButton { get { if (_TheHighLitedSelectedButton == null) Draw(BlueButtonColour, ref _TheHighLitedSelectedButton); return _TheHighLitedSelectedButton; } }
+            public BitmapImage TheGreyedOutButton { get { if (_TheGreyedOutButton == null) Draw(LightGreyButtonColour, ref _TheGreyedOutButton); return _TheGreyedOutButton; } }
+            private BitmapImage _TheButton, _TheSelectedButton, _TheDepressedButton, _TheHighLiteButton, _TheHighLitedSelectedButton, _TheGreyedOutButton;
+
+            partial void Draw(Color Colour, ref BitmapImage Face);
 
             public TELLERAMenuItem(MenuEvents clickedEvent, string description, Type menuType = null, TELLERAMenuItem[] subItems = null)
             {
@@ -155,6 +164,11 @@ namespace QuadeTo
         {
             return new TELLERAMenuItem(ev, Text(key), null, subItems.Length > 0 ? subItems : null);
         }
+
+        /// <summary>
+        /// Sets which panel shows the actions of each section.
+        /// </summary>
+        partial void SetPanelTypes();
 
         // The device lists of the tabbed menu, one per tab, and the favourites tab.
         public static List<TELLERAMenuItem> AllFireDevicesMenuItems = new List<TELLERAMenuItem>
@@ -459,6 +473,7 @@ namespace QuadeTo
                 Item(MenuEvents.ShowNotifications, "TopForm_ShowNotifications"),
                 Item(MenuEvents.ShowHelp, "TopForm_HelpButton")
             };
+            SetPanelTypes();
         }
     }
 }
