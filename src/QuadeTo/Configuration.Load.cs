@@ -112,6 +112,8 @@ namespace QuadeTo
                 MAXIMUM_CONFIG_INFO_DEVICES = Project.CurrentPackage.MAXIMUM_INFO_DEVICES;
                 _Updated = false;
                 IsDirty = false;
+                foreach (TELLERABasicDevice Device in AllDevices.ToList())
+                    onDeviceAdded?.Invoke(Device);
                 return true;
             }
             catch (Exception e)
@@ -133,13 +135,15 @@ namespace QuadeTo
         {
             Type DeviceClass = typeof(TELLERABasicDevice).Assembly.GetType("CaldaTia." + Reader.GetAttribute("Class"), true);
             TELLERABasicDevice TheDevice = (TELLERABasicDevice)Activator.CreateInstance(DeviceClass);
-            TheDevice.ImportDetailsFromXML(this, Reader);
+            // The panel reads some settings through the configuration it belongs to, so it gets
+            // it first.
             if (TheDevice is CIE TheCIE)
             {
                 TheCIEDevice = TheCIE;
                 TheCIE.SetConfig(this);
             }
-            else
+            TheDevice.ImportDetailsFromXML(this, Reader);
+            if (!(TheDevice is CIE))
             {
                 string Parent = Reader.GetAttribute("Parent");
                 TheDevice.SetParentDevice(AllDevices.FirstOrDefault(d => d.GetTypeAddress() == Parent) ?? TheCIEDevice);
