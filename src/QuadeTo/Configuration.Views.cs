@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
 using CaldaTia;
 using QuadeTo.UIComponents.WPF;
 
@@ -122,6 +124,45 @@ namespace QuadeTo
                 Form1.TheForm1.SetTitle(ProjectName, ConfigFilename, IsDirty);
             };
             return true;
+        }
+
+        /// <summary>
+        /// The tool's own settings, edited in a dialog: minutes between automatic saves, the
+        /// distance units and the compact tree. OK hands them to the main window.
+        /// </summary>
+        public void ConfigProjectSettings(Configuration TheConfig, int AutoSaveTime, DistanceUnits Units, EnableDisableSetting CompactTree)
+        {
+            int NewAutoSave = AutoSaveTime;
+            DistanceUnitsSetting NewUnits = Units;
+            EnableDisableSetting NewCompact = new EnableDisableSetting(CompactTree.Value);
+            List<int> Minutes = new List<int> { 0, 5, 10, 15, 30, 60 };
+            if (!Minutes.Contains(AutoSaveTime))
+                Minutes.Add(AutoSaveTime);
+            Minutes.Sort();
+
+            TreeView Tree = new TreeView();
+            DropDownTreeViewItem Item = new DropDownTreeViewItem(400, TheConfig) { Name = "AutoSave_Title", ItemsSource = Minutes, SelectedItem = AutoSaveTime };
+            Item.Property.Text = Properties.Resources.AutoSave_Title;
+            Item.OnSelectionChanged += (Sender, e) => { if (e.AddedItems.Count > 0) NewAutoSave = (int)e.AddedItems[0]; };
+            Tree.Items.Add(Item);
+            Item = new DropDownTreeViewItem(400, TheConfig) { Name = "Distance_Units", ItemsSource = BasicDescriptionLookup<DistanceUnits>.Choices, SelectedItem = BasicDescriptionLookup<DistanceUnits>.GetChoice(Units) };
+            Item.Property.Text = Properties.Resources.ResourceManager.GetString("Distance_Units", Properties.Resources.Culture);
+            Item.OnSelectionChanged += NewUnits.OnSelectionChanged;
+            Tree.Items.Add(Item);
+            Item = new DropDownTreeViewItem(400, TheConfig) { Name = "CompactTree", ItemsSource = EnableDisableSetting.EnableOrDisableChoices, SelectedItem = BasicDescriptionLookup<EnableDisableSettings>.GetChoice(CompactTree.Value) };
+            Item.Property.Text = Properties.Resources.CompactTree;
+            Item.OnSelectionChanged += NewCompact.OnSelectionChanged;
+            Tree.Items.Add(Item);
+
+            new ModalTreeDialog(ModalTreeDialog.MessageBoxButtons.OKCancel, Properties.Resources.SystemSettings_Title, Tree, (Owner, Result) =>
+            {
+                if (Result == ModalTreeDialog.DialogResultValue.OK)
+                {
+                    Form1.TheForm1.AutoSaveTime = NewAutoSave;
+                    Form1.TheForm1.DistanceUnits = NewUnits.Value;
+                    Form1.TheForm1.CompactTree = NewCompact;
+                }
+            });
         }
 
         #endregion
