@@ -426,8 +426,11 @@ namespace QuadeTo
                 TheDevice.SetAddress(Address);
                 if (TheDevice.GetParentDevice() == null)
                     TheDevice.SetParentDevice(TheCIEDevice);
+                // The device joins this configuration's zone of the number it has, zone 0 when none.
                 if (TheDevice.InZoneID == null)
-                    TheDevice.InZoneID = Zones.ParticularZone(TheDevice.FireInfoType.Value == FireInfoType.Info ? Zone.ZoneType.Info : Zone.ZoneType.Fire, 1);
+                    TheDevice.InZoneID = Zones.ParticularZone(TheDevice.FireInfoType.Value == FireInfoType.Info ? Zone.ZoneType.Info : Zone.ZoneType.Fire, 0);
+                else
+                    TheDevice.InZoneID = Zones.ParticularZone(TheDevice.InZoneID.TheType, TheDevice.InZoneID.ID) ?? TheDevice.InZoneID;
             }
             AllDevices.Add(TheDevice);
             MarkAsUpdated();
@@ -483,14 +486,6 @@ namespace QuadeTo
             foreach (TELLERABasicDevice Device in DeleteList.ToList())
                 DeleteDevice(Device, false, false);
             DeleteList.Clear();
-        }
-
-        /// <summary>
-        /// Tells the views that a device was replaced by an edited copy.
-        /// </summary>
-        public void DeviceUpdated(TELLERABasicDevice OldDevice, TELLERABasicDevice NewDevice)
-        {
-            onDeviceUpdateRequired?.Invoke(OldDevice, NewDevice);
         }
 
         /// <summary>
