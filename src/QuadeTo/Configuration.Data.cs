@@ -300,7 +300,7 @@ namespace QuadeTo
 
         /// <summary>
         /// Starts a new configuration: no devices but a new panel, fresh zones, groups, time and
-        /// views, the placeholder file name. The project name and folder stay.
+        /// views. The names of the project, its folder and the file stay.
         /// </summary>
         public bool New(Project project, bool WithPanel, string NewPinCode)
         {
@@ -319,7 +319,6 @@ namespace QuadeTo
             ViewSettings = new GenericViewSettings();
             PlanViewSettings = new TELLERAPlanViewSettings();
             MatrixViewSettings = new MatrixViewSettings();
-            ConfigFilename = Properties.Resources.PageLabel_NewProject + "." + FileExtensions[(int)TheProjectType];
             if (WithPanel)
                 AddDevice(new CIE());
             _Updated = false;
