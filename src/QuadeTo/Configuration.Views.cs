@@ -86,7 +86,7 @@ namespace QuadeTo
         public bool Load(bool ToView, FileLoadedCallback OnLoaded)
         {
             AddBrowserCallback(OnLoaded);
-            string OldProjectName = OriginalProjectName = ProjectName;
+            string OldProjectName = ProjectName;
             ProjectBrowserNew Browser = new ProjectBrowserNew(this, OldProjectName, ProjectBrowserNew.BrowserMode.Open);
             Browser.onOK += (Sender, FullPathName) =>
             {
