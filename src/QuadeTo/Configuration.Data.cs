@@ -282,6 +282,18 @@ namespace QuadeTo
             MarkAsUpdated();
         }
 
+        /// <summary>
+        /// The panel firmware levels the tool knows apart: 5.00 and 5.01 (package 3), 6.00 and
+        /// 6.01 (CIE package).
+        /// </summary>
+        public List<FirmwareLevelType> FirmwareVersions = new List<FirmwareLevelType>
+        {
+            new FirmwareLevelType(5, 0, 0, PanelTypeSettings.SmartCellCIE),
+            new FirmwareLevelType(5, 1, 0, PanelTypeSettings.SmartCellCIE),
+            new FirmwareLevelType(6, 0, 0, PanelTypeSettings.SmartCellCIE),
+            new FirmwareLevelType(6, 1, 0, PanelTypeSettings.SmartCellCIE)
+        };
+
         #endregion
 
         #region Dirty state
@@ -620,6 +632,17 @@ namespace QuadeTo
         public Collection<TELLERABasicDevice> GetAllInformationDevices(bool Sorted)
         {
             return GetAllInfoDevices(Sorted);
+        }
+
+        /// <summary>
+        /// The devices with a sounder, beacon or output whose individual delay is on.
+        /// </summary>
+        public Collection<TELLERABasicDevice> GetAllDelayedDevices(bool Sorted)
+        {
+            return new Collection<TELLERABasicDevice>(GetAllDevicesExludingParents(Sorted)
+                .Where(d => d.Outputs.Any(o => (o is Output_Sounder TheSounder && TheSounder.IndividualSounderDelay.Value == EnableDisableSettings.Enabled)
+                                            || (o is Output_Beacon TheBeacon && TheBeacon.IndividualBeaconDelay.Value == EnableDisableSettings.Enabled)
+                                            || (o is Output_Output TheOutput && TheOutput.IndividualOutputDelay.Value == EnableDisableSettings.Enabled))).ToList());
         }
 
         private Collection<TELLERABasicDevice> DevicesWith<TInput>(bool Sorted)

@@ -194,6 +194,15 @@ namespace QuadeTo
             Form1.TheForm1.EnableView(NewView);
         }
 
+        /// <summary>
+        /// Shows a view for a while (such as the tone selector over the panel editor) and, called
+        /// with the view that was there, goes back to it; the editors' home view stays.
+        /// </summary>
+        public void RequestLastView(TELLERAWorkArea View)
+        {
+            Form1.TheForm1.EnableView(View);
+        }
+
         public void ShowPage(TELLERAWorkArea Page)
         {
             Form1.TheForm1.EnableView(Page);
