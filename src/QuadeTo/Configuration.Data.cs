@@ -368,7 +368,7 @@ namespace QuadeTo
 
         #region Devices
 
-        public TELLERABasicDevice GetCIEDevice()
+        public CIE GetCIEDevice()
         {
             return TheCIEDevice;
         }
@@ -595,6 +595,11 @@ namespace QuadeTo
         public Collection<TELLERABasicDevice> GetAllInfoDevicesByZone(Zone TheZone)
         {
             return new Collection<TELLERABasicDevice>(GetAllInfoDevices(true).Where(d => d.InZoneID == TheZone).ToList());
+        }
+
+        public Collection<TELLERABasicDevice> GetAllInfoDevicesByZone(uint ZoneID)
+        {
+            return new Collection<TELLERABasicDevice>(GetAllInfoDevices(true).Where(d => d.InZoneID != null && d.InZoneID.ID == ZoneID).ToList());
         }
 
         public Collection<TELLERABasicDevice> GetAllSounderAndOutputDevices()

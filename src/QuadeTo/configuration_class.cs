@@ -571,7 +571,7 @@ namespace QuadeTo
         /// </summary>
         public int TotalDeviceCount => GetAllDevicesAndCIE(true).Count;
 
-        public Collection<TELLERABasicDevice> GetAllDevicesAndCIE(bool Sorted)
+        public Collection<TELLERABasicDevice> GetAllDevicesAndCIE(bool Sorted = false)
         {
             List<TELLERABasicDevice> ReturnCollection = new List<TELLERABasicDevice>();
 
