@@ -724,7 +724,7 @@ namespace QuadeTo
         /// A remote indicator shows zones or addresses, not both: the choices of the kind it does
         /// not show are cleared.
         /// </summary>
-        public void AdjustRIMSelections(RemoteIndicator RIM)
+        internal void AdjustRIMSelections(RemoteIndicator RIM)
         {
             if (RIM == null)
                 return;
