@@ -225,7 +225,7 @@ namespace QuadeTo.UIComponents.WPF
                 //THis is a backup manager tree - so build a different tree for this...
 
                 CaldaTia.CIEBasic PanelDevice = TheConfig.GetCIEDevice();
-                List<CaldaTia.TELLERABasicDevice> PanelDevices;
+                System.Collections.ObjectModel.Collection<CaldaTia.TELLERABasicDevice> PanelDevices;
                 PanelDevices = TheConfig.GetDevicesByParent(PanelDevice, true);
 
                 foreach (CaldaTia.TELLERABasicDevice _device in PanelDevices)
