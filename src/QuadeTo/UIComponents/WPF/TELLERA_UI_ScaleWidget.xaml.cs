@@ -95,7 +95,7 @@ namespace QuadeTo.UIComponents.WPF
             }
         }
 
-        private CaldaTia.DistanceUnitsSetting _DistanceUnit = new CaldaTia.DistanceUnitsSetting(distanceunit: CaldaTia.DistanceUnits.Meters);
+        private CaldaTia.DistanceUnitsSetting _DistanceUnit = new CaldaTia.DistanceUnitsSetting(Val: CaldaTia.DistanceUnits.Meters);
 
         public Size TheScaleSize = new Size(width: 0, height: 0);
 
@@ -308,7 +308,7 @@ namespace QuadeTo.UIComponents.WPF
             }
             else
             {
-                md = new ModalDialog(message: "Scale factor cannot be zero or negative!", caption: "Scale Error");
+                md = new ModalDialog(Message: "Scale factor cannot be zero or negative!", Header: "Scale Error");
                 EditScale.Text = ScaleFactor.ToString();
             }
             EditScale.Visibility = Visibility.Hidden;
