@@ -9,6 +9,7 @@ using QuadeTo.ConnectionLogger;
 using TELLERA_System.TELLERA_System_Structure;
 using CaldaTia;
 using BrabeTra;
+using TalvoMex.Commands;
 using Point = System.Windows.Point;
 
 namespace TalvoMex
@@ -262,7 +263,7 @@ namespace TalvoMex
                         // Only the file name without folder or extension is sent, with the
                         // configuration's timestamp. For example, a ConfigFilename of "Site A.cfg"
                         // sends "Site A".
-                        DownloadConfigPacket = new ConfigurationFilenamePacket(TheConfiguration.FileTimeStamp, Path.GetFileNameWithoutExtension(TheConfiguration.ConfigFilename));
+                        DownloadConfigPacket = new ConfigurationFilenamePacket(TheConfiguration.FileTimeStamp, System.IO.Path.GetFileNameWithoutExtension(TheConfiguration.ConfigFilename));
                         DownloadConfigPacket.SetEvent(NewDownloadConfigPacket_OnEvent);
                         DownloadStage = DownloadStages.DOWNLOAD_RADIOIDENT;
                         PacketCount++;
