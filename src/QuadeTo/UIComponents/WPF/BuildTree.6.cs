@@ -857,7 +857,7 @@ namespace QuadeTo.UIComponents.WPF
                     indent = indent_level * indent_size;
                     // Devices come from the info-zone lookup, matching the information zone
                     // heading.
-                    foreach (TELLERABasicDevice ZoneDevice in _TheConfig.GetAllInfoDevicesByZone(TheZone.ID))
+                    foreach (TELLERABasicDevice ZoneDevice in _TheConfig.GetAllInfoDevicesByZone(TheZone))
                     {
                         InfoTreeItem = new InfoTreeViewItem(_TheWidth - indent)
                         {

@@ -1,7 +1,7 @@
 using TalvoMex;
 using static TalvoMex.CIEComms;
 using CaldaTia;
-using TELLERA_System;
+using TELLERA_System_Structure = TELLERA_System.TELLERA_System_Structure;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -27,7 +27,7 @@ namespace QuadeTo.UIComponents.WPF
             {
                 // Changing the type reloads the list and keeps the selected zone where possible.
                 // It is read before ItemsSource is cleared, because clearing drops the selection.
-                ObservableCollection<Zone> zonelist = null;
+                System.Collections.Generic.IList<Zone> zonelist = null;
                 var previousZoneType = _ZoneType;
                 var SelectedItem = (Zone)ZoneComboBox.SelectedItem;
 

@@ -9,6 +9,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 
 using TELLERA_System.TELLERA_System_Structure;
+using Zone = TELLERA_System.TELLERA_System_Structure.Zone;
 using TalvoMex;
 using static TalvoMex.CIEComms;
 using CaldaTia;
