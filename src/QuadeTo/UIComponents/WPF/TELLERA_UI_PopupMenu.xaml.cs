@@ -5,6 +5,7 @@ namespace QuadeTo.UIComponents.WPF
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
+    using static TELLERA_UI_TabbedMenu;
 
     public partial class TELLERA_UI_PopupMenu : UserControl
     {
