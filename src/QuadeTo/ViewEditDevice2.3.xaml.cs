@@ -7,10 +7,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
 using static CaldaTia.TELLERABasicDevice;
-using static TELLERA_System.TELLERA_SystemTypes;
 using System.Windows.Media;
-using static TELLERA_System.TELLERA_System_Structure;
-using static CaldaTia.Remote_Indicator;
+using TELLERA_System.TELLERA_System_Structure;
 using QuadeTo.UIComponents.WPF;
 
 namespace QuadeTo
@@ -263,7 +261,7 @@ namespace QuadeTo
             {
                 if (input.InputSensorType.Value == InputSensorTypes.Smoke)
                 {
-                    input.SmokeSenseSet = (SmokeSetting)NewChoice.Value;
+                    input.SmokeSenseSet = (SmokeSetting)(SmokeSettings)NewChoice.Value;
                     break;
                 }
             }
