@@ -25,6 +25,19 @@ namespace CaldaTia
         public delegate void IdentChangedDelegate(TELLERABasicDevice device, uint oldident);
 
         /// <summary>
+        /// The five channel slots of one channel set; the channel editor asks them which channels
+        /// a slot may take.
+        /// </summary>
+        public class EMSRadioChannels
+        {
+            public TELLERARadioChannel _Channel1 = new TELLERARadioChannel();
+            public TELLERARadioChannel _Channel2 = new TELLERARadioChannel();
+            public TELLERARadioChannel _Channel3 = new TELLERARadioChannel();
+            public TELLERARadioChannel _Channel4 = new TELLERARadioChannel();
+            public TELLERARadioChannel _Channel5 = new TELLERARadioChannel();
+        }
+
+        /// <summary>
         /// Position of the device on the estimate view, one per possible parent.
         /// </summary>
         public class EstimateCoordinates
@@ -161,6 +174,11 @@ namespace CaldaTia
             }
         }
 
+        public int MaxLocationSize
+        {
+            get { return (int)MaxLocationTextLength; }
+        }
+
         public uint NumberOfLocationPoints
         {
             get { return (uint)LocationTexts.Length; }
@@ -184,6 +202,16 @@ namespace CaldaTia
         public uint ChannelManual1, ChannelManual2, ChannelManual3, ChannelManual4, ChannelManual5;
         public uint ChannelScan1, ChannelScan2, ChannelScan3, ChannelScan4, ChannelScan5;
         public uint ChannelUsed1, ChannelUsed2, ChannelUsed3, ChannelUsed4, ChannelUsed5;
+
+        /// <summary>
+        /// One set of channel slots per ChannelSelection, indexed by its number.
+        /// </summary>
+        public EMSRadioChannels[] RadioChannels;
+
+        /// <summary>
+        /// The serial number entered for the device.
+        /// </summary>
+        public string SerialNumber { get; private set; } = "";
 
         // Status read from the panel.
         public SignalState SignalStatus { get; set; } = SignalSetting.Unknown;
@@ -235,6 +263,9 @@ namespace CaldaTia
             TELLERADeviceAttribute attr = GetAttributes() as TELLERADeviceAttribute;
             Inputs = new Input[attr == null ? 0 : attr.NumberOfInputs];
             Outputs = new Output[attr == null ? 0 : attr.NumberOfOutputs];
+            RadioChannels = new EMSRadioChannels[Enum.GetValues(typeof(ChannelSelection)).Length];
+            for (int i = 0; i < RadioChannels.Length; i++)
+                RadioChannels[i] = new EMSRadioChannels();
             EstCoords = new EstimateCoordinates[MAX_PARENTS];
             PathLosses = new PathLoss[MAX_PARENTS];
             for (int i = 0; i < MAX_PARENTS; i++)
@@ -294,9 +325,14 @@ namespace CaldaTia
         /// </summary>
         public void SetIdent(StructuredText NewIdent)
         {
+            SetIdent(NewIdent.ToString());
+        }
+
+        public void SetIdent(string NewIdent)
+        {
             uint oldident;
             uint.TryParse(_Ident.ToString(), System.Globalization.NumberStyles.HexNumber, null, out oldident);
-            _Ident.SetString(NewIdent.ToString());
+            _Ident.SetString(NewIdent);
             IdentChangedEvent?.Invoke(this, oldident);
         }
 
@@ -458,6 +494,14 @@ namespace CaldaTia
 
         #region Radio channels
 
+        /// <summary>
+        /// A user channel (1 to 32) or AUTOSET, as TELLERARadioChannel accepts.
+        /// </summary>
+        public static bool ValidateChannel(uint Channel)
+        {
+            return (Channel >= TELLERARadioChannel.MIN_CHANNEL && Channel <= TELLERARadioChannel.MAX_CHANNEL) || Channel == (uint)TELLERARadioChannel.ChannelCodes.AUTOSET;
+        }
+
         public uint GetChannel(int index, ChannelSelection Selection)
         {
             uint[] channels;
@@ -496,6 +540,11 @@ namespace CaldaTia
                     switch (index) { case 0: ChannelAuto1 = Channel; break; case 1: ChannelAuto2 = Channel; break; case 2: ChannelAuto3 = Channel; break; case 3: ChannelAuto4 = Channel; break; case 4: ChannelAuto5 = Channel; break; }
                     break;
             }
+        }
+
+        public void SetSerial(string Serial)
+        {
+            SerialNumber = Serial;
         }
 
         /// <summary>

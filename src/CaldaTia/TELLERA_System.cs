@@ -33,6 +33,11 @@ namespace TELLERA_System.TELLERA_System_Structure
         public CoincidenceTypeSetting Coincidence { get; set; }
 
         /// <summary>
+        /// Addresses of the remote indicators that follow this zone (at most four).
+        /// </summary>
+        public List<int> RIMTriggers { get; set; } = new List<int>();
+
+        /// <summary>
         /// "Z1" for fire zone 1, "I1" for information zone 1.
         /// </summary>
         public string ShortName
@@ -72,6 +77,7 @@ namespace TELLERA_System.TELLERA_System_Structure
             XMLOutput.WriteAttributeString("Name", ZoneName.ToString());
             XMLOutput.WriteAttributeString("SounderMode", DefaultSounderMode.Value.ToString());
             XMLOutput.WriteAttributeString("Coincidence", Coincidence.Value.ToString());
+            XMLOutput.WriteAttributeString("RIMTriggers", string.Join(",", RIMTriggers));
             XMLOutput.WriteEndElement();
         }
 
@@ -87,6 +93,8 @@ namespace TELLERA_System.TELLERA_System_Structure
             if (Attribute != null) DefaultSounderMode = (SounderOperationType)Enum.Parse(typeof(SounderOperationType), Attribute);
             Attribute = XMLInput.GetAttribute("Coincidence");
             if (Attribute != null) Coincidence = (CoincidenceType)Enum.Parse(typeof(CoincidenceType), Attribute);
+            Attribute = XMLInput.GetAttribute("RIMTriggers");
+            if (!string.IsNullOrEmpty(Attribute)) RIMTriggers = Attribute.Split(',').Select(int.Parse).ToList();
         }
 
         public override string ToString()
@@ -137,14 +145,12 @@ namespace TELLERA_System.TELLERA_System_Structure
             Info
         }
 
-        private const int GROUPNAME_MAXLENGTH = 16;
-
         public delegate void GroupChangedDelegate(Group TheGroup);
         public event GroupChangedDelegate GroupChangedEvent;
 
         public uint ID { get; private set; }
         public GroupType TheType { get; private set; }
-        public StructuredText GroupName { get; set; }
+        public string GroupName { get; set; } = "";
         public EnableDisableSetting Delayed { get; set; }
 
         private EnableDisableSetting _Enabled = EnableDisableSettings.Enabled;
@@ -165,7 +171,6 @@ namespace TELLERA_System.TELLERA_System_Structure
         {
             TheType = Type;
             ID = Id;
-            GroupName = new StructuredText("", GROUPNAME_MAXLENGTH, TextValidator.PanelTextValidator, TextValidator.ValidCharacters);
             Delayed = EnableDisableSettings.Disabled;
         }
 
@@ -174,7 +179,7 @@ namespace TELLERA_System.TELLERA_System_Structure
             XMLOutput.WriteStartElement("Group");
             XMLOutput.WriteAttributeString("Type", TheType.ToString());
             XMLOutput.WriteAttributeString("ID", ID.ToString());
-            XMLOutput.WriteAttributeString("Name", GroupName.ToString());
+            XMLOutput.WriteAttributeString("Name", GroupName);
             XMLOutput.WriteAttributeString("Delayed", Delayed.Value.ToString());
             XMLOutput.WriteEndElement();
         }
@@ -185,14 +190,14 @@ namespace TELLERA_System.TELLERA_System_Structure
         public void ImportDetailsFromXML(XmlTextReader XMLInput)
         {
             string Attribute = XMLInput.GetAttribute("Name");
-            if (Attribute != null) GroupName.SetString(Attribute);
+            if (Attribute != null) GroupName = Attribute;
             Attribute = XMLInput.GetAttribute("Delayed");
             if (Attribute != null) Delayed = (EnableDisableSettings)Enum.Parse(typeof(EnableDisableSettings), Attribute);
         }
 
         public override string ToString()
         {
-            return GroupName.ToString();
+            return GroupName;
         }
     }
 

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using QuadeTo;
+using TalvoMex.Commands;
 
 namespace TalvoMex
 {
@@ -789,7 +790,7 @@ namespace TalvoMex
                                                 break;
                                         }
 
-                                        if (TheDevice.Inputs[InputOffset].Input_Type == CaldaTia.Input.InputType.Input_Detector)
+                                        if (TheDevice.Inputs[InputOffset].Input_Type == CaldaTia.Input.InputTypes.Input_Detector)
                                         {
                                             // SmokeCell / heat cell etc
 
@@ -871,7 +872,7 @@ namespace TalvoMex
                                                 break;
                                         }
 
-                                        if (TheDevice.Inputs[InputOffset].Input_Type == CaldaTia.Input.InputType.Input_Detector)
+                                        if (TheDevice.Inputs[InputOffset].Input_Type == CaldaTia.Input.InputTypes.Input_Detector)
                                         {
                                             // Every detector except a heat-only one gets a smoke
                                             // setting.
@@ -963,7 +964,7 @@ namespace TalvoMex
                                                 break;
                                         }
 
-                                        if (TheDevice.Inputs[InputOffset].Input_Type == CaldaTia.Input.InputType.Input_Detector)
+                                        if (TheDevice.Inputs[InputOffset].Input_Type == CaldaTia.Input.InputTypes.Input_Detector)
                                         {
                                             // Every detector except a smoke-only one gets a heat
                                             // setting.
