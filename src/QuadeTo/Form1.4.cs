@@ -45,8 +45,8 @@ namespace QuadeTo
                 string header,          // The heading text
                 string message,         // The message text
                 bool use_timer,         // Use a timer
-                int timeouttime,        // The number of seconds to use for the timeout (0 == forever)
-                TELLERAProgressBarNew.ProgressCompletionDelegate OnCompletion,  // The completion routine
+                int timeouttime = 0,    // The number of seconds to use for the timeout (0 == forever)
+                TELLERAProgressBarNew.ProgressCompletionDelegate OnCompletion = null,  // The completion routine
                 OpenDialogDoneDelegate OnOpenDialog = null,                 // the Open Dialog completion 
                 bool isvisible = true                                       // Visible on the display
                 )

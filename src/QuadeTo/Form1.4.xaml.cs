@@ -635,12 +635,12 @@ namespace QuadeTo
             }
         }
 
-        private void GetSignals_OnComplete(CompletionType CompletionType)
+        private void GetSignals_OnComplete(TalvoMex.CIEComms.CompletionType CompletionType)
         {
             // TheProgressBar is null when no signal fetch was set up.
             if (TheProgressBar != null)
             {
-                TheProgressBar.ProgressComplete("", CompletionType.Success);
+                TheProgressBar.ProgressComplete("", TalvoMex.CIEComms.CompletionType.Success);
                 TheProgressBar.IsCompleted = true;
             }
         }

@@ -705,7 +705,7 @@ namespace QuadeTo
 		}
 
 
-		private void ClearDialogBox(NotificationClosedDelegate HasClosed = null)
+		private void ClearDialogBox(Configuration.NotificationClosedDelegate HasClosed = null)
 		{
 			HasClosedCallback = HasClosed;
 			if (sb != null)
@@ -731,7 +731,7 @@ namespace QuadeTo
 			HasClosedCallback?.Invoke("");
 		}
 
-		private void RemoveNotification(NotificationClosedDelegate HasClosed = null)
+		private void RemoveNotification(Configuration.NotificationClosedDelegate HasClosed = null)
 		{
 			HasClosedCallback = HasClosed;
 

@@ -403,11 +403,15 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// A message with an OK button.
+        /// A message with an OK button; the comms code calls this from its own threads, so the
+        /// dialog is opened on the window's thread.
         /// </summary>
         public void ShowModalDialog(string Message, string Header)
         {
-            ShowModalDialog(Message, ModalDialog.MessageBoxButtons.OK, Header);
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                ShowModalDialog(Message, ModalDialog.MessageBoxButtons.OK, Header);
+            }));
         }
 
         /// <summary>
