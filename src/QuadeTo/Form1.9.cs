@@ -167,6 +167,7 @@ namespace QuadeTo
             TheAppCulture = CultureInfo.CurrentUICulture;
             ConnectionLog = new ConnectionLogger();
             UserNotifications = new ObservableCollection<UserNotificationType>();
+            RegistrationDetails = new SystemRegistration();
             _CompactTree = new EnableDisableSetting(EnableDisableSettings.Disabled);
 
             InitializeComponent();
@@ -464,6 +465,71 @@ namespace QuadeTo
                 string filename = Path.Combine(Path.GetTempPath(), Ident + "_EventLog.txt");
                 EventLogGetter = new GetEventLog(CommsStream, NewEventLog, filename, Ident, Timestamp, TheProgressBar);
             }));
+        }
+
+        /// <summary>
+        /// Shows the device login figures the panel reported.
+        /// </summary>
+        private void ShowLoginResults(GetConfigLoginProgress.LoginProgress LoginProgress)
+        {
+            TheLoginResults = LoginProgress;
+            new ModalDialog("Devices to add: " + LoginProgress.DevicesToAdd + "|Devices tried: " + LoginProgress.DevicesTried +
+                "|Devices failed: " + LoginProgress.DevicesFailed + "|" + LoginProgress.PercentageDone + "%",
+                Properties.Resources.CIEWizardLogInToPanel);
+        }
+
+        /// <summary>
+        /// Shows who this installation is registered to.
+        /// </summary>
+        private void ShowAllRegistrations()
+        {
+            new ModalDialog(Properties.Resources.UserRegistration_UserName + " " + RegistrationDetails.UserName +
+                "|" + Properties.Resources.UserRegistration_Company + " " + RegistrationDetails.UserCompany +
+                "|" + Properties.Resources.UserRegistration_UserEmail + " " + RegistrationDetails.UserEmail,
+                Properties.Resources.UserRegistration_Registered);
+        }
+
+        /// <summary>
+        /// The project has been read: the title names it.
+        /// </summary>
+        private void OnProjectLoaded(object data)
+        {
+            SetTitle(TheProject.TheConfig.ProjectName, TheProject.TheConfig.ConfigFilename, TheProject.TheConfig.IsDirty);
+        }
+
+        /// <summary>
+        /// Another configuration has been loaded or imported: title and menus follow it.
+        /// </summary>
+        private void TheConfig_onNewProject()
+        {
+            SetTitle(TheProject.TheConfig.ProjectName, TheProject.TheConfig.ConfigFilename, TheProject.TheConfig.IsDirty);
+            UpdateMenuDisplay(0);
+        }
+
+        /// <summary>
+        /// The PIN for the one panel found on a serial port: its stream becomes the project's
+        /// comms channel.
+        /// </summary>
+        private void NewPinCodeDialogBox_onOK(UIComponents.WPF.PinCode Sender, string PinCode)
+        {
+            CIECandidate TheCIE = SerialCIEsList[0];
+            TheCIE.Stream.PinCode = PinCode;
+            TheProject.LastPinCode = PinCode;
+            TheProject.LastPortUsed = TheCIE.PortName;
+            TheProject.TheCommsStream = TheCIE.Stream;
+            TheProject.TheCommsStream.OnMessageReceived -= TheCommsStream_OnMessageReceived;
+            TheProject.TheCommsStream.OnMessageReceived += TheCommsStream_OnMessageReceived;
+            TheProject.TheCommsStream.SetDebugOutputEnabled(OpenDebuggerOnConnect);
+            UpdateCIENumber(TheCIE.Title, true, TheProject.TheCommsStream.ChannelTimeout);
+            LogUserAction(MenuStructure.MenuEvents.ConnectCIE, TheCIE.Title);
+        }
+
+        /// <summary>
+        /// No PIN, no connection: an event waiting for one is dropped.
+        /// </summary>
+        private void NewPinCodeDialogBox_onCancel(UIComponents.WPF.PinCode Sender)
+        {
+            NextEvent = MenuStructure.MenuEvents.None;
         }
 
         public void Dispose()

@@ -17,6 +17,11 @@ namespace QuadeTo
             // after it or the button fields are still null.
             InitializeComponent();
 
+            // The buttons' clicks are subscribed here; each handler raises EditMenuSelect with its number.
+            PriorButton.OnSingleClick += telleraButton1_Click;
+            HomeButton.OnSingleClick += telleraButton2_Click;
+            NextButton.OnSingleClick += telleraButton3_Click;
+
             PriorButton.ButtonImage = Img_Button2.GetImage();
             PriorButton.BackgroundImage.Source = Img_Button2.GetImage();
             PriorButton.Overlay1.Source = Img_Button2_overlay1.GetImage();

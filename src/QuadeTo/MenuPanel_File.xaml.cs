@@ -17,6 +17,20 @@ namespace QuadeTo
             // must follow it or the fields are still null.
             InitializeComponent();
 
+            // The buttons' clicks are subscribed here; each handler raises FileMenuSelect with its number.
+            telleraFileButton1.OnSingleClick += telleraFileButton1_Click;
+            telleraFileButton2.OnSingleClick += telleraFileButton2_Click;
+            telleraFileButton3.OnSingleClick += telleraFileButton3_Click;
+            telleraFileButton4.OnSingleClick += telleraFileButton4_Click;
+            telleraFileButton5.OnSingleClick += telleraFileButton5_Click;
+            telleraFileButton6.OnSingleClick += telleraFileButton6_Click;
+            telleraFileButton7.OnSingleClick += telleraFileButton7_Click;
+            telleraFileButton8.OnSingleClick += telleraFileButton8_Click;
+            telleraFileButton9.OnSingleClick += telleraFileButton9_Click;
+            telleraFileButton10.OnSingleClick += telleraFileButton10_Click;
+            telleraFileButton11.OnSingleClick += telleraFileButton11_Click;
+            telleraFileButton12.OnSingleClick += telleraFileButton12_Click;
+
             // These calls resolve to this class's own nested Img_ classes, not the same-named ones
             // in menuEditMenu, so here they load the Start Buttons images.
             telleraFileButton1.ButtonImage = Img_Button2.GetImage();

@@ -64,6 +64,15 @@ namespace QuadeTo
         public MenuScreenSwitch()
         {
             InitializeComponent();
+            // The buttons' clicks are subscribed here; each handler raises ScreenMenuSelect with its number.
+            telleraScreenButton1.OnSingleClick += TelleraScreenButton1_Click;
+            telleraScreenButton2.OnSingleClick += TelleraScreenButton2_Click;
+            telleraScreenButton3.OnSingleClick += TelleraScreenButton3_Click;
+            telleraScreenButton4.OnSingleClick += TelleraScreenButton4_Click;
+            telleraScreenButton5.OnSingleClick += TelleraScreenButton5_Click;
+            telleraScreenButton6.OnSingleClick += TelleraScreenButton6_Click;
+            telleraScreenButton7.OnSingleClick += TelleraScreenButton7_Click;
+            telleraScreenButton8.OnSingleClick += TelleraScreenButton8_Click;
 
             // Every button gets the same base image for its button, background and first overlay
             // layers, and a separate image for the hover overlay.
