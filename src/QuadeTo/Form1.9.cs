@@ -194,6 +194,11 @@ namespace QuadeTo
             ConnectionController.ConnectionStatus.OnCloseComms += ProcessEvent;
 
             TheProject = new Project();
+            // The configuration asks the window to show and take away the dialogs in its
+            // notification area; the requests may come from comms threads.
+            TheProject.TheConfig.onOpenNotificationRequest += (DialogBox, OnOpened, ShowOnTop) => Dispatcher.Invoke(new Action(() => DisplayDialogBox(DialogBox, OnOpened, ShowOnTop)));
+            TheProject.TheConfig.onCloseNotificationRequest += HasClosed => Dispatcher.Invoke(new Action(() => ClearDialogBox(HasClosed)));
+            TheProject.TheConfig.onRemoveNotificationRequest += HasClosed => Dispatcher.Invoke(new Action(() => RemoveNotification(HasClosed)));
             EnableView(new TELLERAStartupView());
         }
 
@@ -219,8 +224,8 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Puts the view in the work area, makes it the configuration's current view and redraws
-        /// the menus for it.
+        /// Puts the view in the work area (the configuration's current view) and redraws the menus
+        /// for it.
         /// </summary>
         public TELLERAWorkArea EnableView(TELLERAWorkArea NewView)
         {
@@ -228,7 +233,6 @@ namespace QuadeTo
             _TheCurrentView = NewView;
             _TheWorkArea = NewView;
             WorkArea.Child = NewView;
-            TheProject.TheConfig.CurrentView = NewView;
             UpdateMenuDisplay(0);
             return NewView;
         }
