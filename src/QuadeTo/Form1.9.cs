@@ -520,12 +520,45 @@ namespace QuadeTo
             TheCIE.Stream.PinCode = PinCode;
             TheProject.LastPinCode = PinCode;
             TheProject.LastPortUsed = TheCIE.PortName;
-            TheProject.TheCommsStream = TheCIE.Stream;
-            TheProject.TheCommsStream.OnMessageReceived -= TheCommsStream_OnMessageReceived;
-            TheProject.TheCommsStream.OnMessageReceived += TheCommsStream_OnMessageReceived;
-            TheProject.TheCommsStream.SetDebugOutputEnabled(OpenDebuggerOnConnect);
-            UpdateCIENumber(TheCIE.Title, true, TheProject.TheCommsStream.ChannelTimeout);
-            LogUserAction(MenuStructure.MenuEvents.ConnectCIE, TheCIE.Title);
+            OpenConnection(TheCIE.Stream, TheCIE.Title);
+        }
+
+        /// <summary>
+        /// The connection wizard has connected a panel: the view shown before the wizard comes
+        /// back and an event that waited for the connection runs.
+        /// </summary>
+        private void SearchForCIEs_OnCommPortConnected(ICommsStream ThePort)
+        {
+            TheProject.LastPortUsed = ThePort.PortName;
+            OpenConnection(ThePort, ThePort.ConnectedPanel);
+            Cursor = Cursors.Arrow;
+            if (previousview != null)
+            {
+                EnableView(previousview);
+            }
+            else
+            {
+                EnableView(new TELLERAMatrixViewNew(TheProject.TheConfig.MAXIMUM_CONFIG_INFO_DEVICES, TheProject.TheConfig.MAXIMUM_CONFIG_FIRE_DEVICES, TheProject.TheConfig.MatrixViewSettings));
+            }
+            if (NextEvent != MenuStructure.MenuEvents.None)
+            {
+                MenuStructure.MenuEvents TheEvent = NextEvent;
+                NextEvent = MenuStructure.MenuEvents.None;
+                ProcessEvent(TheEvent);
+            }
+        }
+
+        /// <summary>
+        /// Makes the stream the project's comms channel and shows it as connected.
+        /// </summary>
+        private void OpenConnection(ICommsStream TheStream, string PanelName)
+        {
+            TheProject.TheCommsStream = TheStream;
+            TheStream.OnMessageReceived -= TheCommsStream_OnMessageReceived;
+            TheStream.OnMessageReceived += TheCommsStream_OnMessageReceived;
+            TheStream.SetDebugOutputEnabled(OpenDebuggerOnConnect);
+            UpdateCIENumber(PanelName, true, TheStream.ChannelTimeout);
+            LogUserAction(MenuStructure.MenuEvents.ConnectCIE, PanelName);
         }
 
         /// <summary>
