@@ -2584,6 +2584,10 @@ namespace QuadeTo
                         ShowHelp();
                         break;
 
+                    case MenuStructure.MenuEvents.ShowNotifications:
+                        OpenNotificationsViewer();
+                        break;
+
                     case MenuStructure.MenuEvents.GotoNext:
                         GotoNext?.Invoke();
                         break;
