@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using QuadeTo;
 using static QuadeTo.MenuStructure;
-using QuadeTo.ConnectionLogger;
+using static QuadeTo.ConnectionLogger;
 using TELLERA_System.TELLERA_System_Structure;
 using CaldaTia;
 using BrabeTra;
