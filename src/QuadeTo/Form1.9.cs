@@ -8,6 +8,7 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
+using System.Xml;
 using CaldaTia;
 using TalvoMex;
 using static TalvoMex.CIEComms;
@@ -169,6 +170,7 @@ namespace QuadeTo
             UserNotifications = new ObservableCollection<UserNotificationType>();
             RegistrationDetails = new SystemRegistration();
             _CompactTree = new EnableDisableSetting(EnableDisableSettings.Disabled);
+            LoadStartupSettings();
 
             InitializeComponent();
 
@@ -567,6 +569,96 @@ namespace QuadeTo
         private void NewPinCodeDialogBox_onCancel(UIComponents.WPF.PinCode Sender)
         {
             NextEvent = MenuStructure.MenuEvents.None;
+        }
+
+        /// <summary>
+        /// The tool's own settings, kept between runs: the automatic save time, the distance
+        /// units, the compact tree and the user's registration.
+        /// </summary>
+        private static readonly string StartupSettingsFile = Path.Combine(
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "QuadeTo", "StartupSettings.xml");
+
+        private void SaveStartupSettings()
+        {
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(StartupSettingsFile));
+                XmlTextWriter Writer = new XmlTextWriter(StartupSettingsFile, null);
+                Writer.Formatting = Formatting.Indented;
+                Writer.WriteStartDocument();
+                Writer.WriteStartElement("StartupSettings");
+                Writer.WriteAttributeString("AutoSaveTime", AutoSaveTime.ToString());
+                Writer.WriteAttributeString("DistanceUnits", DistanceUnits.ToString());
+                Writer.WriteAttributeString("CompactTree", CompactTree.Value.ToString());
+                RegistrationDetails.WriteXML(Writer);
+                Writer.WriteEndElement();
+                Writer.WriteEndDocument();
+                Writer.Close();
+            }
+            catch (Exception ex)
+            {
+                SELTETIA.Helpers.WriteErrorLog(ex, "");
+            }
+        }
+
+        /// <summary>
+        /// Reads the settings SaveStartupSettings kept; with no file the defaults stand.
+        /// </summary>
+        private void LoadStartupSettings()
+        {
+            if (!File.Exists(StartupSettingsFile))
+            {
+                return;
+            }
+            try
+            {
+                XmlTextReader Reader = new XmlTextReader(StartupSettingsFile);
+                Reader.XmlResolver = null;
+                while (Reader.Read())
+                {
+                    if (Reader.NodeType != XmlNodeType.Element)
+                    {
+                        continue;
+                    }
+                    if (Reader.Name == "StartupSettings")
+                    {
+                        int.TryParse(Reader.GetAttribute("AutoSaveTime"), out AutoSaveTime);
+                        Enum.TryParse(Reader.GetAttribute("DistanceUnits"), out DistanceUnits);
+                        if (Enum.TryParse(Reader.GetAttribute("CompactTree"), out EnableDisableSettings Compact))
+                        {
+                            _CompactTree = new EnableDisableSetting(Compact);
+                        }
+                    }
+                    else if (Reader.Name == "UserRegistration")
+                    {
+                        RegistrationDetails.ReadXML(Reader);
+                    }
+                }
+                Reader.Close();
+            }
+            catch (Exception ex)
+            {
+                SELTETIA.Helpers.WriteErrorLog(ex, "");
+            }
+        }
+
+        /// <summary>
+        /// The registration dialog has closed: its details are kept.
+        /// </summary>
+        private void Ur_OnClose()
+        {
+            SaveStartupSettings();
+        }
+
+        /// <summary>
+        /// The panel has taken the lamp test request.
+        /// </summary>
+        private void LampTestPacket_OnSent(object ReturnedData)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                new ModalDialog(Properties.Resources.SubMenuItem_SystemTesting, Properties.Resources.MessageBox_Notification_Title);
+            }));
         }
 
         public void Dispose()
