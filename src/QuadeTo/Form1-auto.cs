@@ -1,3 +1,5 @@
+using QuadeTo.UIComponents.WPF;
+
 namespace QuadeTo
 {
 	public partial class Form1 : System.Windows.Window
