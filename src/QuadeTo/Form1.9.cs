@@ -8,6 +8,7 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
+using System.Xml;
 using CaldaTia;
 using TalvoMex;
 using static TalvoMex.CIEComms;
@@ -167,7 +168,9 @@ namespace QuadeTo
             TheAppCulture = CultureInfo.CurrentUICulture;
             ConnectionLog = new ConnectionLogger();
             UserNotifications = new ObservableCollection<UserNotificationType>();
+            RegistrationDetails = new SystemRegistration();
             _CompactTree = new EnableDisableSetting(EnableDisableSettings.Disabled);
+            LoadStartupSettings();
 
             InitializeComponent();
 
@@ -193,6 +196,11 @@ namespace QuadeTo
             ConnectionController.ConnectionStatus.OnCloseComms += ProcessEvent;
 
             TheProject = new Project();
+            // The configuration asks the window to show and take away the dialogs in its
+            // notification area; the requests may come from comms threads.
+            TheProject.TheConfig.onOpenNotificationRequest += (DialogBox, OnOpened, ShowOnTop) => Dispatcher.Invoke(new Action(() => DisplayDialogBox(DialogBox, OnOpened, ShowOnTop)));
+            TheProject.TheConfig.onCloseNotificationRequest += HasClosed => Dispatcher.Invoke(new Action(() => ClearDialogBox(HasClosed)));
+            TheProject.TheConfig.onRemoveNotificationRequest += HasClosed => Dispatcher.Invoke(new Action(() => RemoveNotification(HasClosed)));
             EnableView(new TELLERAStartupView());
         }
 
@@ -218,8 +226,8 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Puts the view in the work area, makes it the configuration's current view and redraws
-        /// the menus for it.
+        /// Puts the view in the work area (the configuration's current view) and redraws the menus
+        /// for it.
         /// </summary>
         public TELLERAWorkArea EnableView(TELLERAWorkArea NewView)
         {
@@ -227,7 +235,6 @@ namespace QuadeTo
             _TheCurrentView = NewView;
             _TheWorkArea = NewView;
             WorkArea.Child = NewView;
-            TheProject.TheConfig.CurrentView = NewView;
             UpdateMenuDisplay(0);
             return NewView;
         }
@@ -403,11 +410,15 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// A message with an OK button.
+        /// A message with an OK button; the comms code calls this from its own threads, so the
+        /// dialog is opened on the window's thread.
         /// </summary>
         public void ShowModalDialog(string Message, string Header)
         {
-            ShowModalDialog(Message, ModalDialog.MessageBoxButtons.OK, Header);
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                ShowModalDialog(Message, ModalDialog.MessageBoxButtons.OK, Header);
+            }));
         }
 
         /// <summary>
@@ -459,6 +470,194 @@ namespace QuadeTo
                 Handler.ProgressHandler = TheProgressBar;
                 string filename = Path.Combine(Path.GetTempPath(), Ident + "_EventLog.txt");
                 EventLogGetter = new GetEventLog(CommsStream, NewEventLog, filename, Ident, Timestamp, TheProgressBar);
+            }));
+        }
+
+        /// <summary>
+        /// Shows the device login figures the panel reported.
+        /// </summary>
+        private void ShowLoginResults(GetConfigLoginProgress.LoginProgress LoginProgress)
+        {
+            TheLoginResults = LoginProgress;
+            new ModalDialog("Devices to add: " + LoginProgress.DevicesToAdd + "|Devices tried: " + LoginProgress.DevicesTried +
+                "|Devices failed: " + LoginProgress.DevicesFailed + "|" + LoginProgress.PercentageDone + "%",
+                Properties.Resources.CIEWizardLogInToPanel);
+        }
+
+        /// <summary>
+        /// Shows who this installation is registered to.
+        /// </summary>
+        private void ShowAllRegistrations()
+        {
+            new ModalDialog(Properties.Resources.UserRegistration_UserName + " " + RegistrationDetails.UserName +
+                "|" + Properties.Resources.UserRegistration_Company + " " + RegistrationDetails.UserCompany +
+                "|" + Properties.Resources.UserRegistration_UserEmail + " " + RegistrationDetails.UserEmail,
+                Properties.Resources.UserRegistration_Registered);
+        }
+
+        /// <summary>
+        /// The project has been read: the title names it.
+        /// </summary>
+        private void OnProjectLoaded(object data)
+        {
+            SetTitle(TheProject.TheConfig.ProjectName, TheProject.TheConfig.ConfigFilename, TheProject.TheConfig.IsDirty);
+        }
+
+        /// <summary>
+        /// Another configuration has been loaded or imported: title and menus follow it.
+        /// </summary>
+        private void TheConfig_onNewProject()
+        {
+            SetTitle(TheProject.TheConfig.ProjectName, TheProject.TheConfig.ConfigFilename, TheProject.TheConfig.IsDirty);
+            UpdateMenuDisplay(0);
+        }
+
+        /// <summary>
+        /// The PIN for the one panel found on a serial port: its stream becomes the project's
+        /// comms channel.
+        /// </summary>
+        private void NewPinCodeDialogBox_onOK(UIComponents.WPF.PinCode Sender, string PinCode)
+        {
+            CIECandidate TheCIE = SerialCIEsList[0];
+            TheCIE.Stream.PinCode = PinCode;
+            TheProject.LastPinCode = PinCode;
+            TheProject.LastPortUsed = TheCIE.PortName;
+            OpenConnection(TheCIE.Stream, TheCIE.Title);
+        }
+
+        /// <summary>
+        /// The connection wizard has connected a panel: the view shown before the wizard comes
+        /// back and an event that waited for the connection runs.
+        /// </summary>
+        private void SearchForCIEs_OnCommPortConnected(ICommsStream ThePort)
+        {
+            TheProject.LastPortUsed = ThePort.PortName;
+            OpenConnection(ThePort, ThePort.ConnectedPanel);
+            Cursor = Cursors.Arrow;
+            if (previousview != null)
+            {
+                EnableView(previousview);
+            }
+            else
+            {
+                EnableView(new TELLERAMatrixViewNew(TheProject.TheConfig.MAXIMUM_CONFIG_INFO_DEVICES, TheProject.TheConfig.MAXIMUM_CONFIG_FIRE_DEVICES, TheProject.TheConfig.MatrixViewSettings));
+            }
+            if (NextEvent != MenuStructure.MenuEvents.None)
+            {
+                MenuStructure.MenuEvents TheEvent = NextEvent;
+                NextEvent = MenuStructure.MenuEvents.None;
+                ProcessEvent(TheEvent);
+            }
+        }
+
+        /// <summary>
+        /// Makes the stream the project's comms channel and shows it as connected.
+        /// </summary>
+        private void OpenConnection(ICommsStream TheStream, string PanelName)
+        {
+            TheProject.TheCommsStream = TheStream;
+            TheStream.OnMessageReceived -= TheCommsStream_OnMessageReceived;
+            TheStream.OnMessageReceived += TheCommsStream_OnMessageReceived;
+            TheStream.SetDebugOutputEnabled(OpenDebuggerOnConnect);
+            UpdateCIENumber(PanelName, true, TheStream.ChannelTimeout);
+            LogUserAction(MenuStructure.MenuEvents.ConnectCIE, PanelName);
+        }
+
+        /// <summary>
+        /// No PIN, no connection: an event waiting for one is dropped.
+        /// </summary>
+        private void NewPinCodeDialogBox_onCancel(UIComponents.WPF.PinCode Sender)
+        {
+            NextEvent = MenuStructure.MenuEvents.None;
+        }
+
+        /// <summary>
+        /// The tool's own settings, kept between runs: the automatic save time, the distance
+        /// units, the compact tree and the user's registration.
+        /// </summary>
+        private static readonly string StartupSettingsFile = Path.Combine(
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "QuadeTo", "StartupSettings.xml");
+
+        private void SaveStartupSettings()
+        {
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(StartupSettingsFile));
+                XmlTextWriter Writer = new XmlTextWriter(StartupSettingsFile, null);
+                Writer.Formatting = Formatting.Indented;
+                Writer.WriteStartDocument();
+                Writer.WriteStartElement("StartupSettings");
+                Writer.WriteAttributeString("AutoSaveTime", AutoSaveTime.ToString());
+                Writer.WriteAttributeString("DistanceUnits", DistanceUnits.ToString());
+                Writer.WriteAttributeString("CompactTree", CompactTree.Value.ToString());
+                RegistrationDetails.WriteXML(Writer);
+                Writer.WriteEndElement();
+                Writer.WriteEndDocument();
+                Writer.Close();
+            }
+            catch (Exception ex)
+            {
+                SELTETIA.Helpers.WriteErrorLog(ex, "");
+            }
+        }
+
+        /// <summary>
+        /// Reads the settings SaveStartupSettings kept; with no file the defaults stand.
+        /// </summary>
+        private void LoadStartupSettings()
+        {
+            if (!File.Exists(StartupSettingsFile))
+            {
+                return;
+            }
+            try
+            {
+                XmlTextReader Reader = new XmlTextReader(StartupSettingsFile);
+                Reader.XmlResolver = null;
+                while (Reader.Read())
+                {
+                    if (Reader.NodeType != XmlNodeType.Element)
+                    {
+                        continue;
+                    }
+                    if (Reader.Name == "StartupSettings")
+                    {
+                        int.TryParse(Reader.GetAttribute("AutoSaveTime"), out AutoSaveTime);
+                        Enum.TryParse(Reader.GetAttribute("DistanceUnits"), out DistanceUnits);
+                        if (Enum.TryParse(Reader.GetAttribute("CompactTree"), out EnableDisableSettings Compact))
+                        {
+                            _CompactTree = new EnableDisableSetting(Compact);
+                        }
+                    }
+                    else if (Reader.Name == "UserRegistration")
+                    {
+                        RegistrationDetails.ReadXML(Reader);
+                    }
+                }
+                Reader.Close();
+            }
+            catch (Exception ex)
+            {
+                SELTETIA.Helpers.WriteErrorLog(ex, "");
+            }
+        }
+
+        /// <summary>
+        /// The registration dialog has closed: its details are kept.
+        /// </summary>
+        private void Ur_OnClose()
+        {
+            SaveStartupSettings();
+        }
+
+        /// <summary>
+        /// The panel has taken the lamp test request.
+        /// </summary>
+        private void LampTestPacket_OnSent(object ReturnedData)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                new ModalDialog(Properties.Resources.SubMenuItem_SystemTesting, Properties.Resources.MessageBox_Notification_Title);
             }));
         }
 
