@@ -1,7 +1,7 @@
 using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
 using CaldaTia;
-using TELLERA_System;
+using TELLERA_System_Structure = TELLERA_System.TELLERA_System_Structure;
 using QuadeTo;
 
 namespace TalvoMex

@@ -121,8 +121,8 @@ namespace TalvoMex
             this._TheComms = TheComms ?? throw new TELLERAError(ResultCode.ERROR_NO_COMMS_STREAM);
             this._TheConfig = TheConfig;
 
-            _TheZoneControlList = new ConcurrentQueue<CaldaTia.TELLERA_System.TELLERA_System_Structure.Zone>();
-            _TheZoneGetStateList = new ConcurrentQueue<CaldaTia.TELLERA_System.TELLERA_System_Structure.Zone>();
+            _TheZoneControlList = new ConcurrentQueue<TELLERA_System.TELLERA_System_Structure.Zone>();
+            _TheZoneGetStateList = new ConcurrentQueue<TELLERA_System.TELLERA_System_Structure.Zone>();
 
             if (fetchonly == true)
             {
@@ -274,11 +274,11 @@ namespace TalvoMex
             {
                 if (_TheZoneGetStateList.TryDequeue(out TheZone))
                 {
-                    if (TheZone.TheType == CaldaTia.TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Fire)
+                    if (TheZone.TheType == TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Fire)
                     {
                         Domain = DomainCodes.FIRE_ZONE;
                     }
-                    else if (TheZone.TheType == CaldaTia.TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Info)
+                    else if (TheZone.TheType == TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Info)
                     {
                         Domain = DomainCodes.INFO_ZONE;
                     }
