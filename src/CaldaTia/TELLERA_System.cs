@@ -55,6 +55,16 @@ namespace TELLERA_System.TELLERA_System_Structure
             Coincidence = CoincidenceType.Off;
         }
 
+        public void SetDisableControlHandler(ZoneChangedDelegate Handler)
+        {
+            ZoneChangedEvent += Handler;
+        }
+
+        public void RemoveDisableControlHandler(ZoneChangedDelegate Handler)
+        {
+            ZoneChangedEvent -= Handler;
+        }
+
         public void TriggerZoneChanged(Zone TheZone)
         {
             ZoneChangedEvent?.Invoke(TheZone);
@@ -145,8 +155,8 @@ namespace TELLERA_System.TELLERA_System_Structure
             Info
         }
 
-        public delegate void GroupChangedDelegate(Group TheGroup);
-        public event GroupChangedDelegate GroupChangedEvent;
+        public delegate void GroupEnableChangedDelegate(Group TheGroup);
+        public event GroupEnableChangedDelegate GroupChangedEvent;
 
         public uint ID { get; private set; }
         public GroupType TheType { get; private set; }
