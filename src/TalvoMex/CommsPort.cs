@@ -222,7 +222,6 @@ namespace TalvoMex
             }
 
             PacketToSend.IsTransmitted = true;
-            LastPacketSent = PacketToSend;
 
             // NULL_JOB packets never reach the panel. Their response handlers run at once with null.
             if (PacketToSend.TheOp == OperatingCodes.NULL_JOB)
@@ -251,7 +250,6 @@ namespace TalvoMex
 
             if (PacketToSend != null)
             {
-                LastPacketSent = PacketToSend;
                 Handler.SendPacket(PacketToSend);
             }
 
@@ -291,7 +289,9 @@ namespace TalvoMex
         {
             _IsClosed = true;
             Handler.DataOutEvent -= CommsSender;
-            Handler.Dispose();
+            // The handler is stopped, not disposed: disposing it would stop the one timer every
+            // open link's handler counts its timeouts on.
+            Handler.Enabled = false;
             CloseWire();
 
             if (CommsIOWindow != null)
