@@ -33,7 +33,8 @@ namespace TalvoMex
         #region Get Location Text Class
 
         /// <summary>
-        /// Reads the location text of one point. OnEvent gets the LocationTextResult (or null);
+        /// Reads the location text of one point (the panel's name is point 1 of the panel at
+        /// address 0). OnEvent gets the LocationTextResult (or null);
         /// OnTimeout gets null when no reply came within the time.
         /// </summary>
         public class GetLocationText : IDisposable
@@ -43,7 +44,7 @@ namespace TalvoMex
 
             private System.Timers.Timer TimeoutTimer;
 
-            public GetLocationText(ICommsStream TheComms, DomainCodes Domain, int Address, int Point, int TimeInMs)
+            public GetLocationText(ICommsStream TheComms, DomainCodes Domain, int Point, int Address, int TimeInMs)
             {
                 GetLocationTextPacket ThePacket = new GetLocationTextPacket(Domain, (uint)Address, (uint)Point);
                 ThePacket.SetEvent(LocationText_OnEvent);
