@@ -21,6 +21,16 @@ namespace QuadeTo
         /// </summary>
         public void SearchSerialPorts()
         {
+            // The ports found last time are let go, except the one in use (the search skips the
+            // ports it cannot open).
+            if (ValidSerialPorts != null)
+            {
+                foreach (Serial OldPort in ValidSerialPorts)
+                {
+                    if (OldPort != TheProject.TheCommsStream)
+                        OldPort.Close();
+                }
+            }
             ValidSerialPorts = new List<Serial>();
             SerialCIEsList.Clear();
             Serial.SearchForPanels(5000, SerialPanelFound);
