@@ -11,9 +11,10 @@ namespace TalvoMex
         /// <summary>
         /// The panel returns the configuration one record per command, in the form the download
         /// wrote it (optionally behind RETURN SYSTEMCONFIGURATION), and ends with ENDOFDATA. Each
-        /// record steps the progress. The devices (ADDDEVICE), the panel's radio ident and the
-        /// location texts go into the configuration; other records are passed over. At the end
-        /// the configuration is raised as the result.
+        /// record steps the progress. The devices (ADDDEVICE) with their zones, the panel's radio
+        /// ident, the location texts and zone names, and the panel's on/off options go into the
+        /// configuration; other records are passed over. At the end the configuration is raised
+        /// as the result.
         /// </summary>
         private void GetSysConfigPacket_OnResponse(Packet TheResponse)
         {
@@ -68,6 +69,27 @@ namespace TalvoMex
 
                         case VariableCodes.LOCATIONTEXT:
                             SetReturnedLocationText(Command.Skip(Position).ToList());
+                            break;
+
+                        case VariableCodes.ZONEALLOCATION:
+                            SetReturnedZoneAllocation(Command.Skip(Position).ToList());
+                            break;
+
+                        // The panel options that are one on/off digit.
+                        case VariableCodes.ENERGYSAVINGMODE:
+                            TheConfig.TheCIEDevice.EnergySaveMode = (EnableDisableSetting)(Command[Position] == '1');
+                            break;
+
+                        case VariableCodes.FAULTLATCHING:
+                            TheConfig.TheCIEDevice.FaultsLatching = (EnableDisableSetting)(Command[Position] == '1');
+                            break;
+
+                        case VariableCodes.SILENCEBEFORERESET:
+                            TheConfig.TheCIEDevice.ButtonSilenceBeforeReset = (EnableDisableSetting)(Command[Position] == '1');
+                            break;
+
+                        case VariableCodes.EVENTDISPLAYTEXT:
+                            TheConfig.TheCIEDevice.ZoneDisplayOverride = (EnableDisableSetting)(Command[Position] == '1');
                             break;
                     }
                     break;
@@ -139,8 +161,31 @@ namespace TalvoMex
         }
 
         /// <summary>
+        /// Address, point, domain, zone: the layout of SetZoneAllocationPacket. The first input's
+        /// zone is the device's zone.
+        /// </summary>
+        private void SetReturnedZoneAllocation(List<byte> Record)
+        {
+            int Position = 0;
+            MessageElementStandard<AddressType> Address = Record.Skip(Position).ToArray();
+            Position += Address.Width;
+            MessageElement<PointSetting> Point = Record.Skip(Position).ToArray();
+            Position += Point.Width;
+            MessageElement<DomainCodes> Domain = Record.Skip(Position).ToArray();
+            Position += Domain.Width;
+            MessageElementStandard<ZoneIdType> ZoneId = Record.Skip(Position).ToArray();
+
+            TELLERABasicDevice TheDevice = TheConfig.GetAllDevices().FirstOrDefault(d => d.GetAddress() == (int)Address && CIEComms.DeviceDomain(d) == (DomainCodes)Domain);
+            if (TheDevice != null && (PointSetting)Point == PointSetting.Input1)
+            {
+                TheDevice.InZoneID = TheConfig.Zones.ParticularZone((DomainCodes)Domain == DomainCodes.PHYSICAL_INFO_DEVICE ? TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Info : TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Fire, (uint)ZoneId);
+            }
+        }
+
+        /// <summary>
         /// Domain (one hex digit), address, point (one digit), text: the layout of
-        /// SetLocationTextPacket.
+        /// SetLocationTextPacket. A zone's text is its name, the zone counted by its place in the
+        /// fire or info list.
         /// </summary>
         private void SetReturnedLocationText(List<byte> Record)
         {
@@ -149,6 +194,16 @@ namespace TalvoMex
             int Position = 1 + Address.Width;
             uint Point = (uint)(Record[Position] - '0');
             string Text = new ConvertPanelToText(Record.Skip(Position + 1).ToArray()).UTF8String;
+
+            if ((DomainCodes)Domain == DomainCodes.FIRE_ZONE || (DomainCodes)Domain == DomainCodes.INFO_ZONE)
+            {
+                var Zones = (DomainCodes)Domain == DomainCodes.FIRE_ZONE ? TheConfig.Zones.FireList : TheConfig.Zones.InfoList;
+                if ((int)Address < Zones.Count)
+                {
+                    Zones[(int)Address].ZoneName.SetString(Text.TrimEnd(' '));
+                }
+                return;
+            }
 
             TELLERABasicDevice TheDevice = TheConfig.GetAllDevicesAndCIE(false).FirstOrDefault(d => d.GetAddress() == (int)Address && CIEComms.DeviceDomain(d) == (DomainCodes)Domain);
             if (TheDevice != null && Point < TheDevice.NumberOfLocationPoints)
