@@ -12,9 +12,9 @@ namespace TalvoMex
         /// The panel returns the configuration one record per command, in the form the download
         /// wrote it (optionally behind RETURN SYSTEMCONFIGURATION), and ends with ENDOFDATA. Each
         /// record steps the progress. The devices (ADDDEVICE) with their zones, the panel's radio
-        /// ident, the location texts and zone names, and the panel's on/off options go into the
-        /// configuration; other records are passed over. At the end the configuration is raised
-        /// as the result.
+        /// ident, the location texts and zone names, the panel's on/off options, buzzers, tones and
+        /// maintenance message go into the configuration; other records are passed over. At the
+        /// end the configuration is raised as the result.
         /// </summary>
         private void GetSysConfigPacket_OnResponse(Packet TheResponse)
         {
@@ -90,6 +90,34 @@ namespace TalvoMex
 
                         case VariableCodes.EVENTDISPLAYTEXT:
                             TheConfig.TheCIEDevice.ZoneDisplayOverride = (EnableDisableSetting)(Command[Position] == '1');
+                            break;
+
+                        case VariableCodes.POLLINGLED:
+                            TheConfig.TheCIEDevice.DeviceHealthyLED = (EnableDisableSetting)(Command[Position] == '1');
+                            TheConfig.TheCIEDevice.DeviceFaultLED = (EnableDisableSetting)(Command[Position + 1] == '1');
+                            break;
+
+                        // Keypad buzzer on, high pitch, then the alarm, fault, information alert
+                        // and information fault buzzers, one digit each.
+                        case VariableCodes.USERBUZZER:
+                            TheConfig.TheCIEDevice.Buzzer_Keypad = Command[Position] != '1' ? HighLowType.Off : (Command[Position + 1] == '1' ? HighLowType.High : HighLowType.Low);
+                            TheConfig.TheCIEDevice.Buzzer_Alarm = (EnableDisableSetting)(Command[Position + 2] == '1');
+                            TheConfig.TheCIEDevice.Buzzer_Fault = (EnableDisableSetting)(Command[Position + 3] == '1');
+                            TheConfig.TheCIEDevice.Buzzer_Information_Alerts = (EnableDisableSetting)(Command[Position + 4] == '1');
+                            TheConfig.TheCIEDevice.Buzzer_Information_Faults = (EnableDisableSetting)(Command[Position + 5] == '1');
+                            break;
+
+                        case VariableCodes.MAINTENANCEMESSAGE:
+                            TheConfig.TheCIEDevice.MaintenanceMessage.SetString(new ConvertPanelToText(Command.Skip(Position).ToArray()).UTF8String.TrimEnd(' '));
+                            break;
+
+                        // Fire, information, alert and information alert tone numbers.
+                        case VariableCodes.TONETYPES:
+                            MessageElementStandard<ToneNumberType> Tone = 0;
+                            TheConfig.TheCIEDevice.FireTone = new ToneSetting((ToneSettings)(int)(MessageElementStandard<ToneNumberType>)Command.Skip(Position).ToArray());
+                            TheConfig.TheCIEDevice.InformationTone = new ToneSetting((ToneSettings)(int)(MessageElementStandard<ToneNumberType>)Command.Skip(Position + Tone.Width).ToArray());
+                            TheConfig.TheCIEDevice.AlertTone = new ToneSetting((ToneSettings)(int)(MessageElementStandard<ToneNumberType>)Command.Skip(Position + 2 * Tone.Width).ToArray());
+                            TheConfig.TheCIEDevice.InfoAlertTone = new ToneSetting((ToneSettings)(int)(MessageElementStandard<ToneNumberType>)Command.Skip(Position + 3 * Tone.Width).ToArray());
                             break;
                     }
                     break;
