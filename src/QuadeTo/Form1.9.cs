@@ -661,6 +661,31 @@ namespace QuadeTo
             }));
         }
 
+        /// <summary>
+        /// The read from the panel has ended, with its disablement data fetched: the outcome goes
+        /// the way of the other upload outcomes.
+        /// </summary>
+        private void UploadSuccess(bool Success)
+        {
+            HowCompleted = Success ? CompletionType.UploadSuccess : CompletionType.UploadFailed;
+            OnCompletion();
+        }
+
+        /// <summary>
+        /// The end of a write to the panel: success or the failure's own outcome.
+        /// </summary>
+        private void OnConfigSetterCompletion(TalvoMex.CIEComms.CompletionType Completion, string additional_text)
+        {
+            if (Completion == TalvoMex.CIEComms.CompletionType.Success)
+            {
+                DownloadSuccess();
+            }
+            else
+            {
+                DownloadFailed(Completion, additional_text);
+            }
+        }
+
         public void Dispose()
         {
             ConnectionLog = null;
