@@ -10,7 +10,6 @@ using static QuadeTo.Properties.Resources;
 using static CaldaTia.TELLERABasicDevice;
 using System.Globalization;
 using static SELTETIA.Helpers;
-using CaldaTia.Zone;
 using System.Windows.Input;
 
 namespace QuadeTo
@@ -485,7 +484,7 @@ namespace QuadeTo
         {
             // Casting IsChecked to bool throws if it is null. The checkbox must therefore not be
             // used in three-state mode.
-            _TheCIEDevice.ZoneDisplayOverride = (bool)((CheckBox)sender).IsChecked;
+            _TheCIEDevice.ZoneDisplayOverride = (EnableDisableSetting)(bool)((CheckBox)sender).IsChecked;
             _TheConfiguration.DirtyFlag = true;
 
             // We only display the red exclaim if the zone override is checked

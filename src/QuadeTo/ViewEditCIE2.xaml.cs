@@ -80,6 +80,7 @@ namespace QuadeTo
         public ViewEditCIE2(Configuration TargetConfiguration, TELLERABasicDevice DeviceToEdit, string FromPageName, string ToPageName)
         {
             InitializeComponent();
+            ConnectNamedElementEvents();
             _TheConfiguration = TargetConfiguration;
             ComponentResourceManager resources = new ComponentResourceManager(typeof(Form1));
 
