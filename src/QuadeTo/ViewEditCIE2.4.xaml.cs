@@ -210,9 +210,9 @@ namespace QuadeTo
             if (((System.Windows.Controls.CheckBox)sender).IsChecked.Value == false)
             {
                 EN54_Exclaim2.Visibility = Visibility.Visible;
-                EN54_Exclaim2.RedToolTip(global::QuadeTo.Properties.Resources.EN54_ConflictTextSelected);
+                Helpers.RedToolTip(EN54_Exclaim2, global::QuadeTo.Properties.Resources.EN54_ConflictTextSelected);
                 EN54_Exclaim2_1.Visibility = Visibility.Visible;
-                EN54_Exclaim2_1.RedToolTip(global::QuadeTo.Properties.Resources.EN54_ConflictTextSelected);
+                Helpers.RedToolTip(EN54_Exclaim2_1, global::QuadeTo.Properties.Resources.EN54_ConflictTextSelected);
             }
             else
             {
@@ -229,7 +229,7 @@ namespace QuadeTo
             if (((System.Windows.Controls.CheckBox)sender).IsChecked.Value == false)
             {
                 ZMEN54_Exclaim2.Visibility = Visibility.Visible;
-                ZMEN54_Exclaim2.RedToolTip(global::QuadeTo.Properties.Resources.EN54_ConflictTextSelected);
+                Helpers.RedToolTip(ZMEN54_Exclaim2, global::QuadeTo.Properties.Resources.EN54_ConflictTextSelected);
             }
             else
             {
@@ -245,9 +245,9 @@ namespace QuadeTo
             if (((System.Windows.Controls.CheckBox)sender).IsChecked.Value == false)
             {
                 EN54_Exclaim3.Visibility = Visibility.Visible;
-                EN54_Exclaim3.RedToolTip(global::QuadeTo.Properties.Resources.EN54_ConflictTextSelected);
+                Helpers.RedToolTip(EN54_Exclaim3, global::QuadeTo.Properties.Resources.EN54_ConflictTextSelected);
                 EN54_Exclaim3_1.Visibility = Visibility.Visible;
-                EN54_Exclaim3_1.RedToolTip(global::QuadeTo.Properties.Resources.EN54_ConflictTextSelected);
+                Helpers.RedToolTip(EN54_Exclaim3_1, global::QuadeTo.Properties.Resources.EN54_ConflictTextSelected);
             }
             else
             {
@@ -264,7 +264,7 @@ namespace QuadeTo
             if (((System.Windows.Controls.CheckBox)sender).IsChecked.Value == false)
             {
                 ZMEN54_Exclaim3.Visibility = Visibility.Visible;
-                ZMEN54_Exclaim3.RedToolTip(global::QuadeTo.Properties.Resources.EN54_ConflictTextSelected);
+                Helpers.RedToolTip(ZMEN54_Exclaim3, global::QuadeTo.Properties.Resources.EN54_ConflictTextSelected);
             }
             else
             {
@@ -486,7 +486,7 @@ namespace QuadeTo
                     if ((TheZone.ID != 0) && (this._TheConfiguration.GetAllFireDetectorsZone(TheZone).Count == 1))
                     {
                         EN54_Exclaim16.Visibility = Visibility.Visible;
-                        EN54_Exclaim16.RedToolTip(global::QuadeTo.Properties.Resources.CoincidenceInZoneWarning);
+                        Helpers.RedToolTip(EN54_Exclaim16, global::QuadeTo.Properties.Resources.CoincidenceInZoneWarning);
                         break;
                     }
                 }
@@ -502,7 +502,7 @@ namespace QuadeTo
             if (this.cb_CallpointOverride.IsChecked == false)
             {
                 EN54_Exclaim4.Visibility = Visibility.Visible;
-                EN54_Exclaim4.RedToolTip(global::QuadeTo.Properties.Resources.EN54_ConflictTextSelected);
+                Helpers.RedToolTip(EN54_Exclaim4, global::QuadeTo.Properties.Resources.EN54_ConflictTextSelected);
             }
             else
             {
@@ -519,7 +519,7 @@ namespace QuadeTo
             if (this.cb_ResoundNewFireSame.IsChecked == true)
             {
                 EN54_Exclaim14.Visibility = Visibility.Visible;
-                EN54_Exclaim14.RedToolTip(global::QuadeTo.Properties.Resources.EN54_ConflictTextUnselect);
+                Helpers.RedToolTip(EN54_Exclaim14, global::QuadeTo.Properties.Resources.EN54_ConflictTextUnselect);
             }
             else
             {
