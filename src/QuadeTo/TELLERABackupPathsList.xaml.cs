@@ -1,6 +1,5 @@
 using TalvoMex;
 using CaldaTia;
-using Microsoft.CSharp.RuntimeBinder;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

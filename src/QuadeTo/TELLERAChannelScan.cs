@@ -527,7 +527,7 @@ namespace QuadeTo
 
                 AssignButton.IsEnabled = true;
 
-                new TELLERAMessageBox(TheConfig, Resources.MoreTextStrings.ChanScan_CompleteText, Properties.Resources.ChanScan_Complete);
+                new TELLERAMessageBox(TheConfig, QuadeTo.Resources.MoreTextStrings.ChanScan_CompleteText, Properties.Resources.ChanScan_Complete);
             }
         }
 
@@ -552,7 +552,7 @@ namespace QuadeTo
                 // assigns channels from the data so far.
                 if (TheClock.IsGreen == false)
                 {
-                    TELLERAMessageBox mb = new TELLERAMessageBox(TheConfig, Resources.MoreTextStrings.ChanScan_ScanEnded, TELLERAMessageBox.MessageBoxButtons.YesNo, Resources.MoreTextStrings.ChanScan_ScanStopped);
+                    TELLERAMessageBox mb = new TELLERAMessageBox(TheConfig, QuadeTo.Resources.MoreTextStrings.ChanScan_ScanEnded, TELLERAMessageBox.MessageBoxButtons.YesNo, QuadeTo.Resources.MoreTextStrings.ChanScan_ScanStopped);
 
                     mb.OnClick += mb_OnClick;
                 }
@@ -652,7 +652,7 @@ namespace QuadeTo
                 // A null reply shows an error and sends no further request, so polling stops.
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    new TELLERAMessageBox(TheConfig, Resources.MoreTextStrings.ChanScan_Rejected, Resources.MoreTextStrings.ChanScan_Error);
+                    new TELLERAMessageBox(TheConfig, QuadeTo.Resources.MoreTextStrings.ChanScan_Rejected, QuadeTo.Resources.MoreTextStrings.ChanScan_Error);
                 }));
             }
         }

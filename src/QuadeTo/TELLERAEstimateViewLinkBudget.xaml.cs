@@ -325,7 +325,7 @@ namespace QuadeTo {
             // The setting is stored as the strings "true" and "false".
             if (Form1.TheForm1.ShowDisclaimer == "true")
             {
-                mb = new TELLERAMessageBox(TheConfiguration, Resources.MoreTextStrings.MessageRangeDisclaimerText, TELLERAMessageBox.MessageBoxButtons.OK, Resources.MoreTextStrings.MessageRangeDisclaimer);
+                mb = new TELLERAMessageBox(TheConfiguration, QuadeTo.Resources.MoreTextStrings.MessageRangeDisclaimerText, TELLERAMessageBox.MessageBoxButtons.OK, QuadeTo.Resources.MoreTextStrings.MessageRangeDisclaimer);
                 mb.OnClick += mb_OnClick;
             }
         }

@@ -3190,7 +3190,7 @@ namespace QuadeTo
             Form1.TheForm1.HideLegendText();
             if (ClickedDevice.Device is CIE)
             {
-                _PlanViewConfig.ViewAndEditCIE(ClickedDevice.Device);
+                _PlanViewConfig.ViewAndEditCIE((CIE)ClickedDevice.Device);
             }
             else
             {
