@@ -64,6 +64,26 @@ namespace QuadeTo
             public double BG_YOffset;
             public double ZoomFactor = 1.0;
             public double ZoomRatio = 1.0;
+            public double PixelHeight;
+            public double PixelWidth;
+
+            public void SetFactors(double XOffset, double YOffset, double Zoom, double Ratio, double Height, double Width)
+            {
+                BG_XOffset = XOffset;
+                BG_YOffset = YOffset;
+                ZoomFactor = Zoom;
+                ZoomRatio = Ratio;
+                PixelHeight = Height;
+                PixelWidth = Width;
+            }
+
+            /// <summary>
+            /// Back to no image: no offset, no zoom.
+            /// </summary>
+            public void Reset()
+            {
+                SetFactors(0.0, 0.0, 1.0, 1.0, 0, 0);
+            }
         }
 
         #endregion
@@ -262,6 +282,18 @@ namespace QuadeTo
             MarkAsUpdated();
         }
 
+        /// <summary>
+        /// The panel firmware levels the tool knows apart: 5.00 and 5.01 (package 3), 6.00 and
+        /// 6.01 (CIE package).
+        /// </summary>
+        public List<FirmwareLevelType> FirmwareVersions = new List<FirmwareLevelType>
+        {
+            new FirmwareLevelType(5, 0, 0, PanelTypeSettings.SmartCellCIE),
+            new FirmwareLevelType(5, 1, 0, PanelTypeSettings.SmartCellCIE),
+            new FirmwareLevelType(6, 0, 0, PanelTypeSettings.SmartCellCIE),
+            new FirmwareLevelType(6, 1, 0, PanelTypeSettings.SmartCellCIE)
+        };
+
         #endregion
 
         #region Dirty state
@@ -280,7 +312,7 @@ namespace QuadeTo
 
         /// <summary>
         /// Starts a new configuration: no devices but a new panel, fresh zones, groups, time and
-        /// views, the placeholder file name. The project name and folder stay.
+        /// views. The names of the project, its folder and the file stay.
         /// </summary>
         public bool New(Project project, bool WithPanel, string NewPinCode)
         {
@@ -299,7 +331,6 @@ namespace QuadeTo
             ViewSettings = new GenericViewSettings();
             PlanViewSettings = new TELLERAPlanViewSettings();
             MatrixViewSettings = new MatrixViewSettings();
-            ConfigFilename = Properties.Resources.PageLabel_NewProject + "." + FileExtensions[(int)TheProjectType];
             if (WithPanel)
                 AddDevice(new CIE());
             _Updated = false;
@@ -321,21 +352,11 @@ namespace QuadeTo
             TheCIEDevice = null;
         }
 
-        /// <summary>
-        /// Drops the view callbacks so a configuration that is replaced keeps no view alive.
-        /// </summary>
-        private void ClearViewCallbacks()
-        {
-            onDeviceUpdateRequired = null;
-            onDeleteSelectedDevicesRequested = null;
-            onDeviceAdded = null;
-            onDeviceRemoved = null;
-            onNewProject = null;
-        }
-
         public void Dispose()
         {
-            ClearViewCallbacks();
+            ClearDeviceAddCallbacks();
+            onDeleteSelectedDevicesRequested = null;
+            onNewProject = null;
             DeleteAll();
             font?.Dispose();
             fontB?.Dispose();
@@ -347,7 +368,7 @@ namespace QuadeTo
 
         #region Devices
 
-        public TELLERABasicDevice GetCIEDevice()
+        public CIE GetCIEDevice()
         {
             return TheCIEDevice;
         }
@@ -416,8 +437,11 @@ namespace QuadeTo
                 TheDevice.SetAddress(Address);
                 if (TheDevice.GetParentDevice() == null)
                     TheDevice.SetParentDevice(TheCIEDevice);
+                // The device joins this configuration's zone of the number it has, zone 0 when none.
                 if (TheDevice.InZoneID == null)
-                    TheDevice.InZoneID = Zones.ParticularZone(TheDevice.FireInfoType.Value == FireInfoType.Info ? Zone.ZoneType.Info : Zone.ZoneType.Fire, 1);
+                    TheDevice.InZoneID = Zones.ParticularZone(TheDevice.FireInfoType.Value == FireInfoType.Info ? Zone.ZoneType.Info : Zone.ZoneType.Fire, 0);
+                else
+                    TheDevice.InZoneID = Zones.ParticularZone(TheDevice.InZoneID.TheType, TheDevice.InZoneID.ID) ?? TheDevice.InZoneID;
             }
             AllDevices.Add(TheDevice);
             MarkAsUpdated();
@@ -473,14 +497,6 @@ namespace QuadeTo
             foreach (TELLERABasicDevice Device in DeleteList.ToList())
                 DeleteDevice(Device, false, false);
             DeleteList.Clear();
-        }
-
-        /// <summary>
-        /// Tells the views that a device was replaced by an edited copy.
-        /// </summary>
-        public void DeviceUpdated(TELLERABasicDevice OldDevice, TELLERABasicDevice NewDevice)
-        {
-            onDeviceUpdateRequired?.Invoke(OldDevice, NewDevice);
         }
 
         /// <summary>
@@ -581,6 +597,11 @@ namespace QuadeTo
             return new Collection<TELLERABasicDevice>(GetAllInfoDevices(true).Where(d => d.InZoneID == TheZone).ToList());
         }
 
+        public Collection<TELLERABasicDevice> GetAllInfoDevicesByZone(uint ZoneID)
+        {
+            return new Collection<TELLERABasicDevice>(GetAllInfoDevices(true).Where(d => d.InZoneID != null && d.InZoneID.ID == ZoneID).ToList());
+        }
+
         public Collection<TELLERABasicDevice> GetAllSounderAndOutputDevices()
         {
             return new Collection<TELLERABasicDevice>(GetAllDevicesExludingParents(true).Where(d => d.Outputs.Length > 0).ToList());
@@ -616,6 +637,17 @@ namespace QuadeTo
         public Collection<TELLERABasicDevice> GetAllInformationDevices(bool Sorted)
         {
             return GetAllInfoDevices(Sorted);
+        }
+
+        /// <summary>
+        /// The devices with a sounder, beacon or output whose individual delay is on.
+        /// </summary>
+        public Collection<TELLERABasicDevice> GetAllDelayedDevices(bool Sorted)
+        {
+            return new Collection<TELLERABasicDevice>(GetAllDevicesExludingParents(Sorted)
+                .Where(d => d.Outputs.Any(o => (o is Output_Sounder TheSounder && TheSounder.IndividualSounderDelay.Value == EnableDisableSettings.Enabled)
+                                            || (o is Output_Beacon TheBeacon && TheBeacon.IndividualBeaconDelay.Value == EnableDisableSettings.Enabled)
+                                            || (o is Output_Output TheOutput && TheOutput.IndividualOutputDelay.Value == EnableDisableSettings.Enabled))).ToList());
         }
 
         private Collection<TELLERABasicDevice> DevicesWith<TInput>(bool Sorted)
@@ -692,7 +724,7 @@ namespace QuadeTo
         /// A remote indicator shows zones or addresses, not both: the choices of the kind it does
         /// not show are cleared.
         /// </summary>
-        public void AdjustRIMSelections(RemoteIndicator RIM)
+        internal void AdjustRIMSelections(RemoteIndicator RIM)
         {
             if (RIM == null)
                 return;
