@@ -46,7 +46,7 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Hooked up from the XAML Click attribute, so TELLERAButton's Click event must supply
+        /// Hooked up from the XAML OnClick attribute; TELLERAButton's OnClick event supplies
         /// MouseButtonEventArgs.
         /// </summary>
         private void Forward_Button_Click(object sender, MouseButtonEventArgs e)
