@@ -101,7 +101,7 @@ namespace QuadeTo
                         }
                         catch (Exception ex)
                         {
-                            WriteErrorLog(ex);
+                            Helpers.WriteErrorLog(ex);
                         }
                     }
                     break;
@@ -465,7 +465,7 @@ namespace QuadeTo
             }
             catch (Exception ex)
             {
-                WriteErrorLog(ex);
+                Helpers.WriteErrorLog(ex);
             }
         }
 
