@@ -42,7 +42,15 @@ namespace QuadeTo
         {
             TheConfiguration = RequiredConfiguration;
             LeftName.Text = TheConfiguration.ConfigFilename;
-            LeftTree.PopulateTree(TheConfiguration, ActualWidth / 2, TheDiffType, 1, ref LeftExpanded, true);
+            LeftTree.PopulateTree(TheConfiguration, TreeWidth, TheDiffType, 1, ref LeftExpanded, true);
+        }
+
+        /// <summary>
+        /// The configuration comparison shows two trees side by side, the others one.
+        /// </summary>
+        private double TreeWidth
+        {
+            get { return Form1.Workarea_Width / (TheDiffType == DiffType.Configuration ? 2 : 1); }
         }
 
         private void OpenButton_Click(object sender, RoutedEventArgs e)
@@ -63,7 +71,7 @@ namespace QuadeTo
             }
             OtherConfiguration = Other;
             RightName.Text = Path.GetFileName(dialog.FileName);
-            RightTree.PopulateTree(OtherConfiguration, ActualWidth / 2, TheDiffType, 1, ref RightExpanded, true);
+            RightTree.PopulateTree(OtherConfiguration, TreeWidth, TheDiffType, 1, ref RightExpanded, true);
             Compare();
         }
 
