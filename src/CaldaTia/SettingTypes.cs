@@ -1298,5 +1298,23 @@ namespace CaldaTia
         public CommsEOLSetting IsFaultFaultInputEol;
         public CommsEOLSetting IsAckInputEol;
         public ushort AckTimeout;
+
+        /// <summary>
+        /// The same wiring in the form the comms module packet sends.
+        /// </summary>
+        public HwCommsModuleSettingsStruct Settings
+        {
+            get
+            {
+                return new HwCommsModuleSettingsStruct
+                {
+                    IsPresent = IsPresent, IsFireOutConnected = IsFireOutConnected, IsFaultOutConnected = IsFaultOutConnected,
+                    IsFireFaultInput = IsFireFaultInput, IsFaultFaultInput = IsFaultFaultInput, IsAckInput = IsAckInput,
+                    IsFireFaultInvert = IsFireFaultInvert, IsFaultFaultInvert = IsFaultFaultInvert, IsAckInvert = IsAckInvert,
+                    IsFireFaultInputEol = IsFireFaultInputEol, IsFaultFaultInputEol = IsFaultFaultInputEol, IsAckInputEol = IsAckInputEol,
+                    AckTimeout = AckTimeout
+                };
+            }
+        }
     }
 }
