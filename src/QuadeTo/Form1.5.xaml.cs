@@ -597,7 +597,7 @@ namespace QuadeTo
         {
             if (TheProgressBar != null)
             {
-                TheProgressBar.ProgressComplete();
+                TheProgressBar.ProgressComplete("", Completion);
                 TheProgressBar.IsCompleted = true;
             }
 
@@ -613,7 +613,7 @@ namespace QuadeTo
         {
             if (TheProgressBar != null)
             {
-                TheProgressBar.ProgressComplete();
+                TheProgressBar.ProgressComplete("", Completion);
                 TheProgressBar.IsCompleted = true;
             }
 

@@ -14,15 +14,19 @@ namespace QuadeTo
             var app = new System.Windows.Application();
             MouseCatcher = new GlobalMouseCatcher();
             Application.AddMessageFilter(MouseCatcher);
+            // BitmapImages belong to the thread that makes them, so the icons load here, not in the Loader.
+            TELLERADeviceIcons.LoadIcons();
             Loader loader = LoadAssets;
             loader.BeginInvoke(LoaderCompleted, loader);
             AssetLoader();
-            // Not yet built: TELLERADeviceIcons.LoadIcons() before the Loader, then Form1 run by app.Run.
+            if (loadFailed)
+                return;
+            app.Run(new Form1());
         }
 
         static void LoadAssets()
         {
-            // Not yet built: DeviceFilterConstructor.InitializeFilter(false).
+            DeviceFilterConstructor.InitializeFilter(false);
         }
 
         public static GlobalMouseCatcher MouseCatcher;
