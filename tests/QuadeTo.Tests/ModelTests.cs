@@ -55,5 +55,54 @@ namespace QuadeTo.Tests
             Assert.Equal(EnableDisableSettings.Enabled, fromInt.Value);
             Assert.Equal(new[] { 0, 1 }, EnableDisableSetting.EnableOrDisableChoices.Select(c => c.Value).ToArray());
         }
+
+        [Fact]
+        public void PanelTextValidatorTakesOnlyThePanelsCharacters()
+        {
+            Assert.True(TextValidator.PanelTextValidator(""));
+            Assert.True(TextValidator.PanelTextValidator("Zone 1: ~Ñ¿ø"));
+            Assert.False(TextValidator.PanelTextValidator("Zone 1€"));
+            Assert.True(TextValidator.PanelNumericValidator("0123456789"));
+            Assert.False(TextValidator.PanelNumericValidator("12a"));
+        }
+
+        [Fact]
+        public void StructuredTextChecksItsRuleAndLimitOnEveryChange()
+        {
+            StructuredText name = new StructuredText("ZONE 1", 8, TextValidator.PanelTextValidator, TextValidator.ValidCharacters);
+            Assert.Equal(ResultCode.ERROR_INVALID_SIZE, Assert.Throws<TELLERAError>(() => new StructuredText("TOO LONG!", 8)).ErrorCode);
+            Assert.Equal(ResultCode.ERROR_INVALID_OPTION, Assert.Throws<TELLERAError>(() => new StructuredText("€", 8, TextValidator.PanelTextValidator)).ErrorCode);
+            // typed text is cut to the limit; a rejected text leaves the earlier one
+            name.OnTextChanged("FIRE ZONE 12", true);
+            Assert.Equal("FIRE ZON", name.ToString());
+            Assert.Equal(ResultCode.ERROR_INVALID_OPTION, Assert.Throws<TELLERAError>(() => name.OnTextChanged("€", false)).ErrorCode);
+            Assert.Equal("FIRE ZON", name.ToString());
+        }
+
+        [Fact]
+        public void StructuredTextTrimsInPlaceAndKeepsTheCutTextPastALoweredLimit()
+        {
+            StructuredText text = new StructuredText("ABCDEF  ", 8, TextValidator.PanelTextValidator);
+            StructuredText trimmed = text.StructTrimEnd(' ');
+            Assert.Equal("ABCDEF", text.ToString());
+            Assert.True(trimmed == text);
+            text.SetMaxLength(4);
+            Assert.Equal(ResultCode.ERROR_INVALID_SIZE, Assert.Throws<TELLERAError>(() => text.StructTrimEnd()).ErrorCode);
+            Assert.Equal("ABCD", text.ToString());
+        }
+
+        [Fact]
+        public void StructuredTextsAreEqualByTextAndLimitWhateverTheirRule()
+        {
+            StructuredText a = new StructuredText("AB", 4, TextValidator.PanelTextValidator);
+            StructuredText b = new StructuredText("AB", 4);
+            Assert.True(a == b);
+            Assert.False(a != b);
+            b.SetMaxLength(5);
+            Assert.False(a == b);
+            Assert.True(a != b);
+            Assert.False(a == null);
+            Assert.True(a != null);
+        }
     }
 }
