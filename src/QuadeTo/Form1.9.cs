@@ -202,6 +202,10 @@ namespace QuadeTo
             TheProject.TheConfig.onCloseNotificationRequest += HasClosed => Dispatcher.Invoke(new Action(() => ClearDialogBox(HasClosed)));
             TheProject.TheConfig.onRemoveNotificationRequest += HasClosed => Dispatcher.Invoke(new Action(() => RemoveNotification(HasClosed)));
             EnableView(new TELLERAStartupView());
+
+            // The panels on the serial ports are looked for from the start, so Connect and the
+            // connection wizard can offer them.
+            SearchSerialPorts();
         }
 
         /// <summary>
