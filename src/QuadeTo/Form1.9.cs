@@ -230,8 +230,8 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Puts the view in the work area (the configuration's current view) and redraws the menus
-        /// for it.
+        /// Puts the view in the work area (the configuration's current view), redraws the menus
+        /// for it, then hands the view the project and its configuration and takes its menu events.
         /// </summary>
         public TELLERAWorkArea EnableView(TELLERAWorkArea NewView)
         {
@@ -240,6 +240,9 @@ namespace QuadeTo
             _TheWorkArea = NewView;
             WorkArea.Child = NewView;
             UpdateMenuDisplay(0);
+            NewView.SetConfiguration(TheProject, TheProject.TheConfig);
+            NewView.OnMenuEvent -= ProcessEvent;
+            NewView.OnMenuEvent += ProcessEvent;
             return NewView;
         }
 
