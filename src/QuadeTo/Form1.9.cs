@@ -239,7 +239,11 @@ namespace QuadeTo
             _TheCurrentView = NewView;
             _TheWorkArea = NewView;
             WorkArea.Child = NewView;
+            // The view has already shown or hidden the edit menu (its Prior/Home/Next) when it was
+            // made; the redraw of the level 3 menu must not take that away.
+            Visibility EditMenuVisibility = EditorMenu.Visibility;
             UpdateMenuDisplay(0);
+            ShowHideEditMenu(EditMenuVisibility);
             NewView.SetConfiguration(TheProject, TheProject.TheConfig);
             NewView.OnMenuEvent -= ProcessEvent;
             NewView.OnMenuEvent += ProcessEvent;
