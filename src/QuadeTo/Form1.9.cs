@@ -196,6 +196,9 @@ namespace QuadeTo
             ConnectionController.ConnectionStatus.OnCloseComms += ProcessEvent;
 
             TheProject = new Project();
+            // The configuration saves through its project; only New set that link, so a
+            // configuration opened or imported first could not be saved.
+            TheProject.TheConfig.TheProject = TheProject;
             // The configuration asks the window to show and take away the dialogs in its
             // notification area; the requests may come from comms threads.
             TheProject.TheConfig.onOpenNotificationRequest += (DialogBox, OnOpened, ShowOnTop) => Dispatcher.Invoke(new Action(() => DisplayDialogBox(DialogBox, OnOpened, ShowOnTop)));
