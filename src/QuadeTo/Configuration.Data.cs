@@ -113,7 +113,7 @@ namespace QuadeTo
         public int MAXIMUM_CONFIG_INFO_DEVICES = Project.SYSTEM_MAX_INFO_DEVICES;
 
         public string ConfigFilename;
-        public string FilePath;
+        public string FilePath = "";
         public string ProjectName = "";
         public string OriginalProjectName;
         public string OriginalConfigFilename;
