@@ -518,12 +518,14 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Another configuration has been loaded or imported: title and menus follow it.
+        /// Another configuration has been loaded or imported: title and menus follow it, and it
+        /// is shown in the matrix view, as a copied configuration is.
         /// </summary>
         private void TheConfig_onNewProject()
         {
             SetTitle(TheProject.TheConfig.ProjectName, TheProject.TheConfig.ConfigFilename, TheProject.TheConfig.IsDirty);
-            UpdateMenuDisplay(0);
+            EnableView(new TELLERAMatrixViewNew(TheProject.TheConfig.MAXIMUM_CONFIG_INFO_DEVICES, TheProject.TheConfig.MAXIMUM_CONFIG_FIRE_DEVICES, TheProject.TheConfig.MatrixViewSettings));
+            TheProject.MenuBarsVisible = true;
         }
 
         /// <summary>
