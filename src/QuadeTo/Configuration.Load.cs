@@ -225,9 +225,15 @@ namespace QuadeTo
             return SaveConfig(Filename);
         }
 
+        // An imported configuration belongs to the folder it came from, under the project name
+        // Import took from that folder.
         private bool LoadRawFormat(string Extension, string Filename)
         {
-            return LoadStandard(Filename);
+            if (!LoadStandard(Filename))
+                return false;
+            FilePath = NewFilePath;
+            ProjectName = NewProjectName;
+            return true;
         }
 
         public partial class TELLERAPlanViewSettings
