@@ -234,7 +234,8 @@ namespace QuadeTo
 
         /// <summary>
         /// Puts the view in the work area (the configuration's current view), redraws the menus
-        /// for it, then hands the view the project and its configuration and takes its menu events.
+        /// when the start view comes or goes, then hands the view the project and its
+        /// configuration and takes its menu events.
         /// </summary>
         public TELLERAWorkArea EnableView(TELLERAWorkArea NewView)
         {
@@ -242,11 +243,13 @@ namespace QuadeTo
             _TheCurrentView = NewView;
             _TheWorkArea = NewView;
             WorkArea.Child = NewView;
-            // The view has already shown or hidden the edit menu (its Prior/Home/Next) when it was
-            // made; the redraw of the level 3 menu must not take that away.
-            Visibility EditMenuVisibility = EditorMenu.Visibility;
-            UpdateMenuDisplay(0);
-            ShowHideEditMenu(EditMenuVisibility);
+            // The start view has a screen menu of its own, so the menus are redrawn when it comes
+            // or goes; any other view has already set up the edit menu (its Prior/Home/Next) when
+            // it was made, which a full redraw would undo.
+            if ((previousview == null) || (previousview is TELLERAStartupView) || (NewView is TELLERAStartupView))
+            {
+                UpdateMenuDisplay(0);
+            }
             NewView.SetConfiguration(TheProject, TheProject.TheConfig);
             NewView.OnMenuEvent -= ProcessEvent;
             NewView.OnMenuEvent += ProcessEvent;
@@ -526,6 +529,7 @@ namespace QuadeTo
             SetTitle(TheProject.TheConfig.ProjectName, TheProject.TheConfig.ConfigFilename, TheProject.TheConfig.IsDirty);
             EnableView(new TELLERAMatrixViewNew(TheProject.TheConfig.MAXIMUM_CONFIG_INFO_DEVICES, TheProject.TheConfig.MAXIMUM_CONFIG_FIRE_DEVICES, TheProject.TheConfig.MatrixViewSettings));
             TheProject.MenuBarsVisible = true;
+            UpdateMenuDisplay(0);
         }
 
         /// <summary>
