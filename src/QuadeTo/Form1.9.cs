@@ -322,11 +322,13 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Closes the comms channel and shows the window as not connected.
+        /// Closes the comms channel and shows the window as not connected. The closed port is
+        /// let go, so the ports are searched again for Connect and the connection wizard.
         /// </summary>
         public void DisconnectComms()
         {
             CloseComms();
+            SearchSerialPorts();
         }
 
         /// <summary>
@@ -562,9 +564,21 @@ namespace QuadeTo
             TheProject.TheCommsStream = TheStream;
             TheStream.OnMessageReceived -= TheCommsStream_OnMessageReceived;
             TheStream.OnMessageReceived += TheCommsStream_OnMessageReceived;
+            TheStream.OnCommsClosed -= TheCommsStream_OnCommsClosed;
+            TheStream.OnCommsClosed += TheCommsStream_OnCommsClosed;
             TheStream.SetDebugOutputEnabled(OpenDebuggerOnConnect);
             UpdateCIENumber(PanelName, true, TheStream.ChannelTimeout);
             LogUserAction(MenuStructure.MenuEvents.ConnectCIE, PanelName);
+        }
+
+        /// <summary>
+        /// The connected stream has been closed (disconnect, link timeout): the project has no
+        /// comms channel any more, so a panel can be connected again.
+        /// </summary>
+        private void TheCommsStream_OnCommsClosed()
+        {
+            TheProject.TheCommsStream.OnCommsClosed -= TheCommsStream_OnCommsClosed;
+            TheProject.TheCommsStream = null;
         }
 
         /// <summary>
