@@ -58,6 +58,9 @@ namespace QuadeTo
 
         private void Search()
         {
+            // The ports found before are let go, so the search can open them again.
+            foreach (Serial port in Ports)
+                port.Close();
             Ports.Clear();
             PanelList.Items.Clear();
             HeaderText.Text = Properties.Resources.CIEWizardSeachingPanels;
