@@ -196,11 +196,7 @@ namespace QuadeTo
             ConnectionController.ConnectionStatus.OnCloseComms += ProcessEvent;
 
             TheProject = new Project();
-            // The configuration asks the window to show and take away the dialogs in its
-            // notification area; the requests may come from comms threads.
-            TheProject.TheConfig.onOpenNotificationRequest += (DialogBox, OnOpened, ShowOnTop) => Dispatcher.Invoke(new Action(() => DisplayDialogBox(DialogBox, OnOpened, ShowOnTop)));
-            TheProject.TheConfig.onCloseNotificationRequest += HasClosed => Dispatcher.Invoke(new Action(() => ClearDialogBox(HasClosed)));
-            TheProject.TheConfig.onRemoveNotificationRequest += HasClosed => Dispatcher.Invoke(new Action(() => RemoveNotification(HasClosed)));
+            ListenToNotifications(TheProject.TheConfig);
             EnableView(new TELLERAStartupView());
 
             // The panels on the serial ports are looked for from the start, so Connect and the
@@ -319,6 +315,18 @@ namespace QuadeTo
                 sb_UnShowHelp.Completed += new EventHandler(Sb_UnShowHelpCompleted);
                 sb_UnShowHelp.Begin();
             }
+        }
+
+        /// <summary>
+        /// The configuration asks the window to show and take away the dialogs in its
+        /// notification area; the requests may come from comms threads. A configuration read
+        /// from the panel becomes the project's, so it is listened to as well.
+        /// </summary>
+        private void ListenToNotifications(Configuration TheConfig)
+        {
+            TheConfig.onOpenNotificationRequest += (DialogBox, OnOpened, ShowOnTop) => Dispatcher.Invoke(new Action(() => DisplayDialogBox(DialogBox, OnOpened, ShowOnTop)));
+            TheConfig.onCloseNotificationRequest += HasClosed => Dispatcher.Invoke(new Action(() => ClearDialogBox(HasClosed)));
+            TheConfig.onRemoveNotificationRequest += HasClosed => Dispatcher.Invoke(new Action(() => RemoveNotification(HasClosed)));
         }
 
         /// <summary>

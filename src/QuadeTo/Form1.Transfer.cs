@@ -192,6 +192,7 @@ namespace QuadeTo
                 Configuration NewConfig = new Configuration(false);
                 NewConfig.New(NewConfig.TheProject, true, "000000");
                 NewConfig.IsUploading = true;
+                ListenToNotifications(NewConfig);
 
                 PktHandler = new SingleBarProgressHandler(Properties.Resources.ProgressBar_Upload, Properties.Resources.ProgressBar_Waiting, false);
                 TheProgressBar = new IProgressType();
