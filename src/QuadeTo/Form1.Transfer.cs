@@ -190,7 +190,7 @@ namespace QuadeTo
             Dispatcher.BeginInvoke(new Action(() =>
             {
                 Configuration NewConfig = new Configuration(false);
-                NewConfig.New(NewConfig.TheProject, true, "000000");
+                NewConfig.New(TheProject, true, "000000");
                 NewConfig.IsUploading = true;
                 ListenToNotifications(NewConfig);
 
