@@ -93,5 +93,28 @@ namespace QuadeTo.Tests
                 Link.Dispose();
             }
         }
+
+        [Fact]
+        public void DateFormatIsWrittenToThePanelOverTheLink()
+        {
+            // A write session: open for write (50), start of configuration (51), SET DATEFORMAT
+            // (03 48, MMDDYY, remote update on), end of data (06), then the session is closed (08).
+            using (StandInPanel Panel = new StandInPanel(new Dictionary<string, string>()))
+            {
+                WebWayOneCommsPort Link = new WebWayOneCommsPort("localhost", Panel.Port);
+                ManualResetEvent Done = new ManualResetEvent(false);
+                CIEComms.SetDateFormat Job = new CIEComms.SetDateFormat(Link, new PanelDateFormatTypeSetting(PanelDateFormatType.MMDDYY), true);
+                Job.OnCompleted += data => Done.Set();
+
+                Assert.True(Done.WaitOne(10000));
+                SpinWait.SpinUntil(() => { lock (Panel.Received) return Panel.Received.Count == 5; }, 5000);
+                lock (Panel.Received)
+                {
+                    Assert.Equal(new[] { "50", "034811", "06", "08" }, Panel.Received.Where((c, i) => i != 1));
+                    Assert.StartsWith("51", Panel.Received[1]);
+                }
+                Link.Dispose();
+            }
+        }
     }
 }
