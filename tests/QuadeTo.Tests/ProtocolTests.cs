@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using TalvoMex;
+using Xunit;
+using static TalvoMex.CIEComms;
+
+namespace QuadeTo.Tests
+{
+    /// <summary>
+    /// The panel link through the program's own Packet and CommsHandler: frames as the panel sees
+    /// them, and the handler's answers to what comes back.
+    /// </summary>
+    public class ProtocolTests
+    {
+        // Frame bytes as text, with the control bytes shown as <hex>.
+        static string Text(byte[] frame) => string.Concat(frame.Select(b => b < 0x20 ? $"<{b:X2}>" : ((char)b).ToString()));
+
+        // A frame from the panel carrying one command.
+        static byte[] PanelFrame(string command)
+        {
+            var reply = new Packet { ThePacketMode = Packet.PacketMode.TransparentPacketMode };
+            reply.Payload.Add(Encoding.ASCII.GetBytes(command));
+            return reply.RawPacketData;
+        }
+
+        static CommsHandler Link(List<byte[]> sent, uint ackWaitSeconds = 5, bool timer = false)
+        {
+            var handler = new CommsHandler(ackWaitSeconds, null, timer);
+            handler.DataOutEvent += data => sent.Add(data);
+            handler.Enabled = true;
+            return handler;
+        }
+
+        [Fact]
+        public void GetAndSetPacketsFrameOpVariableFieldsAndCrc()
+        {
+            // SOT, mode '8', payload length, STX, GET(02) HEATSETTING(07) address 005 domain 2,
+            // ETX, CRC-16/CCITT-FALSE as four hex digits, EOT.
+            var get = new GetHeatSettingPacket(DomainCodes.PHYSICAL_FIRE_DEVICE, 5);
+            Assert.Equal("<01>80010<02>02070052<03>7F4A<04>", Text(get.RawPacketData));
+
+            var set = new SetHeatSettingPacket(DomainCodes.PHYSICAL_FIRE_DEVICE, 5, HeatSettingCodes.B2_72C_fixed_temperature);
+            Assert.Equal("<01>80011<02>030700523<03>18D8<04>", Text(set.RawPacketData));
+        }
+
+        [Fact]
+        public void ReturnFrameReachesTheWaitingGetAndIsAcked()
+        {
+            var sent = new List<byte[]>();
+            var link = Link(sent);
+            object result = null;
+            var get = new GetHeatSettingPacket(DomainCodes.PHYSICAL_FIRE_DEVICE, 5);
+            get.SetEvent(data => result = data);
+            link.SendPacket(get);
+
+            link.ReceiveData(PanelFrame("040700523"));
+
+            Assert.Equal(HeatSettingCodes.B2_72C_fixed_temperature, result);
+            Assert.Equal(0, link.OutBufferCount());
+            Assert.Equal("<01>80001<06>9F1E<04>", Text(sent.Last()));
+        }
+
+        [Fact]
+        public void AckFrameRemovesTheSentSetAndStartsTheNext()
+        {
+            var sent = new List<byte[]>();
+            var link = Link(sent);
+            link.SendPacket(new SetHeatSettingPacket(DomainCodes.PHYSICAL_FIRE_DEVICE, 5, HeatSettingCodes.Off));
+            link.SendPacket(new SetEndOfDataPacket());
+            Assert.Single(sent);
+
+            var ack = new Packet { ThePacketMode = Packet.PacketMode.TransparentPacketMode };
+            ack.Payload.PayloadType = Payload.PayloadTypes.Ack;
+            link.ReceiveData(ack.RawPacketData);
+
+            Assert.Equal(1, link.OutBufferCount());
+            Assert.Equal("<01>80004<02>06<03>C727<04>", Text(sent.Last()));
+        }
+
+        [Fact]
+        public void FrameWithBadCrcIsAnsweredWithNak()
+        {
+            var sent = new List<byte[]>();
+            var link = Link(sent);
+            byte[] frame = PanelFrame("040700523");
+            frame[frame.Length - 2] ^= 1;
+
+            link.ReceiveData(frame);
+            // The NAK waits for the next transmission and goes out ahead of it.
+            link.SendPacket(new SetEndOfDataPacket());
+
+            Assert.Equal(0x08, sent.Single()[0]);
+            Assert.Equal(0x01, sent.Single()[1]);
+        }
+
+        [Fact]
+        public void UnansweredPacketIsDroppedAfterItsRetryLimit()
+        {
+            var sent = new List<byte[]>();
+            var link = Link(sent, 1, true);
+            var set = new SetHeatSettingPacket(DomainCodes.PHYSICAL_FIRE_DEVICE, 5, HeatSettingCodes.Off) { RetryLimit = 2 };
+            link.SendPacket(set);
+
+            for (int i = 0; i < 50 && link.OutBufferCount() > 0; i++)
+            {
+                Thread.Sleep(100);
+            }
+            // Stopped, not disposed: the handlers share one timer.
+            link.Enabled = false;
+
+            Assert.Equal(0, link.OutBufferCount());
+            Assert.Equal(2, sent.Count);
+        }
+    }
+}
