@@ -217,7 +217,11 @@ namespace QuadeTo
         public void ViewAndEditCIE(CIE TheCIE)
         {
             RememberHomeView();
-            RequestView(new ViewEditCIE2(this, TheCIE, Properties.Resources.Page_MatrixView, Properties.Resources.DeviceEdit_Next));
+            ViewEditCIE2 CIEForm = new ViewEditCIE2(this, TheCIE, Properties.Resources.Page_MatrixView, Properties.Resources.DeviceEdit_Next);
+            CIEForm.OnUpdate += (OldDevice, NewDevice) => onDeviceUpdateRequired?.Invoke(OldDevice, NewDevice);
+            CIEForm.OnPageBackwardEvent += GoHomeView;
+            CIEForm.OnPageForwardEvent += GoHomeView;
+            RequestView(CIEForm);
         }
 
         public void ViewAndEditCIE2(ViewEditCIE2 CIEForm)
@@ -234,7 +238,22 @@ namespace QuadeTo
                 return;
             }
             RememberHomeView();
-            RequestView(new ViewEditDevice2(TheDevice));
+            ViewEditDevice2 DeviceForm = new ViewEditDevice2(TheDevice);
+            DeviceForm.OnUpdate += (OldDevice, NewDevice) => onDeviceUpdateRequired?.Invoke(OldDevice, NewDevice);
+            DeviceForm.OnPageBackwardEvent += GoHomeView;
+            RequestView(DeviceForm);
+        }
+
+        /// <summary>
+        /// An editor's home (and, from the panel editor, next) button leaves it: the view editing
+        /// began from comes back and the next editor remembers its own.
+        /// </summary>
+        private void GoHomeView()
+        {
+            TELLERAWorkArea Home = GetHomeView;
+            _HomeView = null;
+            Form1.TheForm1.ClearAllGotos();
+            RequestView(Home);
         }
 
         #endregion
