@@ -101,13 +101,13 @@ namespace QuadeTo
                 Form1.TheForm1.UpdateEditorMenuDisplay();
 
                 //Change the back button to take the user where they came from 
-                if (TargetConfiguration.GetHomeView.Name.ToString() == "TELLERAMatrixViewNew")
+                if (TargetConfiguration.GetHomeView.GetType().Name == "TELLERAMatrixViewNew")
                 {
                     //This can be only one of 2things: either the 'matrix' button
                     Form1.TheForm1.EditorMenu.BackPageName.Text = Properties.Resources.Page_MatrixView;
                     Form1.TheForm1.EditorMenu.ForwardPageName.Text = Properties.Resources.Page_MatrixView;
                 }
-                else if (TargetConfiguration.GetHomeView.Name.ToString() == "TELLERAPlanViewNew")
+                else if (TargetConfiguration.GetHomeView.GetType().Name == "TELLERAPlanViewNew")
                 {
                     //This can be only one of 2things: either the 'planview' button
                     Form1.TheForm1.EditorMenu.BackPageName.Text = Properties.Resources.Page_PlanView;
