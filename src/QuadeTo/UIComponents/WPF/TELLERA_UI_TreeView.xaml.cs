@@ -691,8 +691,10 @@ namespace QuadeTo.UIComponents.WPF
         {
             
             _mouseObject = (ImageTreeViewItem)sender;
-            // The panel itself never opens the device editor.
-            if(_mouseObject.Device is CaldaTia.CIE)
+            // The panel itself never opens the device editor. A double click is raised again on each
+            // row around the clicked one (a range extender's row holds its devices); only the clicked,
+            // selected row opens its editor.
+            if(_mouseObject.Device is CaldaTia.CIE || !_mouseObject.IsSelected)
             {
                 ;
             }
