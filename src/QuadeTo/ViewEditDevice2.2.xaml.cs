@@ -733,18 +733,21 @@ namespace QuadeTo
                         DetectorType1.SelectedItem = BasicDescriptionLookup<DetectionTypes>.GetChoice(((Input_Detector)TheEditDevice.Inputs[0]).InputDetectionType.Value);
                         DetectorType1.SelectionChanged += ((Input_Detector)TheEditDevice.Inputs[0]).InputDetectionType.OnSelectionChanged;
                         DetectorType1.SelectionChanged += SetDirty;
+                        DetectorType1.SelectionChanged += DetectorType_SelectionChanged;
 
                         DetectorType2.DataContext = TheEditDevice;
                         DetectorType2.ItemsSource = BasicDescriptionLookup<DetectionTypes>.Choices;
                         DetectorType2.SelectedItem = BasicDescriptionLookup<DetectionTypes>.GetChoice(((Input_Detector)TheEditDevice.Inputs[0]).InputDetectionType.Value);
                         DetectorType2.SelectionChanged += ((Input_Detector)TheEditDevice.Inputs[0]).InputDetectionType.OnSelectionChanged;
                         DetectorType2.SelectionChanged += SetDirty;
+                        DetectorType2.SelectionChanged += DetectorType_SelectionChanged;
 
                         DetectorType3.DataContext = TheEditDevice;
                         DetectorType3.ItemsSource = BasicDescriptionLookup<DetectionTypes>.Choices;
                         DetectorType3.SelectedItem = BasicDescriptionLookup<DetectionTypes>.GetChoice(((Input_Detector)TheEditDevice.Inputs[0]).InputDetectionType.Value);
                         DetectorType3.SelectionChanged += ((Input_Detector)TheEditDevice.Inputs[0]).InputDetectionType.OnSelectionChanged;
                         DetectorType3.SelectionChanged += SetDirty;
+                        DetectorType3.SelectionChanged += DetectorType_SelectionChanged;
 
                         break;
                 }
