@@ -2538,7 +2538,7 @@ namespace QuadeTo
 
                         if (TheProject.TheCommsStream == null)
                         {
-                            EstablishNewConnection(MenuStructure.MenuEvents.ZoneDisablement);
+                            EstablishNewConnection(MenuStructure.MenuEvents.GroupDisablement);
 
                         }
                         else
