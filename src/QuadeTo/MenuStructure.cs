@@ -469,6 +469,7 @@ namespace QuadeTo
                 Item(MenuEvents.ShowPlanView, "Page_PlanView"),
                 Item(MenuEvents.ShowGridView, "Tree_Devices"),
                 Item(MenuEvents.ShowTreeView, "TopForm_TreeButton"),
+                Item(MenuEvents.EditDevice, "DeviceEdit_Current"),
                 Item(MenuEvents.ShowSmokeRange, "SubMenu_SmokeRange"),
                 Item(MenuEvents.ShowNotifications, "TopForm_ShowNotifications"),
                 Item(MenuEvents.ShowHelp, "TopForm_HelpButton")
