@@ -692,9 +692,12 @@ namespace QuadeTo.UIComponents.WPF
             
             _mouseObject = (ImageTreeViewItem)sender;
             // The panel itself never opens the device editor. A double click is raised again on each
-            // row around the clicked one (a range extender's row holds its devices); only the clicked,
-            // selected row opens its editor.
-            if(_mouseObject.Device is CaldaTia.CIE || !_mouseObject.IsSelected)
+            // row around the clicked one (a range extender's row holds its devices); only the device
+            // clicked (the selected row, or the device of the selected detail row) opens its editor.
+            TreeViewItem Clicked = TheTree.SelectedItem as TreeViewItem;
+            if (!(Clicked is ImageTreeViewItem))
+                Clicked = ItemsControl.ItemsControlFromItemContainer(Clicked) as TreeViewItem;
+            if(_mouseObject.Device is CaldaTia.CIE || Clicked != _mouseObject)
             {
                 ;
             }
