@@ -246,14 +246,19 @@ namespace QuadeTo
 
         /// <summary>
         /// An editor's home (and, from the panel editor, next) button leaves it: the view editing
-        /// began from comes back and the next editor remembers its own.
+        /// began from comes back and the next editor remembers its own. Editing begun in the new
+        /// configuration wizard goes home as the main window does without an editor: to the matrix
+        /// view, not back into the wizard.
         /// </summary>
         private void GoHomeView()
         {
             TELLERAWorkArea Home = GetHomeView;
             _HomeView = null;
             Form1.TheForm1.ClearAllGotos();
-            RequestView(Home);
+            if (Home is TELLERANewWizardConfigView)
+                Form1.TheForm1.ProcessEvent(MenuStructure.MenuEvents.GotoHome);
+            else
+                RequestView(Home);
         }
 
         #endregion
