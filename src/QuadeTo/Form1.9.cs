@@ -199,11 +199,7 @@ namespace QuadeTo
             // The configuration saves through its project; only New set that link, so a
             // configuration opened or imported first could not be saved.
             TheProject.TheConfig.TheProject = TheProject;
-            // The configuration asks the window to show and take away the dialogs in its
-            // notification area; the requests may come from comms threads.
-            TheProject.TheConfig.onOpenNotificationRequest += (DialogBox, OnOpened, ShowOnTop) => Dispatcher.Invoke(new Action(() => DisplayDialogBox(DialogBox, OnOpened, ShowOnTop)));
-            TheProject.TheConfig.onCloseNotificationRequest += HasClosed => Dispatcher.Invoke(new Action(() => ClearDialogBox(HasClosed)));
-            TheProject.TheConfig.onRemoveNotificationRequest += HasClosed => Dispatcher.Invoke(new Action(() => RemoveNotification(HasClosed)));
+            ListenToNotifications(TheProject.TheConfig);
             EnableView(new TELLERAStartupView());
 
             // The panels on the serial ports are looked for from the start, so Connect and the
@@ -335,11 +331,25 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Closes the comms channel and shows the window as not connected.
+        /// The configuration asks the window to show and take away the dialogs in its
+        /// notification area; the requests may come from comms threads. A configuration read
+        /// from the panel becomes the project's, so it is listened to as well.
+        /// </summary>
+        private void ListenToNotifications(Configuration TheConfig)
+        {
+            TheConfig.onOpenNotificationRequest += (DialogBox, OnOpened, ShowOnTop) => Dispatcher.Invoke(new Action(() => DisplayDialogBox(DialogBox, OnOpened, ShowOnTop)));
+            TheConfig.onCloseNotificationRequest += HasClosed => Dispatcher.Invoke(new Action(() => ClearDialogBox(HasClosed)));
+            TheConfig.onRemoveNotificationRequest += HasClosed => Dispatcher.Invoke(new Action(() => RemoveNotification(HasClosed)));
+        }
+
+        /// <summary>
+        /// Closes the comms channel and shows the window as not connected. The closed port is
+        /// let go, so the ports are searched again for Connect and the connection wizard.
         /// </summary>
         public void DisconnectComms()
         {
             CloseComms();
+            SearchSerialPorts();
         }
 
         /// <summary>
@@ -578,9 +588,21 @@ namespace QuadeTo
             TheProject.TheCommsStream = TheStream;
             TheStream.OnMessageReceived -= TheCommsStream_OnMessageReceived;
             TheStream.OnMessageReceived += TheCommsStream_OnMessageReceived;
+            TheStream.OnCommsClosed -= TheCommsStream_OnCommsClosed;
+            TheStream.OnCommsClosed += TheCommsStream_OnCommsClosed;
             TheStream.SetDebugOutputEnabled(OpenDebuggerOnConnect);
             UpdateCIENumber(PanelName, true, TheStream.ChannelTimeout);
             LogUserAction(MenuStructure.MenuEvents.ConnectCIE, PanelName);
+        }
+
+        /// <summary>
+        /// The connected stream has been closed (disconnect, link timeout): the project has no
+        /// comms channel any more, so a panel can be connected again.
+        /// </summary>
+        private void TheCommsStream_OnCommsClosed()
+        {
+            TheProject.TheCommsStream.OnCommsClosed -= TheCommsStream_OnCommsClosed;
+            TheProject.TheCommsStream = null;
         }
 
         /// <summary>

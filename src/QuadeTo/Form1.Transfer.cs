@@ -190,8 +190,9 @@ namespace QuadeTo
             Dispatcher.BeginInvoke(new Action(() =>
             {
                 Configuration NewConfig = new Configuration(false);
-                NewConfig.New(NewConfig.TheProject, true, "000000");
+                NewConfig.New(TheProject, true, "000000");
                 NewConfig.IsUploading = true;
+                ListenToNotifications(NewConfig);
 
                 PktHandler = new SingleBarProgressHandler(Properties.Resources.ProgressBar_Upload, Properties.Resources.ProgressBar_Waiting, false);
                 TheProgressBar = new IProgressType();
