@@ -200,6 +200,9 @@ namespace QuadeTo
             // configuration opened or imported first could not be saved.
             TheProject.TheConfig.TheProject = TheProject;
             ListenToNotifications(TheProject.TheConfig);
+            // The add-device tabs count the configuration's detectors when they are set up, which
+            // the Add Device section does before any panel choice has loaded a configuration into them.
+            TabbedMenu.LoadConfig(TheProject.TheConfig);
             EnableView(new TELLERAStartupView());
 
             // The panels on the serial ports are looked for from the start, so Connect and the
