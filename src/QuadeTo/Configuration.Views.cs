@@ -177,11 +177,12 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// The view the device editors go back to: the one shown when editing began.
+        /// The view the device editors go back to: the one shown when editing began; none once
+        /// the wizard has cleared it.
         /// </summary>
         public TELLERAWorkArea GetHomeView
         {
-            get { return _HomeView ?? CurrentView; }
+            get { return _HomeView; }
         }
 
         public void ClearDeviceHomeView()
@@ -255,7 +256,7 @@ namespace QuadeTo
             TELLERAWorkArea Home = GetHomeView;
             _HomeView = null;
             Form1.TheForm1.ClearAllGotos();
-            if (Home is TELLERANewWizardConfigView)
+            if (Home == null || Home is TELLERANewWizardConfigView)
                 Form1.TheForm1.ProcessEvent(MenuStructure.MenuEvents.GotoHome);
             else
                 RequestView(Home);
