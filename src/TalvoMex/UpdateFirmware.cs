@@ -180,7 +180,12 @@ namespace TalvoMex
                             TheEndPacket.SetEvent(EndPacket_OnEvent);
                             _TheComms.SendPacket(TheEndPacket, false);
                         }
-                        //Discard everything else!
+                        else
+                        {
+                            //Discard everything else!
+                            _theReader.ReadLine();
+                            FirmwarePacket_OnEvent(ReturnedData);
+                        }
                     }
                     else
                     {
