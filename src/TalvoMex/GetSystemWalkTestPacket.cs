@@ -111,7 +111,7 @@ namespace TalvoMex
         public SetSystemWalkTestPacket(uint zone, DomainCodes Domain, bool setting)
         {
             ThePacketMode = PacketMode.TransparentPacketMode;
-            Ackable = false;
+            Ackable = true;
 
             MessageElement<OperatingCodes> op_code = OperatingCodes.SET;
             MessageElement<VariableCodes> job_code = VariableCodes.SYSTEMWALKTEST;

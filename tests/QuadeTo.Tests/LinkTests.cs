@@ -116,5 +116,24 @@ namespace QuadeTo.Tests
                 Link.Dispose();
             }
         }
+
+        [Fact]
+        public void ZoneIsPutIntoWalkTestOverTheLink()
+        {
+            // SET SYSTEMWALKTEST (03 44), zone 05, fire zone domain (4), on (1); the panel acks it.
+            using (StandInPanel Panel = new StandInPanel(new Dictionary<string, string>()))
+            {
+                WebWayOneCommsPort Link = new WebWayOneCommsPort("localhost", Panel.Port);
+                bool? Result = null;
+                ManualResetEvent Done = new ManualResetEvent(false);
+                SetSystemWalkTest Job = new SetSystemWalkTest(Link, 5, CIEComms.DomainCodes.FIRE_ZONE, true);
+                Job.OnCompleted += result => { Result = result; Done.Set(); };
+
+                Assert.True(Done.WaitOne(10000));
+                Assert.True(Result);
+                lock (Panel.Received) Assert.Equal("03440541", Panel.Received[1]);
+                Link.Dispose();
+            }
+        }
     }
 }
