@@ -157,5 +157,19 @@ namespace QuadeTo.Tests
                 Link.Dispose();
             }
         }
+
+        [Fact]
+        public void ZoneDisabledOnItsRowIsHandedToTheDisableEditor()
+        {
+            // The disable editor sends a zone to the panel when the zone tells it of a new state.
+            TELLERA_System.TELLERA_System_Structure.Zone Zone = new TELLERA_System.TELLERA_System_Structure.ZoneCollection(2, 0).List[1];
+            List<TELLERA_System.TELLERA_System_Structure.Zone> Sent = new List<TELLERA_System.TELLERA_System_Structure.Zone>();
+            Zone.SetDisableControlHandler(Sent.Add);
+
+            new ZoneDisableEnable(Zone).ZoneEnableIndiv = EnableDisableSettings.Disabled;
+
+            Assert.Equal(new[] { Zone }, Sent);
+            Assert.Equal(EnableDisableSettings.Disabled, Zone.Enabled.Value);
+        }
     }
 }
