@@ -116,5 +116,60 @@ namespace QuadeTo.Tests
                 Link.Dispose();
             }
         }
+
+        [Fact]
+        public void ZoneIsPutIntoWalkTestOverTheLink()
+        {
+            // SET SYSTEMWALKTEST (03 44), zone 05, fire zone domain (4), on (1); the panel acks it.
+            using (StandInPanel Panel = new StandInPanel(new Dictionary<string, string>()))
+            {
+                WebWayOneCommsPort Link = new WebWayOneCommsPort("localhost", Panel.Port);
+                bool? Result = null;
+                ManualResetEvent Done = new ManualResetEvent(false);
+                SetSystemWalkTest Job = new SetSystemWalkTest(Link, 5, CIEComms.DomainCodes.FIRE_ZONE, true);
+                Job.OnCompleted += result => { Result = result; Done.Set(); };
+
+                Assert.True(Done.WaitOne(10000));
+                Assert.True(Result);
+                lock (Panel.Received) Assert.Equal("03440541", Panel.Received[1]);
+                Link.Dispose();
+            }
+        }
+
+        [Fact]
+        public void UserPinIsSetOnThePanelOverTheLink()
+        {
+            // Open for write (50), start of configuration (51), SET PINCODE (03 27) for user 005 with
+            // the new and the validating PIN, end of data (06), close (08).
+            using (StandInPanel Panel = new StandInPanel(new Dictionary<string, string>()))
+            {
+                WebWayOneCommsPort Link = new WebWayOneCommsPort("localhost", Panel.Port);
+                CIEComms.CompletionType Result = CIEComms.CompletionType.InProgress;
+                ManualResetEvent Done = new ManualResetEvent(false);
+                SetPinCode Job = new SetPinCode(Link, CIEComms.UserTypeCodes.USER, "00001234", "00002222", 5);
+                Job.OnCompleted += result => { Result = result; Done.Set(); };
+
+                Assert.True(Done.WaitOne(10000));
+                Assert.Equal(CIEComms.CompletionType.Success, Result);
+                SpinWait.SpinUntil(() => { lock (Panel.Received) return Panel.Received.Count == 5; }, 5000);
+                lock (Panel.Received)
+                    Assert.Equal(new[] { "50", "03270050000123400002222", "06", "08" }, Panel.Received.Where((c, i) => i != 1));
+                Link.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ZoneDisabledOnItsRowIsHandedToTheDisableEditor()
+        {
+            // The disable editor sends a zone to the panel when the zone tells it of a new state.
+            TELLERA_System.TELLERA_System_Structure.Zone Zone = new TELLERA_System.TELLERA_System_Structure.ZoneCollection(2, 0).List[1];
+            List<TELLERA_System.TELLERA_System_Structure.Zone> Sent = new List<TELLERA_System.TELLERA_System_Structure.Zone>();
+            Zone.SetDisableControlHandler(Sent.Add);
+
+            new ZoneDisableEnable(Zone).ZoneEnableIndiv = EnableDisableSettings.Disabled;
+
+            Assert.Equal(new[] { Zone }, Sent);
+            Assert.Equal(EnableDisableSettings.Disabled, Zone.Enabled.Value);
+        }
     }
 }
