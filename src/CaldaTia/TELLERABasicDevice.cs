@@ -63,12 +63,12 @@ namespace CaldaTia
         }
 
         /// <summary>
-        /// The obstructing materials on the path to one possible parent (indexes into the path
-        /// view's material list).
+        /// The obstructing materials on the path to one possible parent: eight slots, each an index
+        /// into the path view's material list.
         /// </summary>
         public class PathLoss
         {
-            public int[] _materials = new int[0];
+            public int[] _materials = new int[8];
         }
 
         #endregion
