@@ -42,7 +42,7 @@ namespace QuadeTo
         {
             TheConfiguration = RequiredConfiguration;
             LeftName.Text = TheConfiguration.ConfigFilename;
-            LeftTree.PopulateTree(TheConfiguration, TreeWidth, TheDiffType, 1, ref LeftExpanded, true);
+            LeftTree.PopulateTree(TheConfiguration, TreeWidth, TreeType, 1, ref LeftExpanded, true);
         }
 
         /// <summary>
@@ -51,6 +51,14 @@ namespace QuadeTo
         private double TreeWidth
         {
             get { return Form1.Workarea_Width / (TheDiffType == DiffType.Configuration ? 2 : 1); }
+        }
+
+        /// <summary>
+        /// The trees build the backup paths list or the full settings and devices view.
+        /// </summary>
+        private DiffType TreeType
+        {
+            get { return TheDiffType == DiffType.BackupPaths ? DiffType.BackupPaths : DiffType.TELLERAFullView; }
         }
 
         private void OpenButton_Click(object sender, RoutedEventArgs e)
@@ -71,7 +79,7 @@ namespace QuadeTo
             }
             OtherConfiguration = Other;
             RightName.Text = Path.GetFileName(dialog.FileName);
-            RightTree.PopulateTree(OtherConfiguration, TreeWidth, TheDiffType, 1, ref RightExpanded, true);
+            RightTree.PopulateTree(OtherConfiguration, TreeWidth, TreeType, 1, ref RightExpanded, true);
             Compare();
         }
 
