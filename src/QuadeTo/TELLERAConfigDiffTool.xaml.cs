@@ -133,7 +133,7 @@ namespace QuadeTo
                 }
                 else if (Item is TreeViewItem Node)
                 {
-                    string Text = Node is HeaderTreeViewItem Header ? Header.Text : Node.Header?.ToString();
+                    string Text = Node is HeaderTreeViewItem Header ? Header.Text : Node is ImageTreeViewItem Image ? Image.Text : Node.Header?.ToString();
                     Collect(Node.Items, Path + "/" + Text, Found);
                 }
             }
