@@ -582,6 +582,8 @@ namespace QuadeTo
 					point.X = Math.Min(point.X, this.PathLossSettings.SCALE_OFFSET + this.PathLossSettings.MAX_DISTANCE * this.PathLossSettings.SCALE_FACTOR);
 					Canvas.SetLeft(edev, point.X);
 					edev.Device.EstCoords[ind].Xposition = point.X;
+					// The place on the scale is the estimated path length.
+					edev.PathLength = Math.Round((point.X - this.PathLossSettings.SCALE_OFFSET) / this.PathLossSettings.SCALE_FACTOR);
 					Form1.TheForm1.TheProj.TheConfig.SetDirtyFlag(true);
 				}
 				else if (edev != this && ((TELLERAEstViewDeviceNew)sender).Device.IsAParentDeviceType && !edev.Device.IsAParentDeviceType && ((TELLERAEstViewDeviceNew)sender).Device != edev.Device.GetParentDevice() && Form1.TheForm1.GetUserResponse(Properties.Resources.MessageBox_ChangeParent, Properties.Resources.MessageBox_Confirmation, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)

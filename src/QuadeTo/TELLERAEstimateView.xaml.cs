@@ -360,6 +360,9 @@ namespace QuadeTo
                     // link keeps its own position.
                     Canvas.SetLeft(WPFdev, pos.X);
                     ((TELLERAEstViewDeviceNew)dataobj).Device.EstCoords[parentindex].Xposition = pos.X;
+                    // The place on the scale is the estimated path length (PositionDevice's X the
+                    // other way round), which the path label works the loss from.
+                    WPFdev.PathLength = Math.Round((pos.X - PathLossSettings.SCALE_OFFSET) / PathLossSettings.SCALE_FACTOR);
 
                 }
             }
