@@ -14,9 +14,9 @@ namespace QuadeTo.UIComponents.WPF
     /// <summary>
     /// Path label of the estimate views: sits half way between the parent's anchor
     /// (PathViewStartPoint) and PathEnd, shows the link budget left on the path and colours itself
-    /// good, low or offline. The budget is worked out as in TELLERA_UI_PathView, from the path
-    /// length (PV2PathLength), the device tile's path loss settings and the obstructing materials,
-    /// which a click on the label lets the user pick.
+    /// good, low or offline. The budget is worked out as in TELLERA_UI_PathView, from the device's
+    /// estimated path length (a new PV2PathLength recalculates it), the device tile's path loss
+    /// settings and the obstructing materials, which a click on the label lets the user pick.
     /// </summary>
     public partial class TELLERA_UI_PathView2 : UserControl
     {
@@ -110,7 +110,8 @@ namespace QuadeTo.UIComponents.WPF
                 return;
 
             SignalPathLossSettings settings = _theParent.PathLossSettings;
-            double pathLength = PV2PathLength;
+            // The device's estimated length: the link budget view does not bind PV2PathLength.
+            double pathLength = TheDevice.EstCoords[TheDevice.GetParentIndex()].PathLength;
             if (Form1.TheForm1.DistanceUnits == DistanceUnits.Feet)
             {
                 pathLength /= 3.2808;
