@@ -253,7 +253,7 @@ namespace QuadeTo
         public int AutoSaveTime;
         public DistanceUnits DistanceUnits;
         public string SEngineer;
-        public string ShowDisclaimer;
+        public string ShowDisclaimer = "true";
         public BrandSetting SystemBrand;
         public int ReleasePhase;
         private EnableDisableSetting _CompactTree;
