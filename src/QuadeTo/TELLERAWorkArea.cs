@@ -54,6 +54,15 @@ namespace QuadeTo
         {
         }
 
+        /// <summary>
+        /// The view's type name, which the main window compares to tell which view is shown (a
+        /// UserControl would add its content).
+        /// </summary>
+        public override string ToString()
+        {
+            return GetType().ToString();
+        }
+
         public void Dispose()
         {
             Dispose(true);
