@@ -66,7 +66,8 @@ namespace QuadeTo
             System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog
             {
                 Filter = "Configuration Files(*.SCZ)|*.SCZ",
-                InitialDirectory = TheConfiguration?.FilePath ?? ""
+                InitialDirectory = TheConfiguration?.FilePath ?? "",
+                RestoreDirectory = true
             };
             if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 return;
