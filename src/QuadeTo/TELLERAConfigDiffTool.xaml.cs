@@ -42,7 +42,7 @@ namespace QuadeTo
         {
             TheConfiguration = RequiredConfiguration;
             LeftName.Text = TheConfiguration.ConfigFilename;
-            LeftTree.PopulateTree(TheConfiguration, TreeWidth, TheDiffType, 1, ref LeftExpanded, true);
+            LeftTree.PopulateTree(TheConfiguration, TreeWidth, TreeType, 1, ref LeftExpanded, true);
         }
 
         /// <summary>
@@ -53,12 +53,21 @@ namespace QuadeTo
             get { return Form1.Workarea_Width / (TheDiffType == DiffType.Configuration ? 2 : 1); }
         }
 
+        /// <summary>
+        /// The trees build the backup paths list or the full settings and devices view.
+        /// </summary>
+        private DiffType TreeType
+        {
+            get { return TheDiffType == DiffType.BackupPaths ? DiffType.BackupPaths : DiffType.TELLERAFullView; }
+        }
+
         private void OpenButton_Click(object sender, RoutedEventArgs e)
         {
             System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog
             {
                 Filter = "Configuration Files(*.SCZ)|*.SCZ",
-                InitialDirectory = TheConfiguration?.FilePath ?? ""
+                InitialDirectory = TheConfiguration?.FilePath ?? "",
+                RestoreDirectory = true
             };
             if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 return;
@@ -71,7 +80,7 @@ namespace QuadeTo
             }
             OtherConfiguration = Other;
             RightName.Text = Path.GetFileName(dialog.FileName);
-            RightTree.PopulateTree(OtherConfiguration, TreeWidth, TheDiffType, 1, ref RightExpanded, true);
+            RightTree.PopulateTree(OtherConfiguration, TreeWidth, TreeType, 1, ref RightExpanded, true);
             Compare();
         }
 
@@ -125,7 +134,7 @@ namespace QuadeTo
                 }
                 else if (Item is TreeViewItem Node)
                 {
-                    string Text = Node is HeaderTreeViewItem Header ? Header.Text : Node.Header?.ToString();
+                    string Text = Node is HeaderTreeViewItem Header ? Header.Text : Node is ImageTreeViewItem Image ? Image.Text : Node.Header?.ToString();
                     Collect(Node.Items, Path + "/" + Text, Found);
                 }
             }
