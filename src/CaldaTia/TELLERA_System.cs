@@ -165,15 +165,18 @@ namespace TELLERA_System.TELLERA_System_Structure
 
         private EnableDisableSetting _Enabled = EnableDisableSettings.Enabled;
         /// <summary>
-        /// Setting it tells the GroupChangedEvent listeners.
+        /// Setting it to another state tells the GroupChangedEvent listeners (the disable editor
+        /// sends the group's new state to the panel); the same state again, as the panel's
+        /// read-back writes it, tells nobody.
         /// </summary>
         public EnableDisableSetting Enabled
         {
             get { return _Enabled; }
             set
             {
+                bool Changed = _Enabled.Value != value.Value;
                 _Enabled = value;
-                GroupChangedEvent?.Invoke(this);
+                if (Changed) GroupChangedEvent?.Invoke(this);
             }
         }
 

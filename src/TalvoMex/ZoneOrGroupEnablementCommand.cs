@@ -349,7 +349,7 @@ namespace TalvoMex
 
             if ((_TheGroupControlList.Count == 0) && (_TheGroupGetStateList.Count > 0))
             {
-                if (_TheGroupControlList.TryDequeue(out TheGroup))
+                if (_TheGroupGetStateList.TryDequeue(out TheGroup))
                 {
                     if (TheGroup.TheType == TELLERA_System.TELLERA_System_Structure.Group.GroupType.Fire)
                     {

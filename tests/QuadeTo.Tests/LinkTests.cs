@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -170,6 +171,31 @@ namespace QuadeTo.Tests
 
             Assert.Equal(new[] { Zone }, Sent);
             Assert.Equal(EnableDisableSettings.Disabled, Zone.Enabled.Value);
+        }
+
+        [Fact]
+        public void GroupDisabledOnItsRowIsSetOnThePanelAndTheJobCompletes()
+        {
+            // The disable editor queues the group its row disables and hands the queue to the
+            // command: SET ZONEDISABLEMENT INDIVIDUAL (03 39 11) for group 01 in the fire group
+            // domain (8), off (0), no time (0000); once it is acked, the read-back GET (02 39 11).
+            using (StandInPanel Panel = new StandInPanel(new Dictionary<string, string>()))
+            {
+                WebWayOneCommsPort Link = new WebWayOneCommsPort("localhost", Panel.Port);
+                TELLERA_System.TELLERA_System_Structure.Group Group = new TELLERA_System.TELLERA_System_Structure.GroupCollection(2, 0).List[1];
+                ConcurrentQueue<TELLERA_System.TELLERA_System_Structure.Group> Queue = new ConcurrentQueue<TELLERA_System.TELLERA_System_Structure.Group>();
+                Group.GroupChangedEvent += Queue.Enqueue;
+                new GroupDisableEnable(Group).GroupIndividual_EnDis = EnableDisableSettings.Disabled;
+
+                ManualResetEvent Done = new ManualResetEvent(false);
+                ZoneOrGroupEnablementCommand Job = new ZoneOrGroupEnablementCommand(Link, null, Queue, false);
+                Job.OnComplete += () => Done.Set();
+
+                Assert.True(Done.WaitOne(10000));
+                SpinWait.SpinUntil(() => { lock (Panel.Received) return Panel.Received.Count == 3; }, 5000);
+                lock (Panel.Received) Assert.Equal(new[] { "50", "03391101800000", "023911018" }, Panel.Received);
+                Link.Dispose();
+            }
         }
     }
 }
