@@ -55,9 +55,15 @@ namespace CaldaTia
         /// </summary>
         public class PlanCoordinates
         {
-            public int Floor;
-            public double Xposition;
-            public double Yposition;
+            // Floor is 1-based (5 is the plan view's four-floor view), so a device not yet placed
+            // is on floor 1. Setting the floor or a coordinate marks it as chosen, which tells the
+            // plan view to keep it rather than pick one itself.
+            private int _Floor = 1;
+            private double _Xposition;
+            private double _Yposition;
+            public int Floor { get { return _Floor; } set { _Floor = value; FloorInitialised = true; } }
+            public double Xposition { get { return _Xposition; } set { _Xposition = value; PointInitialized = true; } }
+            public double Yposition { get { return _Yposition; } set { _Yposition = value; PointInitialized = true; } }
             public bool FloorInitialised;
             public bool PointInitialized;
         }
@@ -771,11 +777,11 @@ namespace CaldaTia
             Attribute = XMLInput.GetAttribute("ChannelsScan");
             if (Attribute != null) ReadChannels(Attribute, ChannelSelection.ChanScan);
             Attribute = XMLInput.GetAttribute("PlanFloor");
-            if (Attribute != null) int.TryParse(Attribute, out PlanCoords.Floor);
+            if (Attribute != null) { int.TryParse(Attribute, out int Floor); PlanCoords.Floor = Floor; }
             Attribute = XMLInput.GetAttribute("PlanX");
-            if (Attribute != null) double.TryParse(Attribute, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out PlanCoords.Xposition);
+            if (Attribute != null) { double.TryParse(Attribute, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double X); PlanCoords.Xposition = X; }
             Attribute = XMLInput.GetAttribute("PlanY");
-            if (Attribute != null) double.TryParse(Attribute, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out PlanCoords.Yposition);
+            if (Attribute != null) { double.TryParse(Attribute, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double Y); PlanCoords.Yposition = Y; }
             Attribute = XMLInput.GetAttribute("PlanSet");
             if (Attribute != null) PlanCoords.PointInitialized = PlanCoords.FloorInitialised = bool.Parse(Attribute);
             Attribute = XMLInput.GetAttribute("RIMTriggers");

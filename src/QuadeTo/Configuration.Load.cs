@@ -206,9 +206,12 @@ namespace QuadeTo
                         && Reader.GetAttribute("Address") == TheDevice.GetAddress().ToString()
                         && Reader.GetAttribute("FireInfoType") == TheDevice.FireInfoType.Value.ToString())
                     {
-                        int.TryParse(Reader.GetAttribute("PlanFloor"), out TheDevice.PlanCoords.Floor);
-                        double.TryParse(Reader.GetAttribute("PlanX"), NumberStyles.Float, CultureInfo.InvariantCulture, out TheDevice.PlanCoords.Xposition);
-                        double.TryParse(Reader.GetAttribute("PlanY"), NumberStyles.Float, CultureInfo.InvariantCulture, out TheDevice.PlanCoords.Yposition);
+                        int.TryParse(Reader.GetAttribute("PlanFloor"), out int Floor);
+                        double.TryParse(Reader.GetAttribute("PlanX"), NumberStyles.Float, CultureInfo.InvariantCulture, out double X);
+                        double.TryParse(Reader.GetAttribute("PlanY"), NumberStyles.Float, CultureInfo.InvariantCulture, out double Y);
+                        TheDevice.PlanCoords.Floor = Floor;
+                        TheDevice.PlanCoords.Xposition = X;
+                        TheDevice.PlanCoords.Yposition = Y;
                         bool Set;
                         if (bool.TryParse(Reader.GetAttribute("PlanSet"), out Set))
                             TheDevice.PlanCoords.PointInitialized = TheDevice.PlanCoords.FloorInitialised = Set;
