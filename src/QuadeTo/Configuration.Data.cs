@@ -481,11 +481,12 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Forgets the devices picked for deletion.
+        /// Drops the views' delete-selected handlers; a view calls it before it hooks its own, so
+        /// only the view shown deletes what is selected in it.
         /// </summary>
         public void RemoveDeleteSelectedDevices()
         {
-            DeleteList.Clear();
+            onDeleteSelectedDevicesRequested = null;
         }
 
         /// <summary>
