@@ -275,7 +275,7 @@ namespace QuadeTo.UIComponents.WPF
                 }
                 else
                 {
-                int floor = ((TELLERA_UI_PathView)sender).TheDevice.PlanCoords.Floor;
+                int floor = ((TELLERA_UI_PathView)sender).TheDevice.PlanCoords.Floor - 1;
 
                 if (((TELLERA_UI_PathView)sender)._theOwner.Settings.FloorScale[floor] > 0.0)
                     {
