@@ -204,8 +204,14 @@ namespace QuadeTo
             Form1.TheForm1.EnableView(View);
         }
 
+        /// <summary>
+        /// A page's back and forward buttons lead home, to the view it was opened from.
+        /// </summary>
         public void ShowPage(TELLERAWorkArea Page)
         {
+            RememberHomeView();
+            Page.OnPageBackwardEvent += GoHomeView;
+            Page.OnPageForwardEvent += GoHomeView;
             Form1.TheForm1.EnableView(Page);
         }
 
