@@ -170,6 +170,7 @@ namespace QuadeTo
         public Point PositionOffset;
 
         private readonly Canvas TheCanvas;
+        private readonly TELLERAPlanViewNew TheOwner;
         private readonly DeviceTypeSettings TheConfigtype;
         private TELLERABasicDevice _Device;
         private bool _Selected;
@@ -178,6 +179,7 @@ namespace QuadeTo
         {
             InitializeComponent();
             TheCanvas = TheOwnerCanvas;
+            TheOwner = Owner;
             ViewSettings = TheViewSettings;
             TheConfigtype = ConfigType;
             _Device = TheDevice;
@@ -323,11 +325,18 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// A device dropped on a parent-type device is given that parent once the user agrees;
-        /// other drops go on to the plan view, which moves the device.
+        /// A device dropped on a parent-type device is given that parent once the user agrees, and
+        /// a new device from the tabbed menu is added under it; other drops go on to the plan
+        /// view, which moves the device or adds the new one where it was dropped.
         /// </summary>
         private void TELLERAPlanViewDeviceNew_Drop(object sender, DragEventArgs e)
         {
+            if (e.Data.GetData("DeviceType") is TELLERA_UI_TabbedMenu.NewDeviceDrag NewDevice && _Device.IsAParentDeviceType)
+            {
+                e.Handled = true;
+                TheOwner.TELLERAPlanView_ParentDragDrop(NewDevice, _Device);
+                return;
+            }
             TELLERAPlanViewDeviceNew Dragged = e.Data.GetData("Object") as TELLERAPlanViewDeviceNew;
             if (!CanBeParentOf(Dragged))
                 return;
