@@ -205,13 +205,13 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// A page's back and forward buttons lead home, to the view it was opened from.
+        /// A page's back and forward buttons lead back to the view it was opened from.
         /// </summary>
         public void ShowPage(TELLERAWorkArea Page)
         {
-            RememberHomeView();
-            Page.OnPageBackwardEvent += GoHomeView;
-            Page.OnPageForwardEvent += GoHomeView;
+            TELLERAWorkArea From = CurrentView;
+            Page.OnPageBackwardEvent += () => RequestView(From);
+            Page.OnPageForwardEvent += () => RequestView(From);
             Form1.TheForm1.EnableView(Page);
         }
 
