@@ -57,6 +57,23 @@ namespace TalvoMex
                     AddReturnedDevice(Command.Skip(Position).ToList());
                     break;
 
+                // Address, domain, alert type, timeout (IS3218 mode): SetExtendedAlertTypePacket.
+                case OperatingCodes.SETLONG:
+                case OperatingCodes.RETURNLONG:
+                    MessageElement<ExtendedVariableCodes> LongJob = Command.Skip(Position).ToArray();
+                    Position += LongJob.Width;
+                    if ((ExtendedVariableCodes)LongJob == ExtendedVariableCodes.EXTENDED_ALERTTYPE)
+                    {
+                        TELLERABasicDevice AlertDevice = ReturnedDevice(Command, ref Position);
+                        SetReturnedDeviceSetting(VariableCodes.ALERTTYPE, AlertDevice, Command.Skip(Position).ToList());
+                        MessageElement<AlertTypeCodes1> Alert = Command.Skip(Position).ToArray();
+                        if (AlertDevice?.Outputs[0] is Output_Sounder IS3218)
+                        {
+                            IS3218.IS3218Mode = (EnableDisableSetting)((AlertTypeTimeout)(MessageElement<AlertTypeTimeout>)Command.Skip(Position + Alert.Width).ToArray() == AlertTypeTimeout.IS3218Mode);
+                        }
+                    }
+                    break;
+
                 case OperatingCodes.SET:
                 case OperatingCodes.RETURN:
                     MessageElement<VariableCodes> Job = Command.Skip(Position).ToArray();
@@ -118,6 +135,32 @@ namespace TalvoMex
                             TheConfig.TheCIEDevice.InformationTone = new ToneSetting((ToneSettings)(int)(MessageElementStandard<ToneNumberType>)Command.Skip(Position + Tone.Width).ToArray());
                             TheConfig.TheCIEDevice.AlertTone = new ToneSetting((ToneSettings)(int)(MessageElementStandard<ToneNumberType>)Command.Skip(Position + 2 * Tone.Width).ToArray());
                             TheConfig.TheCIEDevice.InfoAlertTone = new ToneSetting((ToneSettings)(int)(MessageElementStandard<ToneNumberType>)Command.Skip(Position + 3 * Tone.Width).ToArray());
+                            break;
+
+                        // The device records: address, domain, then the setting (the layouts of
+                        // the Set*Packet the download sends for each).
+                        case VariableCodes.SENSORTYPE:
+                        case VariableCodes.SMOKESETTING:
+                        case VariableCodes.HEATSETTING:
+                        case VariableCodes.FIRETONEVOLUME:
+                        case VariableCodes.ALERTTYPE:
+                        case VariableCodes.INDIVIDUALDELAYS:
+                            SetReturnedDeviceSetting((VariableCodes)Job, ReturnedDevice(Command, ref Position), Command.Skip(Position).ToList());
+                            break;
+
+                        // Individual scope, address, domain, tone (0: self sound off).
+                        case VariableCodes.STANDALONEMODE:
+                            MessageElement<OperatingCodes> Scope = Command.Skip(Position).ToArray();
+                            Position += Scope.Width;
+                            if (ReturnedDevice(Command, ref Position)?.Outputs[0] is Output_Sounder StandAlone)
+                            {
+                                int StandAloneTone = (int)(MessageElementStandard<ToneNumberType>)Command.Skip(Position).ToArray();
+                                StandAlone.SelfSoundMode = (EnableDisableSetting)(StandAloneTone != 0);
+                                if (StandAloneTone != 0)
+                                {
+                                    StandAlone.StandAloneTone = new ToneSetting((ToneSettings)StandAloneTone);
+                                }
+                            }
                             break;
                     }
                     break;
@@ -237,6 +280,77 @@ namespace TalvoMex
             if (TheDevice != null && Point < TheDevice.NumberOfLocationPoints)
             {
                 TheDevice.SetLocation(Point, Text);
+            }
+        }
+
+        /// <summary>
+        /// Address then domain, the start of most device records: the device they name, or null.
+        /// </summary>
+        private TELLERABasicDevice ReturnedDevice(List<byte> Command, ref int Position)
+        {
+            MessageElementStandard<AddressType> Address = Command.Skip(Position).ToArray();
+            Position += Address.Width;
+            MessageElement<DomainCodes> Domain = Command.Skip(Position).ToArray();
+            Position += Domain.Width;
+            return TheConfig.GetAllDevicesAndCIE(false).FirstOrDefault(d => d.GetAddress() == (int)Address && CIEComms.DeviceDomain(d) == (DomainCodes)Domain);
+        }
+
+        /// <summary>
+        /// The setting after a device record's address and domain, put back where the download
+        /// took it from: detection type and heat setting on the heat input, smoke setting on the
+        /// smoke input, volume and alert type on the sounder (output 0), the two delays on
+        /// outputs 0 and 1.
+        /// </summary>
+        private void SetReturnedDeviceSetting(VariableCodes Job, TELLERABasicDevice TheDevice, List<byte> Setting)
+        {
+            if (TheDevice == null)
+            {
+                return;
+            }
+            switch (Job)
+            {
+                case VariableCodes.SENSORTYPE:
+                    switch ((SensorTypeCodes)(MessageElement<SensorTypeCodes>)Setting.ToArray())
+                    {
+                        case SensorTypeCodes.Heat_Only: ((Input_Detector)TheDevice.Inputs[HeatPoint]).InputDetectionType = new DetectionTypeSetting(DetectionTypes.HeatOnly); break;
+                        case SensorTypeCodes.Smoke_Only: ((Input_Detector)TheDevice.Inputs[HeatPoint]).InputDetectionType = new DetectionTypeSetting(DetectionTypes.SmokeOnly); break;
+                        default: ((Input_Detector)TheDevice.Inputs[HeatPoint]).InputDetectionType = new DetectionTypeSetting(DetectionTypes.SmokeAndHeat); break;
+                    }
+                    break;
+
+                case VariableCodes.SMOKESETTING:
+                    ((Input_Detector)TheDevice.Inputs[SmokePoint]).SmokeSenseSet = (SmokeSetting)((SmokeSettingCodes)(MessageElement<SmokeSettingCodes>)Setting.ToArray() == SmokeSettingCodes.High_AVF ? SmokeSettings.NormalAVF : SmokeSettings.Normal);
+                    break;
+
+                case VariableCodes.HEATSETTING:
+                    HeatSettingCodes Heat = (MessageElement<HeatSettingCodes>)Setting.ToArray();
+                    if (Heat != HeatSettingCodes.Off)
+                    {
+                        ((Input_Detector)TheDevice.Inputs[HeatPoint]).HeatSensSet = (HeatSetting)(HeatSettings)(int)Heat;
+                    }
+                    break;
+
+                case VariableCodes.FIRETONEVOLUME:
+                    ((Output_Sounder)TheDevice.Outputs[0]).Volume = (ToneVolumeCodes)(MessageElement<ToneVolumeCodes>)Setting.ToArray() == ToneVolumeCodes.Low_Volume ? VolumeType.Low : VolumeType.High;
+                    break;
+
+                case VariableCodes.ALERTTYPE:
+                    ((Output_Sounder)TheDevice.Outputs[0]).AudVis = (AudibleVisualType)(int)(AlertTypeCodes1)(MessageElement<AlertTypeCodes1>)Setting.ToArray();
+                    break;
+
+                case VariableCodes.INDIVIDUALDELAYS:
+                    MessageElement<OutputDelayCodes> Delay = OutputDelayCodes.NotDelayed;
+                    for (int Output = 0; Output < 2 && Output < TheDevice.Outputs.Length; Output++)
+                    {
+                        EnableDisableSetting Delayed = (EnableDisableSetting)((OutputDelayCodes)(MessageElement<OutputDelayCodes>)Setting.Skip(Output * Delay.Width).ToArray() == OutputDelayCodes.Delayed);
+                        switch (TheDevice.Outputs[Output])
+                        {
+                            case Output_Sounder Sounder: Sounder.IndividualSounderDelay = Delayed; break;
+                            case Output_Beacon Beacon: Beacon.IndividualBeaconDelay = Delayed; break;
+                            case Output_Output Relay: Relay.IndividualOutputDelay = Delayed; break;
+                        }
+                    }
+                    break;
             }
         }
     }
