@@ -62,6 +62,11 @@ namespace TalvoMex
                 case OperatingCodes.RETURNLONG:
                     MessageElement<ExtendedVariableCodes> LongJob = Command.Skip(Position).ToArray();
                     Position += LongJob.Width;
+                    // The delayed outputs with the second fire delay (tens of seconds) after them.
+                    if ((ExtendedVariableCodes)LongJob == ExtendedVariableCodes.EXTENDEDDELAYEDOUTPUTS)
+                    {
+                        SetReturnedDelayedOutputs(System.Text.Encoding.ASCII.GetString(Command.Skip(Position).ToArray()));
+                    }
                     if ((ExtendedVariableCodes)LongJob == ExtendedVariableCodes.EXTENDED_ALERTTYPE)
                     {
                         TELLERABasicDevice AlertDevice = ReturnedDevice(Command, ref Position);
@@ -135,6 +140,92 @@ namespace TalvoMex
                             TheConfig.TheCIEDevice.InformationTone = new ToneSetting((ToneSettings)(int)(MessageElementStandard<ToneNumberType>)Command.Skip(Position + Tone.Width).ToArray());
                             TheConfig.TheCIEDevice.AlertTone = new ToneSetting((ToneSettings)(int)(MessageElementStandard<ToneNumberType>)Command.Skip(Position + 2 * Tone.Width).ToArray());
                             TheConfig.TheCIEDevice.InfoAlertTone = new ToneSetting((ToneSettings)(int)(MessageElementStandard<ToneNumberType>)Command.Skip(Position + 3 * Tone.Width).ToArray());
+                            break;
+
+                        // Fire relay, sounders and outputs, fault relay and silence delayed, then
+                        // the fire (tens of seconds), fault (tens) and silence (fives) delays.
+                        case VariableCodes.DELAYEDOUTPUTS:
+                            SetReturnedDelayedOutputs(System.Text.Encoding.ASCII.GetString(Command.Skip(Position).ToArray()));
+                            break;
+
+                        // The alarm to silence delay in seconds.
+                        case VariableCodes.SILENCEDELAY:
+                            TheConfig.TheCIEDevice.AlarmToSilenceDelay = System.TimeSpan.FromSeconds((int)(MessageElementStandard<SilenceDelayTimeType>)Command.Skip(Position).ToArray());
+                            break;
+
+                        // Resound in the same zone, in other zones, continuous, sounder operation.
+                        case VariableCodes.RESOUNDMODE:
+                            TheConfig.TheCIEDevice.ResoundInSameZone = (EnableDisableSetting)(Command[Position] == '1');
+                            TheConfig.TheCIEDevice.ResoundInOtherZone = (EnableDisableSetting)(Command[Position + 1] == '1');
+                            TheConfig.TheCIEDevice.ResoundSounderDuration = Command[Position + 2] == '1' ? SounderDurationType.Continuous : SounderDurationType.Mins30;
+                            TheConfig.TheCIEDevice.ResoundSounderOperation = (SounderOperationType)(int)(ASCIISounderCodes)(MessageElement<ASCIISounderCodes>)Command.Skip(Position + 3).ToArray();
+                            break;
+
+                        case VariableCodes.CALLPOINTOVERRIDE:
+                            TheConfig.TheCIEDevice.ManualCallpointOverride = (EnableDisableSetting)(Command[Position] == '1');
+                            break;
+
+                        case VariableCodes.GLOBALCOINCIDENCE:
+                            switch ((ZoneCoincidenceCodes)(MessageElement<ZoneCoincidenceCodes>)Command.Skip(Position).ToArray())
+                            {
+                                case ZoneCoincidenceCodes.AnyTwo: TheConfig.TheCIEDevice.Coincidence = CoincidenceType.AnyTwoInAZone; break;
+                                case ZoneCoincidenceCodes.TwoDevices: TheConfig.TheCIEDevice.Coincidence = CoincidenceType.AnyTwoDevices; break;
+                                default: TheConfig.TheCIEDevice.Coincidence = CoincidenceType.Off; break;
+                            }
+                            break;
+
+                        // Type and fixed function of each button; the functions are in the order
+                        // of ButtonFixedFunctionsType.
+                        case VariableCodes.FUNCTIONBUTTONS:
+                            MessageElement<FunctionButtonTypeCodes> ButtonType = FunctionButtonTypeCodes.Fixed_Function;
+                            MessageElement<FunctionButtonFixedFunctionCodes> ButtonFunction = FunctionButtonFixedFunctionCodes.Lamp_Test;
+                            for (int Button = 0; Button < 2; Button++)
+                            {
+                                int Offset = Position + Button * (ButtonType.Width + ButtonFunction.Width) + ButtonType.Width;
+                                TheConfig.TheCIEDevice.FunctionButtons[Button] = (ButtonFunctionsTypeSetting)(ButtonFixedFunctionsType)(int)(FunctionButtonFixedFunctionCodes)(MessageElement<FunctionButtonFixedFunctionCodes>)Command.Skip(Offset).ToArray();
+                            }
+                            break;
+
+                        // Day, month, two-digit year, reminder.
+                        case VariableCodes.MAINTENANCEDATE:
+                            MessageElementStandard<DaySetting> Day = Command.Skip(Position).ToArray();
+                            MessageElementStandard<MonthSetting> Month = Command.Skip(Position + Day.Width).ToArray();
+                            MessageElementStandard<ShortYearSetting> Year = Command.Skip(Position + Day.Width + Month.Width).ToArray();
+                            TheConfig.TheCIEDevice.MaintenanceDate = new System.DateTime(2000 + (int)Year, (int)Month, (int)Day);
+                            TheConfig.TheCIEDevice.MaintenanceReminder = (EnableDisableSetting)(Command[Position + Day.Width + Month.Width + Year.Width] == '1');
+                            break;
+
+                        // Date format (in the order of PanelDateFormatType), time set by the comms module.
+                        case VariableCodes.DATEFORMAT:
+                            MessageElement<DateFormatCodes> DateFormat = Command.Skip(Position).ToArray();
+                            TheConfig.TheCIEDevice.SysTimeDateFormat = (PanelDateFormatType)(int)(DateFormatCodes)DateFormat;
+                            TheConfig.TheCIEDevice.SystimeUpdateViaCommsModule = (EnableDisableSetting)(Command[Position + DateFormat.Width] == '1');
+                            break;
+
+                        // The time zone's place in the system list, four digits.
+                        case VariableCodes.DAYLIGHTSAVINGS:
+                            int ZoneIndex = int.Parse(System.Text.Encoding.ASCII.GetString(Command.Skip(Position).Take(4).ToArray()));
+                            var TimeZones = System.TimeZoneInfo.GetSystemTimeZones();
+                            if (ZoneIndex < TimeZones.Count)
+                            {
+                                TheConfig.OnTimeZoneChange(TimeZones[ZoneIndex].Id, ZoneIndex);
+                            }
+                            break;
+
+                        // Address, point, domain, type: the panel's own inputs are points 2 and 3.
+                        case VariableCodes.INPUTTYPE:
+                            MessageElementStandard<AddressType> InputAddress = Command.Skip(Position).ToArray();
+                            MessageElementStandard<PointSetting> InputPoint = Command.Skip(Position + InputAddress.Width).ToArray();
+                            MessageElement<DomainCodes> InputDomain = Command.Skip(Position + InputAddress.Width + InputPoint.Width).ToArray();
+                            InputFireInfoTypeSetting InputType = (InputFireInfoType)(int)(MessageElementStandard<InputTypeCodes>)Command.Skip(Position + InputAddress.Width + InputPoint.Width + InputDomain.Width).ToArray();
+                            if ((DomainCodes)InputDomain == DomainCodes.CIE && (int)InputPoint == 2)
+                            {
+                                TheConfig.TheCIEDevice.PanelIOType1 = InputType;
+                            }
+                            else if ((DomainCodes)InputDomain == DomainCodes.CIE && (int)InputPoint == 3)
+                            {
+                                TheConfig.TheCIEDevice.PanelIOType2 = InputType;
+                            }
                             break;
 
                         // The device records: address, domain, then the setting (the layouts of
@@ -351,6 +442,27 @@ namespace TalvoMex
                         }
                     }
                     break;
+            }
+        }
+
+        /// <summary>
+        /// The layout of SetDelayedOutputsPacket.DelayedOutputs, with the second fire delay of
+        /// the extended record after it where there is one. The global sounder and output delay
+        /// is stored as is (the devices' own delays are records of their own).
+        /// </summary>
+        private void SetReturnedDelayedOutputs(string Record)
+        {
+            CIE TheCIE = TheConfig.TheCIEDevice;
+            TheCIE.DelayFireRelay = (EnableDisableSetting)(Record[0] == '1');
+            TheCIE.SetGlobalSounderOutputsDelays(Record[1] == '1' ? EnableDisableSettings.Enabled : EnableDisableSettings.Disabled);
+            TheCIE.DelayFaultRelay = (EnableDisableSetting)(Record[2] == '1');
+            TheCIE.DelayGlobalSilence = (EnableDisableSetting)(Record[3] == '1');
+            TheCIE.FireDelayTime = System.TimeSpan.FromSeconds(int.Parse(Record.Substring(4, 2)) * 10);
+            TheCIE.FaultDelayTime = System.TimeSpan.FromSeconds(int.Parse(Record.Substring(6, 2)) * 10);
+            TheCIE.AlarmToSilenceDelay = System.TimeSpan.FromSeconds(int.Parse(Record.Substring(8, 2)) * 5);
+            if (Record.Length >= 12)
+            {
+                TheCIE.Fire2ndDelayTime = System.TimeSpan.FromSeconds(int.Parse(Record.Substring(10, 2)) * 10);
             }
         }
     }
