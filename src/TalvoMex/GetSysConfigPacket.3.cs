@@ -67,6 +67,11 @@ namespace TalvoMex
                     {
                         SetReturnedDelayedOutputs(System.Text.Encoding.ASCII.GetString(Command.Skip(Position).ToArray()));
                     }
+                    // The relay outputs' behaviour with the fire or fault condition (firmware 5 on).
+                    if ((ExtendedVariableCodes)LongJob == ExtendedVariableCodes.EXTENDED_IOBEHAVIOUR)
+                    {
+                        SetReturnedIOBehaviour(Command.Skip(Position).ToList(), true);
+                    }
                     if ((ExtendedVariableCodes)LongJob == ExtendedVariableCodes.EXTENDED_ALERTTYPE)
                     {
                         TELLERABasicDevice AlertDevice = ReturnedDevice(Command, ref Position);
@@ -228,6 +233,53 @@ namespace TalvoMex
                             }
                             break;
 
+                        // Signal path (the panel or range extender 1 to 4), five channels: the
+                        // set the panel's channel selection names.
+                        case VariableCodes.RADIOCHANNELS:
+                            MessageElement<SignalPathCodes> ThePath = Command.Skip(Position).ToArray();
+                            TELLERABasicDevice PathDevice = (SignalPathCodes)ThePath == SignalPathCodes.CIE ? TheConfig.TheCIEDevice : TheConfig.GetAllDevices().FirstOrDefault(d => d is RangeExtender && d.GetAddress() == (int)(SignalPathCodes)ThePath);
+                            MessageElementStandard<RadioChannelType> Channel = 0;
+                            for (int Index = 0; PathDevice != null && Index < 5; Index++)
+                            {
+                                Channel = Command.Skip(Position + ThePath.Width + Index * Channel.Width).ToArray();
+                                PathDevice.SetRadioChannel((uint)Index, (uint)Channel, PathDevice.ChannelSelectMethod.Value);
+                            }
+                            break;
+
+                        // Address, domain, enabled, minutes (disabled for a time where not 0).
+                        case VariableCodes.DEVICEDISABLEMENT:
+                            TELLERABasicDevice Disabled = ReturnedDevice(Command, ref Position);
+                            if (Disabled != null)
+                            {
+                                MessageElement<EnableDisableCodes> Enabled = Command.Skip(Position).ToArray();
+                                Disabled.DisableTime = System.TimeSpan.FromMinutes((int)(MessageElementStandard<DeviceDisablementTimeType>)Command.Skip(Position + Enabled.Width).ToArray());
+                                Disabled.Enabled = (EnableDisableCodes)Enabled == EnableDisableCodes.Enabled ? EnableDisableSettings.Enabled : (Disabled.DisableTime.Ticks != 0 ? EnableDisableSettings.DisabledForTime : EnableDisableSettings.Disabled);
+                            }
+                            break;
+
+                        // Zone (its place in the fire or info list), domain, sounder mode, coincidence.
+                        case VariableCodes.ZONEOPERATIONMODE:
+                            MessageElementStandard<ZoneIdType> ZoneNumber = Command.Skip(Position).ToArray();
+                            MessageElement<DomainCodes> ZoneDomain = Command.Skip(Position + ZoneNumber.Width).ToArray();
+                            MessageElement<ZoneSounderModeCodes> SounderMode = Command.Skip(Position + ZoneNumber.Width + ZoneDomain.Width).ToArray();
+                            var ModeZones = (DomainCodes)ZoneDomain == DomainCodes.INFO_ZONE ? TheConfig.Zones.InfoList : TheConfig.Zones.FireList;
+                            if ((int)ZoneNumber < ModeZones.Count)
+                            {
+                                ModeZones[(int)ZoneNumber].DefaultSounderMode = (SounderOperationType)(int)(ZoneSounderModeCodes)SounderMode;
+                                switch ((ZoneCoincidenceCodes)(MessageElement<ZoneCoincidenceCodes>)Command.Skip(Position + ZoneNumber.Width + ZoneDomain.Width + SounderMode.Width).ToArray())
+                                {
+                                    case ZoneCoincidenceCodes.AnyTwo: ModeZones[(int)ZoneNumber].Coincidence = CoincidenceType.AnyTwoInAZone; break;
+                                    case ZoneCoincidenceCodes.TwoDevices: ModeZones[(int)ZoneNumber].Coincidence = CoincidenceType.AnyTwoDevices; break;
+                                    default: ModeZones[(int)ZoneNumber].Coincidence = CoincidenceType.Off; break;
+                                }
+                            }
+                            break;
+
+                        // Individual scope, address, domain, the two relay outputs' behaviour.
+                        case VariableCodes.IOBEHAVIOUR:
+                            SetReturnedIOBehaviour(Command.Skip(Position).ToList(), false);
+                            break;
+
                         // The device records: address, domain, then the setting (the layouts of
                         // the Set*Packet the download sends for each).
                         case VariableCodes.SENSORTYPE:
@@ -336,6 +388,23 @@ namespace TalvoMex
             MessageElement<DomainCodes> Domain = Record.Skip(Position).ToArray();
             Position += Domain.Width;
             MessageElementStandard<ZoneIdType> ZoneId = Record.Skip(Position).ToArray();
+
+            // The panel's own inputs go out as its outputs 1 and 2, in a zone of their input type.
+            if ((DomainCodes)Domain == DomainCodes.CIE)
+            {
+                CIE TheCIE = TheConfig.TheCIEDevice;
+                bool First = (int)(PointSetting)Point == (int)PointSetting.Output1;
+                TELLERA_System.TELLERA_System_Structure.Zone PanelZone = TheConfig.Zones.ParticularZone((First ? TheCIE.PanelIOType1 : TheCIE.PanelIOType2).Value == InputFireInfoType.Info ? TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Info : TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Fire, (uint)ZoneId);
+                if (First)
+                {
+                    TheCIE.PanelIOZone1 = PanelZone;
+                }
+                else
+                {
+                    TheCIE.PanelIOZone2 = PanelZone;
+                }
+                return;
+            }
 
             TELLERABasicDevice TheDevice = TheConfig.GetAllDevices().FirstOrDefault(d => d.GetAddress() == (int)Address && CIEComms.DeviceDomain(d) == (DomainCodes)Domain);
             if (TheDevice != null && (PointSetting)Point == PointSetting.Input1)
@@ -463,6 +532,44 @@ namespace TalvoMex
             if (Record.Length >= 12)
             {
                 TheCIE.Fire2ndDelayTime = System.TimeSpan.FromSeconds(int.Parse(Record.Substring(10, 2)) * 10);
+            }
+        }
+
+        /// <summary>
+        /// Individual scope, address, domain, then one setting for each of the first two relay
+        /// outputs: the Reset bit for an output that goes off on reset (else on silence) and, in
+        /// the extended record, the fire condition (Fault, MCP, both for Detector) of a fire
+        /// device or the Fault bit of an info device.
+        /// </summary>
+        private void SetReturnedIOBehaviour(List<byte> Record, bool Extended)
+        {
+            int Position = 0;
+            MessageElement<OperatingCodes> Scope = Record.Skip(Position).ToArray();
+            Position += Scope.Width;
+            TELLERABasicDevice TheDevice = ReturnedDevice(Record, ref Position);
+            for (int Output = 0; TheDevice != null && Output < 2 && Output < TheDevice.Outputs.Length; Output++)
+            {
+                MessageElement<IOSetting> Setting = Record.Skip(Position).ToArray();
+                Position += Setting.Width;
+                if (TheDevice.Outputs[Output] is Output_Output Relay)
+                {
+                    IOSetting Bits = Setting;
+                    Relay.OutputOff = (OutputOffTypeSetting)((Bits & IOSetting.Reset) != 0 ? OutputOffType.ResetEvent : OutputOffType.SilenceEvent);
+                    if (Extended && TheDevice.FireInfoType.Value == FireInfoType.Info)
+                    {
+                        Relay.OutputAlertFaultType = (AlertFaultTypeSetting)((Bits & IOSetting.Fault) != 0 ? AlertFaultType.AnyFault : AlertFaultType.AnyAlert);
+                    }
+                    else if (Extended)
+                    {
+                        switch (Bits & IOSetting.Detector)
+                        {
+                            case IOSetting.Detector: Relay.OutputFireFaultType = (FireFaultTypeSetting)FireFaultType.AnyDetector; break;
+                            case IOSetting.MCP: Relay.OutputFireFaultType = (FireFaultTypeSetting)FireFaultType.AnyCallPoint; break;
+                            case IOSetting.Fault: Relay.OutputFireFaultType = (FireFaultTypeSetting)FireFaultType.AnyFault; break;
+                            default: Relay.OutputFireFaultType = (FireFaultTypeSetting)FireFaultType.AnyFire; break;
+                        }
+                    }
+                }
             }
         }
     }
