@@ -1,6 +1,7 @@
 using static TalvoMex.CIEComms;
 using CaldaTia;
 using SELTETIA;
+using TalvoMex.Commands;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -278,6 +279,58 @@ namespace TalvoMex
                         // Individual scope, address, domain, the two relay outputs' behaviour.
                         case VariableCodes.IOBEHAVIOUR:
                             SetReturnedIOBehaviour(Command.Skip(Position).ToList(), false);
+                            break;
+
+                        // Item number, text padded to the message width.
+                        case VariableCodes.ACCOUNTDATA:
+                            SetReturnedAccountItem(Command.Skip(Position).ToList());
+                            break;
+
+                        case VariableCodes.COUNTUSERS:
+                            TheConfig.TheCIEDevice.UserCount = (int)(MessageElementStandard<UserNumberValue>)Command.Skip(Position).ToArray();
+                            break;
+
+                        case VariableCodes.MAXUSERS:
+                            TheConfig.TheCIEDevice.MaxUsers = (int)(MessageElementStandard<UserNumberValue>)Command.Skip(Position).ToArray();
+                            break;
+
+                        // User number, access level, validating PIN. Level 0 goes out only for
+                        // the users not in use, which stay where they are.
+                        case VariableCodes.USERLEVEL:
+                            MessageElementStandard<UserNumberValue> LevelUser = Command.Skip(Position).ToArray();
+                            int Level = (int)(MessageElementStandard<UserLevelValue>)Command.Skip(Position + LevelUser.Width).ToArray();
+                            if (Level != 0)
+                            {
+                                TheConfig.TheCIEDevice.UpdateUserLevel((int)LevelUser, Level);
+                            }
+                            break;
+
+                        // User number, name (18 characters).
+                        case VariableCodes.USERNAME:
+                            MessageElementStandard<UserNumberValue> NameUser = Command.Skip(Position).ToArray();
+                            TheConfig.TheCIEDevice.UpdateUserName((int)NameUser, new ConvertPanelToText(Command.Skip(Position + NameUser.Width).Take(18).ToArray()).UTF8String.TrimEnd(' '));
+                            break;
+
+                        // User number, the allowed functions as eight hex digits (the bits of
+                        // AllowedFunctionMapping), validating PIN.
+                        case VariableCodes.USERFUNCTIONALITY:
+                            MessageElementStandard<UserNumberValue> FunctionUser = Command.Skip(Position).ToArray();
+                            MessageElementStandard<UserFunctionValue> FunctionField = 0;
+                            uint Functions = uint.Parse(System.Text.Encoding.ASCII.GetString(Command.Skip(Position + FunctionUser.Width).Take(FunctionField.Width).ToArray()), System.Globalization.NumberStyles.HexNumber);
+                            TheConfig.TheCIEDevice.UpdateUserFunction(new GetUserFunctionalityPacket.AllowedFunctionStruct
+                            {
+                                UserNumber = (int)FunctionUser,
+                                SoundAlarmsButton = (Functions & (uint)GetUserFunctionalityPacket.AllowedFunctionMapping.SoundAlarmsButtonMap) != 0,
+                                SilenceAlarmsButton = (Functions & (uint)GetUserFunctionalityPacket.AllowedFunctionMapping.SilenceAlarmsButtonMap) != 0,
+                                ResetButton = (Functions & (uint)GetUserFunctionalityPacket.AllowedFunctionMapping.ResetButtonMap) != 0,
+                                Function1Button = (Functions & (uint)GetUserFunctionalityPacket.AllowedFunctionMapping.Function1ButtonMap) != 0,
+                                Function2Button = (Functions & (uint)GetUserFunctionalityPacket.AllowedFunctionMapping.Function2ButtonMap) != 0,
+                                ConfigureDisablements = (Functions & (uint)GetUserFunctionalityPacket.AllowedFunctionMapping.ConfigureDisablementsMap) != 0,
+                                SetTimeDate = (Functions & (uint)GetUserFunctionalityPacket.AllowedFunctionMapping.SetTimeDateMap) != 0,
+                                ViewEventLogs = (Functions & (uint)GetUserFunctionalityPacket.AllowedFunctionMapping.ViewEventLogsMap) != 0,
+                                KeyUser = (Functions & (uint)GetUserFunctionalityPacket.AllowedFunctionMapping.KeyUser) != 0,
+                                MasterUser = (Functions & (uint)GetUserFunctionalityPacket.AllowedFunctionMapping.MasterUser) != 0,
+                            });
                             break;
 
                         // The device records: address, domain, then the setting (the layouts of
@@ -570,6 +623,30 @@ namespace TalvoMex
                         }
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// The account items the download sends (the layout of SetAccountSettingPacket).
+        /// </summary>
+        private void SetReturnedAccountItem(List<byte> Record)
+        {
+            MessageElement<AccountItemNumber> Item = Record.ToArray();
+            string Text = System.Text.Encoding.UTF8.GetString(Record.Skip(Item.Width).ToArray()).TrimEnd(' ');
+            AccountDetails Account = TheConfig.TheCIEDevice.AccountSettings;
+            switch ((AccountItemNumber)Item)
+            {
+                case AccountItemNumber.AddressLine1: Account.AddressLine1.SetString(Text); break;
+                case AccountItemNumber.AddressLine2: Account.AddressLine2.SetString(Text); break;
+                case AccountItemNumber.Town: Account.Town.SetString(Text); break;
+                case AccountItemNumber.PostCode: Account.PostCode.SetString(Text); break;
+                case AccountItemNumber.Country: Account.Country.SetString(Text); break;
+                case AccountItemNumber.Company: Account.Company.SetString(Text); break;
+                case AccountItemNumber.County: Account.County.SetString(Text); break;
+                case AccountItemNumber.IntSPTSerial: Account.IntSPTSerial = Text; break;
+                case AccountItemNumber.ExtSPTSerial: Account.ExtSPTSerial = Text; break;
+                case AccountItemNumber.InternalSPTAccount: Account.IntSPTAccount = Text; break;
+                case AccountItemNumber.ExternalSPTAccount: Account.ExtSPTAccount = Text; break;
             }
         }
     }
