@@ -63,25 +63,109 @@ namespace TalvoMex
                 case OperatingCodes.RETURNLONG:
                     MessageElement<ExtendedVariableCodes> LongJob = Command.Skip(Position).ToArray();
                     Position += LongJob.Width;
-                    // The delayed outputs with the second fire delay (tens of seconds) after them.
-                    if ((ExtendedVariableCodes)LongJob == ExtendedVariableCodes.EXTENDEDDELAYEDOUTPUTS)
+                    switch ((ExtendedVariableCodes)LongJob)
                     {
-                        SetReturnedDelayedOutputs(System.Text.Encoding.ASCII.GetString(Command.Skip(Position).ToArray()));
-                    }
-                    // The relay outputs' behaviour with the fire or fault condition (firmware 5 on).
-                    if ((ExtendedVariableCodes)LongJob == ExtendedVariableCodes.EXTENDED_IOBEHAVIOUR)
-                    {
-                        SetReturnedIOBehaviour(Command.Skip(Position).ToList(), true);
-                    }
-                    if ((ExtendedVariableCodes)LongJob == ExtendedVariableCodes.EXTENDED_ALERTTYPE)
-                    {
-                        TELLERABasicDevice AlertDevice = ReturnedDevice(Command, ref Position);
-                        SetReturnedDeviceSetting(VariableCodes.ALERTTYPE, AlertDevice, Command.Skip(Position).ToList());
-                        MessageElement<AlertTypeCodes1> Alert = Command.Skip(Position).ToArray();
-                        if (AlertDevice?.Outputs[0] is Output_Sounder IS3218)
-                        {
-                            IS3218.IS3218Mode = (EnableDisableSetting)((AlertTypeTimeout)(MessageElement<AlertTypeTimeout>)Command.Skip(Position + Alert.Width).ToArray() == AlertTypeTimeout.IS3218Mode);
-                        }
+                        // The delayed outputs with the second fire delay (tens of seconds) after them.
+                        case ExtendedVariableCodes.EXTENDEDDELAYEDOUTPUTS:
+                            SetReturnedDelayedOutputs(System.Text.Encoding.ASCII.GetString(Command.Skip(Position).ToArray()));
+                            break;
+
+                        // The relay outputs' behaviour with the fire or fault condition (firmware 5 on).
+                        case ExtendedVariableCodes.EXTENDED_IOBEHAVIOUR:
+                            SetReturnedIOBehaviour(Command.Skip(Position).ToList(), true);
+                            break;
+
+                        // Address, domain, alert type, timeout (IS3218 mode).
+                        case ExtendedVariableCodes.EXTENDED_ALERTTYPE:
+                            TELLERABasicDevice AlertDevice = ReturnedDevice(Command, ref Position);
+                            SetReturnedDeviceSetting(VariableCodes.ALERTTYPE, AlertDevice, Command.Skip(Position).ToList());
+                            MessageElement<AlertTypeCodes1> Alert = Command.Skip(Position).ToArray();
+                            if (AlertDevice?.Outputs[0] is Output_Sounder IS3218)
+                            {
+                                IS3218.IS3218Mode = (EnableDisableSetting)((AlertTypeTimeout)(MessageElement<AlertTypeTimeout>)Command.Skip(Position + Alert.Width).ToArray() == AlertTypeTimeout.IS3218Mode);
+                            }
+                            break;
+
+                        // Address and domain of a fire device or zone (its ID), then four remote
+                        // indicator addresses, 0xff where unused.
+                        case ExtendedVariableCodes.RIM_TRIGGER_LIST:
+                            MessageElementStandard<AddressType> TriggerAddress = Command.Skip(Position).ToArray();
+                            Position += TriggerAddress.Width;
+                            MessageElement<DomainCodes> TriggerDomain = Command.Skip(Position).ToArray();
+                            Position += TriggerDomain.Width;
+                            List<uint> Triggers = new List<uint>();
+                            for (int Slot = 0; Slot < 4; Slot++)
+                            {
+                                MessageElementStandard<AddressType> Rim = Command.Skip(Position).ToArray();
+                                Position += Rim.Width;
+                                if ((int)Rim > 0 && (int)Rim != 0xff)
+                                {
+                                    Triggers.Add((uint)(int)Rim);
+                                }
+                            }
+                            if ((DomainCodes)TriggerDomain == DomainCodes.FIRE_ZONE)
+                            {
+                                TELLERA_System.TELLERA_System_Structure.Zone TriggerZone = TheConfig.Zones.ParticularZone(TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Fire, (uint)(int)TriggerAddress);
+                                if (TriggerZone != null)
+                                {
+                                    TriggerZone.RIMTriggers = Triggers.Select(t => (int)t).ToList();
+                                }
+                            }
+                            else
+                            {
+                                TELLERABasicDevice TriggerDevice = TheConfig.GetAllDevices().FirstOrDefault(d => d.GetAddress() == (int)TriggerAddress && CIEComms.DeviceDomain(d) == (DomainCodes)TriggerDomain);
+                                if (TriggerDevice != null)
+                                {
+                                    TriggerDevice.RIMTriggers = Triggers;
+                                }
+                            }
+                            break;
+
+                        // Address, domain, modes: daily timed release, plunger release monitor.
+                        case ExtendedVariableCodes.SMARTDOOR_MODES:
+                            if (ReturnedDevice(Command, ref Position) is SmartDoor Door)
+                            {
+                                SmartDoorModes Modes = (MessageElement<SmartDoorModes>)Command.Skip(Position).ToArray();
+                                Door.IndividualDailyTimedRelease = (EnableDisableSetting)((Modes & SmartDoorModes.DailyTimedReleaseOn) != 0);
+                                Door.PlungerReleaseMonitor = (EnableDisableSetting)((Modes & SmartDoorModes.PlungerReleaseMonitor) != 0);
+                            }
+                            break;
+
+                        // Timer (two digits), days, hour, minute, release options (two hex
+                        // digits: 1 release time required, 2 all released).
+                        case ExtendedVariableCodes.TIMER_CONTROL:
+                            CIE TimerCIE = TheConfig.TheCIEDevice;
+                            Position += 2;
+                            MessageElement<DaysOfWeek> Days = Command.Skip(Position).ToArray();
+                            Position += Days.Width;
+                            MessageElementStandard<HourSetting> Hour = Command.Skip(Position).ToArray();
+                            Position += Hour.Width;
+                            MessageElementStandard<MinuteSetting> Minute = Command.Skip(Position).ToArray();
+                            Position += Minute.Width;
+                            int ReleaseOptions = int.Parse(System.Text.Encoding.ASCII.GetString(Command.Skip(Position).Take(2).ToArray()), System.Globalization.NumberStyles.HexNumber);
+                            TimerCIE.SmartDoorDaysOfWeek = (ushort)(DaysOfWeek)Days;
+                            TimerCIE.ReleaseTime = TimerCIE.ReleaseTime.Date.AddHours((int)Hour).AddMinutes((int)Minute);
+                            TimerCIE.SmartDoorReleaseTimeRequired = (EnableDisableSetting)((ReleaseOptions & 1) != 0);
+                            TimerCIE.SmartDoorAllReleased = (EnableDisableSetting)((ReleaseOptions & 2) != 0);
+                            break;
+
+                        // Address, point, domain, SKU text.
+                        case ExtendedVariableCodes.DEVICE_SKU:
+                            MessageElementStandard<AddressType> SKUAddress = Command.Skip(Position).ToArray();
+                            MessageElementStandard<PointSetting> SKUPoint = Command.Skip(Position + SKUAddress.Width).ToArray();
+                            MessageElement<DomainCodes> SKUDomain = Command.Skip(Position + SKUAddress.Width + SKUPoint.Width).ToArray();
+                            TELLERABasicDevice SKUDevice = TheConfig.GetAllDevicesAndCIE(false).FirstOrDefault(d => d.GetAddress() == (int)SKUAddress && CIEComms.DeviceDomain(d) == (DomainCodes)SKUDomain);
+                            if (SKUDevice != null)
+                            {
+                                MessageElementStandard<SKUSettingMessage> SKU = 0;
+                                SKUDevice.SKU_Number = new ConvertPanelToText(Command.Skip(Position + SKUAddress.Width + SKUPoint.Width + SKUDomain.Width).Take(SKU.Width).ToArray()).UTF8String.TrimEnd(' ');
+                            }
+                            break;
+
+                        // Basic (one PIN) or advanced (a PIN per user).
+                        case ExtendedVariableCodes.PIN_ENTRY_MODES:
+                            TheConfig.TheCIEDevice.PinMode = new PinModeTypeSetting((PinModeType)(int)(PINEntryModes)(MessageElement<PINEntryModes>)Command.Skip(Position).ToArray());
+                            break;
                     }
                     break;
 
