@@ -121,6 +121,45 @@ namespace TalvoMex
                             }
                             break;
 
+                        // The comms module's wiring, one digit each: present, fire output, fire
+                        // input, EOL, invert, ack input, EOL, invert, ack timeout (two hex
+                        // digits), fault output, fault input, EOL, invert. Stored as they are.
+                        case ExtendedVariableCodes.HWCOMMSMODULESETTINGS:
+                            SetReturnedHwComms(System.Text.Encoding.ASCII.GetString(Command.Skip(Position).ToArray()));
+                            break;
+
+                        // Extended event reporting to the ARC.
+                        case ExtendedVariableCodes.ARC_OPTIONAL_SETTINGS:
+                            TheConfig.TheCIEDevice.CommsSettings.ReportingType.Value = Command[Position] == '1' ? ARCSettings.ExtendedReporting : ARCSettings.FireFaultReporting;
+                            break;
+
+                        // Individual scope, address, domain, the two inputs' behaviour: bit 0 non
+                        // latching, bit 1 sounders only.
+                        case ExtendedVariableCodes.INPUT_BEHAVIOUR_SETTINGS:
+                            MessageElement<OperatingCodes> BehaviourScope = Command.Skip(Position).ToArray();
+                            Position += BehaviourScope.Width;
+                            TELLERABasicDevice BehaviourDevice = ReturnedDevice(Command, ref Position);
+                            MessageElement<InputBehaviour> Behaviour1 = Command.Skip(Position).ToArray();
+                            MessageElement<InputBehaviour> Behaviour2 = Command.Skip(Position + Behaviour1.Width).ToArray();
+                            InputBehaviour[] Behaviours = { Behaviour1, Behaviour2 };
+                            if (BehaviourDevice is CIE BehaviourCIE)
+                            {
+                                BehaviourCIE.PanelIOLatching1.Value = (InputLatchingType)((int)Behaviours[0] & 1);
+                                BehaviourCIE.PanelIOLatching2.Value = (InputLatchingType)((int)Behaviours[1] & 1);
+                            }
+                            else if (BehaviourDevice is DualIOUnit)
+                            {
+                                for (int Input = 0; Input < 2; Input++)
+                                {
+                                    ((Input_Input)BehaviourDevice.Inputs[Input]).InputLatching.Value = (InputLatchingType)((int)Behaviours[Input] & 1);
+                                    if ((Behaviours[Input] & InputBehaviour.LatchingSounders) != 0)
+                                    {
+                                        ((Input_Input)BehaviourDevice.Inputs[Input]).InputActivationType.Value = InputFireInfoType.SoundersOnly;
+                                    }
+                                }
+                            }
+                            break;
+
                         // Address, domain, modes: daily timed release, plunger release monitor.
                         case ExtendedVariableCodes.SMARTDOOR_MODES:
                             if (ReturnedDevice(Command, ref Position) is SmartDoor Door)
@@ -415,6 +454,34 @@ namespace TalvoMex
                                 KeyUser = (Functions & (uint)GetUserFunctionalityPacket.AllowedFunctionMapping.KeyUser) != 0,
                                 MasterUser = (Functions & (uint)GetUserFunctionalityPacket.AllowedFunctionMapping.MasterUser) != 0,
                             });
+                            break;
+
+                        // Internal or external communicator, then service, ARC, remote control
+                        // services, remote reconfiguration, two fixed flags and statistics, one
+                        // digit each: the connections that use this communicator.
+                        case VariableCodes.COMMSMODULESETTINGS:
+                            MessageElement<VariableCodes> Module = Command.Skip(Position).ToArray();
+                            Position += Module.Width;
+                            CommsSettings Communicator = (VariableCodes)Module == VariableCodes.INTERNALCOMMUNICATOR ? CommsSettings.Internal : CommsSettings.ExternalSerial;
+                            CommunicationsSettings Comms = TheConfig.TheCIEDevice.CommsSettings;
+                            // The internal communicator comes first: what it does not use is not used
+                            // unless the external one uses it.
+                            if (Communicator == CommsSettings.Internal || Command[Position + 1] == '1')
+                            {
+                                Comms.ARCConnection.Value = Command[Position + 1] == '1' ? Communicator : CommsSettings.NotUsed;
+                            }
+                            if (Communicator == CommsSettings.Internal || Command[Position + 2] == '1')
+                            {
+                                Comms.Services.Value = Command[Position + 2] == '1' ? Communicator : CommsSettings.NotUsed;
+                            }
+                            if (Communicator == CommsSettings.Internal || Command[Position + 3] == '1')
+                            {
+                                Comms.RemoteConfig.Value = Command[Position + 3] == '1' ? Communicator : CommsSettings.NotUsed;
+                            }
+                            if (Communicator == CommsSettings.Internal || Command[Position + 6] == '1')
+                            {
+                                Comms.Statistics.Value = Command[Position + 6] == '1' ? Communicator : CommsSettings.NotUsed;
+                            }
                             break;
 
                         // The device records: address, domain, then the setting (the layouts of
@@ -732,6 +799,30 @@ namespace TalvoMex
                 case AccountItemNumber.InternalSPTAccount: Account.IntSPTAccount = Text; break;
                 case AccountItemNumber.ExternalSPTAccount: Account.ExtSPTAccount = Text; break;
             }
+        }
+
+        /// <summary>
+        /// The layout of SetHwCommsModuleSettingsPacket. A module that is present is the hard
+        /// wired ARC connection.
+        /// </summary>
+        private void SetReturnedHwComms(string Record)
+        {
+            CommunicationsSettings Comms = TheConfig.TheCIEDevice.CommsSettings;
+            if (Record[0] == '1')
+            {
+                Comms.ARCConnection.Value = CommsSettings.ExternalHardWired;
+            }
+            Comms.HwFireRoutingOutput.Value = (CommsOutputSettings)(Record[1] - '0');
+            Comms.HwFireRoutingInput.Value = (CommsChannelSettings)(Record[2] - '0');
+            Comms.HwFireRountingEol.Value = (CommsEOLSettings)(Record[3] - '0');
+            Comms.HwFireRoutingInvert.Value = (CommsInputInvertSettings)(Record[4] - '0');
+            Comms.HwAckRoutingInput.Value = (CommsChannelSettings)(Record[5] - '0');
+            Comms.HwAckRountingEol.Value = (CommsEOLSettings)(Record[6] - '0');
+            Comms.HwAckRoutingInvert.Value = (CommsInputInvertSettings)(Record[7] - '0');
+            Comms.HwFaultRoutingOutput.Value = (CommsOutputSettings)(Record[10] - '0');
+            Comms.HwFaultRoutingInput.Value = (CommsChannelSettings)(Record[11] - '0');
+            Comms.HwFaultRountingEol.Value = (CommsEOLSettings)(Record[12] - '0');
+            Comms.HwFaultRoutingInvert.Value = (CommsInputInvertSettings)(Record[13] - '0');
         }
     }
 }
