@@ -201,6 +201,30 @@ namespace TalvoMex
                             }
                             break;
 
+                        // The zone monitor's options, one code each (panel mode, LEDs, auto
+                        // sound, auto off), and its fire and fault output pulse times.
+                        case ExtendedVariableCodes.WZM_PANEL_MODE:
+                            TheConfig.TheCIEDevice.ZoneMonitorHostPanel.Value = (ZoneMonitorPanelType)(int)(WZMPanelMode)(MessageElement<WZMPanelMode>)Command.Skip(Position).ToArray();
+                            break;
+
+                        case ExtendedVariableCodes.WZM_PANEL_LEDS:
+                            TheConfig.TheCIEDevice.ZoneMonitorPanelLEDs.Value = Command[Position] == '1' ? ZoneMonitorPanelLEDType.On : ZoneMonitorPanelLEDType.Off;
+                            break;
+
+                        case ExtendedVariableCodes.WZM_AUTO_SOUND:
+                            TheConfig.TheCIEDevice.ZoneMonitorAutoSoundActivate.Value = Command[Position] == '1' ? ZoneMonitorAutoSoundType.FireAndWireless : ZoneMonitorAutoSoundType.FireInputOnly;
+                            break;
+
+                        case ExtendedVariableCodes.WZM_AUTO_OFF:
+                            TheConfig.TheCIEDevice.ZoneMonitorAutoSoundOff.Value = Command[Position] == '1' ? ZoneMonitorAutoOffType.OnFireClear : ZoneMonitorAutoOffType.OnReset;
+                            break;
+
+                        case ExtendedVariableCodes.WZM_PULSED_OUTPUT:
+                            MessageElement<WZMPulseTime> FirePulse = Command.Skip(Position).ToArray();
+                            TheConfig.TheCIEDevice.ZoneMonitorPulseDelayFire.Value = (ZMPulseDelayType)(int)(WZMPulseTime)FirePulse;
+                            TheConfig.TheCIEDevice.ZoneMonitorPulseDelayFault.Value = (ZMPulseDelayType)(int)(WZMPulseTime)(MessageElement<WZMPulseTime>)Command.Skip(Position + FirePulse.Width).ToArray();
+                            break;
+
                         // Basic (one PIN) or advanced (a PIN per user).
                         case ExtendedVariableCodes.PIN_ENTRY_MODES:
                             TheConfig.TheCIEDevice.PinMode = new PinModeTypeSetting((PinModeType)(int)(PINEntryModes)(MessageElement<PINEntryModes>)Command.Skip(Position).ToArray());
