@@ -12,9 +12,10 @@ namespace TalvoMex
         /// <summary>
         /// The panel returns the configuration one record per command, in the form the download
         /// wrote it (optionally behind RETURN SYSTEMCONFIGURATION), and ends with ENDOFDATA. Each
-        /// record steps the progress. The devices (ADDDEVICE) with their zones, the panel's radio
-        /// ident, the location texts and zone names, the panel's on/off options, buzzers, tones and
-        /// maintenance message go into the configuration; other records are passed over. At the
+        /// record steps the progress. Each record the download writes (SET, or SETLONG for the
+        /// extended ones) is put back where the download took it from: the devices (ADDDEVICE)
+        /// and their settings, the panel's options, zones, account, communications and users.
+        /// Records of no setting (the software package, file name, time) are passed over. At the
         /// end the configuration is raised as the result.
         /// </summary>
         private void GetSysConfigPacket_OnResponse(Packet TheResponse)
