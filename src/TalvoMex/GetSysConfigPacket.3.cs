@@ -59,7 +59,7 @@ namespace TalvoMex
                     AddReturnedDevice(Command.Skip(Position).ToList());
                     break;
 
-                // Address, domain, alert type, timeout (IS3218 mode): SetExtendedAlertTypePacket.
+                // The extended records, one case per extended code.
                 case OperatingCodes.SETLONG:
                 case OperatingCodes.RETURNLONG:
                     MessageElement<ExtendedVariableCodes> LongJob = Command.Skip(Position).ToArray();
