@@ -74,8 +74,12 @@ namespace TELLERA_System.TELLERA_System_Structure
         {
             if (e.AddedItems.Count > 0)
             {
-                Enabled = (EnableDisableSettings)((BasicDescriptionLookup<EnableDisableSettings>.ValueClass)e.AddedItems[0]).Value;
-                TriggerZoneChanged(this);
+                // The panel input zone row: its DataContext is the CIE and its Tag names the input.
+                System.Windows.Controls.ComboBox combobox = (System.Windows.Controls.ComboBox)sender;
+                if ((string)combobox.Tag == "PanelIOZone2")
+                    ((CIE)combobox.DataContext).PanelIOZone2 = (Zone)e.AddedItems[0];
+                else
+                    ((CIE)combobox.DataContext).PanelIOZone1 = (Zone)e.AddedItems[0];
             }
         }
 
