@@ -55,7 +55,7 @@ namespace CaldaTia
         /// </summary>
         public class PlanCoordinates
         {
-            // Floor is 1-based (5 is the plan view's four-floor view), so a device not yet placed
+            // Floor is 1-based, as the plan view's floor masks take it, so a device not yet placed
             // is on floor 1. Setting the floor or a coordinate marks it as chosen, which tells the
             // plan view to keep it rather than pick one itself.
             private int _Floor = 1;
