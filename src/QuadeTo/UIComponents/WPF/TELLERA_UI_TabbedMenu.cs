@@ -480,6 +480,9 @@ namespace QuadeTo.UIComponents.WPF
                             _button.TextMode = menuchoices[x].Image == null ? true : false;
                             _button.IconImage = menuchoices[x].Image;
                             _button.GreyedOutImage = menuchoices[x].TheGreyedOutButton;
+                            // ClearMenus lets a tab be set up again, so the click is taken off before it is hooked.
+                            _button.OnSingleClick -= telleraButton_Click;
+                            _button.OnSingleClick += telleraButton_Click;
                             _button.MouseLeftButtonDown += TabbedMenu_MouseDown;
                             _button.MouseUp += TabbedMenu_MouseUp;
                             _button.QueryContinueDrag += TabbedMenu_QueryContinueDrag;
