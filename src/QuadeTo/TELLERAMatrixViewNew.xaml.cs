@@ -66,12 +66,17 @@ namespace QuadeTo
             ShowOrHideRecycleBin();
         }
 
+        /// <summary>
+        /// Every slot is offered for selection (Filtered): only then does it draw its selection,
+        /// its device colour and the status and signal readings of a selected device.
+        /// </summary>
         private TELLERAMatrixViewDeviceNew NewSlot(SlotClass TheClass, int Number)
         {
             TELLERAMatrixViewDeviceNew Slot = new TELLERAMatrixViewDeviceNew(this, TheConfig.ViewSettings, TheConfig)
             {
                 Width = DefaultRequiredSize.Width,
-                Height = DefaultRequiredSize.Height
+                Height = DefaultRequiredSize.Height,
+                Filtered = true
             };
             Slot.SetAddress(TheClass, (byte)Number);
             Slot.TheAddress = Number;
