@@ -393,6 +393,8 @@ namespace QuadeTo
 			Form1.TheForm1.EditorMenu.NextButton.text = Properties.Resources.DeviceEdit_Current;
 			Form1.TheForm1.EditorMenu.BackPageName.Text = Properties.Resources.Page_PanelGeneral;
 			Form1.TheForm1.EditorMenu.ForwardPageName.Text = Properties.Resources.DeviceEdit_Current;
+			// The panel page's prior/home/next would also run on these buttons.
+			Form1.TheForm1.ClearAllGotos();
 			Form1.TheForm1.EditorMenu.NextButton.OnSingleClick += Forward_Button_Click;
 			Form1.TheForm1.EditorMenu.HomeButton.OnSingleClick += Forward_Button_Click;
 			Form1.TheForm1.EditorMenu.PriorButton.OnSingleClick += Back_Button_Click;

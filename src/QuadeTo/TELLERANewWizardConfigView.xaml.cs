@@ -46,8 +46,9 @@ namespace QuadeTo
             ToPageName = Properties.Resources.Page_DeviceWizard;
 
             // The editor menu is shared by all pages. These handlers stay attached until the
-            // matching click handler removes them.
+            // matching click handler removes them; the panel editor's prior/home/next go first.
             Form1.TheForm1.ShowHideEditMenu(Visibility.Visible);
+            Form1.TheForm1.ClearAllGotos();
 
             Form1.TheForm1.EditorMenu.PriorButton.text = Properties.Resources.SubMenuItem_NewConfiguration;
             Form1.TheForm1.EditorMenu.PriorButton.HelpText = Properties.Resources.SubMenuItem_NewConfiguration;
