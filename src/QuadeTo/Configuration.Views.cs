@@ -231,9 +231,12 @@ namespace QuadeTo
             RequestView(CIEForm);
         }
 
+        /// <summary>
+        /// The wizard's panel page: the home view stays as the wizard cleared it, so the page comes
+        /// back from the device selector still in its wizard form.
+        /// </summary>
         public void ViewAndEditCIE2(ViewEditCIE2 CIEForm)
         {
-            RememberHomeView();
             RequestView(CIEForm);
         }
 
@@ -262,7 +265,7 @@ namespace QuadeTo
             TELLERAWorkArea Home = GetHomeView;
             _HomeView = null;
             Form1.TheForm1.ClearAllGotos();
-            if (Home == null || Home is TELLERANewWizardConfigView)
+            if (Home == null || Home is ConfigWizardDeviceSelectorNew)
                 Form1.TheForm1.ProcessEvent(MenuStructure.MenuEvents.GotoHome);
             else
                 RequestView(Home);
