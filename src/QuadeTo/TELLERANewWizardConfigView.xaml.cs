@@ -142,9 +142,10 @@ namespace QuadeTo
         /// </summary>
         private void BackButton_Click(object sender, MouseButtonEventArgs e)
         {
-            // Detach from the shared menu button before leaving, so this page no longer reacts
-            // once another page uses it.
+            // Detach from the shared menu buttons before leaving, so this page no longer reacts
+            // once another page uses them.
             Form1.TheForm1.EditorMenu.PriorButton.OnSingleClick -= this.BackButton_Click;
+            Form1.TheForm1.EditorMenu.NextButton.OnSingleClick -= this.NextButton_Click;
             GoBack();
         }
 
