@@ -312,9 +312,9 @@ namespace QuadeTo
                 tempType.SKU_Number = RESult.SKUNumber;
                 tempType.BodyColour = RESult.Colour;
 
-                this.Product_Code_Sounder.SelectionChanged -= Product_Code_Callpoint_SelectionChanged;
-                this.Product_Code_Sounder.SelectedItem = tempType.SKU_Number;
-                this.Product_Code_Sounder.SelectionChanged += Product_Code_Callpoint_SelectionChanged;
+                this.Product_Code_CP.SelectionChanged -= Product_Code_Callpoint_SelectionChanged;
+                this.Product_Code_CP.SelectedItem = tempType.SKU_Number;
+                this.Product_Code_CP.SelectionChanged += Product_Code_Callpoint_SelectionChanged;
 
                 DeviceImage.Source = null;
                 // The callpoint icon is chosen by body colour. Any colour other than RED or BLUE
