@@ -1296,6 +1296,7 @@ namespace QuadeTo
                     EnableDisableSettings.Enabled;
 
                 RangeExtender_StatusLamps.Click += RangeExtender_StatusLamps_Click;
+            }
 
                 SetZoneType(TheEditDevice.FireInfoType);
 
@@ -1306,7 +1307,7 @@ namespace QuadeTo
                 GeneralAdvanceTabControl.IsSynchronizedWithCurrentItem = true;
                 GeneralAdvanceTabControl.Items.CurrentChanging += Items_CurrentChanging;
 
-                // The page DataContext is set to the device only for range extenders.
+                // The page DataContext is the device, so the notes box binds to its notes.
                 this.DataContext = TheEditDevice;
                 // The notes box scrolls to the end. The caret goes just before the last character,
                 // so notes "abc" of length 3 put it at index 2. Null or empty notes skip the caret
@@ -1333,10 +1334,11 @@ namespace QuadeTo
 
                     PossibleSKUList = possibleSKUs.Cast<SKU_NumberType>().Select(sku => sku.SKUNumber).ToList();
 
+                    Product_Code_RE.SelectionChanged -= Product_Code_RE_SelectionChanged;
                     Product_Code_RE.ItemsSource = PossibleSKUList;
                     Product_Code_RE.SelectedItem = Form1.TheSKUManager.GetValidSKUbySKU_Number(re.SKU_Number).SKUNumber;
+                    Product_Code_RE.SelectionChanged += Product_Code_RE_SelectionChanged;
                 }
-            }
 
             // The pattern test also matches subclasses, unlike the exact type checks used
             // elsewhere in this method.

@@ -447,7 +447,7 @@ namespace QuadeTo
                     // lookup.
                     this.Voltage_Setting.SelectionChanged -= Voltage_Setting_SelectionChanged;
                     this.Voltage_Setting.ItemsSource = CaldaTia.VoltageSetting.VoltageChoices(TheEditDevice);
-                    this.Voltage_Setting.SelectedItem = OldSKU.Voltage;
+                    this.Voltage_Setting.SelectedItem = OldSKU.Voltage.TheValueClass;
                     this.Voltage_Setting.SelectionChanged += Voltage_Setting_SelectionChanged;
 
                     UpdateProductCodeCombos(PossibleSKUList, OldSKU.SKUNumber, TheEditDevice.DeviceType.Value);
