@@ -232,9 +232,9 @@ namespace QuadeTo
                     DeviceImage.Source = null;
                     DeviceImage.Source = (BitmapSource)TheEditDevice.DeviceIcon;
 
-                    // The angle group is visible only for a ceiling mount. Hidden still keeps its
+                    // The angle group is visible only for a wall mount. Hidden still keeps its
                     // layout space, unlike Collapsed.
-                    if (SelectedMount == Mounting.Ceiling)
+                    if (SelectedMount == Mounting.Wall)
                         MountingAngleGB.Visibility = Visibility.Visible;
                     else
                         MountingAngleGB.Visibility = Visibility.Hidden;
