@@ -440,8 +440,6 @@ namespace QuadeTo
                 FunctionButton2.SelectedItem = BasicDescriptionLookup<ButtonFixedFunctionsType>.GetChoice(_TheCIEDevice.FunctionButtons[1].Value);
                 FunctionButton1.SelectionChanged += FunctionButton1_SelectionChanged;
                 FunctionButton2.SelectionChanged += FunctionButton2_SelectionChanged;
-                ZMFunctionButton1.SelectionChanged+= FunctionButton1_SelectionChanged;
-                ZMFunctionButton2.SelectionChanged += FunctionButton2_SelectionChanged;
                 ZMFunctionButton1.ItemsSource = BasicDescriptionLookup<ButtonFixedFunctionsType>.Choices;
                 ZMFunctionButton2.ItemsSource = BasicDescriptionLookup<ButtonFixedFunctionsType>.Choices;
                 ZMFunctionButton1.SelectedItem = BasicDescriptionLookup<ButtonFixedFunctionsType>.GetChoice(_TheCIEDevice.FunctionButtons[0].Value);
