@@ -727,9 +727,9 @@ namespace QuadeTo
             CaldaTia.BasicDescriptionLookup<CaldaTia.ButtonFixedFunctionsType>.ValueClass so = (CaldaTia.BasicDescriptionLookup<CaldaTia.ButtonFixedFunctionsType>.ValueClass)e.AddedItems[0];
             // Index 1 is the second function button, and index 0 is the first.
             _TheCIEDevice.FunctionButtons[1] = (CaldaTia.ButtonFixedFunctionsType)(so).Value;
-            // First_Fire raises the EN54 warning on both the panel marker and the zone-monitor
+            // TimerAcknowledge raises the EN54 warning on both the panel marker and the zone-monitor
             // marker.
-            if (so.Value == (int)CaldaTia.ButtonFixedFunctionsType.First_Fire)
+            if (so.Value == (int)CaldaTia.ButtonFixedFunctionsType.TimerAcknowledge)
             {
                 EN54_Exclaim6.Visibility = Visibility.Visible;
                 ZMEN54_Exclaim6.Visibility = Visibility.Visible;
@@ -750,7 +750,7 @@ namespace QuadeTo
             CaldaTia.BasicDescriptionLookup<CaldaTia.ButtonFixedFunctionsType>.ValueClass eo = (CaldaTia.BasicDescriptionLookup<CaldaTia.ButtonFixedFunctionsType>.ValueClass)e.AddedItems[0];
             _TheCIEDevice.FunctionButtons[0] = (CaldaTia.ButtonFixedFunctionsType)(eo).Value;
 
-            if (eo.Value == (int)CaldaTia.ButtonFixedFunctionsType.First_Fire)
+            if (eo.Value == (int)CaldaTia.ButtonFixedFunctionsType.TimerAcknowledge)
             {
                 EN54_Exclaim5.Visibility = Visibility.Visible;
                 ZMEN54_Exclaim5.Visibility = Visibility.Visible;
