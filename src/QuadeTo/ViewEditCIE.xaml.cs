@@ -487,7 +487,7 @@ namespace QuadeTo
 
         }
         /// <summary>
-        /// Same toggle as the other play buttons, but wired to mouse-up rather than OnSingleClick.
+        /// Same toggle as the other play buttons, wired to OnClick rather than OnSingleClick.
         /// </summary>
         private void DefaultPlayButton_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {

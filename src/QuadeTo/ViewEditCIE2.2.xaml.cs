@@ -893,9 +893,9 @@ namespace QuadeTo
                     MenuStructure.GreyButtonColour, MenuStructure.TELLERAMenuItem.Img_Button2.GetImage(),
                     MenuStructure.TELLERAMenuItem.Img_Button2_overlay1.GetImage(), TheImage);
                 DefaultPlayButton.Cursor = System.Windows.Input.Cursors.Hand;
-                // DefaultPlayButton reacts to MouseLeftButtonUp rather than the single and double
-                // click events.
-                DefaultPlayButton.MouseLeftButtonUp += DefaultPlayButton_MouseLeftButtonUp;
+                // DefaultPlayButton reacts to OnClick, which the button raises for single and double
+                // clicks alike (its own MouseLeftButtonUp handler marks that event handled).
+                DefaultPlayButton.OnClick += DefaultPlayButton_MouseLeftButtonUp;
 
                 TheZoneEditorControl.FireTitle = QuadeTo.Properties.Resources.CWizPanelFireZone_Title;
 
