@@ -389,7 +389,7 @@ namespace QuadeTo
 			var tb = (TextBox)sender;
 			try
 			{
-				SystemTime_Updated();
+				SystemTime_Updated( tb );
 				SystemTimeBeingEdited = false;
 				tb.Foreground = Brushes.Black;
 				TimeError = false;
@@ -404,7 +404,7 @@ namespace QuadeTo
 			}
 		}
 
-		void SystemTime_Updated()
+		void SystemTime_Updated( TextBox tb )
 		{
 			// Only recomputes after a keystroke. Re-parsing the HH:mm display on a plain focus
 			// change would drop the seconds and shift the offset.
@@ -414,7 +414,7 @@ namespace QuadeTo
 				// Keeps the system date and replaces only the time of day. For example, system
 				// date 5 June, typed 14:00 and PC now 5 June 12:30 give an offset of +01:30.
 				// DateTime.Parse throws on bad text, and callers catch that.
-				_TheConfiguration.SystemTimeOffset = currentTime.Date + DateTime.Parse( SystemTime.Text ).TimeOfDay - DateTime.Now;
+				_TheConfiguration.SystemTimeOffset = currentTime.Date + DateTime.Parse( tb.Text ).TimeOfDay - DateTime.Now;
 				SystemTimeChanged = false;
 			}
 		}
@@ -426,7 +426,7 @@ namespace QuadeTo
 			{
 				try
 				{
-					SystemTime_Updated();
+					SystemTime_Updated( tb );
 					SystemTimeBeingEdited = false;
 					tb.Foreground = Brushes.Black;
 					TimeError = false;
