@@ -398,9 +398,11 @@ namespace QuadeTo
                         }
                     }
                 }
+                Product_Code.SelectionChanged -= Product_Code_SelectionChanged;
                 Product_Code.ItemsSource = PossibleSKUList;
                 Product_Code.SelectedItem = 
                     Form1.TheSKUManager.GetValidSKUbySKU_Number(_TheCIEDevice.SKU_Number).SKUNumber;
+                Product_Code.SelectionChanged += Product_Code_SelectionChanged;
                 ToolTip TestTip = new ToolTip()
                 {
                     Content = Form1.TheSKUManager.GetValidSKUbySKU_Number(_TheCIEDevice.SKU_Number).Description
