@@ -254,7 +254,13 @@ namespace CaldaTia
         public PlanCoordinates PlanCoords = new PlanCoordinates();
         public PathLoss[] PathLosses;
         public bool Selected { get; set; }
-        public bool IsaWallBeacon { get; set; }
+        /// <summary>
+        /// A sounder beacon mounted on a wall: its light is aimed, so it has a mounting angle.
+        /// </summary>
+        public bool IsaWallBeacon
+        {
+            get { return (this as SounderBeacon)?.Mount.Value == Mounting.Wall; }
+        }
 
         #endregion
 
