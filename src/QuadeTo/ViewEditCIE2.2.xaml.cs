@@ -398,9 +398,11 @@ namespace QuadeTo
                         }
                     }
                 }
+                Product_Code.SelectionChanged -= Product_Code_SelectionChanged;
                 Product_Code.ItemsSource = PossibleSKUList;
                 Product_Code.SelectedItem = 
                     Form1.TheSKUManager.GetValidSKUbySKU_Number(_TheCIEDevice.SKU_Number).SKUNumber;
+                Product_Code.SelectionChanged += Product_Code_SelectionChanged;
                 ToolTip TestTip = new ToolTip()
                 {
                     Content = Form1.TheSKUManager.GetValidSKUbySKU_Number(_TheCIEDevice.SKU_Number).Description
@@ -440,8 +442,6 @@ namespace QuadeTo
                 FunctionButton2.SelectedItem = BasicDescriptionLookup<ButtonFixedFunctionsType>.GetChoice(_TheCIEDevice.FunctionButtons[1].Value);
                 FunctionButton1.SelectionChanged += FunctionButton1_SelectionChanged;
                 FunctionButton2.SelectionChanged += FunctionButton2_SelectionChanged;
-                ZMFunctionButton1.SelectionChanged+= FunctionButton1_SelectionChanged;
-                ZMFunctionButton2.SelectionChanged += FunctionButton2_SelectionChanged;
                 ZMFunctionButton1.ItemsSource = BasicDescriptionLookup<ButtonFixedFunctionsType>.Choices;
                 ZMFunctionButton2.ItemsSource = BasicDescriptionLookup<ButtonFixedFunctionsType>.Choices;
                 ZMFunctionButton1.SelectedItem = BasicDescriptionLookup<ButtonFixedFunctionsType>.GetChoice(_TheCIEDevice.FunctionButtons[0].Value);
@@ -895,9 +895,9 @@ namespace QuadeTo
                     MenuStructure.GreyButtonColour, MenuStructure.TELLERAMenuItem.Img_Button2.GetImage(),
                     MenuStructure.TELLERAMenuItem.Img_Button2_overlay1.GetImage(), TheImage);
                 DefaultPlayButton.Cursor = System.Windows.Input.Cursors.Hand;
-                // DefaultPlayButton reacts to MouseLeftButtonUp rather than the single and double
-                // click events.
-                DefaultPlayButton.MouseLeftButtonUp += DefaultPlayButton_MouseLeftButtonUp;
+                // DefaultPlayButton reacts to OnClick, which the button raises for single and double
+                // clicks alike (its own MouseLeftButtonUp handler marks that event handled).
+                DefaultPlayButton.OnClick += DefaultPlayButton_MouseLeftButtonUp;
 
                 TheZoneEditorControl.FireTitle = QuadeTo.Properties.Resources.CWizPanelFireZone_Title;
 

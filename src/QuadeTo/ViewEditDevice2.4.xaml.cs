@@ -232,9 +232,9 @@ namespace QuadeTo
                     DeviceImage.Source = null;
                     DeviceImage.Source = (BitmapSource)TheEditDevice.DeviceIcon;
 
-                    // The angle group is visible only for a ceiling mount. Hidden still keeps its
+                    // The angle group is visible only for a wall mount. Hidden still keeps its
                     // layout space, unlike Collapsed.
-                    if (SelectedMount == Mounting.Ceiling)
+                    if (SelectedMount == Mounting.Wall)
                         MountingAngleGB.Visibility = Visibility.Visible;
                     else
                         MountingAngleGB.Visibility = Visibility.Hidden;
@@ -312,9 +312,9 @@ namespace QuadeTo
                 tempType.SKU_Number = RESult.SKUNumber;
                 tempType.BodyColour = RESult.Colour;
 
-                this.Product_Code_Sounder.SelectionChanged -= Product_Code_Callpoint_SelectionChanged;
-                this.Product_Code_Sounder.SelectedItem = tempType.SKU_Number;
-                this.Product_Code_Sounder.SelectionChanged += Product_Code_Callpoint_SelectionChanged;
+                this.Product_Code_CP.SelectionChanged -= Product_Code_Callpoint_SelectionChanged;
+                this.Product_Code_CP.SelectedItem = tempType.SKU_Number;
+                this.Product_Code_CP.SelectionChanged += Product_Code_Callpoint_SelectionChanged;
 
                 DeviceImage.Source = null;
                 // The callpoint icon is chosen by body colour. Any colour other than RED or BLUE
@@ -447,7 +447,7 @@ namespace QuadeTo
                     // lookup.
                     this.Voltage_Setting.SelectionChanged -= Voltage_Setting_SelectionChanged;
                     this.Voltage_Setting.ItemsSource = CaldaTia.VoltageSetting.VoltageChoices(TheEditDevice);
-                    this.Voltage_Setting.SelectedItem = OldSKU.Voltage;
+                    this.Voltage_Setting.SelectedItem = OldSKU.Voltage.TheValueClass;
                     this.Voltage_Setting.SelectionChanged += Voltage_Setting_SelectionChanged;
 
                     UpdateProductCodeCombos(PossibleSKUList, OldSKU.SKUNumber, TheEditDevice.DeviceType.Value);
