@@ -128,7 +128,7 @@ namespace QuadeTo
 
         /// <summary>
         /// The tool's own settings, edited in a dialog: minutes between automatic saves, the
-        /// distance units and the compact tree. OK hands them to the main window.
+        /// distance units and the compact tree. OK hands them to the main window, which keeps them.
         /// </summary>
         public void ConfigProjectSettings(Configuration TheConfig, int AutoSaveTime, DistanceUnits Units, EnableDisableSetting CompactTree)
         {
@@ -161,6 +161,7 @@ namespace QuadeTo
                     Form1.TheForm1.AutoSaveTime = NewAutoSave;
                     Form1.TheForm1.DistanceUnits = NewUnits.Value;
                     Form1.TheForm1.CompactTree = NewCompact;
+                    Form1.TheForm1.SaveStartupSettings();
                 }
             });
         }

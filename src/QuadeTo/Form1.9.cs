@@ -623,7 +623,7 @@ namespace QuadeTo
         private static readonly string StartupSettingsFile = Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "QuadeTo", "StartupSettings.xml");
 
-        private void SaveStartupSettings()
+        public void SaveStartupSettings()
         {
             try
             {
