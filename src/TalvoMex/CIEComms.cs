@@ -1344,6 +1344,8 @@ namespace TalvoMex
                     // InProgress is static, so it is shared by every GetEventLog. It is set just
                     // before the size request and cleared in stage 2 or by ForceCloseLogFile.
                     InProgress = true;
+                    if (TheLog != null)
+                        TheLog.InProgress = true;
 
                     GetLogSizePacket GetLogSize = new GetLogSizePacket
                     {
