@@ -196,6 +196,8 @@ namespace QuadeTo
             ConnectionController.ConnectionStatus.OnCloseComms += ProcessEvent;
 
             TheProject = new Project();
+            // The project hides the menu bars while a new configuration is set up through its wizard.
+            TheProject.OnMenuBarVisibleRequest += Visible => menuPanelLevel21.Visibility = Visible ? Visibility.Visible : Visibility.Collapsed;
             // The configuration saves through its project; only New set that link, so a
             // configuration opened or imported first could not be saved.
             TheProject.TheConfig.TheProject = TheProject;
