@@ -315,6 +315,7 @@ namespace QuadeTo
                                                              TheConfig.MatrixViewSettings));
                     TheConfig.IsWizardMode = false;
                     Form1.TheForm1.SetTopLevel(MenuStructure.MenuLevelIndex.SystemConfiguration);
+                    TheProject.MenuBarsVisible = true;
                     return;
                 }
             }
