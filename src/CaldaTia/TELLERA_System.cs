@@ -27,7 +27,21 @@ namespace TELLERA_System.TELLERA_System_Structure
         public uint ID { get; private set; }
         public ZoneType TheType { get; private set; }
         public StructuredText ZoneName { get; set; }
-        public EnableDisableSetting Enabled { get; set; }
+        private EnableDisableSetting _Enabled;
+        /// <summary>
+        /// Setting it to another state tells the ZoneChangedEvent listeners (the disable editor
+        /// sends the zone's new state to the panel); the same state again tells nobody.
+        /// </summary>
+        public EnableDisableSetting Enabled
+        {
+            get { return _Enabled; }
+            set
+            {
+                bool Changed = _Enabled != null && _Enabled.Value != value.Value;
+                _Enabled = value;
+                if (Changed) TriggerZoneChanged(this);
+            }
+        }
         public TimeSpan DisableTime { get; set; }
         public SounderOperationTypeSetting DefaultSounderMode { get; set; }
         public CoincidenceTypeSetting Coincidence { get; set; }

@@ -874,12 +874,12 @@ namespace CaldaTia
                 if (_Zone != null)
                 {
                     // The setting object itself is given to the zone, not copied, so row and zone
-                    // share it. When the state already matches, the zone is not reassigned.
-                    // TriggerZoneChanged hands the zone to the disable editor, which sends it to
-                    // the panel. A null value throws.
+                    // share it. When the state already matches, the zone is not reassigned and
+                    // TriggerZoneChanged is called instead. A null value throws.
                     if (_Zone.Enabled.Value != value.Value)
                         _Zone.Enabled = value;
-                    _Zone.TriggerZoneChanged(_Zone);
+                    else
+                        _Zone.TriggerZoneChanged(_Zone);
                 }
             }
         }
@@ -891,9 +891,9 @@ namespace CaldaTia
                 return (_ZoneEnableAll);
             }
             
-            // The same setting object is assigned to every listed zone whose state differs, and
-            // every listed zone gets TriggerZoneChanged. A row built without a list only stores
-            // the value.
+            // The same setting object is assigned to every listed zone whose state differs. Zones
+            // that already match get TriggerZoneChanged instead. A row built without a list only
+            // stores the value.
             set
             {
                 _ZoneEnableAll = value;
@@ -903,7 +903,8 @@ namespace CaldaTia
                     {
                         if (a.Enabled.Value != value.Value)
                             a.Enabled = value;
-                        a.TriggerZoneChanged(a);
+                        else
+                            a.TriggerZoneChanged(a);
                     }
                 }
             }
