@@ -422,7 +422,7 @@ namespace CaldaTia
         IZM = 99,
         VZM = 98,
         SmokeHeatDetector = DualDetector,
-        IZM_WIRED = 97
+        IZM_WIRED = 100
     }
     public enum FireInfoType
     {	
