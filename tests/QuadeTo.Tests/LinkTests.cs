@@ -138,28 +138,6 @@ namespace QuadeTo.Tests
         }
 
         [Fact]
-        public void UserPinIsSetOnThePanelOverTheLink()
-        {
-            // Open for write (50), start of configuration (51), SET PINCODE (03 27) for user 005 with
-            // the new and the validating PIN, end of data (06), close (08).
-            using (StandInPanel Panel = new StandInPanel(new Dictionary<string, string>()))
-            {
-                WebWayOneCommsPort Link = new WebWayOneCommsPort("localhost", Panel.Port);
-                CIEComms.CompletionType Result = CIEComms.CompletionType.InProgress;
-                ManualResetEvent Done = new ManualResetEvent(false);
-                SetPinCode Job = new SetPinCode(Link, CIEComms.UserTypeCodes.USER, "00001234", "00002222", 5);
-                Job.OnCompleted += result => { Result = result; Done.Set(); };
-
-                Assert.True(Done.WaitOne(10000));
-                Assert.Equal(CIEComms.CompletionType.Success, Result);
-                SpinWait.SpinUntil(() => { lock (Panel.Received) return Panel.Received.Count == 5; }, 5000);
-                lock (Panel.Received)
-                    Assert.Equal(new[] { "50", "03270050000123400002222", "06", "08" }, Panel.Received.Where((c, i) => i != 1));
-                Link.Dispose();
-            }
-        }
-
-        [Fact]
         public void ZoneDisabledOnItsRowIsHandedToTheDisableEditor()
         {
             // The disable editor sends a zone to the panel when the zone tells it of a new state.

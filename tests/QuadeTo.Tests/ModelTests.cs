@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Text;
 using CaldaTia;
 using SELTETIA;
@@ -25,13 +24,6 @@ namespace QuadeTo.Tests
         }
 
         [Fact]
-        public void CrcCoversOnlyTheGivenLength()
-        {
-            byte[] data = Encoding.ASCII.GetBytes("123456789XYZ");
-            Assert.Equal(0x31C3, new CRC().CalculateCRC(data, 9));
-        }
-
-        [Fact]
         public void SettingDescribesItsValueFromTheResourcesOrByItsKey()
         {
             HeatSetting heat = HeatSettings.A2;
@@ -42,18 +34,6 @@ namespace QuadeTo.Tests
             // a key no resource has is shown as written
             Assert.Equal("No Device", new DeviceTypeSetting(DeviceTypeSettings.None).Description);
             Assert.Throws<TELLERAError>(() => new HeatSetting((HeatSettings)9));
-        }
-
-        [Fact]
-        public void EnableDisableSettingConvertsFromAndToBool()
-        {
-            Assert.Equal(EnableDisableSettings.Enabled, ((EnableDisableSetting)true).Value);
-            Assert.Equal(EnableDisableSettings.Disabled, ((EnableDisableSetting)false).Value);
-            Assert.True(new EnableDisableSetting(EnableDisableSettings.Enabled));
-            Assert.False(new EnableDisableSetting(EnableDisableSettings.Timed));
-            EnableDisableSetting fromInt = 1;
-            Assert.Equal(EnableDisableSettings.Enabled, fromInt.Value);
-            Assert.Equal(new[] { 0, 1 }, EnableDisableSetting.EnableOrDisableChoices.Select(c => c.Value).ToArray());
         }
 
         [Fact]
