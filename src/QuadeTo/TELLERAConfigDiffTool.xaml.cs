@@ -14,8 +14,8 @@ namespace QuadeTo
     /// Compares configurations as trees. For a configuration comparison the project's
     /// configuration (left) is set against a configuration file the user opens (right): every
     /// setting whose value differs, or that only one side has, is marked and kept for printing.
-    /// The signal, status and backup path comparisons show the project's devices with what the
-    /// panel reported for them.
+    /// The signal, status and backup path comparisons do the same with the devices' own readings:
+    /// signal state and levels, faults, or each backup path's device and level.
     /// </summary>
     public partial class TELLERAConfigDiffTool : TELLERAWorkArea
     {
@@ -31,34 +31,45 @@ namespace QuadeTo
             InitializeComponent();
             TheDiffType = TheType;
             OpenButton.Content = Properties.Resources.SubMenuItem_OpenConfiguration;
-            if (TheDiffType != DiffType.Configuration)
-            {
-                RightColumn.Width = new GridLength(0);
-                RightHeader.Visibility = Visibility.Collapsed;
-            }
         }
 
         public override void SetConfiguration(Project RequiredProject, Configuration RequiredConfiguration)
         {
             TheConfiguration = RequiredConfiguration;
             LeftName.Text = TheConfiguration.ConfigFilename;
-            LeftTree.PopulateTree(TheConfiguration, TreeWidth, TreeType, 1, ref LeftExpanded, true);
+            Populate(LeftTree, TheConfiguration, ref LeftExpanded);
         }
 
         /// <summary>
-        /// The configuration comparison shows two trees side by side, the others one.
+        /// Two trees side by side.
         /// </summary>
         private double TreeWidth
         {
-            get { return Form1.Workarea_Width / (TheDiffType == DiffType.Configuration ? 2 : 1); }
+            get { return Form1.Workarea_Width / 2; }
         }
 
         /// <summary>
-        /// The trees build the backup paths list or the full settings and devices view.
+        /// The tree view builds the full settings and devices view or the backup paths list (the
+        /// devices under the panel) only: the configuration takes the one, the others the other.
         /// </summary>
         private DiffType TreeType
         {
-            get { return TheDiffType == DiffType.BackupPaths ? DiffType.BackupPaths : DiffType.TELLERAFullView; }
+            get { return TheDiffType == DiffType.Configuration ? DiffType.TELLERAFullView : DiffType.BackupPaths; }
+        }
+
+        /// <summary>
+        /// Builds one side. The tree view builds the backup paths list with that type, so for the
+        /// signals and the status the devices under the panel are built again with their own type.
+        /// </summary>
+        private void Populate(TELLERA_UI_TreeView Tree, Configuration Config, ref List<string> Expanded)
+        {
+            Tree.PopulateTree(Config, TreeWidth, TreeType, 1, ref Expanded, true);
+            if (TheDiffType != DiffType.SignalStatus && TheDiffType != DiffType.FaultStatus)
+                return;
+            ItemCollection Devices = ((TreeViewItem)Tree.TheTree.Items[0]).Items;
+            Devices.Clear();
+            foreach (TELLERABasicDevice Device in Config.GetDevicesByParent(Config.GetCIEDevice(), true))
+                Devices.Add(new BuildDeviceItemTree(Config, Tree.TheTree, Device, 1, 20d, TreeWidth - 50d, TheDiffType, DeviceTypeSettings.CIE, false, null).GetImageTreeViewItem());
         }
 
         private void OpenButton_Click(object sender, RoutedEventArgs e)
@@ -80,7 +91,7 @@ namespace QuadeTo
             }
             OtherConfiguration = Other;
             RightName.Text = Path.GetFileName(dialog.FileName);
-            RightTree.PopulateTree(OtherConfiguration, TreeWidth, TreeType, 1, ref RightExpanded, true);
+            Populate(RightTree, OtherConfiguration, ref RightExpanded);
             Compare();
         }
 
