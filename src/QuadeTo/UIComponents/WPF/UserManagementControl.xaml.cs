@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -45,6 +46,9 @@ namespace QuadeTo.UIComponents.WPF
         {
             TELLERA_UI_AddUserControl dialog = new TELLERA_UI_AddUserControl(TheConfig, TELLERA_UI_AddUserControl.MessageBoxButtons.OKCancel,
                 AccessLevels.AccessLevel2, TheCIE.PinMode.Value, Properties.Resources.UserManagement_AddUser);
+            // OK and Cancel stamp the access level on the dialog's selected user, null until one is
+            // picked: it starts with the first available slot not yet in use.
+            dialog.TheSelectedUser = TheCIE.AvailableUserList.FirstOrDefault(usr => !TheCIE.UserList.Any(used => used.UserNumber == usr.UserNumber));
             dialog.OnClick += AddUser_OnClick;
         }
 
