@@ -342,7 +342,8 @@ namespace QuadeTo
                     Item(MenuEvents.ToggleCommsDiagnosticsDisable, "SubMenuItem_CommsDiagnosticsDisable"),
                     Item(MenuEvents.ToggleCommsDiagnosticsClearLog, "SubMenuItem_CommsDiagnosticsClearLog")),
                 Item(MenuEvents.UserInterfaceViewer, "SubMenuItem_UserInterfaceViewer"),
-                Item(MenuEvents.TestCommand, "SubMenuItem_TestCommand")
+                Item(MenuEvents.TestCommand, "SubMenuItem_TestCommand"),
+                Item(MenuEvents.TestLoginResults, "CIEWizardLogInToPanel")
             };
 
             Level1Items = new TELLERAMenuItem[]
