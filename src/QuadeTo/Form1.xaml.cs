@@ -254,7 +254,7 @@ namespace QuadeTo
         public DistanceUnits DistanceUnits;
         public string SEngineer;
         public string ShowDisclaimer = "true";
-        public BrandSetting SystemBrand;
+        public BrandSetting SystemBrand = new BrandSetting(Brand.TELLERA);
         public int ReleasePhase;
         private EnableDisableSetting _CompactTree;
 
