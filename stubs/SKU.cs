@@ -152,7 +152,9 @@ namespace CaldaTia
 
         private void Add(string Number, DeviceTypeSettings Type, Voltages voltage = Voltages.NA, Languages language = Languages.EN, Colours colour = Colours.NA, VAD flash = VAD.NA)
         {
-            Catalogue.Add(new SKU_NumberType(Number, Type) { Voltage = voltage, Language = language, Colour = colour, Flash = flash });
+            // The source names no comms-card variant of a panel product: the panel codes have none (No).
+            Catalogue.Add(new SKU_NumberType(Number, Type) { Voltage = voltage, Language = language, Colour = colour, Flash = flash,
+                HasCommsCard = new CommsCardSetting(Type == DeviceTypeSettings.CIE ? CommsCardSettings.No : CommsCardSettings.NA) });
         }
 
         /// <summary>
