@@ -483,6 +483,17 @@ namespace QuadeTo.UIComponents.WPF
                             // ClearMenus lets a tab be set up again, so the click is taken off before it is hooked.
                             _button.OnSingleClick -= telleraButton_Click;
                             _button.OnSingleClick += telleraButton_Click;
+                            // A right click adds a device to the favourites, or on the favourites tab (6) removes it.
+                            if (tab == 6)
+                            {
+                                _button.OnRightClick -= RemoveFromFavourites;
+                                _button.OnRightClick += RemoveFromFavourites;
+                            }
+                            else
+                            {
+                                _button.OnRightClick -= AddToFavourites;
+                                _button.OnRightClick += AddToFavourites;
+                            }
                             _button.MouseLeftButtonDown += TabbedMenu_MouseDown;
                             _button.MouseUp += TabbedMenu_MouseUp;
                             _button.QueryContinueDrag += TabbedMenu_QueryContinueDrag;
@@ -689,6 +700,8 @@ namespace QuadeTo.UIComponents.WPF
                     return TELLERADeviceIcons.IconType.RemoteIndicator;
                 case MenuStructure.MenuEvents.AddSmartDoor:
                     return TELLERADeviceIcons.IconType.SmartDoor;
+                case MenuStructure.MenuEvents.AddRangeExtender:
+                    return TELLERADeviceIcons.IconType.RangeExtender;
                 case MenuStructure.MenuEvents.AddCallPointDefault:
                     return TELLERADeviceIcons.IconType.Callpoint;
                 case MenuStructure.MenuEvents.AddDualDetectorDefault:
