@@ -13,10 +13,10 @@ using static QuadeTo.TELLERAMatrixViewDeviceNew;
 namespace QuadeTo
 {
     /// <summary>
-    /// The matrix (grid) view of the system configuration: one slot per fire address and per
-    /// information address. Devices are dragged in from the device menu, moved or swapped between
-    /// slots, selected (Ctrl adds to the selection), opened for editing with a double click and
-    /// deleted on the recycle bin.
+    /// The matrix (grid) view of the system configuration: a slot for the panel, one per range
+    /// extender address and one per fire and per information address. Devices are dragged in from
+    /// the device menu, moved or swapped between slots, selected (Ctrl adds to the selection),
+    /// opened for editing with a double click and deleted on the recycle bin.
     /// </summary>
     public partial class TELLERAMatrixViewNew : TELLERAWorkArea
     {
@@ -47,8 +47,13 @@ namespace QuadeTo
             Unhook();
             TheConfig = RequiredConfiguration;
 
+            ParentSlotPanel.Children.Clear();
             FireSlotPanel.Children.Clear();
             InfoSlotPanel.Children.Clear();
+            // The panel and range extenders 1 to 4 sit at the addresses of their signal path codes.
+            ParentSlotPanel.Children.Add(NewSlot(SlotClass.CIE, (int)TalvoMex.CIEComms.SignalPathCodes.CIE));
+            for (int i = (int)TalvoMex.CIEComms.SignalPathCodes.EXTENDER1; i <= (int)TalvoMex.CIEComms.SignalPathCodes.EXTENDER4; i++)
+                ParentSlotPanel.Children.Add(NewSlot(SlotClass.RangeExtender, i));
             for (int i = 1; i <= MaxFireSlots; i++)
                 FireSlotPanel.Children.Add(NewSlot(SlotClass.Fire, i));
             for (int i = 1; i <= MaxInfoSlots; i++)
@@ -68,7 +73,9 @@ namespace QuadeTo
 
         /// <summary>
         /// Every slot is offered for selection (Filtered): only then does it draw its selection,
-        /// its device colour and the status and signal readings of a selected device.
+        /// its device colour and the status and signal readings of a selected device. The class is
+        /// set directly: the slot's SetAddress takes no range extender number and only 1 for the
+        /// panel, whose address is 0.
         /// </summary>
         private TELLERAMatrixViewDeviceNew NewSlot(SlotClass TheClass, int Number)
         {
@@ -78,7 +85,7 @@ namespace QuadeTo
                 Height = DefaultRequiredSize.Height,
                 Filtered = true
             };
-            Slot.SetAddress(TheClass, (byte)Number);
+            Slot.MyClass = TheClass;
             Slot.TheAddress = Number;
             Slot.OnSelected += Slot_OnSelected;
             Slot.OnOpened += Slot_OnOpened;
@@ -101,8 +108,7 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Puts a fire or information device into the slot of its class and address. The panel
-        /// and the range extenders have no slot here.
+        /// Puts a device into the slot of its class and address.
         /// </summary>
         private void PlaceDevice(TELLERABasicDevice Device)
         {
