@@ -127,6 +127,19 @@ namespace QuadeTo
 		}
 
 		/// <summary>
+		/// The options of the reports to the ARC, ticked in the ARC options editor
+		/// </summary>
+		public bool ARCSendZoneNumber { get; set; }
+		public bool ARCLeadingZerosOnZoneNumber { get; set; }
+		public bool ARCUse4DigitZoneNumber { get; set; }
+		public bool ARCSendPointNumber { get; set; }
+		public bool ARCLeadingZerosOnPointNumber { get; set; }
+		public bool ARCUse4DigitPointNumber { get; set; }
+		public bool ARCAsteriskAfterPointNumber { get; set; }
+		public bool ARCSendZoneText { get; set; }
+		public bool ARCSendDeviceText { get; set; }
+
+		/// <summary>
 		/// Default Konstruktor
 		/// </summary>
 		public ARCType()
@@ -314,6 +327,15 @@ namespace QuadeTo
 							{
 								tmpARC.DefaultIntoFault = tmpStr;
 							}
+							tmpARC.ARCSendZoneNumber = xmlDoc.GetAttribute("ARCSendZoneNumber") == bool.TrueString;
+							tmpARC.ARCLeadingZerosOnZoneNumber = xmlDoc.GetAttribute("ARCLeadingZerosOnZoneNumber") == bool.TrueString;
+							tmpARC.ARCUse4DigitZoneNumber = xmlDoc.GetAttribute("ARCUse4DigitZoneNumber") == bool.TrueString;
+							tmpARC.ARCSendPointNumber = xmlDoc.GetAttribute("ARCSendPointNumber") == bool.TrueString;
+							tmpARC.ARCLeadingZerosOnPointNumber = xmlDoc.GetAttribute("ARCLeadingZerosOnPointNumber") == bool.TrueString;
+							tmpARC.ARCUse4DigitPointNumber = xmlDoc.GetAttribute("ARCUse4DigitPointNumber") == bool.TrueString;
+							tmpARC.ARCAsteriskAfterPointNumber = xmlDoc.GetAttribute("ARCAsteriskAfterPointNumber") == bool.TrueString;
+							tmpARC.ARCSendZoneText = xmlDoc.GetAttribute("ARCSendZoneText") == bool.TrueString;
+							tmpARC.ARCSendDeviceText = xmlDoc.GetAttribute("ARCSendDeviceText") == bool.TrueString;
 							_AvailableARCs.Add(tmpARC);
 						}
 					}
@@ -365,6 +387,15 @@ namespace QuadeTo
 						xmlDoc.WriteAttributeString("DefaultIntoAlarm", _arctype.DefaultIntoFire);
 						xmlDoc.WriteAttributeString("DefaultIntoFault", _arctype.DefaultIntoFault);
 					}
+					xmlDoc.WriteAttributeString("ARCSendZoneNumber", _arctype.ARCSendZoneNumber.ToString());
+					xmlDoc.WriteAttributeString("ARCLeadingZerosOnZoneNumber", _arctype.ARCLeadingZerosOnZoneNumber.ToString());
+					xmlDoc.WriteAttributeString("ARCUse4DigitZoneNumber", _arctype.ARCUse4DigitZoneNumber.ToString());
+					xmlDoc.WriteAttributeString("ARCSendPointNumber", _arctype.ARCSendPointNumber.ToString());
+					xmlDoc.WriteAttributeString("ARCLeadingZerosOnPointNumber", _arctype.ARCLeadingZerosOnPointNumber.ToString());
+					xmlDoc.WriteAttributeString("ARCUse4DigitPointNumber", _arctype.ARCUse4DigitPointNumber.ToString());
+					xmlDoc.WriteAttributeString("ARCAsteriskAfterPointNumber", _arctype.ARCAsteriskAfterPointNumber.ToString());
+					xmlDoc.WriteAttributeString("ARCSendZoneText", _arctype.ARCSendZoneText.ToString());
+					xmlDoc.WriteAttributeString("ARCSendDeviceText", _arctype.ARCSendDeviceText.ToString());
 					xmlDoc.WriteEndElement();
 				}
 				xmlDoc.WriteEndElement();
