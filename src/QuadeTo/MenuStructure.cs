@@ -170,8 +170,10 @@ namespace QuadeTo
         /// </summary>
         partial void SetPanelTypes();
 
-        // The device lists of the tabbed menu, one per tab, and the favourites tab.
-        public static List<TELLERAMenuItem> AllFireDevicesMenuItems = new List<TELLERAMenuItem>
+        // The device lists of the tabbed menu, one per tab, made anew for each setup: adding a favourite
+        // rewrites the item it is given to its Default event, which the device tab must not keep.
+        // Then the favourites tab.
+        public static List<TELLERAMenuItem> AllFireDevicesMenuItems => new List<TELLERAMenuItem>
         {
             Item(MenuEvents.AddCallPoint, "MenuItem_Callpoint"),
             Item(MenuEvents.AddSounder, "MenuItem_Sounder"),
@@ -184,31 +186,31 @@ namespace QuadeTo
             Item(MenuEvents.AddRemoteIndicator, "Device_RemoteIndicator_Name"),
             Item(MenuEvents.AddRangeExtender, "MenuItem_RangeExtender")
         };
-        public static List<TELLERAMenuItem> CallPointMenuItems = new List<TELLERAMenuItem>
+        public static List<TELLERAMenuItem> CallPointMenuItems => new List<TELLERAMenuItem>
         {
             Item(MenuEvents.AddCallPoint, "MenuItem_Callpoint"),
             Item(MenuEvents.AddCallPointInfo, "MenuItem_CallpointInput")
         };
-        public static List<TELLERAMenuItem> DetectorMenuItems = new List<TELLERAMenuItem>
+        public static List<TELLERAMenuItem> DetectorMenuItems => new List<TELLERAMenuItem>
         {
             Item(MenuEvents.AddDualDetector, "MenuItem_DualDetector"),
             Item(MenuEvents.AddCombinedSounderDetector, "MenuItem_CombinedSounderDetector"),
             Item(MenuEvents.AddCombinedSounderDetectorWithBeacon, "MenuItem_CombinedSounderDetectorBeacon")
         };
-        public static List<TELLERAMenuItem> AudioVisualMenuItems = new List<TELLERAMenuItem>
+        public static List<TELLERAMenuItem> AudioVisualMenuItems => new List<TELLERAMenuItem>
         {
             Item(MenuEvents.AddSounder, "MenuItem_Sounder"),
             Item(MenuEvents.AddSounderWithBeacon, "MenuItem_SounderWithBeacon"),
             Item(MenuEvents.AddInfoSounderWithBeacon, "MenuItem_InfoSounderWithBeacon")
         };
-        public static List<TELLERAMenuItem> IOMenuItems = new List<TELLERAMenuItem>
+        public static List<TELLERAMenuItem> IOMenuItems => new List<TELLERAMenuItem>
         {
             Item(MenuEvents.AddDualIOUnit, "MenuItem_IOunit"),
             Item(MenuEvents.AddDualIOUnitInfo, "MenuItem_DualAuxiliaryOutputModule"),
             Item(MenuEvents.AddSmartDoor, "Device_SmartDoor_Name"),
             Item(MenuEvents.AddRemoteIndicator, "Device_RemoteIndicator_Name")
         };
-        public static List<TELLERAMenuItem> InfoMenuItems = new List<TELLERAMenuItem>
+        public static List<TELLERAMenuItem> InfoMenuItems => new List<TELLERAMenuItem>
         {
             Item(MenuEvents.AddInformationDevice, "MenuItem_InformationDevice"),
             Item(MenuEvents.AddCallPointInfo, "MenuItem_CallpointInput"),
