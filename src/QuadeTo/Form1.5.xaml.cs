@@ -640,6 +640,10 @@ namespace QuadeTo
                     VerifyConfig.ConfigFilename = Properties.Resources.DiffTool_Upload + VerifyConfig.GetCIEDevice().GetIdent()?.ToString();
 
                 CaldaTia.CIE PanelDevice = (CaldaTia.CIE)VerifyConfig.GetCIEDevice();
+                // The read-back holds no panel version: it gets the connected panel's, which the search read from it.
+                CaldaTia.FirmwareLevelType Connected = TheProject.TheCommsStream.ConnectedPanelVersion;
+                PanelDevice.PanelVersionNumbers = new CaldaTia.VersionValues { VersionMajor = Connected.Major_version, VersionMinor = Connected.Minor_version,
+                    VersionHotFix = Connected.Revision, PanelType = Connected.Panel_type, FirmwareLevel = Connected };
                 CaldaTia.SoftwarePackages SwPackage = CaldaTia.SoftwarePackages.NA;
 
                 // The software package depends only on the major version: 5 gives Pack3, 6 gives
