@@ -400,15 +400,38 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Each message from the panel restarts the keep-alive countdown, when one runs.
+        /// Each message from the panel restarts the keep-alive countdown, when one runs, and the
+        /// link's timeout count.
         /// </summary>
         public void ResetKeepAliveTimer()
         {
             if (KeepAliveTimer != null)
             {
                 KeepAliveTimer.Stop();
+                TheProject.TheCommsStream.ChannelTimeout = 0;
                 KeepAliveTimer.Start();
             }
+        }
+
+        /// <summary>
+        /// Three minutes without a message from the panel: one more step on the timeout clock,
+        /// whose ten steps of three minutes are the link's limit. One step before it the
+        /// near-timeout warning is raised, at it the link is timed out.
+        /// </summary>
+        private void KeepAliveTimer_Elapsed(object sender, ElapsedEventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                // A tick queued just before the link closed finds no stream.
+                if (TheProject.TheCommsStream == null)
+                    return;
+                int Steps = ++TheProject.TheCommsStream.ChannelTimeout;
+                UpdateCIETimeout(true, Steps);
+                if (Steps == 9)
+                    ProcessEvent(MenuStructure.MenuEvents.TimeoutCIEin1);
+                else if (Steps == 10)
+                    ProcessEvent(MenuStructure.MenuEvents.TimeoutCIE);
+            }));
         }
 
         /// <summary>
@@ -586,7 +609,8 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Makes the stream the project's comms channel and shows it as connected.
+        /// Makes the stream the project's comms channel and shows it as connected; its timeout
+        /// count starts.
         /// </summary>
         private void OpenConnection(ICommsStream TheStream, string PanelName)
         {
@@ -597,15 +621,20 @@ namespace QuadeTo
             TheStream.OnCommsClosed += TheCommsStream_OnCommsClosed;
             TheStream.SetDebugOutputEnabled(OpenDebuggerOnConnect);
             UpdateCIENumber(PanelName, true, TheStream.ChannelTimeout);
+            KeepAliveTimer = new Timer(THREE_MINUTES);
+            KeepAliveTimer.Elapsed += KeepAliveTimer_Elapsed;
+            KeepAliveTimer.Start();
             LogUserAction(MenuStructure.MenuEvents.ConnectCIE, PanelName);
         }
 
         /// <summary>
         /// The connected stream has been closed (disconnect, link timeout): the project has no
-        /// comms channel any more, so a panel can be connected again.
+        /// comms channel any more, so a panel can be connected again. Its timeout count stops.
         /// </summary>
         private void TheCommsStream_OnCommsClosed()
         {
+            KeepAliveTimer.Dispose();
+            KeepAliveTimer = null;
             TheProject.TheCommsStream.OnCommsClosed -= TheCommsStream_OnCommsClosed;
             TheProject.TheCommsStream = null;
         }
