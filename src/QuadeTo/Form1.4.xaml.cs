@@ -389,8 +389,10 @@ namespace QuadeTo
                         // this might be a bit confusing, but TheProject.TheConfig.GetCIEDevice
                         // is an TELLERADevice item, and the PanelVersionNumbers are in CIE items.
                         // so we need to cast our TELLERADevice item to a CIE item. 
-                        ((CIE)TheProject.TheConfig.GetCIEDevice()).
-                            PanelVersionNumbers = VersionValues;
+                        // The start-up configuration has no panel: the version is then only shown.
+                        if (TheProject.TheConfig.GetCIEDevice() != null)
+                            ((CIE)TheProject.TheConfig.GetCIEDevice()).
+                                PanelVersionNumbers = VersionValues;
 
                         // now build a string for the res
                         string rtnval = Properties.Resources.PanelVersion_Success;
