@@ -58,10 +58,12 @@ namespace QuadeTo
 
         private void Search()
         {
-            // The ports found before are let go, so the search can open them again.
+            // The ports found before are let go, so the search can open them again; Form1's list
+            // of the panels on them goes with them.
             foreach (Serial port in Ports)
                 port.Close();
             Ports.Clear();
+            Form1.TheForm1.SerialCIEsList.Clear();
             PanelList.Items.Clear();
             HeaderText.Text = Properties.Resources.CIEWizardSeachingPanels;
             SearchButton.IsEnabled = false;
@@ -71,13 +73,23 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Called from the comms side for every port on which a panel answered.
+        /// Called from the comms side for every port on which a panel answered. The panel joins
+        /// Form1's list with its port, as Form1's own search adds it.
         /// </summary>
         private void PanelFound(Serial port)
         {
             Dispatcher.BeginInvoke(new Action(() =>
             {
                 Ports.Add(port);
+                Form1.TheForm1.SerialCIEsList.Add(new Form1.CIECandidate
+                {
+                    Title = port.ConnectedPanelName,
+                    Details = port.Description,
+                    FullName = port.PortName + " " + port.ConnectedPanelName,
+                    PortName = port.PortName,
+                    Ident = port.ConnectedPanel,
+                    Stream = port
+                });
                 PanelList.Items.Add(PortText(port));
                 if (PanelList.SelectedIndex < 0)
                     PanelList.SelectedIndex = 0;
