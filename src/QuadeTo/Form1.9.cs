@@ -430,7 +430,11 @@ namespace QuadeTo
                 if (Steps == 9)
                     ProcessEvent(MenuStructure.MenuEvents.TimeoutCIEin1);
                 else if (Steps == 10)
+                {
+                    // The timed-out port is let go, as on a disconnect, so the ports are searched again.
                     ProcessEvent(MenuStructure.MenuEvents.TimeoutCIE);
+                    SearchSerialPorts();
+                }
             }));
         }
 
