@@ -1728,69 +1728,70 @@ namespace CaldaTia
             AccountSettings.ImportDetailsFromXML(XMLInput);
 
             // Panel version numbers
-            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersPanelName_Int");
+            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersPanelName");
             if (CIEXMLText != null)
             {
+                _PanelVersionNumbers = new VersionValues();
                 PanelVersionNumbers.PanelName = CIEXMLText;
             }
-            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersPanelIdent_Int");
+            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersPanelIdent");
             if (CIEXMLText != null)
             {
                 PanelVersionNumbers.PanelIdent = CIEXMLText;
             }
 
-            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersPanelType_Int");
+            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersPanelType");
             if (CIEXMLText != null)
             {
                 PanelVersionNumbers.PanelType = new PanelTypeSetting(CIEXMLText).Value;
             }
-            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersPanelBrand_Int");
+            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersPanelBrand");
             if (CIEXMLText != null)
             {
                 PanelVersionNumbers.PanelBrand = new PanelBrandSetting(CIEXMLText).Value;
             }
-            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersCompatibility_Int");
+            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersCompatibility");
             if (CIEXMLText != null)
             {
                 PanelVersionNumbers.Compatibility = new PanelCompatibilitySetting(CIEXMLText).Value;
             }
-            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersVersionMajor_Int");
+            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersVersionMajor");
             if (CIEXMLText != null)
             {
                 uint.TryParse(CIEXMLText, out PanelVersionNumbers.VersionMajor);
             }
-            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersVersionMinor_Int");
+            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersVersionMinor");
             if (CIEXMLText != null)
             {
                 uint.TryParse(CIEXMLText, out PanelVersionNumbers.VersionMinor);
             }
-            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersVersionHotFix_Int");
+            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersVersionHotFix");
             if (CIEXMLText != null)
             {
                 uint.TryParse(CIEXMLText, out PanelVersionNumbers.VersionHotFix);
             }
-            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersVersionBuildNumber_Int");
+            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersVersionBuildNumber");
             if (CIEXMLText != null)
             {
                 uint.TryParse(CIEXMLText, out PanelVersionNumbers.VersionBuildNumber);
             }
 
-            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersIntSPTVersionMajor_Int");
+            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersIntSPTVersionMajor");
             if (CIEXMLText != null)
             {
                 uint.TryParse(CIEXMLText, out PanelVersionNumbers.IntSPTVersionMajor);
             }
-            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersIntSPTVersionMinor_Int");
+            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersIntSPTVersionMinor");
             if (CIEXMLText != null)
             {
                 uint.TryParse(CIEXMLText, out PanelVersionNumbers.IntSPTVersionMinor);
             }
-            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersExtSPTVersionMajor_Int");
+            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersExtSPTVersionMajor");
             if (CIEXMLText != null)
             {
                 uint.TryParse(CIEXMLText, out PanelVersionNumbers.ExtSPTVersionMajor);
             }
-            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersExtSPTVersionMinor_Int");
+            CIEXMLText = XMLInput.GetAttribute("PanelVersionNumbersExtSPTVersionMinor");
             if (CIEXMLText != null)
             {
                 uint.TryParse(CIEXMLText, out PanelVersionNumbers.ExtSPTVersionMinor);
