@@ -751,6 +751,12 @@ namespace CaldaTia
 
             // The external path is read only from the _Ext keys. Where none are present, the
             // external slots keep their constructor defaults.
+            InputString = XMLInput.GetAttribute("Account_InstallerID_Ext");
+            if (InputString != null)
+            {
+                this.InstallerID[InternalExternalType.Ext] = InputString;
+            }
+
             InputString = XMLInput.GetAttribute("Account_IP_Address_CIE_Ext");
             if (InputString != null)
             {
