@@ -620,7 +620,7 @@ namespace QuadeTo
 
         /// <summary>
         /// The tool's own settings, kept between runs: the automatic save time, the distance
-        /// units, the compact tree and the user's registration.
+        /// units, the compact tree, the device defaults and the user's registration.
         /// </summary>
         private static readonly string StartupSettingsFile = Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "QuadeTo", "StartupSettings.xml");
@@ -637,6 +637,22 @@ namespace QuadeTo
                 Writer.WriteAttributeString("AutoSaveTime", AutoSaveTime.ToString());
                 Writer.WriteAttributeString("DistanceUnits", DistanceUnits.ToString());
                 Writer.WriteAttributeString("CompactTree", CompactTree.Value.ToString());
+                // The device defaults, as the Set device defaults dialog edits them
+                Writer.WriteAttributeString("FireZone", DeviceDefaults.FireZone.ID.ToString());
+                Writer.WriteAttributeString("InfoZone", DeviceDefaults.InfoZone.ID.ToString());
+                Writer.WriteAttributeString("DetectionType", DeviceDefaults.DetectionType.Value.ToString());
+                Writer.WriteAttributeString("SmokeSetting", DeviceDefaults.SmokeSetting.Value.ToString());
+                Writer.WriteAttributeString("HeatSetting", DeviceDefaults.HeatSetting.Value.ToString());
+                Writer.WriteAttributeString("AudioVisualType", DeviceDefaults.AudioVisualType.Value.ToString());
+                Writer.WriteAttributeString("SounderVolume", DeviceDefaults.SounderVolume.Value.ToString());
+                Writer.WriteAttributeString("StandAloneTone", DeviceDefaults.StandAloneTone.Value.ToString());
+                Writer.WriteAttributeString("BeaconFlash", DeviceDefaults.BeaconFlash.Value.ToString());
+                Writer.WriteAttributeString("Output1Type", DeviceDefaults.Output1Type.Value.ToString());
+                Writer.WriteAttributeString("Output2Type", DeviceDefaults.Output2Type.Value.ToString());
+                Writer.WriteAttributeString("SelfSoundMode", DeviceDefaults.SelfSoundMode.Value.ToString());
+                Writer.WriteAttributeString("IndivSounderDelay", DeviceDefaults.IndivSounderDelay.Value.ToString());
+                Writer.WriteAttributeString("IndivBeaconDelay", DeviceDefaults.IndivBeaconDelay.Value.ToString());
+                Writer.WriteAttributeString("MCPBodyColour", DeviceDefaults.MCPBodyColour.Value.ToString());
                 RegistrationDetails.WriteXML(Writer);
                 Writer.WriteEndElement();
                 Writer.WriteEndDocument();
@@ -675,6 +691,21 @@ namespace QuadeTo
                         {
                             _CompactTree = new EnableDisableSetting(Compact);
                         }
+                        if (uint.TryParse(Reader.GetAttribute("FireZone"), out uint FireZone)) DeviceDefaults.FireZone = new TELLERA_System.TELLERA_System_Structure.Zone(TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Fire, FireZone);
+                        if (uint.TryParse(Reader.GetAttribute("InfoZone"), out uint InfoZone)) DeviceDefaults.InfoZone = new TELLERA_System.TELLERA_System_Structure.Zone(TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Info, InfoZone);
+                        if (Enum.TryParse(Reader.GetAttribute("DetectionType"), out DetectionTypes Detection)) DeviceDefaults.DetectionType = Detection;
+                        if (Enum.TryParse(Reader.GetAttribute("SmokeSetting"), out SmokeSettings Smoke)) DeviceDefaults.SmokeSetting = Smoke;
+                        if (Enum.TryParse(Reader.GetAttribute("HeatSetting"), out HeatSettings Heat)) DeviceDefaults.HeatSetting = Heat;
+                        if (Enum.TryParse(Reader.GetAttribute("AudioVisualType"), out AudibleVisualType AudVis)) DeviceDefaults.AudioVisualType = AudVis;
+                        if (Enum.TryParse(Reader.GetAttribute("SounderVolume"), out VolumeType Volume)) DeviceDefaults.SounderVolume = Volume;
+                        if (Enum.TryParse(Reader.GetAttribute("StandAloneTone"), out ToneSettings Tone)) DeviceDefaults.StandAloneTone = Tone;
+                        if (Enum.TryParse(Reader.GetAttribute("BeaconFlash"), out VAD Flash)) DeviceDefaults.BeaconFlash = Flash;
+                        if (Enum.TryParse(Reader.GetAttribute("Output1Type"), out FireFaultType Output1)) DeviceDefaults.Output1Type = Output1;
+                        if (Enum.TryParse(Reader.GetAttribute("Output2Type"), out FireFaultType Output2)) DeviceDefaults.Output2Type = Output2;
+                        if (Enum.TryParse(Reader.GetAttribute("SelfSoundMode"), out EnableDisableSettings SelfSound)) DeviceDefaults.SelfSoundMode = SelfSound;
+                        if (Enum.TryParse(Reader.GetAttribute("IndivSounderDelay"), out EnableDisableSettings SounderDelay)) DeviceDefaults.IndivSounderDelay = SounderDelay;
+                        if (Enum.TryParse(Reader.GetAttribute("IndivBeaconDelay"), out EnableDisableSettings BeaconDelay)) DeviceDefaults.IndivBeaconDelay = BeaconDelay;
+                        if (Enum.TryParse(Reader.GetAttribute("MCPBodyColour"), out Colours Colour)) DeviceDefaults.MCPBodyColour = Colour;
                     }
                     else if (Reader.Name == "UserRegistration")
                     {
