@@ -159,6 +159,7 @@ namespace QuadeTo
                 if (Result == ModalTreeDialog.DialogResultValue.OK)
                 {
                     Form1.TheForm1.AutoSaveTime = NewAutoSave;
+                    Form1.TheForm1.StartAutoSaveTimer();
                     Form1.TheForm1.DistanceUnits = NewUnits.Value;
                     Form1.TheForm1.CompactTree = NewCompact;
                     Form1.TheForm1.SaveStartupSettings();

@@ -718,6 +718,34 @@ namespace QuadeTo
             {
                 SELTETIA.Helpers.WriteErrorLog(ex, "");
             }
+            StartAutoSaveTimer();
+        }
+
+        /// <summary>
+        /// Saves the configuration every AutoSaveTime minutes; 0 turns the automatic save off.
+        /// </summary>
+        public void StartAutoSaveTimer()
+        {
+            AutoSaveTimer?.Dispose();
+            if (AutoSaveTime > 0)
+            {
+                AutoSaveTimer = new Timer(AutoSaveTime * SIXTY_SECONDS);
+                AutoSaveTimer.Elapsed += (sender, e) => Dispatcher.BeginInvoke(new AutoSaveDelegate(AutoSave));
+                AutoSaveTimer.Start();
+            }
+        }
+
+        /// <summary>
+        /// Unsaved changes to a configuration with a file name of its own are written back to
+        /// that file, as Save Project does.
+        /// </summary>
+        private void AutoSave()
+        {
+            if (TheProject.TheConfig.IsDirty && !TheProject.TheConfig.IsDefaultName)
+            {
+                TheProject.Save(TheProject.TheConfig.FilePath + "\\" + TheProject.TheConfig.ConfigFilename);
+                SetTitle(TheProject.TheConfig.ProjectName, TheProject.TheConfig.ConfigFilename, TheProject.TheConfig.IsDirty);
+            }
         }
 
         /// <summary>
