@@ -81,7 +81,9 @@ namespace QuadeTo
         /// <summary>
         /// Lets the user pick a configuration file and reads it. Once read, the file's folder
         /// becomes the project, the browser callback gets the file name and, with ToView, the
-        /// listeners of onNewProject show it.
+        /// listeners of onNewProject show it. Its callers hook those listeners just before, so a
+        /// load that ends with no file read (cancelled, unreadable) drops them: a copy's renaming
+        /// must not fall on a later load.
         /// </summary>
         public bool Load(bool ToView, FileLoadedCallback OnLoaded)
         {
@@ -102,10 +104,11 @@ namespace QuadeTo
                 else
                 {
                     ProjectName = OldProjectName;
+                    onNewProject = null;
                     new ModalDialog(Properties.Resources.FileError + " " + FullPathName, Properties.Resources.ErrorMessage_000);
                 }
             };
-            Browser.onCancel += (Sender) => { ProjectName = OldProjectName; };
+            Browser.onCancel += (Sender) => { ProjectName = OldProjectName; onNewProject = null; };
             return true;
         }
 
