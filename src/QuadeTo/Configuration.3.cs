@@ -185,10 +185,8 @@ namespace QuadeTo
                         if (device.GetParentDevice() == panel)
                         {
                             PanelList.Add(device);
-                            // Index here is the position among this panel's devices, used directly
-                            // as the slot in each device's BackupPaths. Every device under the
-                            // panel therefore needs at least as many backup path entries as the
-                            // panel has devices.
+                            // Index here is the position among this panel's devices; the
+                            // column holds each device's path to this header's device.
                             var header = new HeaderType(device.TheAddress, indexCol++, device.GetIdent().ToString());
                             Headers.Add(header);
 
@@ -216,10 +214,11 @@ namespace QuadeTo
                         TheData = TheData + separator + startText + tableitem.TheMainSignalPath + endText;
                         TheData = TheData + separator + startText + tableitem.BackupPathsCountAdj + endText;
 
-                        // There must be a backup level for each header
+                        // The level of the path to each header's device, as the refresh keeps
+                        // them; empty where the device has no path to it
                         foreach (var header in Headers)
                         {
-                            TheData = TheData + separator + startText + tableitem.BackupPaths[header.Index].TheBackupLevel + endText;
+                            TheData = TheData + separator + startText + tableitem.BackupPaths.Find(path => path.BackupDeviceTypeAddress == header.Header)?.TheBackupLevel + endText;
                         }
                         outTextList.Add(TheData);
                     }
@@ -312,8 +311,9 @@ namespace QuadeTo
                                         break;
                                     }
                                 }
-                                // Separate out the data fields using list from line
-                                segments = line.Split(listDelimiter);
+                                // Separate out the data fields using list from line, without the
+                                // "=""...""" a .txt save wraps each of them in
+                                segments = line.Split(listDelimiter).Select(field => field.Trim('"', '=')).ToArray();
                                 // A row whose first field contains "Address" is the column header
                                 // row of a block. Headers are rebuilt from it, and each Index is
                                 // the CSV column so the data rows can be read by position. Columns
@@ -346,16 +346,17 @@ namespace QuadeTo
                                         // 2). Only the first matching device is updated.
                                         if (device.TheAddress == segments[0] && device.TheIdent.ToString() == segments[2])
                                         {
-                                            // i is the backup path slot. It advances once per
-                                            // matched header, so slots follow header order rather
-                                            // than CSV column numbers. With headers at columns 5,
-                                            // 6 and 8 (column 7 naming an unknown address), the
-                                            // values land in slots 0, 1 and 2.
-                                            i = 0;
-
+                                            // The row gives the device its paths afresh, as a
+                                            // refresh does: one to each column's device that has a
+                                            // level (as saved, "25 dB"), strongest first.
+                                            device.BackupPaths.Clear();
                                             foreach (var header in Headers)
                                             {
-                                                if (int.TryParse(segments[header.Index], out int level))
+                                                if (segments[header.Index] == "")
+                                                    continue;
+                                                device.BackupPaths.Add(new TELLERABackupPath(device, GetDeviceByIdent(header.Ident), SignalSetting.Unknown, 0));
+                                                i = device.BackupPaths.Count - 1;
+                                                if (int.TryParse(segments[header.Index].Replace(" dB", ""), out int level))
                                                 {
                                                     device.BackupPaths[i].BackupLevel = level;
                                                     device.BackupPaths[i].BackupDevice = GetDeviceByIdent(header.Ident);
@@ -376,8 +377,8 @@ namespace QuadeTo
                                                     device.BackupPaths[i].BackupStatus = SignalSetting.Offline;
                                                     device.BackupPaths[i].BackupDevice = GetDeviceByIdent(header.Ident);
                                                 }
-                                                i++;
                                             }
+                                            device.SortBackupPaths();
                                             break;
                                         }
                                     }
