@@ -37,7 +37,7 @@ namespace QuadeTo
         {
             TheConfiguration = RequiredConfiguration;
             LeftName.Text = TheConfiguration.ConfigFilename;
-            Populate(LeftTree, TheConfiguration, ref LeftExpanded);
+            LeftTree.PopulateTree(TheConfiguration, TreeWidth, TreeType, 1, ref LeftExpanded, true);
         }
 
         /// <summary>
@@ -49,27 +49,12 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// The tree view builds the full settings and devices view or the backup paths list (the
-        /// devices under the panel) only: the configuration takes the one, the others the other.
+        /// The tree view builds the full settings and devices view for the configuration, and the
+        /// devices under the panel with their readings or paths for the others.
         /// </summary>
         private DiffType TreeType
         {
-            get { return TheDiffType == DiffType.Configuration ? DiffType.TELLERAFullView : DiffType.BackupPaths; }
-        }
-
-        /// <summary>
-        /// Builds one side. The tree view builds the backup paths list with that type, so for the
-        /// signals and the status the devices under the panel are built again with their own type.
-        /// </summary>
-        private void Populate(TELLERA_UI_TreeView Tree, Configuration Config, ref List<string> Expanded)
-        {
-            Tree.PopulateTree(Config, TreeWidth, TreeType, 1, ref Expanded, true);
-            if (TheDiffType != DiffType.SignalStatus && TheDiffType != DiffType.FaultStatus)
-                return;
-            ItemCollection Devices = ((TreeViewItem)Tree.TheTree.Items[0]).Items;
-            Devices.Clear();
-            foreach (TELLERABasicDevice Device in Config.GetDevicesByParent(Config.GetCIEDevice(), true))
-                Devices.Add(new BuildDeviceItemTree(Config, Tree.TheTree, Device, 1, 20d, TreeWidth - 50d, TheDiffType, DeviceTypeSettings.CIE, false, null).GetImageTreeViewItem());
+            get { return TheDiffType == DiffType.Configuration ? DiffType.TELLERAFullView : TheDiffType; }
         }
 
         private void OpenButton_Click(object sender, RoutedEventArgs e)
@@ -91,7 +76,7 @@ namespace QuadeTo
             }
             OtherConfiguration = Other;
             RightName.Text = Path.GetFileName(dialog.FileName);
-            Populate(RightTree, OtherConfiguration, ref RightExpanded);
+            RightTree.PopulateTree(OtherConfiguration, TreeWidth, TreeType, 1, ref RightExpanded, true);
             Compare();
         }
 

@@ -218,9 +218,9 @@ namespace QuadeTo.UIComponents.WPF
             // belong to this instance.
             TheBuildTree = new BuildTree(_TheConfig, FunctionDepth, _TheWidth, this, ref ExpandedNodes);
 
-            // The backup path view lists only the devices under the panel. It has no settings
-            // branches and no fire/info split.
-            if (_TheDiffType == CaldaTia.DiffType.BackupPaths)
+            // The backup path, signal and status views list only the devices under the panel. They
+            // have no settings branches and no fire/info split.
+            if (_TheDiffType == CaldaTia.DiffType.BackupPaths || _TheDiffType == CaldaTia.DiffType.SignalStatus || _TheDiffType == CaldaTia.DiffType.FaultStatus)
             {
                 //THis is a backup manager tree - so build a different tree for this...
 
