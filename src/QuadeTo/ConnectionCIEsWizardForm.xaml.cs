@@ -81,15 +81,7 @@ namespace QuadeTo
             Dispatcher.BeginInvoke(new Action(() =>
             {
                 Ports.Add(port);
-                Form1.TheForm1.SerialCIEsList.Add(new Form1.CIECandidate
-                {
-                    Title = port.ConnectedPanelName,
-                    Details = port.Description,
-                    FullName = port.PortName + " " + port.ConnectedPanelName,
-                    PortName = port.PortName,
-                    Ident = port.ConnectedPanel,
-                    Stream = port
-                });
+                Form1.TheForm1.SerialCIEsList.Add(Form1.PanelCandidate(port));
                 PanelList.Items.Add(PortText(port));
                 if (PanelList.SelectedIndex < 0)
                     PanelList.SelectedIndex = 0;

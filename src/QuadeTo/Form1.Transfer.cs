@@ -41,16 +41,24 @@ namespace QuadeTo
             Dispatcher.BeginInvoke(new Action(() =>
             {
                 ValidSerialPorts.Add(ThePort);
-                SerialCIEsList.Add(new CIECandidate
-                {
-                    Title = ThePort.ConnectedPanelName,
-                    Details = ThePort.Description,
-                    FullName = ThePort.PortName + " " + ThePort.ConnectedPanelName,
-                    PortName = ThePort.PortName,
-                    Ident = ThePort.ConnectedPanel,
-                    Stream = ThePort
-                });
+                SerialCIEsList.Add(PanelCandidate(ThePort));
             }));
+        }
+
+        /// <summary>
+        /// The entry of SerialCIEsList for the panel found on a port.
+        /// </summary>
+        internal static CIECandidate PanelCandidate(Serial ThePort)
+        {
+            return new CIECandidate
+            {
+                Title = ThePort.ConnectedPanelName,
+                Details = ThePort.Description,
+                FullName = ThePort.PortName + " " + ThePort.ConnectedPanelName,
+                PortName = ThePort.PortName,
+                Ident = ThePort.ConnectedPanel,
+                Stream = ThePort
+            };
         }
 
         /// <summary>
