@@ -234,14 +234,15 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Takes the time zone picked in the panel options (its Id and place in the system list).
+        /// Takes the time zone picked in the panel options by its place in the system list; callers pass its
+        /// Id or its display name as the text.
         /// </summary>
         public void OnTimeZoneChange(string NewTimeZone, int index)
         {
             TimeZoneIndex = index;
             try
             {
-                SystemTimeZone = TimeZoneInfo.FindSystemTimeZoneById(NewTimeZone).StandardName;
+                SystemTimeZone = TimeZoneInfo.GetSystemTimeZones()[index].StandardName;
             }
             catch (Exception e)
             {
