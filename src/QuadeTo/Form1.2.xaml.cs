@@ -1468,9 +1468,10 @@ namespace QuadeTo
                                 ProgressFormSingle.Finished();
                             }
 
-                            // Both transfer flags are cleared because read, write and signal
-                            // updates refuse to start while either is set. Left set after a
-                            // timeout, they would block every later transfer.
+                            // Both transfer flags and StartToWrite are cleared because read,
+                            // write and signal updates refuse to start while one is set. Left set
+                            // after a timeout, they would block every later transfer.
+                            StartToWrite = false;
                             if (TalvoMex.CIEComms.DownloadAllDevicesToCIE.InProgress)
                                 TalvoMex.CIEComms.DownloadAllDevicesToCIE.InProgress = false;
 

@@ -785,6 +785,7 @@ namespace QuadeTo
 
                 // The in-progress flags are cleared so a dropped link does not leave a transfer
                 // marked as running.
+                StartToWrite = false;
                 if (DownloadAllDevicesToCIE.InProgress)
                 {
                     DownloadAllDevicesToCIE.InProgress = false;

@@ -401,7 +401,7 @@ namespace QuadeTo
 
         /// <summary>
         /// Each message from the panel restarts the keep-alive countdown, when one runs, and the
-        /// link's timeout count.
+        /// link's timeout count; the clock is redrawn on the window's thread.
         /// </summary>
         public void ResetKeepAliveTimer()
         {
@@ -409,6 +409,8 @@ namespace QuadeTo
             {
                 KeepAliveTimer.Stop();
                 TheProject.TheCommsStream.ChannelTimeout = 0;
+                Dispatcher.BeginInvoke(new UpdateConnectionTimeout(UpdateCIETimeout),
+                    new object[] {true, TheProject.TheCommsStream.ChannelTimeout});
                 KeepAliveTimer.Start();
             }
         }

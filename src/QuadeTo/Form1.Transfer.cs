@@ -42,6 +42,8 @@ namespace QuadeTo
             {
                 ValidSerialPorts.Add(ThePort);
                 SerialCIEsList.Add(PanelCandidate(ThePort));
+                // Connect's state follows the list. Only its level is redrawn, so the menu stays as it is.
+                UpdateMenuDisplay(2);
             }));
         }
 
