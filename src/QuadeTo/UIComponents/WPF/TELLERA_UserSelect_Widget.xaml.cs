@@ -1,11 +1,10 @@
-using System.Linq;
 using System.Windows.Controls;
 
 namespace QuadeTo.UIComponents.WPF
 {
     /// <summary>
-    /// Picker of the user slots that can still be given to a new user, listed by name. A pick is
-    /// passed on through SelectionChanged with the name as the added item.
+    /// Picker of the user slots that can still be given to a new user, listed by name by the
+    /// dialog's host. A pick is passed on through SelectionChanged with the name as the added item.
     /// </summary>
     public partial class TELLERA_UserSelect_Widget : UserControl
     {
@@ -14,7 +13,6 @@ namespace QuadeTo.UIComponents.WPF
         public TELLERA_UserSelect_Widget()
         {
             InitializeComponent();
-            UserList.ItemsSource = BrabeTra.User.AvailableUserList.Select(user => user.UserName.ToString()).ToList();
         }
 
         private void UserList_SelectionChanged(object sender, SelectionChangedEventArgs e)
