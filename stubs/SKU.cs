@@ -90,7 +90,8 @@ namespace CaldaTia
         public LanguageSetting Language = Languages.EN;
         public CommsCardSetting HasCommsCard = new CommsCardSetting(CommsCardSettings.NA);
         public SoftwarePackageSetting SW_Pack = new SoftwarePackageSetting(SoftwarePackage.NA);
-        public FirmwareLevelType FirmwareLevel = new FirmwareLevelType();
+        // The source names no product's firmware level: each is offered from the lowest panel firmware the tool knows (5.00).
+        public FirmwareLevelType FirmwareLevel = new FirmwareLevelType(5, 0, 0, PanelTypeSettings.SmartCellCIE);
         public int Phase;
 
         public SKU_NumberType(string Number, DeviceTypeSettings Type)
@@ -133,6 +134,7 @@ namespace CaldaTia
             Add("SC-11-1201-0001-28", DeviceTypeSettings.CIE, Voltages.V230, Languages.FI);
             Add("SC-11-1201-0001-32", DeviceTypeSettings.CIE, Voltages.V230, Languages.FR_BE);
             Add("SC-12-1100-0001-99", DeviceTypeSettings.RangeExtender, Voltages.V230);
+            Add("SC-21-0200-0001-99", DeviceTypeSettings.DualDetector);
             Add("SC-22-0200-0001-99", DeviceTypeSettings.DualDetectorSounder);
             Add("SC-23-0220-0001-99", DeviceTypeSettings.DualDetectorSounderBeacon, flash: VAD.White);
             Add("SC-23-0210-0001-99", DeviceTypeSettings.DualDetectorSounderBeacon, flash: VAD.Red);

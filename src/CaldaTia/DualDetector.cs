@@ -56,6 +56,7 @@ namespace CaldaTia
                 }
             }
             PointAllocations = LocalAllocation + "00";
+            _SKU_Number = "SC-21-0200-0001-99";
         }
     }
 }
