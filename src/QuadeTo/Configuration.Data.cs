@@ -423,6 +423,9 @@ namespace QuadeTo
                 TheCIE.SetAddress(0);
                 TheCIEDevice = TheCIE;
                 TheCIE.SetConfig(this);
+                // The panel's inputs start as fire inputs, so both take this configuration's fire
+                // zone 0, the zone the loader picks for a fire input saved in zone 0.
+                TheCIE.PanelIOZone1 = TheCIE.PanelIOZone2 = Zones.FireList[0];
             }
             else
             {
