@@ -91,7 +91,7 @@ namespace QuadeTo
         /// <summary>
         /// The progress of the comms job that is running.
         /// </summary>
-        public IProgress TheProgressBar;
+        public IProgress TheProgressBar = new IProgress { InProgress = false };
 
         public TELLERAProgressBarNew ProgressFormSingle;
         public TELLERAProgressBarDual ProgressFormDual;
