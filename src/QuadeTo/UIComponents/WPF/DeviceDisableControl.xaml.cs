@@ -491,7 +491,7 @@ namespace QuadeTo.UIComponents.WPF
                     this.TimeDelayMessageBox = null;
                 }
 
-                this.TimeDelayMessageBox = new TELLERAMessageBox(this.TheConfig, QuadeTo.Properties.Resources.DeviceDisable_TimeSpan, TELLERAMessageBox.MessageBoxButtons.OKCancel, QuadeTo.Properties.Resources.PointDisable_DisableTime);
+                this.TimeDelayMessageBox = new TELLERAMessageBox(this.TheConfig, QuadeTo.Properties.Resources.DeviceDisable_TimeSpan, TELLERAMessageBox.MessageBoxButtons.OKCancel, QuadeTo.Properties.Resources.PointDisable_DisableTime, false, true);
                 this.TimeDelayMessageBox.DelayTimer.TimeType = DelayTimerControl2.TimeSettingType.HourMin;
                 this.TimeDelayMessageBox.OnClick += this.TimeDelayMessageBox_OnClick;
 

@@ -755,7 +755,8 @@ namespace QuadeTo.UIComponents.WPF
                         TimeDelayMessageBox = new TELLERAMessageBox(TheConfig,
                                                                 QuadeTo.Properties.Resources.PointDisable_TimeSpan,
                                                                 TELLERAMessageBox.MessageBoxButtons.OKCancel,
-                                                                QuadeTo.Properties.Resources.PointDisable_DisableTime);
+                                                                QuadeTo.Properties.Resources.PointDisable_DisableTime,
+                                                                false, true);
                         TimeDelayMessageBox.DelayTimer.TimeType = DelayTimerControl2.TimeSettingType.HourMin;
                         TimeDelayMessageBox.OnClick += new TELLERAMessageBox.ResultDelegate(TimeDelayMessageBox_OnClick);
                         int days = 0;
