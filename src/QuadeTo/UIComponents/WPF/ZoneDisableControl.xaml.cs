@@ -463,7 +463,7 @@ namespace QuadeTo.UIComponents.WPF {
                             Cursor = Cursors.Arrow;
                             // Rows are matched by ShortName. The header row is skipped because its
                             // TheZone is null.
-                            ZoneDisableEnable zred = FireZoneData.Cast<ZoneDisableEnable>().Where(zde => zde.TheZone != null && zde.TheZone.ShortName == DisableZone.ShortName).FirstOrDefault();
+                            ZoneDisableEnable zred = (DisableZone.TheType == Zone.ZoneType.Fire ? FireZoneData : InfoZoneData).Cast<ZoneDisableEnable>().Where(zde => zde.TheZone != null && zde.TheZone.ShortName == DisableZone.ShortName).FirstOrDefault();
                             if(zred != null) {
                                 zred.ZoneEnableIndiv = EnableDisableSettings.Enabled;
                             }
@@ -474,7 +474,7 @@ namespace QuadeTo.UIComponents.WPF {
                 case TELLERAMessageBox.DialogResult.Cancel:
                     Dispatcher?.BeginInvoke(new Action(() => {
                         Cursor = Cursors.Arrow;
-                        ZoneDisableEnable zred = FireZoneData.Cast<ZoneDisableEnable>().Where(zde => zde.TheZone != null && zde.TheZone.ShortName == DisableZone.ShortName).FirstOrDefault();
+                        ZoneDisableEnable zred = (DisableZone.TheType == Zone.ZoneType.Fire ? FireZoneData : InfoZoneData).Cast<ZoneDisableEnable>().Where(zde => zde.TheZone != null && zde.TheZone.ShortName == DisableZone.ShortName).FirstOrDefault();
                         if(zred != null) {
                             zred.ZoneEnableIndiv = EnableDisableSettings.Enabled;
                         }
