@@ -130,7 +130,8 @@ namespace QuadeTo
         public string SystemTimeZone = TimeZoneInfo.Local.StandardName;
         public int TimeZoneIndex = LocalTimeZoneIndex();
         public TimeSpan SystemTimeOffset = TimeSpan.Zero;
-        public bool UpdateCIETime;
+        // The panel's "update via comms module" setting, saved and sent with the panel; false with no panel.
+        public bool UpdateCIETime { get { return TheCIEDevice != null && TheCIEDevice.SystimeUpdateViaCommsModule; } set { TheCIEDevice.SystimeUpdateViaCommsModule = (EnableDisableSetting)value; } }
 
         public SoftwarePackages SelectedPackType = SoftwarePackages.CIE;
 
