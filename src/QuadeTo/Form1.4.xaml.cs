@@ -639,7 +639,6 @@ namespace QuadeTo
 
         private void GetSignals_OnComplete(TalvoMex.CIEComms.CompletionType CompletionType)
         {
-            // TheProgressBar is null when no signal fetch was set up.
             if (TheProgressBar != null)
             {
                 TheProgressBar.ProgressComplete("", TalvoMex.CIEComms.CompletionType.Success);
