@@ -252,6 +252,10 @@ namespace QuadeTo
                 UpdateMenuDisplay(0);
             }
             NewView.SetConfiguration(TheProject, TheProject.TheConfig);
+            // Laid out at once, so a view that builds its contents on its first size (the plan
+            // view's devices) has them before the caller goes on, as Range Estimation's select-all
+            // expects.
+            NewView.UpdateLayout();
             NewView.OnMenuEvent -= ProcessEvent;
             NewView.OnMenuEvent += ProcessEvent;
             return NewView;
