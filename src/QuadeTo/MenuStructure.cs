@@ -312,10 +312,10 @@ namespace QuadeTo
                     Item(MenuEvents.DeviceDisablement, "PanelFireDeviceDisablement_Title"),
                     Item(MenuEvents.GroupDisablement, "PanelFireGroupDisable_Title"),
                     Item(MenuEvents.RefreshDisablementStatus, "Fetching_DeviceDisable_Message")),
-                Item(MenuEvents.PanelTest, "SubMenuItem_SystemTesting",
+                Item(MenuEvents.None, "SubMenuItem_SystemTesting",
                     Item(MenuEvents.PanelTest, "SubMenuItem_SystemTesting"),
                     Item(MenuEvents.WalkTest, "SubMenuItem_Commissioning")),
-                Item(MenuEvents.SetTimeDate, "SubMenuItem_TimeDate",
+                Item(MenuEvents.None, "SubMenuItem_TimeDate",
                     Item(MenuEvents.SetTimeDate, "TimeDate_TimeDate"),
                     Item(MenuEvents.SetDateFormat, "TimeDate_Format"),
                     Item(MenuEvents.SetDST, "TimeDate_DST"))
@@ -412,7 +412,7 @@ namespace QuadeTo
                 new TELLERAMenuItem(MenuEvents.SystemDiagnostics, Text("MainMenuItem_SystemDiagnostics"), null, DiagnosticsMenuItems),
                 new TELLERAMenuItem(MenuEvents.ShowMenu, Text("MainMenuItem_SystemData"), null, new TELLERAMenuItem[]
                 {
-                    Item(MenuEvents.UpgradeCIEFirmware, "SubMenuItem_SystemUpgrades",
+                    Item(MenuEvents.None, "SubMenuItem_SystemUpgrades",
                         Item(MenuEvents.ViewCurrentFirmware, "PanelVersion_Firmware"),
                         Item(MenuEvents.UpgradeCIEFirmware, "UpgradeFirmware_LoadFile")),
                     Item(MenuEvents.ShowUserRegistration, "SubMenuItem_UserProfiles",
