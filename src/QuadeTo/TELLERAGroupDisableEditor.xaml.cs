@@ -29,5 +29,17 @@ namespace QuadeTo
             }
             base.Dispose(disposing);
         }
+
+        /// <summary>
+        /// The GroupDisablement event sets the wait cursor; it goes back to the arrow once the
+        /// page is laid out and drawn (ContextIdle), as on the zone and panel pages.
+        /// </summary>
+        private void TELLERAWorkArea_Loaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            Dispatcher.BeginInvoke(new System.Action(() =>
+            {
+                Form1.TheForm1.Cursor = System.Windows.Input.Cursors.Arrow;
+            }), System.Windows.Threading.DispatcherPriority.ContextIdle);
+        }
     }
 }
