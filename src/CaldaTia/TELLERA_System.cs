@@ -88,12 +88,17 @@ namespace TELLERA_System.TELLERA_System_Structure
         {
             if (e.AddedItems.Count > 0)
             {
-                // The panel input zone row: its DataContext is the CIE and its Tag names the input.
+                // A panel input zone combo has the CIE as DataContext and names the input in its
+                // Tag (configuration tree) or its Name (panel editor); any other combo is a
+                // device's zone.
                 System.Windows.Controls.ComboBox combobox = (System.Windows.Controls.ComboBox)sender;
-                if ((string)combobox.Tag == "PanelIOZone2")
+                string Input = (string)combobox.Tag ?? combobox.Name;
+                if (Input == "PanelIOZone2" || Input == "cb_PanelIOZone2")
                     ((CIE)combobox.DataContext).PanelIOZone2 = (Zone)e.AddedItems[0];
-                else
+                else if (Input == "PanelIOZone1" || Input == "cb_PanelIOZone1")
                     ((CIE)combobox.DataContext).PanelIOZone1 = (Zone)e.AddedItems[0];
+                else
+                    ((TELLERABasicDevice)combobox.DataContext).InZoneID = (Zone)e.AddedItems[0];
             }
         }
 
