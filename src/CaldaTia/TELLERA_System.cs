@@ -27,6 +27,8 @@ namespace TELLERA_System.TELLERA_System_Structure
         public uint ID { get; private set; }
         public ZoneType TheType { get; private set; }
         public StructuredText ZoneName { get; set; }
+        // The name as text, for the zone editor's grid; setting it goes through ZoneName's rules.
+        public string Name { get { return ZoneName.ToString(); } set { ZoneName.SetString(value); } }
         private EnableDisableSetting _Enabled;
         /// <summary>
         /// Setting it to another state tells the ZoneChangedEvent listeners (the disable editor

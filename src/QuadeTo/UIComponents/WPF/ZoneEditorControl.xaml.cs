@@ -547,7 +547,7 @@ namespace QuadeTo.UIComponents.WPF
                 ColText.IsReadOnly = false;   // Show zone name
             }
 
-            Binding b2 = new Binding("ZoneName");
+            Binding b2 = new Binding("Name");
             // Each keystroke is written to ZoneName straight away instead of when the cell edit is
             // committed.
             b2.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
