@@ -809,8 +809,12 @@ namespace CaldaTia
                     break;
                 case "Input":
                     int input = int.Parse(XMLInput.GetAttribute("Index"));
+                    // A detector input's type rewrites PointAllocations as it is read; the saved
+                    // allocation stands.
+                    string Allocations = PointAllocations;
                     if (input < Inputs.Length && Inputs[input] != null)
                         Inputs[input].ImportDetailsFromXML(TheConfig, XMLInput);
+                    PointAllocations = Allocations;
                     break;
                 case "Output":
                     int output = int.Parse(XMLInput.GetAttribute("Index"));
