@@ -74,7 +74,7 @@ namespace QuadeTo
 
         /// <summary>
         /// Called from the comms side for every port on which a panel answered. The panel joins
-        /// Form1's list with its port, as Form1's own search adds it.
+        /// Form1's list with its port, and the menu's Connect follows, as in Form1's own search.
         /// </summary>
         private void PanelFound(Serial port)
         {
@@ -82,6 +82,7 @@ namespace QuadeTo
             {
                 Ports.Add(port);
                 Form1.TheForm1.SerialCIEsList.Add(Form1.PanelCandidate(port));
+                Form1.TheForm1.UpdateMenuDisplay(2);
                 PanelList.Items.Add(PortText(port));
                 if (PanelList.SelectedIndex < 0)
                     PanelList.SelectedIndex = 0;
