@@ -644,6 +644,8 @@ namespace QuadeTo
                 CaldaTia.FirmwareLevelType Connected = TheProject.TheCommsStream.ConnectedPanelVersion;
                 PanelDevice.PanelVersionNumbers = new CaldaTia.VersionValues { VersionMajor = Connected.Major_version, VersionMinor = Connected.Minor_version,
                     VersionHotFix = Connected.Revision, PanelType = Connected.Panel_type, FirmwareLevel = Connected };
+                // Its firmware level is the written configuration's, which chose what the download sent.
+                PanelDevice.SetFirmwareLevel(((CaldaTia.CIE)_ConfigToDownload.GetCIEDevice()).FirmwareLevel);
                 CaldaTia.SoftwarePackages SwPackage = CaldaTia.SoftwarePackages.NA;
 
                 // The software package depends only on the major version: 5 gives Pack3, 6 gives

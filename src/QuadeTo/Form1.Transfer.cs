@@ -199,6 +199,9 @@ namespace QuadeTo
             {
                 Configuration NewConfig = new Configuration(false);
                 NewConfig.New(TheProject, true, "000000");
+                // The configuration is at the firmware level of the panel it is read from.
+                if (IsValid)
+                    ((CIE)NewConfig.GetCIEDevice()).SetFirmwareLevel(ConnectedPanelVersion);
                 NewConfig.IsUploading = true;
                 ListenToNotifications(NewConfig);
 
