@@ -356,9 +356,9 @@ namespace TalvoMex
                             TheConfig.TheCIEDevice.SystimeUpdateViaCommsModule = (EnableDisableSetting)(Command[Position + DateFormat.Width] == '1');
                             break;
 
-                        // The time zone's place in the system list, four digits.
+                        // The daylight flag and two dates (25 digits), then the time zone's place in the system list.
                         case VariableCodes.DAYLIGHTSAVINGS:
-                            int ZoneIndex = int.Parse(System.Text.Encoding.ASCII.GetString(Command.Skip(Position).Take(4).ToArray()));
+                            int ZoneIndex = int.Parse(System.Text.Encoding.ASCII.GetString(Command.Skip(Position + 25).Take(4).ToArray()));
                             var TimeZones = System.TimeZoneInfo.GetSystemTimeZones();
                             if (ZoneIndex < TimeZones.Count)
                             {
