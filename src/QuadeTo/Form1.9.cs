@@ -628,6 +628,12 @@ namespace QuadeTo
             KeepAliveTimer = new Timer(THREE_MINUTES);
             KeepAliveTimer.Elapsed += KeepAliveTimer_Elapsed;
             KeepAliveTimer.Start();
+            // The panel's highest extended variable code (none without an answer), in a session
+            // of its own as the search's exchanges are.
+            GetExtendedVariablesPresent ExtendedQuery = new GetExtendedVariablesPresent();
+            ExtendedQuery.SetEvent(ReturnedData => MaxExtendedCode = ReturnedData is int MaxCode ? (ExtendedVariableCodes)MaxCode : ExtendedVariableCodes.NONE);
+            TheStream.SendPacket(ExtendedQuery);
+            TheStream.CloseCommsPort();
             LogUserAction(MenuStructure.MenuEvents.ConnectCIE, PanelName);
         }
 
