@@ -370,13 +370,16 @@ namespace CaldaTia
 
         public string GetLocation(uint PointNumber)
         {
-            if (PointNumber < LocationTexts.Length && LocationTexts[PointNumber] != null)
-                return LocationTexts[PointNumber].ToString();
-            return "";
+            return GetStructuredLocation(PointNumber)?.ToString() ?? "";
         }
 
+        /// <summary>
+        /// A DualIOUnit's points 1 to 3 are its second input's and its outputs' own texts.
+        /// </summary>
         public StructuredText GetStructuredLocation(uint PointNumber)
         {
+            if (this is DualIOUnit && PointNumber >= 1 && PointNumber <= 3)
+                return PointNumber == 1 ? Inputs[1].LocationTexts[0] : Outputs[PointNumber - 2].LocationTexts[0];
             if (PointNumber < LocationTexts.Length)
                 return LocationTexts[PointNumber];
             return null;
@@ -386,7 +389,7 @@ namespace CaldaTia
         {
             if (PointNumber >= LocationTexts.Length)
                 throw new TELLERAError(ResultCode.ERROR_INVALID_POINTNUMBER, QuadeTo.Properties.Resources.ErrorMessage_013 + PointNumber.ToString() + QuadeTo.Properties.Resources.ErrorMessage_014 + NumberOfLocationPoints.ToString());
-            LocationTexts[PointNumber].SetString(TheText.TrimEnd(' '));
+            GetStructuredLocation(PointNumber).SetString(TheText.TrimEnd(' '));
         }
 
         /// <summary>
