@@ -120,6 +120,20 @@ namespace TalvoMex
                                     TriggerDevice.RIMTriggers = Triggers;
                                 }
                             }
+                            // Each indicator among the triggers follows this zone or device: it is
+                            // chosen in that indicator's lists, which are brought up to date first.
+                            bool ByZone = (DomainCodes)TriggerDomain == DomainCodes.FIRE_ZONE;
+                            TheConfig.AddRemoveRIMZonesAddresses();
+                            foreach (RemoteIndicator Indicator in TheConfig.GetAllDevices().OfType<RemoteIndicator>().Where(r => Triggers.Contains((uint)r.GetAddress())))
+                            {
+                                if (ByZone)
+                                    Indicator.IndicatorZonal = EnableDisableSettings.Enabled;
+                                else
+                                    Indicator.IndicatorAddress = EnableDisableSettings.Enabled;
+                                RIMIndicatorData Choice = (ByZone ? Indicator.RIMZonesList : Indicator.RIMAddressesList).FirstOrDefault(c => c.Address == (int)TriggerAddress);
+                                if (Choice != null)
+                                    Choice.IsChecked = true;
+                            }
                             break;
 
                         // The comms module's wiring, one digit each: present, fire output, fire
