@@ -716,7 +716,7 @@ namespace QuadeTo
                 RIMIndicatorData existing = Target.FirstOrDefault(t => t.Address == item.Address);
                 if (existing == null)
                     Target.Add(item);
-                else
+                else if (existing.Name != item.Name)
                     existing.Name = item.Name;
             }
         }
@@ -738,23 +738,29 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Renames the zone entries of every remote indicator after a zone name changed.
+        /// Renames the zone entries of every remote indicator after a zone name changed, and gives
+        /// each fire zone the indicators that tick it as its triggers (which the download sends).
         /// </summary>
         public void UpdateRIMZones()
         {
             LoadRIMSourceLists();
             foreach (RemoteIndicator RIM in AllDevices.OfType<RemoteIndicator>())
                 Merge(RIM.RIMZonesList, RIMZoneSource);
+            foreach (Zone FireZone in Zones.FireList)
+                FireZone.RIMTriggers = AllDevices.OfType<RemoteIndicator>().Where(r => r.RIMZonesList.Any(c => c.IsChecked && c.Address == FireZone.ID)).Select(r => r.GetAddress()).ToList();
         }
 
         /// <summary>
-        /// Brings the address entries of every remote indicator in line with the devices.
+        /// Brings the address entries of every remote indicator in line with the devices, and gives
+        /// each fire device the indicators that tick it as its triggers.
         /// </summary>
         public void UpdateRIMAddresses()
         {
             LoadRIMSourceLists();
             foreach (RemoteIndicator RIM in AllDevices.OfType<RemoteIndicator>())
                 Merge(RIM.RIMAddressesList, RIMAddressSource);
+            foreach (TELLERABasicDevice FireDevice in GetAllFireDevices(false))
+                FireDevice.RIMTriggers = AllDevices.OfType<RemoteIndicator>().Where(r => r.RIMAddressesList.Any(c => c.IsChecked && c.Address == FireDevice.GetAddress())).Select(r => (uint)r.GetAddress()).ToList();
         }
 
         #endregion
