@@ -67,6 +67,14 @@ namespace TalvoMex
                 AccountSettingsDict.Add((int)AccountItemNumber.PostCode, Account.PostCode.ToString());
                 AccountSettingsDict.Add((int)AccountItemNumber.Country, Account.Country.ToString());
                 AccountSettingsDict.Add((int)AccountItemNumber.Company, Account.Company.ToString());
+                AccountSettingsDict.Add((int)AccountItemNumber.IPAddressCIE, Account.IP_Address_CIE[InternalExternalType.Int].ToString());
+                AccountSettingsDict.Add((int)AccountItemNumber.Netmask, Account.Netmask[InternalExternalType.Int].ToString());
+                AccountSettingsDict.Add((int)AccountItemNumber.DefaultGateway, Account.Default_Gateway[InternalExternalType.Int].ToString());
+                AccountSettingsDict.Add((int)AccountItemNumber.ARCConfig, Account.ARCConfig[InternalExternalType.Int]);
+                AccountSettingsDict.Add((int)AccountItemNumber.IPAddressCIEExt, Account.IP_Address_CIE[InternalExternalType.Ext].ToString());
+                AccountSettingsDict.Add((int)AccountItemNumber.NetmaskExt, Account.Netmask[InternalExternalType.Ext].ToString());
+                AccountSettingsDict.Add((int)AccountItemNumber.DefaultGatewayExt, Account.Default_Gateway[InternalExternalType.Ext].ToString());
+                AccountSettingsDict.Add((int)AccountItemNumber.ARCConfigExt, Account.ARCConfig[InternalExternalType.Ext]);
                 AccountSettingsDict.Add((int)AccountItemNumber.County, Account.County.ToString());
                 AccountSettingsDict.Add((int)AccountItemNumber.IntSPTSerial, Account.IntSPTSerial);
                 AccountSettingsDict.Add((int)AccountItemNumber.ExtSPTSerial, Account.ExtSPTSerial);

@@ -832,12 +832,24 @@ namespace TalvoMex
                 case AccountItemNumber.PostCode: Account.PostCode.SetString(Text); break;
                 case AccountItemNumber.Country: Account.Country.SetString(Text); break;
                 case AccountItemNumber.Company: Account.Company.SetString(Text); break;
+                case AccountItemNumber.IPAddressCIE: Account.IP_Address_CIE[InternalExternalType.Int].SetString(Text); break;
+                case AccountItemNumber.Netmask: Account.Netmask[InternalExternalType.Int].SetString(Text); break;
+                case AccountItemNumber.DefaultGateway: Account.Default_Gateway[InternalExternalType.Int].SetString(Text); break;
+                case AccountItemNumber.ARCConfig: Account.ARCConfig[InternalExternalType.Int] = Text; break;
+                case AccountItemNumber.IPAddressCIEExt: Account.IP_Address_CIE[InternalExternalType.Ext].SetString(Text); break;
+                case AccountItemNumber.NetmaskExt: Account.Netmask[InternalExternalType.Ext].SetString(Text); break;
+                case AccountItemNumber.DefaultGatewayExt: Account.Default_Gateway[InternalExternalType.Ext].SetString(Text); break;
+                case AccountItemNumber.ARCConfigExt: Account.ARCConfig[InternalExternalType.Ext] = Text; break;
                 case AccountItemNumber.County: Account.County.SetString(Text); break;
                 case AccountItemNumber.IntSPTSerial: Account.IntSPTSerial = Text; break;
                 case AccountItemNumber.ExtSPTSerial: Account.ExtSPTSerial = Text; break;
                 case AccountItemNumber.InternalSPTAccount: Account.IntSPTAccount = Text; break;
                 case AccountItemNumber.ExternalSPTAccount: Account.ExtSPTAccount = Text; break;
             }
+            // The ARC named for a path (the other is "Not Used") is the ARC chosen, found by its
+            // name as the panel editor finds it.
+            if (((AccountItemNumber)Item == AccountItemNumber.ARCConfig || (AccountItemNumber)Item == AccountItemNumber.ARCConfigExt) && Text != new QuadeTo.ARCType().Name)
+                TheConfig.TheCIEDevice.CommsSettings.ARCSelection = TheConfig.TheCIEDevice.CommsSettings.ARCs?.AvailableARCs.FirstOrDefault(arc => arc.Name == Text) ?? TheConfig.TheCIEDevice.CommsSettings.ARCSelection;
         }
 
         /// <summary>
