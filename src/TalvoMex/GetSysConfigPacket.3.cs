@@ -120,6 +120,20 @@ namespace TalvoMex
                                     TriggerDevice.RIMTriggers = Triggers;
                                 }
                             }
+                            // Each indicator among the triggers follows this zone or device: it is
+                            // chosen in that indicator's lists, which are brought up to date first.
+                            bool ByZone = (DomainCodes)TriggerDomain == DomainCodes.FIRE_ZONE;
+                            TheConfig.AddRemoveRIMZonesAddresses();
+                            foreach (RemoteIndicator Indicator in TheConfig.GetAllDevices().OfType<RemoteIndicator>().Where(r => Triggers.Contains((uint)r.GetAddress())))
+                            {
+                                if (ByZone)
+                                    Indicator.IndicatorZonal = EnableDisableSettings.Enabled;
+                                else
+                                    Indicator.IndicatorAddress = EnableDisableSettings.Enabled;
+                                RIMIndicatorData Choice = (ByZone ? Indicator.RIMZonesList : Indicator.RIMAddressesList).FirstOrDefault(c => c.Address == (int)TriggerAddress);
+                                if (Choice != null)
+                                    Choice.IsChecked = true;
+                            }
                             break;
 
                         // The comms module's wiring, one digit each: present, fire output, fire
@@ -356,9 +370,9 @@ namespace TalvoMex
                             TheConfig.TheCIEDevice.SystimeUpdateViaCommsModule = (EnableDisableSetting)(Command[Position + DateFormat.Width] == '1');
                             break;
 
-                        // The time zone's place in the system list, four digits.
+                        // The daylight flag and two dates (25 digits), then the time zone's place in the system list.
                         case VariableCodes.DAYLIGHTSAVINGS:
-                            int ZoneIndex = int.Parse(System.Text.Encoding.ASCII.GetString(Command.Skip(Position).Take(4).ToArray()));
+                            int ZoneIndex = int.Parse(System.Text.Encoding.ASCII.GetString(Command.Skip(Position + 25).Take(4).ToArray()));
                             var TimeZones = System.TimeZoneInfo.GetSystemTimeZones();
                             if (ZoneIndex < TimeZones.Count)
                             {
@@ -818,12 +832,24 @@ namespace TalvoMex
                 case AccountItemNumber.PostCode: Account.PostCode.SetString(Text); break;
                 case AccountItemNumber.Country: Account.Country.SetString(Text); break;
                 case AccountItemNumber.Company: Account.Company.SetString(Text); break;
+                case AccountItemNumber.IPAddressCIE: Account.IP_Address_CIE[InternalExternalType.Int].SetString(Text); break;
+                case AccountItemNumber.Netmask: Account.Netmask[InternalExternalType.Int].SetString(Text); break;
+                case AccountItemNumber.DefaultGateway: Account.Default_Gateway[InternalExternalType.Int].SetString(Text); break;
+                case AccountItemNumber.ARCConfig: Account.ARCConfig[InternalExternalType.Int] = Text; break;
+                case AccountItemNumber.IPAddressCIEExt: Account.IP_Address_CIE[InternalExternalType.Ext].SetString(Text); break;
+                case AccountItemNumber.NetmaskExt: Account.Netmask[InternalExternalType.Ext].SetString(Text); break;
+                case AccountItemNumber.DefaultGatewayExt: Account.Default_Gateway[InternalExternalType.Ext].SetString(Text); break;
+                case AccountItemNumber.ARCConfigExt: Account.ARCConfig[InternalExternalType.Ext] = Text; break;
                 case AccountItemNumber.County: Account.County.SetString(Text); break;
                 case AccountItemNumber.IntSPTSerial: Account.IntSPTSerial = Text; break;
                 case AccountItemNumber.ExtSPTSerial: Account.ExtSPTSerial = Text; break;
                 case AccountItemNumber.InternalSPTAccount: Account.IntSPTAccount = Text; break;
                 case AccountItemNumber.ExternalSPTAccount: Account.ExtSPTAccount = Text; break;
             }
+            // The ARC named for a path (the other is "Not Used") is the ARC chosen, found by its
+            // name as the panel editor finds it.
+            if (((AccountItemNumber)Item == AccountItemNumber.ARCConfig || (AccountItemNumber)Item == AccountItemNumber.ARCConfigExt) && Text != new QuadeTo.ARCType().Name)
+                TheConfig.TheCIEDevice.CommsSettings.ARCSelection = TheConfig.TheCIEDevice.CommsSettings.ARCs?.AvailableARCs.FirstOrDefault(arc => arc.Name == Text) ?? TheConfig.TheCIEDevice.CommsSettings.ARCSelection;
         }
 
         /// <summary>
