@@ -405,16 +405,20 @@ namespace QuadeTo
 
         /// <summary>
         /// Each message from the panel restarts the keep-alive countdown, when one runs, and the
-        /// link's timeout count; the clock is redrawn on the window's thread.
+        /// link's timeout count; the clock is redrawn on the window's thread when the count was not
+        /// already 0, so a stream of messages does not queue a redraw each.
         /// </summary>
         public void ResetKeepAliveTimer()
         {
             if (KeepAliveTimer != null)
             {
                 KeepAliveTimer.Stop();
-                TheProject.TheCommsStream.ChannelTimeout = 0;
-                Dispatcher.BeginInvoke(new UpdateConnectionTimeout(UpdateCIETimeout),
-                    new object[] {true, TheProject.TheCommsStream.ChannelTimeout});
+                if (TheProject.TheCommsStream.ChannelTimeout != 0)
+                {
+                    TheProject.TheCommsStream.ChannelTimeout = 0;
+                    Dispatcher.BeginInvoke(new UpdateConnectionTimeout(UpdateCIETimeout),
+                        new object[] {true, TheProject.TheCommsStream.ChannelTimeout});
+                }
                 KeepAliveTimer.Start();
             }
         }
