@@ -383,7 +383,7 @@ namespace QuadeTo
                     new TELLERAMenuItem(MenuEvents.AddDevices, Text("SubMenuItem_AddDevice"), null),
                     Item(MenuEvents.EditZones, "SubMenuItem_EditZones"),
                     Item(MenuEvents.EditGroups, "SubMenuItem_EditGroups"),
-                    Item(MenuEvents.DeleteDevice, "SubMenuItem_RemoveReplaceDevice",
+                    Item(MenuEvents.None, "SubMenuItem_RemoveReplaceDevice",
                         Item(MenuEvents.SelectDevices, "SelectButton_Text"),
                         Item(MenuEvents.DeselectAllDevices, "CancelButton_Text"),
                         Item(MenuEvents.DeleteDevice, "Remove_Button_Text"))
