@@ -432,13 +432,19 @@ namespace QuadeTo
                     lbl_GlobalAnyTwo.IsEnabled = false;
                     rb_CoincidenceAnyTwo.IsEnabled = false;
                     // Any-two-devices coincidence is offered only with global operation. Leaving
-                    // global moves the radio selection to Off.
+                    // global moves the radio selection, and the configuration with it, to Off.
                     if (rb_CoincidenceAnyTwo.IsChecked == true)
+                    {
                         rb_CoincidenceOff.IsChecked = true;
+                        Coincidence_Click(rb_CoincidenceOff, null);
+                    }
                     // Resound in another zone is not available with zonal operation, so it is
-                    // unticked and greyed out.
+                    // unticked, in the configuration too, and greyed out.
                     if (cb_ResoundNewFireOther.IsChecked == true)
+                    {
                         cb_ResoundNewFireOther.IsChecked = false;
+                        cb_ResoundNewFireOther_Click(cb_ResoundNewFireOther, null);
+                    }
                     cb_ResoundNewFireOther.IsEnabled = false;
                     lab_ResoundNewFireOther.IsEnabled = false;
                     break;
@@ -452,7 +458,10 @@ namespace QuadeTo
                     cb_ResoundNewFireOther.IsEnabled = true;
                     lab_ResoundNewFireOther.IsEnabled = true;
                     if (rb_CoincidenceAnyTwo.IsChecked == true)
+                    {
                         rb_CoincidenceOff.IsChecked = true;
+                        Coincidence_Click(rb_CoincidenceOff, null);
+                    }
                     break;
             };
             this._TheConfiguration.DirtyFlag = true;
