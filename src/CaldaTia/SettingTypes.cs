@@ -325,11 +325,13 @@ namespace CaldaTia
         public AlertFaultTypeSetting(AlertFaultType Val)
         {
             Setup();
-            if (!Enum.IsDefined(typeof(AlertFaultType), Val))
+            // The fire output handlers pass every FireFaultType here; Any Call Point and Any
+            // Detector have no alert counterpart and become the default, Any Alert.
+            if (!Enum.IsDefined(typeof(FireFaultType), (FireFaultType)Val))
             {
                 throw new TELLERAError(ResultCode.ERROR_INVALID_OPTION);
             }
-            _Value = Val;
+            _Value = Enum.IsDefined(typeof(AlertFaultType), Val) ? Val : AlertFaultType.AnyAlert;
         }
 
         public static implicit operator AlertFaultTypeSetting(AlertFaultType Val)

@@ -75,8 +75,8 @@ namespace QuadeTo
         private void OutputType1_Fire_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             {
-                // Fire and information fault types are stored from the same number, so the two
-                // enums must match value for value.
+                // Fire and information fault types are stored from the same number; the alert
+                // setting takes Any Call Point and Any Detector, which it lacks, as Any Alert.
                 BasicDescriptionLookup<FireFaultType>.ValueClass NewChoice = (BasicDescriptionLookup<FireFaultType>.ValueClass)e.AddedItems[0];
                 (TheEditDevice.Outputs[0] as Output_Output).OutputFireFaultType = (FireFaultType)NewChoice.Value;
                 (TheEditDevice.Outputs[0] as Output_Output).OutputAlertFaultType = (AlertFaultType)(AlertFaultType)NewChoice.Value;
