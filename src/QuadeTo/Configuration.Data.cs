@@ -671,13 +671,14 @@ namespace QuadeTo
         private List<RIMIndicatorData> RIMAddressSource = new List<RIMIndicatorData>();
 
         /// <summary>
-        /// Builds the lists of fire zones and fire device addresses a remote indicator can show.
+        /// Builds the lists of fire zones and fire device addresses a remote indicator can show;
+        /// the devices are of the types whose triggers the download sends (BuildRIMTriggersAddress).
         /// </summary>
         public void LoadRIMSourceLists()
         {
             RIMZoneSource = Zones.ListOnlyEditable(Zone.ZoneType.Fire)
                 .Select(z => new RIMIndicatorData(z.ToString(), (int)z.ID, false, RIMIndicatorData.RIMIndicationType.Zone_Type)).ToList();
-            RIMAddressSource = GetAllFireDevices(true).Where(d => !(d is RemoteIndicator))
+            RIMAddressSource = GetAllFireDevices(true).Where(d => d is Callpoint or DualDetector or DualDetectorSounder or DualDetectorSounderBeacon or DualIOUnit)
                 .Select(d => new RIMIndicatorData(d.GetTypeAddress() + " " + d.GetLocation(), d.GetAddress(), false, RIMIndicatorData.RIMIndicationType.Addr_Type)).ToList();
         }
 

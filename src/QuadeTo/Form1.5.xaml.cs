@@ -675,6 +675,9 @@ namespace QuadeTo
             CaldaTia.DeviceTypeSetting DownloadDeviceType = (CaldaTia.DeviceTypeSetting)((CaldaTia.CIE)_ConfigToDownload.GetCIEDevice()).DeviceType.Value;
             // The expected side is always rebuilt from _ConfigToDownload. VerifyDict is rebuilt
             // only when a read-back configuration arrives; otherwise it keeps its previous value.
+            // Its remote indicators' entries first take the current zone and device names, as the
+            // read-back's do, on the window's thread (editors may be bound to them).
+            Dispatcher.Invoke(new Action(_ConfigToDownload.AddRemoveRIMZonesAddresses));
             DownloadDict = Compare.BuildInfoStructDictionary(DownloadDeviceType, _ConfigToDownload, WithZones);
 
             if (VerifyConfig != null)

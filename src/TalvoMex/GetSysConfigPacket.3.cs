@@ -610,10 +610,7 @@ namespace TalvoMex
             {
                 TheDevice.SetParentDevice(ParentDevice);
             }
-            if ((int)ZoneId > 0)
-            {
-                TheDevice.InZoneID = TheConfig.Zones.ParticularZone(Info ? TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Info : TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Fire, (uint)ZoneId);
-            }
+            TheDevice.InZoneID = TheConfig.Zones.ParticularZone(Info ? TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Info : TELLERA_System.TELLERA_System_Structure.Zone.ZoneType.Fire, (uint)ZoneId);
             TheConfig.AddDevice(TheDevice, (int)Address);
         }
 
