@@ -95,6 +95,7 @@ namespace QuadeTo
                                 User TheUser = new User(Reader.GetAttribute("UserNumber"));
                                 TheUser.ImportDetailsFromXML(this, Reader);
                                 UserPanel.UserList.Add(TheUser);
+                                UserPanel.AvailableUserList.RemoveAll(usr => usr.UserIndex == TheUser.UserIndex);
                             }
                             break;
                         case "BackupPath":

@@ -99,6 +99,9 @@ namespace QuadeTo.UIComponents.WPF
                     if (result == TELLERAMessageBox.DialogResult.Yes)
                     {
                         TheCIE.UserList.Remove(user);
+                        user.CodeFeature = AccessLevels.AccessLevel0;
+                        if (!TheCIE.AvailableUserList.Contains(user))
+                            TheCIE.AvailableUserList.Add(user);
                         TheConfig.DirtyFlag = true;
                         RefreshList();
                     }
