@@ -100,6 +100,19 @@ namespace CaldaTia
             DeviceType = new DeviceTypeSetting(Type);
             Description = DeviceType.Description;
         }
+
+        /// <summary>
+        /// This product as the answer to a choice: each option it leaves open (NA) carries the option asked for.
+        /// </summary>
+        public SKU_NumberType Answer(Voltages voltage, Mounting mount, Colours colour, VAD flash)
+        {
+            var Copy = (SKU_NumberType)MemberwiseClone();
+            if (Voltage.Value == Voltages.NA) Copy.Voltage = voltage;
+            if (Mounting.Value == CaldaTia.Mounting.NA) Copy.Mounting = mount;
+            if (Colour.Value == Colours.NA) Copy.Colour = colour;
+            if (Flash.Value == VAD.NA) Copy.Flash = flash;
+            return Copy;
+        }
     }
 
     /// <summary>
@@ -138,7 +151,8 @@ namespace CaldaTia
             Add("SC-22-0200-0001-99", DeviceTypeSettings.DualDetectorSounder);
             Add("SC-23-0220-0001-99", DeviceTypeSettings.DualDetectorSounderBeacon, flash: VAD.White);
             Add("SC-23-0210-0001-99", DeviceTypeSettings.DualDetectorSounderBeacon, flash: VAD.Red);
-            Add("SC-31-0100-0001-99", DeviceTypeSettings.Sounder, colour: Colours.RED);
+            // The sounder's colour is left open: the editor offers red and white for its one product code.
+            Add("SC-31-0100-0001-99", DeviceTypeSettings.Sounder);
             Add("SC-33-0120-0001-99", DeviceTypeSettings.SounderBeacon, flash: VAD.White);
             Add("SC-33-0210-0001-99", DeviceTypeSettings.SounderBeacon, flash: VAD.Red);
             Add("SC-33-0230-0001-99", DeviceTypeSettings.InfoSounderBeacon, flash: VAD.Blue);
@@ -160,7 +174,7 @@ namespace CaldaTia
         }
 
         /// <summary>
-        /// Options the catalogue leaves open (NA) match any choice.
+        /// Options the catalogue leaves open (NA) match any choice (and GetValidSKU's answer carries the choice).
         /// </summary>
         private static bool Fits<T>(T Have, T Wanted, T NA)
         {
@@ -176,7 +190,8 @@ namespace CaldaTia
         {
             return GetValidSKUnumberByDevice(Device).FirstOrDefault(sku =>
                 Fits(sku.Voltage.Value, Voltage, Voltages.NA) && sku.Language.Value == Language
-                && Fits(sku.Mounting.Value, Mount, Mounting.NA) && Fits(sku.Colour.Value, Colour, Colours.NA) && Fits(sku.Flash.Value, Flash, VAD.NA));
+                && Fits(sku.Mounting.Value, Mount, Mounting.NA) && Fits(sku.Colour.Value, Colour, Colours.NA) && Fits(sku.Flash.Value, Flash, VAD.NA))
+                ?.Answer(Voltage, Mount, Colour, Flash);
         }
 
         public SKU_NumberType GetValidSKU(TELLERABasicDevice Device, Voltages Voltage, Languages Language)

@@ -562,10 +562,11 @@ namespace QuadeTo
                     if (Selection != null)
                     {
                         dev1.SKU_Number = Selection.SKUNumber;
-                        // Mounting, colour and beacon flash all come from the chosen SKU, so each
+                        // Mounting, colour and beacon flash come from the chosen SKU (the device keeps
+                        // its own mounting and colour where the SKU leaves them open), so each
                         // dependent combo is refilled below.
-                        dev1.Mount = Selection.Mounting;
-                        dev1.Colour = Selection.Colour;
+                        dev1.Mount = Selection.Mounting.Value == Mounting.NA ? dev1.Mount : Selection.Mounting;
+                        dev1.Colour = Selection.Colour.Value == Colours.NA ? dev1.Colour : Selection.Colour;
                         dev1.VADColour = Selection.Flash;
 
                         //Mount_Setting 
@@ -670,7 +671,7 @@ namespace QuadeTo
                     if (dev1 != null)
                     {
                         dev1.SKU_Number = Selection.SKUNumber;
-                        dev1.BodyColour = Selection.Colour;
+                        dev1.BodyColour = Selection.Colour.Value == Colours.NA ? dev1.BodyColour : Selection.Colour;
 
                         // Both the colour setting's own handler and the view handler are detached
                         // while the list is replaced. The programmatic selection then reaches
