@@ -37,6 +37,16 @@ namespace QuadeTo.Tests
         }
 
         [Fact]
+        public void OutputAlertTypeTakesEveryFireOutputTypeAsANamedValue()
+        {
+            // the I/O unit's fire output handlers store the fire type as the alert type too
+            AlertFaultTypeSetting detector = (AlertFaultType)FireFaultType.AnyDetector;
+            Assert.Equal(AlertFaultType.AnyAlert, detector.Value);
+            Assert.Equal(AlertFaultType.AnyFault, ((AlertFaultTypeSetting)(AlertFaultType)FireFaultType.AnyFault).Value);
+            Assert.Throws<TELLERAError>(() => new AlertFaultTypeSetting((AlertFaultType)4));
+        }
+
+        [Fact]
         public void PanelTextValidatorTakesOnlyThePanelsCharacters()
         {
             Assert.True(TextValidator.PanelTextValidator(""));
