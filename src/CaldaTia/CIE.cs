@@ -1413,10 +1413,10 @@ namespace CaldaTia
             if (CIEXMLText != null)
             {
                 FaultDelayTime = TimeSpan.Parse(CIEXMLText);
-                if (FaultDelayTime < MinDelayTime)
-                    FaultDelayTime = MinDelayTime;
-                if (FaultDelayTime > MaxDelayTime)
-                    FaultDelayTime = MaxDelayTime;
+                if (FaultDelayTime < MinFaultRelayDelayTime)
+                    FaultDelayTime = MinFaultRelayDelayTime;
+                if (FaultDelayTime > MaxFaultRelayDelayTime)
+                    FaultDelayTime = MaxFaultRelayDelayTime;
             }
             CIEXMLText = XMLInput.GetAttribute("DelayGlobalSoundAndOutput");
             if (CIEXMLText != null)
