@@ -475,6 +475,7 @@ namespace CaldaTia
                 BeaconFlash = VAD.NA,
                 IS3218Mode = EnableDisableSettings.Disabled,
                 BodyColour = Colours.BLACK,
+                MCPBodyColour = Colours.RED,
                 TimedRelease = EnableDisableSettings.Disabled,
                 ReleaseMonitor = EnableDisableSettings.Disabled,
                 Input1Type = InputFireInfoType.Fire,
