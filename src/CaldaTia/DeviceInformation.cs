@@ -685,6 +685,8 @@ namespace CaldaTia
                 {
                     Choices2.Add(new ValueClass(descr.Key, descr.Value));
                 }
+
+                BasicDescriptionLookup<int>.Descriptions = Descriptions;
             }
         }
 
