@@ -210,13 +210,17 @@ namespace CaldaTia
           ((Output_Output)Outputs[0]).IndividualOutputDelay = new EnableDisableSetting(defaults.Output1Delay.Value);
           ((Output_Output)Outputs[1]).IndividualOutputDelay = new EnableDisableSetting(defaults.Output2Delay.Value);
           break;
-        // Info sets only the zone and the Alert activation types. Latching, output type,
-        // output-off and delay are not taken from defaults.
+        // Info sets the zone, the Alert activation types and, as the other constructors do, the
+        // DeviceDefaults output types with reset-event off. Latching and delay keep their initial values.
         case CaldaTia.FireInfoType.Info:
           InZoneID = InfoZone;
           // we don't support latching on info so they can stay as alert at the mo
           ((Input_Input)Inputs[0]).InputActivationType = (InputFireInfoTypeSetting)InputFireInfoType.Alert;
           ((Input_Input)Inputs[1]).InputActivationType = (InputFireInfoTypeSetting)InputFireInfoType.Alert;
+          ((Output_Output)Outputs[0]).OutputFireFaultType = (FireFaultTypeSetting)Output1Type;
+          ((Output_Output)Outputs[0]).OutputOff = (OutputOffTypeSetting)OutputOffType.ResetEvent;
+          ((Output_Output)Outputs[1]).OutputFireFaultType = (FireFaultTypeSetting)Output2Type;
+          ((Output_Output)Outputs[1]).OutputOff = (OutputOffTypeSetting)OutputOffType.ResetEvent;
           break;
       }
 
