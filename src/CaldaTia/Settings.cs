@@ -718,6 +718,8 @@ namespace CaldaTia
 
 		public Software_Package_State(string pack)
 		{
+			Setup();
+
 			// The match is exact and case-sensitive. "IZM" and "VZM" both map to NA, and any other
 			// text, including null, throws ERROR_INVALID_OPTION.
 			switch (pack)
