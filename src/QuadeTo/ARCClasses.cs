@@ -275,7 +275,8 @@ namespace QuadeTo
 
 			try
 			{
-				XmlTextReader xmlDoc = new XmlTextReader(FullResourceFilePath);
+				using (XmlTextReader xmlDoc = new XmlTextReader(FullResourceFilePath))
+				{
 				// With no resolver, external DTDs and entities are never fetched.
 				xmlDoc.XmlResolver = null;
 				while (xmlDoc.Read())
@@ -339,6 +340,7 @@ namespace QuadeTo
 							_AvailableARCs.Add(tmpARC);
 						}
 					}
+				}
 				}
 
 			}
