@@ -19,6 +19,7 @@ namespace QuadeTo
     {
         public bool SaveConfig(string Filename)
         {
+            XmlTextWriter TextWriter = null;
             try
             {
                 // File.Delete does not throw when the file is missing. The earlier copy is gone
@@ -26,7 +27,7 @@ namespace QuadeTo
                 File.Delete(Filename);
                 // A null encoding makes XmlTextWriter write UTF-8 without an encoding attribute in
                 // the declaration.
-                XmlTextWriter TextWriter = new XmlTextWriter(Filename, null);
+                TextWriter = new XmlTextWriter(Filename, null);
                 TextWriter.Formatting = Formatting.Indented;
 
                 TextWriter.WriteStartElement("TELLERAConfig");
@@ -111,6 +112,8 @@ namespace QuadeTo
             }
             catch (Exception e)
             {
+                if (TextWriter != null)
+                    TextWriter.Close();
                 SELTETIA.Helpers.WriteErrorLog(e, "");
                 new ModalDialog(Properties.Resources.ErrorMessage_025 + e.Message, Properties.Resources.ErrorMessage_000);
                 return false;
@@ -483,16 +486,17 @@ namespace QuadeTo
 
                 // The view is matched by its full type name. Any other view leaves SelectedDevices
                 // null, so the file is created with no lines in it.
-                switch (CurrentView.GetType().ToString())
-                {
-                    case "QuadeTo.TELLERAPlanViewNew":
-                        SelectedDevices = ((TELLERAPlanViewNew)CurrentView).SelectedDevices;
-                        break;
+                if (CurrentView != null)
+                    switch (CurrentView.GetType().ToString())
+                    {
+                        case "QuadeTo.TELLERAPlanViewNew":
+                            SelectedDevices = ((TELLERAPlanViewNew)CurrentView).SelectedDevices;
+                            break;
 
-                    case "QuadeTo.TELLERAMatrixViewNew":
-                        SelectedDevices = ((TELLERAMatrixViewNew)CurrentView).SelectedDevices;
-                        break;
-                }
+                        case "QuadeTo.TELLERAMatrixViewNew":
+                            SelectedDevices = ((TELLERAMatrixViewNew)CurrentView).SelectedDevices;
+                            break;
+                    }
 
 
 
