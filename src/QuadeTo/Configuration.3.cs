@@ -385,6 +385,8 @@ namespace QuadeTo
                                 }
                             } while (file.Peek() != -1);
                         }
+                        else
+                            line = file.ReadLine();
                     }
                     while (file.Peek() != -1);
                 }
