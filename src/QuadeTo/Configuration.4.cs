@@ -178,10 +178,10 @@ namespace QuadeTo
                                     // page, so it must always point one past the last entry
                                     // returned.
                                     PrintLine item = TheConfigList[_printIndex++];
+                                    s = "";
 
                                     if (item != null)
                                     {
-                                        s = "";
                                         // Indent becomes leading tabs. OnPrintPage turns each tab
                                         // into a 20-unit step right, so Indent 2 starts the text
                                         // at leftMargin + 40. Only the Config and
@@ -291,10 +291,10 @@ namespace QuadeTo
                                 try
                                 {
                                     PrintLine item = TheDiffList[_printIndex++];
+                                    s = "";
 
                                     if (item != null)
                                     {
-                                        s = "";
                                         for (int i = 0; i < item.Indent; i++)
                                         {
                                             s += indentTab;
