@@ -97,11 +97,12 @@ namespace QuadeTo
 
 				// Two switches run one after the other so the rows come out in the order type,
 				// smoke, heat. OpticalOnly gets only an editable smoke row. SmokeOnly adds a
-				// read-only heat row marked not in use.
+				// read-only heat row marked not in use. SmokeAndHeat gets an editable smoke row.
 				switch (_defsettings.DetectionType.Value)
 				{
 					case CaldaTia.DetectionTypes.OpticalOnly:
 					case CaldaTia.DetectionTypes.SmokeOnly:
+					case CaldaTia.DetectionTypes.SmokeAndHeat:
 						info = new InfoStruct() { Name = "Smoke_Sensitivity", Property = QuadeTo.Properties.Resources.Device_Edit_017, CanEdit = true, ItemsSource = CaldaTia.BasicDescriptionLookup<CaldaTia.SmokeSettings>.Choices, SelectedItem = CaldaTia.BasicDescriptionLookup<CaldaTia.SmokeSettings>.GetChoice(_defsettings.SmokeSetting.Value) };
 						info.OnChange += new System.Windows.Controls.SelectionChangedEventHandler(_defsettings.SmokeSetting.OnSelectionChanged);
 						infovalues.Add(info);
@@ -473,7 +474,7 @@ namespace QuadeTo
 				{
 					return tvi_cat;
 				}
-				else
+				else if (tvi_cat != null)
 				{
 					tvi_main.Items.Add(tvi_cat);
 				}
@@ -549,7 +550,7 @@ namespace QuadeTo
 					{
 						return tvi_cat;
 					}
-					else
+					else if (tvi_cat != null)
 					{
 						tvi_main.Items.Add(tvi_cat);
 					}
