@@ -93,7 +93,7 @@ namespace QuadeTo
             {
                 // Stops the timeout so it cannot fire during the two seconds before Finished is
                 // called.
-                TheForm1.ProgressFormSingle.StopTimeout();
+                TheForm1.ProgressFormSingle?.StopTimeout();
                 // The two-second delay leaves the final progress on screen before the form closes.
                 _FinishTimer?.Start();
 
