@@ -408,7 +408,7 @@ namespace QuadeTo
 					e.Handled = true;
 					break;
 				case Key.S:
-					if (isctrlpressed)
+					if (isctrlpressed && TheProject != null && TheProject.TheConfig != null)
 					{
 						// Ctrl+S saves what is on screen: signal monitor, then status monitor,
 						// then event log, else the project. The project branch leaves e.Handled
@@ -715,6 +715,8 @@ namespace QuadeTo
 			}
 
 			sb = (Storyboard)this.FindResource("CloseNotificationStoryBoard");
+			sb.Completed -= new EventHandler(Sb_Completed);
+			sb.Completed -= new EventHandler(CloseNotification_Completed);
 			sb.Completed += new EventHandler(CloseNotification_Completed);
 			sb.Begin();
 		}
@@ -748,6 +750,8 @@ namespace QuadeTo
 			}
 
 			sb = (Storyboard)this.FindResource("CloseNotificationStoryBoard");
+			sb.Completed -= new EventHandler(CloseNotification_Completed);
+			sb.Completed -= new EventHandler(Sb_Completed);
 			sb.Completed += new EventHandler(Sb_Completed);
 			sb.Begin();
 		}
