@@ -301,7 +301,7 @@ namespace QuadeTo
                     TheForm1.ProgressFormTriple.Finished();
                     TheForm1.Dispatcher.BeginInvoke((Action)(() =>
                     {
-                        if (Status != "")
+                        if (Status == "")
                             new ModalDialog(Properties.Resources.Verify_Aborted, Properties.Resources.ErrorMessage_041);
                         else
                             new ModalDialog(Status, Properties.Resources.ErrorMessage_041);
