@@ -33,7 +33,7 @@ namespace QuadeTo
             // The help column may shrink to a quarter of the notification area's width and grow to
             // 90% of it less 15. On a 1000-wide area that is 250 to 885.
             HelpBackground.MinWidth = TheForm1.NotificationArea.ActualWidth * 0.25;
-            HelpBackground.MaxWidth = (TheForm1.NotificationArea.ActualWidth * 0.9) - 15;
+            HelpBackground.MaxWidth = Math.Max((TheForm1.NotificationArea.ActualWidth * 0.9) - 15, 0);
             // Math.Max keeps the browser size from going negative when the canvas or area is
             // smaller than the margin taken off.
             HelpBrowser.Width = Math.Max(HelpCanvas.ActualWidth - 25, 0);
