@@ -169,7 +169,7 @@ namespace QuadeTo
                     TheBitmap = new BitmapImage();
                     TheBitmap.BeginInit();
                     TheBitmap.CacheOption = BitmapCacheOption.OnLoad; //gets round a WPF image locking bug
-                    TheBitmap.CreateOptions = BitmapCreateOptions.DelayCreation;
+                    TheBitmap.CreateOptions = BitmapCreateOptions.None;
                     TheBitmap.UriSource = new Uri(thedlg.FileName);
                     TheBitmap.EndInit();
                 }
@@ -197,8 +197,8 @@ namespace QuadeTo
                         System.IO.Directory.CreateDirectory(Form1.TheForm1.TheProj.TheConfig.FilePath +
                                                             "\\Image Files\\");
                     TargetFilename = TheConfiguration.FilePath + "\\Image Files\\" + fname;
-                    // When the chosen file is already the project copy, nothing is copied and the
-                    // stored name, zoom and enabled flag are left as they were.
+                    // When the chosen file is already the project copy, nothing is copied but the
+                    // stored name, zoom and enabled flag are still set.
                     if (TargetFilename != thedlg.FileName)
                     {
                         if (System.IO.File.Exists(TargetFilename))
@@ -215,16 +215,16 @@ namespace QuadeTo
                         }
                         else
                             System.IO.File.Copy(thedlg.FileName, TargetFilename, false);
-
-                        // Use the local filename to the img subdirectory no matter
-                        // where the file was originally located
-                        TheConfiguration.PlanViewSettings.BackgroundImageNames[FloorOffset] =
-                            System.IO.Path.GetFileName(thedlg.FileName);
-                        // The default image zoom is 1:1
-                        TheConfiguration.PlanViewSettings.ZoomFactor[FloorOffset] = 1.0;
-                        TheConfiguration.PlanViewSettings.BackgroundImageEnabled = true;
-                        TheConfiguration.MarkAsUpdated();
                     }
+
+                    // Use the local filename to the img subdirectory no matter
+                    // where the file was originally located
+                    TheConfiguration.PlanViewSettings.BackgroundImageNames[FloorOffset] =
+                        System.IO.Path.GetFileName(thedlg.FileName);
+                    // The default image zoom is 1:1
+                    TheConfiguration.PlanViewSettings.ZoomFactor[FloorOffset] = 1.0;
+                    TheConfiguration.PlanViewSettings.BackgroundImageEnabled = true;
+                    TheConfiguration.MarkAsUpdated();
                 }
                 catch (Exception)
                 {
