@@ -102,17 +102,17 @@ namespace QuadeTo
 
         private void telleraButton1_Click(object sender, MouseButtonEventArgs e)
         {
-                EditMenuSelect(0);
+                EditMenuSelect?.Invoke(0);
         }
 
         private void telleraButton2_Click(object sender, MouseButtonEventArgs e)
         {
-            EditMenuSelect(1);
+            EditMenuSelect?.Invoke(1);
         }
 
         private void telleraButton3_Click(object sender, MouseButtonEventArgs e)
         {
-            EditMenuSelect(2);
+            EditMenuSelect?.Invoke(2);
         }
     }
 }
