@@ -380,7 +380,7 @@ namespace QuadeTo
             // Each "Not in use" TextBox shares its grid cell with the combo and covers it when
             // visible. These rules are repeated in Type_SelectionChanged, so both places must
             // change together.
-            SmokeNotInUse.Visibility = _DefaultSettings.DetectionType.Value == DetectionTypes.SmokeAndHeat ? Visibility.Visible : Visibility.Hidden;
+            SmokeNotInUse.Visibility = _DefaultSettings.DetectionType.Value == DetectionTypes.HeatOnly ? Visibility.Visible : Visibility.Hidden;
             HeatNotInUse.Visibility = _DefaultSettings.DetectionType.Value == DetectionTypes.SmokeOnly ? Visibility.Visible : Visibility.Hidden;
             SounderNotInUse.Visibility = _DefaultSettings.AudioVisualType.Value == AudibleVisualType.BeaconOnly ? Visibility.Visible : Visibility.Hidden;
             BeaconNotInUse.Visibility = _DefaultSettings.AudioVisualType.Value == AudibleVisualType.SounderOnly ? Visibility.Visible : Visibility.Hidden;
@@ -406,7 +406,7 @@ namespace QuadeTo
 
         private void Type_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            SmokeNotInUse.Visibility = _DefaultSettings.DetectionType.Value == DetectionTypes.SmokeAndHeat ? Visibility.Visible : Visibility.Hidden;
+            SmokeNotInUse.Visibility = _DefaultSettings.DetectionType.Value == DetectionTypes.HeatOnly ? Visibility.Visible : Visibility.Hidden;
             HeatNotInUse.Visibility = _DefaultSettings.DetectionType.Value == DetectionTypes.SmokeOnly ? Visibility.Visible : Visibility.Hidden;
             SounderNotInUse.Visibility = _DefaultSettings.AudioVisualType.Value == AudibleVisualType.BeaconOnly ? Visibility.Visible : Visibility.Hidden;
             BeaconNotInUse.Visibility = _DefaultSettings.AudioVisualType.Value == AudibleVisualType.SounderOnly ? Visibility.Visible : Visibility.Hidden;
