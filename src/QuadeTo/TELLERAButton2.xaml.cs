@@ -375,13 +375,12 @@ namespace QuadeTo
             {
                 if (value == null)
                 {
-                    this.BackgroundImage.Source = DefaultBGImage;
-
                     if(DefaultBGImage == null)
                     {
                         DefaultBGImage = new BitmapImage(new Uri(@"pack://application:,,,/Graphics\Start Buttons\startbutton.png"));
                         ConvertImagetoBytes(DefaultBGImage, out DefaultBaseImageDetails);
                     }
+                    this.BackgroundImage.Source = DefaultBGImage;
                     // Resets the shared base for every button to the default image, then
                     // re-renders this button's highlight in _HighlightImageColour.
                     TELLERAButton2.BaseImageDetails = TELLERAButton2.DefaultBaseImageDetails;
@@ -398,6 +397,7 @@ namespace QuadeTo
                     ConvertImagetoBytes(value, out TELLERAButton2.BaseImageDetails);
                     WriteableBitmap TheResult;
                     this.RenderImage(BaseImageDetails, out TheResult,0,0,0xff);
+                    HighlightImage.Source = TheResult;
                 }
             }
         }
