@@ -40,9 +40,9 @@ namespace QuadeTo
 		public TELLERAButton()
 		{
 			InitializeComponent();
-			// A left-button up starts this 250 ms window. If a double-click arrives before it
-			// elapses, the deferred single click is never raised.
-			ClickTimer = new System.Timers.Timer { Interval = 250 };
+			// A left-button up starts this window of the system double-click time. If a
+			// double-click arrives before it elapses, the deferred single click is never raised.
+			ClickTimer = new System.Timers.Timer { Interval = Form1.NativeMethods.GetDoubleClickTime() };
 			ClickTimer.Elapsed += ClickTimer_Elapsed;
 
 			// BaseImageDetails is static and shared by every instance. Only the first instance
@@ -202,7 +202,7 @@ namespace QuadeTo
 					ConvertImagetoBytes(value, out IconImageDetails);
 
 					// Drops the left 40 px. For example, a width of 120 leaves 80.
-					CroppedBitmap croppedBitmap = new CroppedBitmap(value, new Int32Rect(40, 0, (int)value.Width - 40, (int)value.Height));
+					CroppedBitmap croppedBitmap = new CroppedBitmap(value, new Int32Rect(40, 0, value.PixelWidth - 40, value.PixelHeight));
 					_IconImage = croppedBitmap;
 				}
 			}
@@ -226,6 +226,7 @@ namespace QuadeTo
 		{
 			DefaultBGImage = new BitmapImage(new Uri(iconpath));
 			ConvertImagetoBytes(DefaultBGImage, out BaseImageDetails);
+			DefaultBaseImageDetails = BaseImageDetails;
 			RenderImage(BaseImageDetails, out WriteableBitmap target, _HighlightImageColour.R, _HighlightImageColour.G, _HighlightImageColour.B);
 			HighlightImage.Source = target;
 		}
@@ -355,13 +356,12 @@ namespace QuadeTo
 			{
 				if (value == null)
 				{
-					BackgroundImage.Source = DefaultBGImage;
-					
 					if(DefaultBGImage == null)
                     {
 						DefaultBGImage = new BitmapImage(new Uri("pack://application:,,,/Graphics\\Buttons\\button1.png"));
 						ConvertImagetoBytes(DefaultBGImage, out DefaultBaseImageDetails);
 					}
+					BackgroundImage.Source = DefaultBGImage;
 
 					// Reverts the shared base details to the default image and redraws the
 					// highlight in the current highlight colour.
@@ -452,7 +452,7 @@ namespace QuadeTo
 
 			// A release outside the element's bounds is dropped, like a cancelled press.
 			if (rect.Contains(touchPoint.Position))
-				OnMouseLeftButtonUp(null);
+				UserControl_MouseLeftButtonUp(this, new MouseButtonEventArgs(Mouse.PrimaryDevice, e.Timestamp, MouseButton.Left));
 
 			fe.ReleaseTouchCapture(e.TouchDevice);
 			e.Handled = true;
