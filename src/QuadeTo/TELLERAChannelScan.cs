@@ -562,7 +562,7 @@ namespace QuadeTo
 
         private void mb_OnClick(TELLERAMessageBox.DialogResult Result)
         {
-            if (Result != TELLERAMessageBox.DialogResult.Yes)
+            if (Result != TELLERAMessageBox.DialogResult.Yes || BestChannels.Count == 0)
             {
                 return;
             }
@@ -964,7 +964,7 @@ namespace QuadeTo
                     }
                     AvValues.Add(value);
 
-                    double Sum = MinimumRSSIValue;
+                    double Sum = 0;
 
                     int NumVals = AvValues.Count;
 
