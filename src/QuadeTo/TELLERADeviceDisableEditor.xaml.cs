@@ -47,7 +47,12 @@ namespace QuadeTo
 
         public override void SetConfiguration(Project RequiredProject, Configuration RequiredConfiguration)
         {
+            bool changed = !ReferenceEquals(TheConfig, RequiredConfiguration);
             TheConfig = RequiredConfiguration;
+            if (changed && TheConfig != null && TheComms != null)
+            {
+                TheDeviceDisableControl.Setup(TheConfig, TheComms);
+            }
         }
 
         public void Dispose()
