@@ -168,10 +168,8 @@ namespace QuadeTo
 			{
 				slotnumtxt = this.Device.GetAddress().ToString();
 			}
-			this.TheGrid.Background = Brushes.Transparent;
 			this.DeviceShadow.Visibility = Visibility.Hidden;
 			this.DeviceOverlay.Visibility = Visibility.Hidden;
-			this.TheGrid.Background = Brushes.Transparent;
 			switch (this.Device.FireInfoType.Value)
 			{
 			case FireInfoType.Fire:
@@ -476,7 +474,7 @@ namespace QuadeTo
 			System.Windows.FrameworkElement targetElement = e.Source as System.Windows.FrameworkElement;
 			targetElement.CaptureTouch(e.TouchDevice);
 			this.DoubleClickTime = 2000U;
-			this.OnMouseLeftButtonDown(null);
+			this.TheGrid_MouseDown(this, new MouseButtonEventArgs(Mouse.PrimaryDevice, e.Timestamp, MouseButton.Left));
 			e.Handled = true;
 		}
 
