@@ -197,6 +197,7 @@ namespace QuadeTo {
             // The static OnPathLossChange event holds a reference to this page, so the handler
             // must be removed here or the page stays reachable after disposal.
             TELLERAEstViewDeviceNew.OnPathLossChange -= SetXLoss;
+            ToolTipTimer.Elapsed -= ToolTipTimer_Elapsed;
             if (TheConfiguration != null)
                 TheConfiguration.PlanViewSettings.SetScaleFactor = false;
             // Iterates over a copy because the loop removes from the list behind Devices.
@@ -523,7 +524,7 @@ namespace QuadeTo {
                 PositionDevices();
             }
             else
-                _EstimateViewDevices = null;
+                _EstimateViewDevices.Clear();
         }
 
         private void TheProject_onChangeEvent() {
