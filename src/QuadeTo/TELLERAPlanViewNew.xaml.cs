@@ -1988,9 +1988,16 @@ namespace QuadeTo
                 if (NewDevice != null)
                 {
                     TELLERABasicDevice theDevice = TELLERADeviceIcons.CreateDeviceFromIconType(NewDevice.IconType, NewDevice.UseDefaults);
-                    // SelectedFloor is 0-based and PlanCoords.Floor is 1-based.
-                    theDevice.PlanCoords.Floor = SelectedFloor + 1;
                     Point pt_pos = e.GetPosition(PVCanvas);
+                    // SelectedFloor is 0-based and PlanCoords.Floor is 1-based. In the four-floor
+                    // view the floor is taken from the quadrant that received the drop, and the
+                    // point is turned into full-size floor coordinates as for a moved device.
+                    theDevice.PlanCoords.Floor = (SelectedFloor < MAX_FLOORS) ? SelectedFloor + 1 : 1 + ((pt_pos.X >= (ActualWidth / 2)) ? 1 : 0) + ((pt_pos.Y >= (ActualHeight / 2)) ? 2 : 0);
+                    if (SelectedFloor == MAX_FLOORS)
+                    {
+                        pt_pos.X = (((pt_pos.X >= (ActualWidth / 2)) ? pt_pos.X - (ActualWidth / 2) : pt_pos.X) * 2) + ADJUST_X_POSITION;
+                        pt_pos.Y = (((pt_pos.Y >= (ActualHeight / 2)) ? pt_pos.Y - (ActualHeight / 2) : pt_pos.Y) * 2) + ADJUST_Y_POSITION;
+                    }
                     // If AddDevice raises onDeviceAdded, this page handles it through
                     // Dispatcher.BeginInvoke. The view is then built after this handler returns
                     // and sees the coordinates set below.
@@ -2848,8 +2855,8 @@ namespace QuadeTo
                                                 pgflr--;
                                                 if (Settings.FloorScale[pgflr] > 0)
                                                 {
-                                                    pvd.ShadowRadiusA = theRangeSettings.SMOKE_RANGE * (Settings.PixelScale[pgflr] / Settings.FloorScale[pgflr]) * (Settings.BackgroundSetting[pgflr].ZoomFactor);
-                                                    pvd.Ring1RadiusA = theRangeSettings.SMOKE_RANGE * (Settings.PixelScale[pgflr] / Settings.FloorScale[pgflr]) * (Settings.BackgroundSetting[pgflr].ZoomFactor);
+                                                    pvd.ShadowRadiusA = theRangeSettings.SMOKE_RANGE * (Settings.PixelScale[pgflr] / Settings.FloorScale[pgflr]) * (Settings.BackgroundSetting[pgflr].ZoomFactor / 2);
+                                                    pvd.Ring1RadiusA = theRangeSettings.SMOKE_RANGE * (Settings.PixelScale[pgflr] / Settings.FloorScale[pgflr]) * (Settings.BackgroundSetting[pgflr].ZoomFactor / 2);
                                                     pvd.Ring2RadiusA = 0;
                                                 }
                                                 else
@@ -3082,7 +3089,7 @@ namespace QuadeTo
             // Place the device view
             if (Device.PlanCoords.FloorInitialised == false)
             {
-                Device.PlanCoords.Floor = SelectedFloor;
+                Device.PlanCoords.Floor = (SelectedFloor < MAX_FLOORS) ? SelectedFloor + 1 : DetermineCurrentPage(FLOOR_1);
             }
 
             // Checks VisiblePages, while UpdateDeviceList checks VisibleDevices. A device added
@@ -3512,6 +3519,14 @@ namespace QuadeTo
             int Height = 0;
             double ExpectedWidth = 96;
             double ExpectedHeight = 96;
+            if (dx == 0)
+            {
+                dx = (int)(ExpectedWidth * 1.5);
+            }
+            if (dy == 0)
+            {
+                dy = (int)(ExpectedHeight * 1.5);
+            }
 
             double Angle;
             double TotalAngle = 0;
@@ -3752,7 +3767,7 @@ namespace QuadeTo
                                                                 Settings.BackgroundSetting[SelectedFloor].BG_XOffset,
                                                                 Settings.BackgroundSetting[SelectedFloor].BG_YOffset);
 
-                if (Settings.BackgroundImageNames[SelectedFloor] == null || Settings.BackgroundImageNames[SelectedFloor] == "")
+                if (Settings.BackgroundImageNames == null || Settings.BackgroundImageNames[SelectedFloor] == null || Settings.BackgroundImageNames[SelectedFloor] == "")
                 {
                     TheMapScale.Visibility = Visibility.Hidden;
                     ScaleBarSelector.TheButton.Selected = false;
@@ -4132,7 +4147,7 @@ namespace QuadeTo
         }
         private void Floor5Selector_Drop(object sender, DragEventArgs e)
         {
-            FloorSelector_Drop(sender, e, 5);
+            FloorSelector_Drop(sender, e, (SelectedFloor < MAX_FLOORS) ? SelectedFloor + 1 : DetermineCurrentPage(FLOOR_1));
         }
         private void Device1Selector_Drop(object sender, DragEventArgs e)
         {
@@ -4155,7 +4170,7 @@ namespace QuadeTo
         }
         private void Device5Selector_Drop(object sender, DragEventArgs e)
         {
-            FloorSelector_Drop(sender, e, 5);
+            FloorSelector_Drop(sender, e, (SelectedFloor < MAX_FLOORS) ? SelectedFloor + 1 : DetermineCurrentPage(FLOOR_1));
         }
 
         /// <summary>
