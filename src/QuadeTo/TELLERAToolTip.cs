@@ -61,7 +61,7 @@ namespace QuadeTo
         /// </summary>
         public void Dispose()
         {
-            this.Dispose(false);
+            this.Dispose(true);
             GC.SuppressFinalize(this);
         }
 
