@@ -172,8 +172,15 @@ namespace QuadeTo.UIComponents
                 case IconType.RangeExtender:
                     // Range extenders use a fixed cap of 4 rather than a figure from the parent,
                     // so RemainingCount is 4 minus the current count (DeviceCount 3 gives 1). This
-                    // branch has no early return, so the count still increments.
-                    RemainingCount = 4 - DeviceCount; break;
+                    // branch returns early when nothing remains, so the count stays as it is.
+                    RemainingCount = 4 - DeviceCount;
+                    if (RemainingCount <= 0)
+                    {
+                        CountText.Content = DeviceCount.ToString("d2");
+                        _Parent.UpdateCounts();
+                        return;
+                    }
+                    break;
                 case IconType.Callpoint:
                 case IconType.Sounder:
                 case IconType.SounderWithBeacon:
