@@ -169,6 +169,7 @@ namespace QuadeTo.UIComponents.WPF
                     SweepDirection = SweepDirection.Clockwise
                 };
                 if (minangle >= Math.PI / 2) aS2.IsLargeArc = true;
+                pSc2.Add(aS2);
             }
             else
             {
