@@ -226,11 +226,17 @@ namespace QuadeTo.UIComponents.WPF
                 {
                     if (input.RowNumber == 2)
                     {
-                        Size tmpSize = this.MeasureString(input.LocationText, LOCATIONTEXTWIDTH, TextAlignment.Left);
-                        input.RowHeight = (int)tmpSize.Height > input.RowHeight ? (int)tmpSize.Height : input.RowHeight;
+                        if (input.LocationText != null)
+                        {
+                            Size tmpSize = this.MeasureString(input.LocationText, LOCATIONTEXTWIDTH, TextAlignment.Left);
+                            input.RowHeight = (int)tmpSize.Height > input.RowHeight ? (int)tmpSize.Height : input.RowHeight;
+                        }
 
-                        tmpSize = this.MeasureString(input.ZoneText, ZONETEXTWIDTH, TextAlignment.Center);
-                        input.RowHeight = (int)tmpSize.Height > input.RowHeight ? (int)tmpSize.Height : input.RowHeight;
+                        if (input.ZoneText != null)
+                        {
+                            Size tmpSize = this.MeasureString(input.ZoneText, ZONETEXTWIDTH, TextAlignment.Center);
+                            input.RowHeight = (int)tmpSize.Height > input.RowHeight ? (int)tmpSize.Height : input.RowHeight;
+                        }
                     }
 
                     this.InfoDevices.Add(input);
@@ -381,7 +387,7 @@ namespace QuadeTo.UIComponents.WPF
                 }
             }
 
-            Form1.TheForm1.TheProgressBar.ProgressComplete("", CIEComms.CompletionType.Success);
+            Form1.TheForm1.TheProgressBar?.ProgressComplete("", CIEComms.CompletionType.Success);
 
             if (this.TheComms != null)
             {
@@ -415,15 +421,16 @@ namespace QuadeTo.UIComponents.WPF
 
             if (Form1.TheForm1.TheProgressBar != null)
             {
-                // An operation in progress skips this minute, and the timer is not restarted on
-                // this path.
+                // An operation in progress skips this minute, and the timer is restarted for the
+                // next one.
                 if (Form1.TheForm1.TheProgressBar.InProgress)
                 {
+                    this.OneMinuteTimer.Start();
                     return;
                 }
             }
 
-            Form1.TheForm1.TheProgressBar.ProgressComplete("", CIEComms.CompletionType.Success);
+            Form1.TheForm1.TheProgressBar?.ProgressComplete("", CIEComms.CompletionType.Success);
 
             if (this.TheComms != null)
             {
