@@ -22,7 +22,7 @@ namespace QuadeTo.UIComponents.WPF
         #region Declarations & Init
         private readonly StackPanel stack = new StackPanel();
         private DropShadowEffect _dropshadow;
-        private readonly TextBlock _textBlock;
+        private readonly TextBlock _textBlock = new TextBlock();
         private TextBox _prop;
         private ComboBox _ValueComboBox;
         private Image _ImageWarning;
