@@ -121,6 +121,9 @@ namespace QuadeTo.UIComponents.WPF
                 if (isValid)
                 {
                     TheIdent.SetString(NumberAsString);
+                    CurrentIdent = Ident;
+                    CurrentIdentSet = true;
+                    InitialIdent = new StructuredText(TheIdent);
                     if (OnChange != null)
                         OnChange(TheIdent);
                 }
@@ -171,6 +174,7 @@ namespace QuadeTo.UIComponents.WPF
                     {
                         CurrentIdent = 0;
                         CurrentIdentSet = false;
+                        InitialIdent = new StructuredText();
                         if (OnChange != null)
                             OnChange(new StructuredText());
                     }
