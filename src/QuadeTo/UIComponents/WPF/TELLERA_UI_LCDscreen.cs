@@ -891,6 +891,8 @@ namespace QuadeTo.UIComponents.WPF
     /// </summary>
     private void WriteCharacter(string character)
     {
+      if (CaretPos < 0)
+        CaretPos = TextToShow.Length;
       if (InsertMode)
       {
         string text = TextToShow;
@@ -1012,6 +1014,7 @@ namespace QuadeTo.UIComponents.WPF
         int end = Math.Max(SelectStartPos, SelectEndPos);
         TextToShow = TextToShow.Substring(0, start) + TextToShow.Substring(end);
         CaretPos = start;
+        changed = true;
         if (key == Key.Back)
           key = Key.None;
       }
@@ -1055,6 +1058,8 @@ namespace QuadeTo.UIComponents.WPF
         // already at a row start inserts nothing.
         case Key.Return:
         {
+          if (CaretPos < 0)
+            CaretPos = TextToShow.Length;
           //Pad with spaces to the start of the next row
           int nextRowStart = (CaretPos / (int)_RowLength + 1) * (int)_RowLength;
           int remaining = TextToShow.Length - CaretPos;
