@@ -264,6 +264,7 @@ namespace QuadeTo.UIComponents.WPF
                 {
                     uint NewValue = uint.Parse(Channel);
                     _ = uint.TryParse(Channel, out NewValue);
+                    UpdateChannel(NewValue);
                 }
                 else
                 {
