@@ -181,8 +181,7 @@ namespace QuadeTo.UIComponents.WPF
 
             LoadGroupDisables(FireGroups, FireGroupData);
             FireGroupGridView.ItemsSource = FireGroupData;
-            // Columns are appended without clearing, so every call adds another full set to the
-            // grid.
+            // SetupDeviceGrid clears any existing columns before adding the full set.
             SetupDeviceGrid(FireGroupGridView);
             // Index 0 is the header row that LoadGroupDisables always puts first.
             FireGroupGridView.SelectedIndex = 0;
@@ -286,6 +285,7 @@ namespace QuadeTo.UIComponents.WPF
             {
                 foreach (Group TempGroup1 in this.FireGroups)
                 {
+                    TempGroup1.GroupChangedEvent -= grp_GroupEnableEvent;
                     TempGroup1.GroupChangedEvent += grp_GroupEnableEvent;
                     GroupControlList.Enqueue(TempGroup1);
                 }
@@ -294,6 +294,7 @@ namespace QuadeTo.UIComponents.WPF
             {
                 foreach (Group TempGroup2 in this.InfoGroups)
                 {
+                    TempGroup2.GroupChangedEvent -= grp_GroupEnableEvent;
                     TempGroup2.GroupChangedEvent += grp_GroupEnableEvent;
                     GroupControlList.Enqueue(TempGroup2);
                 }
@@ -435,6 +436,7 @@ namespace QuadeTo.UIComponents.WPF
             // Without this every public property of GroupDisableEnable would get its own extra
             // column.
             TheDataGrid.AutoGenerateColumns = false;
+            TheDataGrid.Columns.Clear();
 
             Style HorizontalAlignStyle = new Style(typeof(TextBlock));
             HorizontalAlignStyle.Setters.Add(new Setter() { Property = Control.HorizontalAlignmentProperty, Value = HorizontalAlignment.Left });
