@@ -433,11 +433,12 @@ namespace QuadeTo.UIComponents.WPF
             // Don't interrupt a progress bar that is in progress
             if (Form1.TheForm1.TheProgressBar != null && Form1.TheForm1.TheProgressBar.InProgress)
             {
+                OneMinuteTimer.Start();
                 return;
             }
 
             // Close out the previous progress bar
-            Form1.TheForm1.TheProgressBar.ProgressComplete("", TalvoMex.CIEComms.CompletionType.Success);
+            Form1.TheForm1.TheProgressBar?.ProgressComplete("", TalvoMex.CIEComms.CompletionType.Success);
 
             if (TheComms != null)
             {
@@ -486,6 +487,10 @@ namespace QuadeTo.UIComponents.WPF
                     // Relaunch the re-started timer
                     OneMinuteTimer.Start();
                 }
+            }
+            else
+            {
+                OneMinuteTimer.Start();
             }
         }
 
