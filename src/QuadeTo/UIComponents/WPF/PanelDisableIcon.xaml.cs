@@ -112,9 +112,9 @@ namespace QuadeTo.UIComponents.WPF
 
             if (IconPath != null && IconPath != "")
             {
-                // Uri(string) accepts only absolute URIs; a relative path throws
-                // UriFormatException here. A new BitmapImage is built on every update.
-                DeviceImage.Source            = new BitmapImage(new Uri(IconPath));
+                // Both absolute and relative URIs are accepted; relative ones resolve against
+                // the application base. A new BitmapImage is built on every update.
+                DeviceImage.Source            = new BitmapImage(new Uri(IconPath, UriKind.RelativeOrAbsolute));
                 DeviceImage.Visibility        = Visibility.Visible;
             }
             else
