@@ -338,7 +338,10 @@ namespace QuadeTo.UIComponents.WPF
                 DialogGrid.Height = 130;
 
                 // Offline there is no PIN entry, so OK is usable at once.
-                TheOkButton.IsEnabled = true;
+                if (TheOkButton != null)
+                {
+                    TheOkButton.IsEnabled = true;
+                }
             }
         }
 
@@ -411,6 +414,12 @@ namespace QuadeTo.UIComponents.WPF
                 
                 // get the user from the user list
                 TheSelectedUser = TheCIE.AvailableUserList.Where(usr => usr.UserName == UserName.Text).FirstOrDefault();
+
+                // PINs may have been typed before a user was chosen
+                if (IsOnline)
+                {
+                    CheckCodeValidity();
+                }
             }
         }
 
@@ -436,7 +445,7 @@ namespace QuadeTo.UIComponents.WPF
         /// </summary>
         private void CheckCodeValidity()
         {
-            var validname = true;
+            var validname = TheSelectedUser != null;
             var matchingcodes = false;
             var validnewpin = false;
 
@@ -582,6 +591,11 @@ namespace QuadeTo.UIComponents.WPF
             }
 
             // Online, this is the only place that enables OK. The constructor starts it disabled.
+            if (TheOkButton == null)
+            {
+                return;
+            }
+
             if (validname && validnewpin && matchingcodes)
             {
                 TheOkButton.IsEnabled = true;
@@ -598,7 +612,10 @@ namespace QuadeTo.UIComponents.WPF
             TheConfiguration.RequestCloseNotification(this);
             // Every button, whatever its result, stamps the dialog's access level onto the
             // selected user before reporting.
-            TheSelectedUser.CodeFeature = (AccessLevel)UserAccess;
+            if (TheSelectedUser != null)
+            {
+                TheSelectedUser.CodeFeature = (AccessLevel)UserAccess;
+            }
             OnClick?.Invoke(Button1Result, TheSelectedUser, IsOnline);
         }
 
@@ -606,7 +623,10 @@ namespace QuadeTo.UIComponents.WPF
         {
             // releases the close notification
             TheConfiguration.RequestCloseNotification(this);
-            TheSelectedUser.CodeFeature = (AccessLevel)UserAccess;
+            if (TheSelectedUser != null)
+            {
+                TheSelectedUser.CodeFeature = (AccessLevel)UserAccess;
+            }
             OnClick?.Invoke(Button2Result, TheSelectedUser, IsOnline);
         }
 
@@ -614,7 +634,10 @@ namespace QuadeTo.UIComponents.WPF
         {
             // releases the close notification
             TheConfiguration.RequestCloseNotification(this);
-            TheSelectedUser.CodeFeature = (AccessLevel)UserAccess;
+            if (TheSelectedUser != null)
+            {
+                TheSelectedUser.CodeFeature = (AccessLevel)UserAccess;
+            }
             OnClick?.Invoke(Button3Result, TheSelectedUser, IsOnline);
         }
 
