@@ -545,6 +545,10 @@ namespace QuadeTo.UIComponents.WPF
 
                     double pathLength = PathLength;
 
+                    // A length under one unit (0 once floored, or not measured yet) is taken as one
+                    // unit, since the log of a zero length would make the budget infinite.
+                    if (pathLength < 1) pathLength = 1;
+
                     // Convert the TAG file length units to SI units (meters) before continuing
                     if (Form1.TheForm1.DistanceUnits == CaldaTia.DistanceUnits.Feet)
                     {
