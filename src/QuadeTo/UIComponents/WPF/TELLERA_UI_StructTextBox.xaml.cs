@@ -67,7 +67,8 @@ namespace QuadeTo.UIComponents.WPF
             TELLERA_UI_StructTextBox edit = (TELLERA_UI_StructTextBox)obj;
             // A new bound value becomes both the baseline and the edit copy, and replaces the
             // shown text.
-            edit.Text = edit.TextValue;
+            if (edit.TextValue != null)
+                edit.Text = edit.TextValue;
         }
 
         public SolidColorBrush BackGroundValue
