@@ -117,24 +117,27 @@ namespace QuadeTo.UIComponents.WPF
 
         private void domainUpDown1_SelectedItemChanged()
         {
-            if (OnChange != null) OnChange(tz[TimeZoneIndex].DisplayName, TimeZoneIndex);
+            if (OnChange != null) OnChange(tz[TimeZoneIndex].Id, TimeZoneIndex);
         }
 
         private void cmdUp_Click(object sender, RoutedEventArgs e)
         {
             // The position stops at the last zone, but OnChange is still raised at either end.
             if (TimeZoneIndex < tz.Count - 1) TimeZoneIndex++;
-            domainUpDown1_SelectedItemChanged();
+            if (domainUpDown1.SelectedIndex != TimeZoneIndex) domainUpDown1.SelectedIndex = TimeZoneIndex;
+            else domainUpDown1_SelectedItemChanged();
         }
 
         private void cmdDown_Click(object sender, RoutedEventArgs e)
         {
             if (TimeZoneIndex > 0) TimeZoneIndex--;
-            domainUpDown1_SelectedItemChanged();
+            if (domainUpDown1.SelectedIndex != TimeZoneIndex) domainUpDown1.SelectedIndex = TimeZoneIndex;
+            else domainUpDown1_SelectedItemChanged();
         }
 
         private void domainUpDown1_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (domainUpDown1.SelectedIndex >= 0) TimeZoneIndex = domainUpDown1.SelectedIndex;
             if (OnChange != null) OnChange(tz[domainUpDown1.SelectedIndex].Id, domainUpDown1.SelectedIndex);
         }
     }
