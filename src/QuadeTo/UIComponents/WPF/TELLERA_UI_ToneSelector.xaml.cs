@@ -88,14 +88,15 @@ namespace QuadeTo.UIComponents.WPF
             var newvalue = (int)BasicDescriptionLookup<ToneSettings>.Descriptions.Keys.ToArray()[ToneA.SelectedIndex];
             CurrentlySelectedIndex = newvalue;
 
-            OnToneChange(newvalue);
+            if (OnToneChange != null)
+                OnToneChange(newvalue);
         }
 
         private void select_button_Click(object sender, EventArgs e)
         {
             // The current view is saved before the tone page replaces it, so Selector_onClose can
             // bring it back.
-            CurrentView = TheConfig.CurrentView;
+            CurrentView = (TheConfig ?? TheConfiguration).CurrentView;
             var dialog = new TELLERA_UI_ToneSelector2();
 
             if (OnRequirePageChange != null)
@@ -110,7 +111,8 @@ namespace QuadeTo.UIComponents.WPF
             // The picked tone number is also used as the list position.
             CurrentlySelectedIndex = (int)ToneNumber;
             ToneA.SelectedIndex = (int)ToneNumber;
-            OnToneChange((int)ToneNumber);
+            if (OnToneChange != null)
+                OnToneChange((int)ToneNumber);
         }
 
         public void Selector_onClose()
