@@ -399,8 +399,8 @@ namespace QuadeTo.UIComponents.WPF
                                     }
                                 }
                             }
-                            // On this path ExpandedNodes must be non-null whenever a child has a
-                            // Tag below ExpandLevel, because CallRecursive calls Contains on it.
+                            // CallRecursive opens deeper levels and records their names only when
+                            // ExpandedNodes is non-null.
                             CallRecursive(_itemchild, ExpandLevel, true, ref ExpandedNodes);
                         }
                     }
@@ -435,7 +435,7 @@ namespace QuadeTo.UIComponents.WPF
                         if (((int)child.Tag) < level)
                         {
                             child.IsExpanded = expand;
-                            if (!ExpandedNodes.Contains(child.Name))
+                            if ((ExpandedNodes != null) && !ExpandedNodes.Contains(child.Name))
                             {
                                 ExpandedNodes.Add(child.Name);
                             }
@@ -680,6 +680,7 @@ namespace QuadeTo.UIComponents.WPF
         {
             //Clear the timer and kill the popup...
             ToolTipTimer.Enabled = false;
+            ToolTipTimer.Elapsed -= ToolTipTimer_Elapsed;
 
             if(Form1.HelpPopup != null)
                 Form1.HelpPopup.IsOpen = false;
@@ -720,6 +721,7 @@ namespace QuadeTo.UIComponents.WPF
             //Works out what type of popup to display, then spins on a backround therad to display it...
             //Stop the timer... wait for new or handler to deal.
             ToolTipTimer.Enabled = false;
+            ToolTipTimer.Elapsed -= ToolTipTimer_Elapsed;
 
             TELLERA_UI_PopupDialog.PopupDialogType _popuptype;
 
