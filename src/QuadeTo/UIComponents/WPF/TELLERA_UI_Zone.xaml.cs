@@ -64,7 +64,8 @@ namespace QuadeTo.UIComponents.WPF
                             if (SelectedItem != null)
                             {
                                 var newzone = zonelist.Where(Zone => Zone.ID == SelectedItem.ID).ToList();
-                                ZoneComboBox.SelectedItem = zonelist[(int)newzone[0].ID];
+                                if (newzone.Count > 0)
+                                    ZoneComboBox.SelectedItem = zonelist[(int)newzone[0].ID];
                             }
                         }
                         else
