@@ -159,9 +159,11 @@ namespace QuadeTo.UIComponents.WPF
             // show the state left after the command.
             FireZones = TheConfiguration.Zones.ListOnlyEditable(Zone.ZoneType.Fire);
             FireZoneGridView.ItemsSource = FireZones;
+            FireZoneGridView.Columns.Clear();
             SetupZoneDataGrid(FireZoneGridView, ShowDisable, ShowDelayed);
             InfoZones = TheConfiguration.Zones.ListOnlyEditable(Zone.ZoneType.Info);
             InfoZoneGridView.ItemsSource = InfoZones;
+            InfoZoneGridView.Columns.Clear();
             SetupZoneDataGrid(InfoZoneGridView, ShowDisable, ShowDelayed);
         }
 
@@ -427,7 +429,7 @@ namespace QuadeTo.UIComponents.WPF
             }
 
             FireZoneGridView.ScrollIntoView(
-                TheConfiguration.Zones.ParticularZone(Zone.ZoneType.Fire, (uint)FireZoneGridView.SelectedIndex));
+                TheConfiguration.Zones.ParticularZone(Zone.ZoneType.Fire, (uint)(FireZoneGridView.SelectedIndex + 1)));
             // This path sets DirtyFlag, while the grid text path in OnZoneTextChanged sets
             // IsDirty.
             TheConfiguration.DirtyFlag = true;
@@ -447,7 +449,7 @@ namespace QuadeTo.UIComponents.WPF
             }
 
             InfoZoneGridView.ScrollIntoView(
-                TheConfiguration.Zones.ParticularZone(Zone.ZoneType.Info, (uint)InfoZoneGridView.SelectedIndex));
+                TheConfiguration.Zones.ParticularZone(Zone.ZoneType.Info, (uint)(InfoZoneGridView.SelectedIndex + 1)));
             TheConfiguration.DirtyFlag = true;
         }
 
