@@ -148,11 +148,14 @@ namespace QuadeTo
 
 			// Send the Closecomms messages that causes the UCP to display the panel
 
-			CloseCommsPacket ClosePacket = new CloseCommsPacket(_TheCommsStream);
+			if (null != _TheCommsStream)
+			{
+				CloseCommsPacket ClosePacket = new CloseCommsPacket(_TheCommsStream);
 
-			ClosePacket.SetEvent(ClosePacket_OnEvent);
-			_TheCommsStream.SendPacket(ClosePacket, false);
-			_TheCommsStream.ClearReadWriteMode();
+				ClosePacket.SetEvent(ClosePacket_OnEvent);
+				_TheCommsStream.SendPacket(ClosePacket, false);
+				_TheCommsStream.ClearReadWriteMode();
+			}
 		}
 
 		private void ClosePacket_OnEvent(object ReturnedData)
@@ -235,7 +238,7 @@ namespace QuadeTo
 
 			// If there is some data to fetch from the panel
 
-			if ((true == _fetchLCD) || (true == _fetchLEDs))
+			if ((null != _TheCommsStream) && ((true == _fetchLCD) || (true == _fetchLEDs)))
 			{
 				// Send the Closecomms messages that causes the UCP to display the panel
 
