@@ -605,7 +605,7 @@ namespace QuadeTo
         {
             if ((NewValue + _TheCIEDevice.Fire2ndDelayTime) > FireOutput2ndDelayTime.MaxTimeValue)
             {
-                NewValue = FireOutputDelayTime.MaxTimeValue - _TheCIEDevice.Fire2ndDelayTime;
+                NewValue = FireOutput2ndDelayTime.MaxTimeValue - _TheCIEDevice.Fire2ndDelayTime;
                 FireOutputDelayTime1.OnChange -= new DelayTimerControl2.TimeValueDelegate(FireOutputDelayTime1_OnChange);
                 FireOutputDelayTime1.SetTimeValue(NewValue);
                 FireOutputDelayTime1.OnChange += new DelayTimerControl2.TimeValueDelegate(FireOutputDelayTime1_OnChange);
