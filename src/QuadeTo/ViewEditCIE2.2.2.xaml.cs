@@ -41,10 +41,11 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Static, so every window shares one log file: the first window opens it and whichever
-        /// window closes first closes it for all.
+        /// Static, so every window shares one log file: the first window opens it and the last
+        /// window to close closes it for all.
         /// </summary>
         private static System.IO.TextWriter TheTextWriter = null;
+        private static int OpenWindowCount = 0;
 
         /// <summary>
         /// Upper bound on lines kept for the on-screen view; the log file is not limited by it.
@@ -101,6 +102,7 @@ namespace QuadeTo
                     TheTextWriter = System.IO.File.AppendText("CommsLog.txt");
                 }
             }
+            Interlocked.Increment(ref OpenWindowCount);
            
             // The session header is queued ahead of any traffic, so it is written before this
             // window's first line.
@@ -154,8 +156,8 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// The timer is stopped first so no new worker starts. The writer is then nulled, so a file
-        /// worker still running skips its writes. OnClose receives null event args.
+        /// The timer is stopped first so no new worker starts. When the last window closes, the writer
+        /// is then nulled, so a file worker still running skips its writes. OnClose receives null event args.
         /// </summary>
         private void TempCommsDisplay_FormClosing(object sender, FormClosingEventArgs e)
         {
@@ -166,7 +168,7 @@ namespace QuadeTo
                 UpdateTimer.Dispose();
             }
 
-            if (TheTextWriter != null)
+            if (Interlocked.Decrement(ref OpenWindowCount) == 0 && TheTextWriter != null)
             {
                 TheTextWriter.Close();
                 TheTextWriter.Dispose();
