@@ -296,6 +296,11 @@ namespace QuadeTo
 						cb_AlertTone.IsEnabled = false;
 						AlertPlayButton.IsEnabled = false;
 						lbl_GlobalAnyTwo.IsEnabled = true;
+						rb_CoincidenceAnyTwo.IsEnabled = true;
+						if( _TheCIEDevice.Coincidence.Value != CoincidenceType.AnyTwoInAZone )
+						{
+							EN54_Exclaim16.Visibility = Visibility.Hidden;
+						}
 						break;
 					}
 					break;
