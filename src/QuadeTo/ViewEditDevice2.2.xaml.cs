@@ -233,9 +233,8 @@ namespace QuadeTo
                             }
                             else
                             {
-                                // Each unticked zone entry must match a fire zone in the config.
-                                // When no zone matches, the list is empty and zones[0] throws,
-                                // because the null check does not cover an empty list.
+                                // When no fire zone in the config matches this entry, IsEnabled
+                                // is left as it was rather than being set either way.
                                 var zones = _TheConfig.Zones.List.Where(
                                           zone =>
                                              zone.ID == rid.Address
@@ -243,7 +242,7 @@ namespace QuadeTo
                                        )
                                        .ToList();
 
-                                if (zones[0] != null)
+                                if (zones.Count > 0 && zones[0] != null)
                                 {
                                     if (zones[0].RIMTriggers.Count >= 4)
                                     {
