@@ -547,7 +547,7 @@ namespace QuadeTo
         {
             // Only the first added item is used. A null or empty product code is ignored and
             // leaves the device unchanged.
-            String s = (String)e.AddedItems[0];
+            String s = e.AddedItems.Count > 0 ? (String)e.AddedItems[0] : null;
             Mounting RequiredMounting = Mounting.NA;
 
             if (s != null && s != "")
@@ -629,7 +629,7 @@ namespace QuadeTo
 
         private void Product_Code_DDSB_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            String s = (String)e.AddedItems[0];
+            String s = e.AddedItems.Count > 0 ? (String)e.AddedItems[0] : null;
             if (s != null && s != "")
             {
                 CaldaTia.SKU_NumberType Selection = Form1.TheSKUManager.GetValidSKUbySKU_Number(s);
@@ -660,7 +660,7 @@ namespace QuadeTo
 
         private void Product_Code_Sounder_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            String s = (String)e.AddedItems[0];
+            String s = e.AddedItems.Count > 0 ? (String)e.AddedItems[0] : null;
             if (s != null && s != "")
             {
                 CaldaTia.SKU_NumberType Selection = Form1.TheSKUManager.GetValidSKUbySKU_Number(s);
@@ -697,7 +697,7 @@ namespace QuadeTo
 
         private void Product_Code_SmartDoor_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            String s = (String)e.AddedItems[0];
+            String s = e.AddedItems.Count > 0 ? (String)e.AddedItems[0] : null;
             if (s != null && s != "")
             {
                 CaldaTia.SKU_NumberType Selection = Form1.TheSKUManager.GetValidSKUbySKU_Number(s);
@@ -730,7 +730,7 @@ namespace QuadeTo
         }
         private void Product_Code_Callpoint_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            String s = (String)e.AddedItems[0];
+            String s = e.AddedItems.Count > 0 ? (String)e.AddedItems[0] : null;
             if (s != null && s != "")
             {
                 CaldaTia.SKU_NumberType Selection = Form1.TheSKUManager.GetValidSKUbySKU_Number(s);
