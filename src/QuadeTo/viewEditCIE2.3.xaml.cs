@@ -189,7 +189,12 @@ namespace QuadeTo
         }
         private void MaintenanceDate_SelectedDateChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Relies on the event carrying the newly chosen date as its first added item.
+            // The newly chosen date is the first added item; a cleared picker carries none and
+            // leaves the stored date as it is.
+            if (e.AddedItems.Count == 0)
+            {
+                return;
+            }
             DateTime newValue = (System.DateTime)e.AddedItems[0];
             // The allowed range runs from today up to one year and one day ahead. A past date
             // becomes today, and a pick two years out is stored as one year and one day from
