@@ -45,7 +45,7 @@ namespace SmartCell.Data
         {
             try
             {
-                return JsonConvert.DeserializeObject<List<string>>( await myclient.GetStringAsync( url + "/" + UserName + "/" + Password ) );
+                return JsonConvert.DeserializeObject<List<string>>( await myclient.GetStringAsync( url + "/" + Uri.EscapeDataString( UserName ) + "/" + Uri.EscapeDataString( Password ) ) );
             }
             catch( Exception ex )
             {
@@ -61,7 +61,7 @@ namespace SmartCell.Data
         {
             try
             {
-                return JsonConvert.DeserializeObject<List<string>>( await myclient.GetStringAsync( url + "/" + UserName + "/" + Password + "/" + PanelIdent ) );
+                return JsonConvert.DeserializeObject<List<string>>( await myclient.GetStringAsync( url + "/" + Uri.EscapeDataString( UserName ) + "/" + Uri.EscapeDataString( Password ) + "/" + PanelIdent ) );
             }
             catch( Exception ex )
             {
