@@ -1971,7 +1971,7 @@ namespace TalvoMex
                                         switch (InputOffset)
                                         {
                                             case 0:
-                                                DownloadConfigPacket = new SetZoneAllocationPacket(TheDevice.GetAddress(), PointSetting.Input1, DomainType, TheDevice.InZoneID.ID);
+                                                DownloadConfigPacket = new SetZoneAllocationPacket(TheDevice.GetAddress(), PointSetting.Input1, DomainType, TheDevice.InZoneID != null ? TheDevice.InZoneID.ID : 0);
                                                 DownloadConfigPacket.SetEvent(NewDownloadConfigPacket_OnEvent);
                                                 if ((++InputOffset) >= TheDevice.Inputs.Count())
                                                 {
@@ -1982,7 +1982,7 @@ namespace TalvoMex
                                                 _TheComms.SendPacket(DownloadConfigPacket, true);
                                                 break;
                                             case 1:
-                                                DownloadConfigPacket = new SetZoneAllocationPacket(TheDevice.GetAddress(), PointSetting.Input2, DomainType, TheDevice.InZoneID.ID);
+                                                DownloadConfigPacket = new SetZoneAllocationPacket(TheDevice.GetAddress(), PointSetting.Input2, DomainType, TheDevice.InZoneID != null ? TheDevice.InZoneID.ID : 0);
                                                 DownloadConfigPacket.SetEvent(NewDownloadConfigPacket_OnEvent);
                                                 if ((++InputOffset) >= TheDevice.Inputs.Count())
                                                 {
