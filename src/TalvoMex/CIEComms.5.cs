@@ -50,6 +50,8 @@ namespace TalvoMex
                     TheCommsStream = _TheComms;
                     TheConfig = _TheConfig;
                 }
+                else
+                    return;
 
                 // Build array of points to turn on
                 PanelControlList = new ConcurrentQueue<DevicePointControl>();
@@ -176,6 +178,8 @@ namespace TalvoMex
                     LocalComms = _TheComms;
                     TheConfig = _TheConfig;
                 }
+                else
+                    return;
 
                 // Build array of points to turn on
                 ZoneControlList = new ConcurrentQueue<TELLERA_System.TELLERA_System_Structure.Zone>();
