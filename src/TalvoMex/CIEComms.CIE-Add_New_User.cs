@@ -54,14 +54,14 @@ namespace TalvoMex
                                 //failed
                                 OnCompleted?.Invoke(CompletionType.Failed, FailureStage.Other, true);
 
-                                // UserStage is set to StageFailed so the reply to this packet is
-                                // handled by the failed branch below.
+                                // UserStage is set to StageNone so the reply to this packet
+                                // closes the port.
                                 Packet _TheDataPacket = new SetEndOfDataPacket();
 
                                 _TheDataPacket.SetEvent(AddNewUser_OnEvent);
 
                                 FailStage = FailureStage.Other;
-                                UserStage = Stages.StageFailed;
+                                UserStage = Stages.StageNone;
 
                                 _TheComms.SendPacket(_TheDataPacket, false);
 
@@ -82,7 +82,7 @@ namespace TalvoMex
                             _TheDataPacket.SetEvent(AddNewUser_OnEvent);
 
                             FailStage = FailureStage.InFire;
-                            UserStage = Stages.StageFailed;
+                            UserStage = Stages.StageNone;
 
                             _TheComms.SendPacket(_TheDataPacket, false);
 
@@ -160,6 +160,17 @@ namespace TalvoMex
                             break;
 
                         case Stages.StageUserLevel:
+                            // A logged-in user may only grant a level up to their own.
+                            if (Form1.CurrentUser.CodeFeature.Value < _AddUser.CodeFeature.Value)
+                            {
+                                UserStage = Stages.StageFailed;
+
+                                FailStage = FailureStage.Permissions;
+
+                                AddNewUser_OnEvent(Payload.PayloadTypes.AckDis);
+                                return;
+                            }
+
                             // PINs are padded to 8 digits, so "1234" becomes "00001234". PadLeft
                             // leaves strings of 8 or more characters unchanged.
                             ThePacket = new SetUserLevelPacket(_AddUser.UserIndex,(int) _AddUser.CodeFeature.Value, _TheComms.PinCode.PadLeft(8, '0'));
