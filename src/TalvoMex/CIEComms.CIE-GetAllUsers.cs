@@ -58,11 +58,14 @@ namespace TalvoMex
                             //we got the count
                             UserCount = CountUsers;
 
-                            // A count below 1 sends nothing further, raises no OnCompleted and
-                            // leaves the port open.
+                            // A count below 1 sends nothing further, closes the port and
+                            // reports Success.
                             if (CurrentUser > UserCount)
                             {
                                 //no users to retrieve??
+                                _TheComms.CloseCommsPort();
+
+                                OnCompleted?.Invoke(CompletionType.Success);
                                 break;
                             }
 
