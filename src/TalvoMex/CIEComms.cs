@@ -1382,6 +1382,7 @@ namespace TalvoMex
 
                 // This class never closes the FileStream it is given.
                 _StreamOut = savefile;
+                _FileName = savefile?.Name;
                 _TheComms = TheComms ?? throw new TELLERAError(ResultCode.ERROR_NO_COMMS_STREAM);
                 _ident = ident;
                 _timestamp = timestamp;
