@@ -150,6 +150,7 @@ namespace TalvoMex
                         case CaldaTia.Input.InputTypes.Input_Tamper:
                         case CaldaTia.Input.InputTypes.Input_Sounder:
                         case CaldaTia.Input.InputTypes.Input_Beacon:
+                            IncrementInput = true;
                             break;
 
                         #endregion
@@ -271,7 +272,7 @@ namespace TalvoMex
                                         // the first input is being handled.
                                         if (InputOffset == 0)
                                         {
-                                            InputPacket = new SetZoneAllocationPacket(TheDevice.GetAddress(), Setting, DomainType, TheDevice.InZoneID.ID);
+                                            InputPacket = new SetZoneAllocationPacket(TheDevice.GetAddress(), Setting, DomainType, TheDevice.InZoneID != null ? TheDevice.InZoneID.ID : 0);
                                             InputPacket.SetEvent(DeviceInputsMessage_OnEvent);
                                         }
 
@@ -303,7 +304,7 @@ namespace TalvoMex
                                         // Input1.
                                         if (InputOffset == Input2)
                                         {
-                                            InputPacket = new SetZoneAllocationPacket(TheDevice.GetAddress(), Setting, DomainType, TheDevice.InZoneID.ID);
+                                            InputPacket = new SetZoneAllocationPacket(TheDevice.GetAddress(), Setting, DomainType, TheDevice.InZoneID != null ? TheDevice.InZoneID.ID : 0);
                                             InputPacket.SetEvent(DeviceInputsMessage_OnEvent);
                                         }
                                         IncrementInput = true;
@@ -331,7 +332,7 @@ namespace TalvoMex
 
                                         if (InputOffset == 0)
                                         {
-                                            InputPacket = new SetZoneAllocationPacket(TheDevice.GetAddress(), Setting, DomainType, TheDevice.InZoneID.ID);
+                                            InputPacket = new SetZoneAllocationPacket(TheDevice.GetAddress(), Setting, DomainType, TheDevice.InZoneID != null ? TheDevice.InZoneID.ID : 0);
                                             InputPacket.SetEvent(DeviceInputsMessage_OnEvent);
                                         }
 
@@ -356,7 +357,7 @@ namespace TalvoMex
 
                                         if (InputOffset == Input2)
                                         {
-                                            InputPacket = new SetZoneAllocationPacket(TheDevice.GetAddress(), Setting, DomainType, TheDevice.InZoneID.ID);
+                                            InputPacket = new SetZoneAllocationPacket(TheDevice.GetAddress(), Setting, DomainType, TheDevice.InZoneID != null ? TheDevice.InZoneID.ID : 0);
                                             InputPacket.SetEvent(DeviceInputsMessage_OnEvent);
                                         }
                                         IncrementInput = true;
