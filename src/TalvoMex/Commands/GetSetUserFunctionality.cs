@@ -101,6 +101,8 @@ namespace TalvoMex.Commands
                         response.ConfigureDisablements = ((i & (uint)AllowedFunctionMapping.ConfigureDisablementsMap) > 0);
                         response.SetTimeDate = ((i & (uint)AllowedFunctionMapping.SetTimeDateMap) > 0);
                         response.ViewEventLogs = ((i & (uint)AllowedFunctionMapping.ViewEventLogsMap) > 0);
+                        response.KeyUser = ((i & (uint)AllowedFunctionMapping.KeyUser) > 0);
+                        response.MasterUser = ((i & (uint)AllowedFunctionMapping.MasterUser) > 0);
                         TriggerEvent(response);
                         Finished = true;
                     }
