@@ -160,7 +160,7 @@ namespace TalvoMex
             if( TheResponse.Payload.PayloadType == Payload.PayloadTypes.Ack )
                 TriggerEvent( true );
 
-            if( TheResponse.Payload.PayloadType == Payload.PayloadTypes.AckDis )
+            else
                 TriggerEvent( false );
         }
     }
