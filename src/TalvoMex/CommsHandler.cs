@@ -98,6 +98,7 @@ namespace TalvoMex
         /// sending it. Set only for the duration of ProcessRawDataIn.
         /// </summary>
         private bool BlockTX = false;
+        private readonly object SyncRoot = new object();
 
         /// <summary>
         /// With TwoWayComms false this instance gets no TimerEvent calls, so it never retries or
@@ -168,19 +169,22 @@ namespace TalvoMex
         /// </summary>
         private void TimerEvent(object sender, System.Timers.ElapsedEventArgs e)
         {
-            if (AckTicks > 0)
+            lock (SyncRoot)
             {
-                AckTicks--;
-                if ((Enabled == true) && (AckTicks == 0) && ((TxState == TxMode.None) || (TxState == TxMode.PacketTx)))
+                if (AckTicks > 0)
                 {
-                    // Reloaded before the queue is kicked, so with an empty queue the TIMEOUT
-                    // repeats every AckWaitTime ticks.
-                    AckTicks = AckWaitTime;
-                    // Forced to None so GenerateRequiredTxData will act. The in-flight packet is
-                    // then resent or dropped.
-                    TxState = TxMode.None;
-                    RaiseNotification("TIMEOUT Event raised");
-                    GenerateRequiredTxData(ASCIICodes.TIMEOUT);
+                    AckTicks--;
+                    if ((Enabled == true) && (AckTicks == 0) && ((TxState == TxMode.None) || (TxState == TxMode.PacketTx)))
+                    {
+                        // Reloaded before the queue is kicked, so with an empty queue the TIMEOUT
+                        // repeats every AckWaitTime ticks.
+                        AckTicks = AckWaitTime;
+                        // Forced to None so GenerateRequiredTxData will act. The in-flight packet is
+                        // then resent or dropped.
+                        TxState = TxMode.None;
+                        RaiseNotification("TIMEOUT Event raised");
+                        GenerateRequiredTxData(ASCIICodes.TIMEOUT);
+                    }
                 }
             }
         }
@@ -248,13 +252,16 @@ namespace TalvoMex
         /// </summary>
         public void ReceiveData(byte[] Data, string header = "")
         {
-            RawInData += Data;
-            if (RawInData.Length > 0)
+            lock (SyncRoot)
             {
-                // header is repeated at the start of every dump line.
-                Debug?.Invoke(header + "RX : " + Helpers.HexDump(RawInData, Helpers.MessageType.CIEComms).Replace("\n", "\r\n" + header + "RX : "));
+                RawInData += Data;
+                if (RawInData.Length > 0)
+                {
+                    // header is repeated at the start of every dump line.
+                    Debug?.Invoke(header + "RX : " + Helpers.HexDump(RawInData, Helpers.MessageType.CIEComms).Replace("\n", "\r\n" + header + "RX : "));
+                }
+                ProcessRawDataIn();
             }
-            ProcessRawDataIn();
         }
 
 
@@ -827,9 +834,9 @@ namespace TalvoMex
                                             TxState = TxMode.None;
                                         }
                                         BlockTX = false;
-                                        // The countdown stops here. GenerateRequiredTxData reloads
-                                        // it if it sends.
-                                        AckTicks = 0;
+                                        // The countdown stops here unless a packet is still in
+                                        // flight. GenerateRequiredTxData reloads it if it sends.
+                                        if (TxState == TxMode.None) AckTicks = 0;
                                         GenerateRequiredTxData(ASCIICodes.NORMAL);
                                         break;
                                 }
