@@ -100,10 +100,14 @@ namespace TalvoMex
                     {
                         state = RawData.Skip(ByteIndex).ToArray();
                         ByteIndex += state.Width;
-                        // Both levels are read at their fixed width with GetRange, so a reply cut
-                        // short throws instead of giving partial levels.
-                        level_near = RawData.GetRange(ByteIndex, level_near.Width).ToArray();
-                        ByteIndex += level_near.Width;
+                        // The optional near level is read only when both levels fit. Levels are
+                        // read at their fixed width with GetRange, so a reply cut short throws
+                        // instead of giving partial levels.
+                        if (RawData.Count - ByteIndex >= level_near.Width + level_far.Width)
+                        {
+                            level_near = RawData.GetRange(ByteIndex, level_near.Width).ToArray();
+                            ByteIndex += level_near.Width;
+                        }
                         level_far = RawData.GetRange(ByteIndex, level_far.Width).ToArray();
 
                         result.Domain = domain;
