@@ -10,6 +10,7 @@ namespace TalvoMex
     {
         private readonly ICommsStream _TheComms;
         private readonly Packet ThePacket;
+        private Packet _LevelReply;
         public delegate void SetUserLevelResultDelegate(Packet result);
         public event SetUserLevelResultDelegate OnCompleted;
 
@@ -49,6 +50,7 @@ namespace TalvoMex
         {
             // End of data is sent whatever the level-change reply held, so the session is closed
             // after any reply.
+            _LevelReply = ReturnedData as Packet;
             var p = new SetEndOfDataPacket();
             p.SetEvent(EndOfData_OnEvent);
             _TheComms.SendPacket(p);
@@ -56,11 +58,10 @@ namespace TalvoMex
 
         private void EndOfData_OnEvent(object ReturnedData)
         {
-            // The port is closed before OnCompleted runs. Listeners get the end-of-data reply, not
-            // the level-change reply. A ReturnedData that is neither null nor a Packet makes the
-            // cast throw.
+            // The port is closed before OnCompleted runs. Listeners get the level-change reply, not
+            // the end-of-data reply; it is null if that reply was not a Packet.
             _TheComms.CloseCommsPort();
-            OnCompleted?.Invoke((Packet)ReturnedData);
+            OnCompleted?.Invoke(_LevelReply);
         }
     }
 
