@@ -352,14 +352,13 @@ namespace TalvoMex
             }
             set
             {
-                // A value is parsed only if it starts with 0x01 and its first 0x04 is its last
-                // byte. Otherwise it is ignored without error and the packet keeps its state, so a
-                // 0x04 inside the payload causes the whole frame to be skipped.
+                // A value is parsed only if it starts with 0x01 and its last byte is 0x04.
+                // Otherwise it is ignored without error and the packet keeps its state.
                 var vals = new List<byte>(value);
                 try
                 {
                     int PacketStart = vals.IndexOf((byte)0x01);
-                    int PacketEnd = vals.IndexOf((byte)0x04);
+                    int PacketEnd = vals.LastIndexOf((byte)0x04);
                     if ((PacketStart == 0) && (PacketEnd == (vals.Count - 1)))
                     {
                         // The last five bytes are the four CRC characters and 0x04. Example: in a
@@ -396,9 +395,9 @@ namespace TalvoMex
 
                       int i;
                       // At most two sections are read, one per OptionalSectionType value. The
-                      // first byte that is neither 'S' nor 'H' starts the payload, so a payload
-                      // beginning with one of those letters is read as a section.
-                      for (i = 0; i < Enum.GetValues(typeof(OptionalSectionType)).Length; i++)
+                      // first byte that is neither 'S' nor 'H' starts the payload, and no section
+                      // is read once only the payload length given by the length field remains.
+                      for (i = 0; i < Enum.GetValues(typeof(OptionalSectionType)).Length && _2toEnd.Count - pl > PayloadLen; i++)
                       {
                         try
                         {
