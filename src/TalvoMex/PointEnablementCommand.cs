@@ -409,7 +409,7 @@ namespace TalvoMex
                             // find the device in the config
                             TheDevice = _TheConfig.GetAllDevicesExludingParents()
                                 .Where((dev) => dev.FireInfoType.Value == FireInfoType.Fire &&
-                                                dev.GetAddress() == addr).ToList()[0];
+                                                dev.GetAddress() == addr).FirstOrDefault();
                             break;
                         }
                         // info device
@@ -418,7 +418,7 @@ namespace TalvoMex
                             // find the device in the config
                             TheDevice = _TheConfig.GetAllDevicesExludingParents()
                                 .Where((dev) => dev.FireInfoType.Value == FireInfoType.Info &&
-                                                dev.GetAddress() == addr).ToList()[0];
+                                                dev.GetAddress() == addr).FirstOrDefault();
                             break;
                         }
                     }
@@ -501,14 +501,12 @@ namespace TalvoMex
                 }
             }
 
-            // Sends the next read before the completion check below. By the time the check runs,
-            // the queues may already be empty.
+            // Sends the next read if one is queued; otherwise the chain is complete.
             if (_TheDeviceGetStateList.Count > 0)
             {
                 DeviceEnable_OnEvent(null);
             }
-
-            if ((JobDone == false) && (_TheDeviceControlList.Count == 0) && (_TheDeviceGetStateList.Count == 0))
+            else if ((JobDone == false) && (_TheDeviceControlList.Count == 0) && (_TheDeviceGetStateList.Count == 0))
             {
                 _TheComms.CloseCommsPort();
                 OnComplete?.Invoke();
@@ -547,7 +545,7 @@ namespace TalvoMex
                                 // find the device in the config
                                 TheDevice = _TheConfig.GetAllDevicesExludingParents()
                                     .Where((dev) => dev.FireInfoType.Value == FireInfoType.Fire &&
-                                                    dev.GetAddress() == addr).ToList()[0];
+                                                    dev.GetAddress() == addr).FirstOrDefault();
                                 break;
                             }
                             // info device
@@ -556,7 +554,7 @@ namespace TalvoMex
                                 // find the device in the config
                                 TheDevice = _TheConfig.GetAllDevicesExludingParents()
                                     .Where((dev) => dev.FireInfoType.Value == FireInfoType.Info &&
-                                                    dev.GetAddress() == addr).ToList()[0];
+                                                    dev.GetAddress() == addr).FirstOrDefault();
                                 break;
                             }
                         }
@@ -810,8 +808,7 @@ namespace TalvoMex
             {
                 DeviceEnable_OnEvent(null);
             }
-
-            if ((JobDone == false) && (_TheDeviceControlList.Count == 0) && (_TheDeviceGetStateList.Count == 0))
+            else if ((JobDone == false) && (_TheDeviceControlList.Count == 0) && (_TheDeviceGetStateList.Count == 0))
             {
                 _TheComms.CloseCommsPort();
                 OnComplete?.Invoke();
@@ -847,7 +844,9 @@ namespace TalvoMex
                                 // find the device in the config
                                 TheDevice = _TheConfig.GetAllDevicesExludingParents()
                                     .Where((dev) => dev.FireInfoType.Value == FireInfoType.Fire &&
-                                                    dev.GetAddress() == addr).ToList()[0];
+                                                    dev.GetAddress() == addr).FirstOrDefault();
+                                if (TheDevice == null)
+                                    break;
 
                                 // find the correct point
                                 foreach (var input in TheDevice.Inputs)
@@ -893,7 +892,9 @@ namespace TalvoMex
                                 // find the device in the config
                                 TheDevice = _TheConfig.GetAllDevicesExludingParents()
                                     .Where((dev) => dev.FireInfoType.Value == FireInfoType.Info &&
-                                                    dev.GetAddress() == addr).ToList()[0];
+                                                    dev.GetAddress() == addr).FirstOrDefault();
+                                if (TheDevice == null)
+                                    break;
 
                                 // find the correct point
                                 foreach (var input in TheDevice.Inputs)
@@ -1011,15 +1012,14 @@ namespace TalvoMex
 
             }
 
-            // Continues the chain with the next read before checking for completion.
+            // Continues the chain with the next read, or completes when none is left.
             if (_TheDeviceGetStateList.Count > 0)
             {
                 DeviceEnable_OnEvent(null);
             }
-
             // JobDone stops this handler from closing the port and raising OnComplete a second
             // time.
-            if ((JobDone == false) && (_TheDeviceControlList.Count == 0) && (_TheDeviceGetStateList.Count == 0))
+            else if ((JobDone == false) && (_TheDeviceControlList.Count == 0) && (_TheDeviceGetStateList.Count == 0))
             {
                 JobDone = true;
                 _TheComms.CloseCommsPort();
