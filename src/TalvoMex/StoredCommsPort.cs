@@ -165,7 +165,7 @@ namespace TalvoMex
       public bool IsChannelBusy(ref BusyReason reason)
       {
         reason = BusyReason.NotBusy;
-        return true;
+        return false;
       }
 
       public void ResetAckTicks()
