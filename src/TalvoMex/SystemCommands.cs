@@ -41,25 +41,28 @@ namespace TalvoMex
                 else
                     dst = 2.ToString();
             }
-            // Only the first adjustment rule is ever read below.
-            var rules = zone.GetAdjustmentRules();
+            // The rule in force today is placed first, and only the first adjustment rule is ever
+            // read below.
+            var rules = zone.GetAdjustmentRules()
+                .OrderByDescending(r => r.DateStart <= DateTime.Today && r.DateEnd >= DateTime.Today)
+                .ThenByDescending(r => r.DateStart)
+                .ToArray();
             DateTime TimeFrom;
             DateTime TimeTo;
             if (rules.Length != 0)
             {
-                // Outside daylight time the window runs from this year's start to this year's end.
-                // Inside it, the window runs from this year's end to next year's start, so the end
-                // year can be one higher than the start year.
-                if (!zone.IsDaylightSavingTime(DateTime.UtcNow))
-                {
-                    TimeFrom = DisplayTransitionInfo(rules[0].DaylightTransitionStart, DateTime.UtcNow.Year);
-                    TimeTo = DisplayTransitionInfo(rules[0].DaylightTransitionEnd, DateTime.UtcNow.Year);
-                }
-                else
-                {
-                    TimeFrom = DisplayTransitionInfo(rules[0].DaylightTransitionEnd, DateTime.UtcNow.Year);
-                    TimeTo = DisplayTransitionInfo(rules[0].DaylightTransitionStart, DateTime.UtcNow.Year + 1);
-                }
+                // Outside daylight time the window runs from the next start to the end that follows
+                // it. Inside it, the window runs from the next end to the start that follows it, so
+                // the end year can be one higher than the start year.
+                var zoneNow = TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, zone);
+                var firstTransition = zone.IsDaylightSavingTime(DateTime.UtcNow) ? rules[0].DaylightTransitionEnd : rules[0].DaylightTransitionStart;
+                var secondTransition = zone.IsDaylightSavingTime(DateTime.UtcNow) ? rules[0].DaylightTransitionStart : rules[0].DaylightTransitionEnd;
+                TimeFrom = DisplayTransitionInfo(firstTransition, zoneNow.Year);
+                if (TimeFrom < zoneNow)
+                    TimeFrom = DisplayTransitionInfo(firstTransition, zoneNow.Year + 1);
+                TimeTo = DisplayTransitionInfo(secondTransition, TimeFrom.Year);
+                if (TimeTo < TimeFrom)
+                    TimeTo = DisplayTransitionInfo(secondTransition, TimeFrom.Year + 1);
                 if (!zone.IsDaylightSavingTime(DateTime.UtcNow))
                 {
                     // Hour codes are twice the whole hours of the daylight delta, with 16 added on
