@@ -171,6 +171,11 @@ namespace TalvoMex
                                 TheDownLoadFirmwarePacket.SetEvent(FirmwarePacket_OnEvent);
                                 _TheComms.SendPacket(TheDownLoadFirmwarePacket, false);
                             }
+                            else
+                            {
+                                _theReader.ReadLine();
+                                FirmwarePacket_OnEvent(ReturnedData);
+                            }
                         }
                         else if (Temp.Substring(0, 2) == "S7")//End of data
                         {
