@@ -170,6 +170,7 @@ namespace QuadeTo
         public override void Dispose(bool disposing)
         {
             DecoupleFromProject();
+            ToolTipTimer.Elapsed -= ToolTipTimer_Elapsed;
             if (TheConfiguration != null)
             {
                 // Clearing SetScaleFactor means the early exits in UpdateDeviceList and
@@ -604,7 +605,7 @@ namespace QuadeTo
             }
             else
             {
-                _EstimateViewDevices = null;
+                _EstimateViewDevices.Clear();
             }
         }
         void TheProject_onChangeEvent()
