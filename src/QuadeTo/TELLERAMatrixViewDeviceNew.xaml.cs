@@ -1587,9 +1587,8 @@ namespace QuadeTo
         protected override void OnTouchDown(TouchEventArgs e)
         {
             (e.Source as FrameworkElement).CaptureTouch(e.TouchDevice);
-            // Touch presses go to the mouse-button overrides with a null argument, so those
-            // overrides must accept null.
-            OnMouseLeftButtonDown(null);
+            // Touch presses go to the mouse-down handler with a null argument, which it accepts.
+            PassDownMouseDown(this, null);
             e.Handled = true;
         }
         protected override void OnTouchUp(TouchEventArgs e)
