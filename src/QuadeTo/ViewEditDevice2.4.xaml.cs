@@ -424,7 +424,7 @@ namespace QuadeTo
 
         private void Product_Code_RE_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            string NewSKU = (string)e.AddedItems[0];
+            string NewSKU = e.AddedItems.Count > 0 ? (string)e.AddedItems[0] : null;
 
             // Null or empty entries are ignored, so the device keeps its SKU.
             if (NewSKU != null && NewSKU != "")
