@@ -198,9 +198,10 @@ namespace QuadeTo.UIComponents.WPF {
         private void OneMinuteTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e) {
             OneMinuteTimer.Stop();
             if(Form1.TheForm1.TheProgressBar != null && Form1.TheForm1.TheProgressBar.InProgress) {    // ignore if a progress bar is active
+                OneMinuteTimer.Start();
                 return;
             }
-            Form1.TheForm1.TheProgressBar.ProgressComplete("", TalvoMex.CIEComms.CompletionType.Success);
+            Form1.TheForm1.TheProgressBar?.ProgressComplete("", TalvoMex.CIEComms.CompletionType.Success);
 
             if(TheComms != null) {
                 if(TheComms.IsChannelBusy(ref busyreason)) {
