@@ -112,6 +112,9 @@ namespace QuadeTo.UIComponents.WPF
             SignalPathLossSettings settings = _theParent.PathLossSettings;
             // The device's estimated length: the link budget view does not bind PV2PathLength.
             double pathLength = TheDevice.EstCoords[TheDevice.GetParentIndex()].PathLength;
+            // A device not yet placed on the scale has length 0, whose log would make the budget
+            // infinite; it is taken as the scale's shortest distance.
+            if (pathLength < settings.MIN_DISTANCE) pathLength = settings.MIN_DISTANCE;
             if (Form1.TheForm1.DistanceUnits == DistanceUnits.Feet)
             {
                 pathLength /= 3.2808;
