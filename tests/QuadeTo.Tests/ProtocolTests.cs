@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using TalvoMex;
+using TalvoMex.Commands;
 using Xunit;
 using static TalvoMex.CIEComms;
 
@@ -112,6 +113,64 @@ namespace QuadeTo.Tests
 
             Assert.Equal(0, link.OutBufferCount());
             Assert.Equal(2, sent.Count);
+        }
+
+        [Fact]
+        public void UserFunctionReplyKeepsKeyAndMasterUserRights()
+        {
+            var sent = new List<byte[]>();
+            var link = Link(sent);
+            object result = null;
+            var get = new GetUserFunctionalityPacket(1);
+            get.SetEvent(data => result = data);
+            link.SendPacket(get);
+
+            // RETURN(04) USERFUNCTIONALITY(28) user 001, function word with MasterUser, KeyUser and
+            // the sound-alarms button set.
+            link.ReceiveData(PanelFrame("0428001C0000001"));
+
+            var rights = (GetUserFunctionalityPacket.AllowedFunctionStruct)result;
+            Assert.True(rights.SoundAlarmsButton);
+            Assert.True(rights.KeyUser);
+            Assert.True(rights.MasterUser);
+        }
+
+        [Fact]
+        public void OnlineReplyWithoutNearLevelIsReported()
+        {
+            var sent = new List<byte[]>();
+            var link = Link(sent);
+            object result = null;
+            var get = new GetDeviceOnlineSettingPacket(5, DomainCodes.PHYSICAL_FIRE_DEVICE);
+            get.SetEvent(data => result = data);
+            link.SendPacket(get);
+
+            // RETURN(04) DEVICEONLINE(87) address 005 domain 2, state 1 and the far level 045 only.
+            link.ReceiveData(PanelFrame("048700521045"));
+
+            var state = Assert.IsType<GetDeviceOnlineSettingPacket.Response>(result);
+            Assert.Equal(1, state.State);
+            Assert.Equal(45, state.LevelFar);
+        }
+
+        [Fact]
+        public void ReplyThatLeavesTheRequestOpenStillTimesOut()
+        {
+            var sent = new List<byte[]>();
+            var link = Link(sent, 1, true);
+            link.SendPacket(new GetDeviceDailyMaxPacket(5, DomainCodes.PHYSICAL_FIRE_DEVICE));
+
+            // A daily-max RETURN(04 88) for device 006 is acknowledged, but the request for 005
+            // stays open.
+            link.ReceiveData(PanelFrame("048800620030045"));
+
+            for (int i = 0; i < 50 && link.OutBufferCount() > 0; i++)
+            {
+                Thread.Sleep(100);
+            }
+            link.Enabled = false;
+
+            Assert.Equal(0, link.OutBufferCount());
         }
     }
 }
