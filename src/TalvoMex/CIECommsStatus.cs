@@ -60,6 +60,8 @@ namespace TalvoMex
                         TheCommsStream = _TheComms;
                         TheConfig = _TheConfig;
                     }
+                    else
+                        return;
 
                     PanelPointControlList = new ConcurrentQueue<DevicePointControl>();
                     ZoneControlList = new ConcurrentQueue<TELLERA_System_Structure.Zone>();
@@ -153,8 +155,6 @@ namespace TalvoMex
                         _TheProgressBar.ExpectedPacketCount += ZoneControlList.Count;
                     }
 
-                    // When progress was already aborted the stream was not stored, so no read is
-                    // started.
                     if (TheCommsStream != null)
                     {
                         if (WithStatus)
