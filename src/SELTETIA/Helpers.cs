@@ -871,10 +871,10 @@ namespace SELTETIA
                                     {
                                         CaldaTia.EnableDisableSettings deviceEnableSetting = (CaldaTia.EnableDisableSettings)Enum.Parse(typeof(CaldaTia.EnableDisableSettings), thePacketStr.Substring(offsetter, 1));
                                         offsetter++;
-                                        int tiems = (Int16.Parse(thePacketStr.Substring(offsetter, 4)));
+                                        int time = (Int16.Parse(thePacketStr.Substring(offsetter, 4)));
                                         offsetter += 4;
                                         output += "Setting:" + deviceEnableSetting.ToString() + ", ";
-                                        output += "Time:" + tiems.ToString("D4");
+                                        output += "Time:" + time.ToString("D4");
                                     }
                                     break;
                                 }
