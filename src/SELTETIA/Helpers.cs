@@ -1436,7 +1436,7 @@ namespace SELTETIA
                     {
                         CaldaTia.YesNoSetting fireactivator = (CaldaTia.YesNoSetting)Enum.Parse(typeof(CaldaTia.YesNoSetting), thePacketStr.Substring(offsetter, 1));
                         offsetter++;
-                        CaldaTia.YesNoSetting soundeActivater = (CaldaTia.YesNoSetting)Enum.Parse(typeof(CaldaTia.YesNoSetting), thePacketStr.Substring(offsetter, 1));
+                        CaldaTia.YesNoSetting sounderActivator = (CaldaTia.YesNoSetting)Enum.Parse(typeof(CaldaTia.YesNoSetting), thePacketStr.Substring(offsetter, 1));
                         offsetter++;
                         CaldaTia.YesNoSetting FaultActivator = (CaldaTia.YesNoSetting)Enum.Parse(typeof(CaldaTia.YesNoSetting), thePacketStr.Substring(offsetter, 1));
                         offsetter++;
@@ -1454,7 +1454,7 @@ namespace SELTETIA
                         offsetter += 2;
 
                         output += "Fire:" + fireactivator.ToString() + ", ";
-                        output += "Sndr:" + soundeActivater.ToString() + ", ";
+                        output += "Sndr:" + sounderActivator.ToString() + ", ";
                         output += "Flt:" + FaultActivator.ToString() + ", ";
                         output += "Slnc:" + SilenceActivator.ToString() + ", ";
                         output += "FireDly:" + (FireDelay * 10).ToString() + "s, ";
