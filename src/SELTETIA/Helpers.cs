@@ -52,13 +52,13 @@ namespace SELTETIA
         {
             //Clean packets
             StringBuilder output = new StringBuilder();
-            ByteString otherayting = new ByteString(InData);
+            ByteString inBytes = new ByteString(InData);
             // Bytes 2 and 3 split the packet into segments. The rebuild after the masking loop
             // writes these same two bytes back in fixed positions.
             char[] listofspecials = new char[] { (char)2, (char)3 };
             // bits[0] is whatever precedes the first delimiter, and the last element is whatever
             // follows the final one. Only the elements in between are candidates for masking.
-            ByteString[] bits = otherayting.Split(otherayting, listofspecials);
+            ByteString[] bits = inBytes.Split(inBytes, listofspecials);
             int codetillmask = 0;
             // With no delimiter found there is nothing to mask, and InData is dumped exactly as
             // received.
