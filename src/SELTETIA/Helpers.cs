@@ -223,7 +223,7 @@ namespace SELTETIA
             // Counts every byte printed and is never reset, so it is an absolute byte index into
             // the dump rather than a per-frame one.
             int isACommandCode = 0;
-            int howManyChars2ru = 0;
+            int variableCodeCharsLeft = 0;
             // CIE lines carry 16 bytes. Other message types carry 14 and have no text column,
             // because lineString is only filled in the CIE branch.
             int linelength = (messagetype == MessageType.CIEComms) ? 16 : 14;
@@ -253,7 +253,7 @@ namespace SELTETIA
                         {
                             int ioutput;
                             // Codes 2 to 4 are followed by a 2-digit variable code and codes 43 to
-                            // 45 by a 3-digit one. howManyChars2ru counts how many of those digits
+                            // 45 by a 3-digit one. variableCodeCharsLeft counts how many of those digits
                             // still go into theptc.
                             if (int.TryParse(lengthString.ToString(), out ioutput))
                             {
@@ -262,13 +262,13 @@ namespace SELTETIA
                                     case 2:// GET
                                     case 3: //SET
                                     case 4://RETURN
-                                        howManyChars2ru = 2;
+                                        variableCodeCharsLeft = 2;
                                         dontappend = true;
                                         break;
                                     case 43: //GETLONG
                                     case 44: //SETLONG
                                     case 45: //RETURNLONG
-                                        howManyChars2ru = 3;
+                                        variableCodeCharsLeft = 3;
                                         dontappend = true;
                                         break;
                                 }
@@ -279,10 +279,10 @@ namespace SELTETIA
                     {
                         if (offsetter == 0)
                         {
-                            if (howManyChars2ru > 0)
+                            if (variableCodeCharsLeft > 0)
                             {
                                 theptc.Append((char)ui);
-                                howManyChars2ru--;
+                                variableCodeCharsLeft--;
                             }
                         }
                     }
