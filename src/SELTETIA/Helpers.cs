@@ -217,7 +217,7 @@ namespace SELTETIA
             bool newTransfer = false;
             StringBuilder lineString = new StringBuilder();
             StringBuilder decodeString = new StringBuilder();
-            StringBuilder lengthString = new StringBuilder();
+            StringBuilder opCodeString = new StringBuilder();
             StringBuilder theptc = new StringBuilder();
             string decodePacketString = "";
             // Counts every byte printed and is never reset, so it is an absolute byte index into
@@ -234,11 +234,11 @@ namespace SELTETIA
             {
                 bool dontappend = false;
                 // offsetter is set to 2 by the frame-start byte, so the next two bytes are
-                // collected into lengthString as the operation code. The builders are cleared when
+                // collected into opCodeString as the operation code. The builders are cleared when
                 // that collection begins.
                 if (offsetter == 2)
                 {
-                    lengthString.Clear();
+                    opCodeString.Clear();
                     theptc.Clear();
                 }
 
@@ -246,7 +246,7 @@ namespace SELTETIA
                 {
                     if (offsetter > 0)
                     {
-                        lengthString.Append((char)ui);
+                        opCodeString.Append((char)ui);
                         offsetter--;
 
                         if (offsetter == 0)
@@ -255,7 +255,7 @@ namespace SELTETIA
                             // Codes 2 to 4 are followed by a 2-digit variable code and codes 43 to
                             // 45 by a 3-digit one. variableCodeCharsLeft counts how many of those digits
                             // still go into theptc.
-                            if (int.TryParse(lengthString.ToString(), out ioutput))
+                            if (int.TryParse(opCodeString.ToString(), out ioutput))
                             {
                                 switch (ioutput)
                                 {
@@ -516,7 +516,7 @@ namespace SELTETIA
                         codetillmask++;
                         newTransfer = false;
                     }
-                    lengthString.Clear();
+                    opCodeString.Clear();
                     theptc.Clear();
                 }
             }
