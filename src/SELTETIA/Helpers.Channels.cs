@@ -28,7 +28,7 @@ namespace SELTETIA
             public const byte u8SECOND_CHANNEL_RANGE_START = 30;
             public const byte u8SECOND_CHANNEL_RANGE_END = 45;
             public const byte u8SECOND_CHANNEL_RANGE = 16;
-            public const byte u8COMMISION_CHANNEL = 19;
+            public const byte u8COMMISSION_CHANNEL = 19;
 
             public struct RfChannelsType
             {
@@ -51,7 +51,7 @@ namespace SELTETIA
                 Temp = (byte)(u8UserChannel - 1 + u8FIRST_CHANNEL_RANGE_START);
                 if (Temp >= u8FIRST_CHANNEL_RANGE_START && Temp <= u8FIRST_CHANNEL_RANGE_END)
                 {
-                    if (Temp == u8COMMISION_CHANNEL)
+                    if (Temp == u8COMMISSION_CHANNEL)
                     {
                         Temp++;
                     }
