@@ -225,9 +225,9 @@ namespace CaldaTia
         private CommsOutputSetting _HwFaultRoutingOutput = CommsOutputSettings.NotConnected;
         private CommsChannelSetting _HwFaultRoutingInput = CommsChannelSettings.NotUsed;
         private CommsInputInvertSetting _HwFaultRoutingInvert = CommsInputInvertSettings.OnClose;
-        private CommsEOLSetting _HwFireRountingEol = CommsEOLSettings.NoEOL;
-        private CommsEOLSetting _HwFaultRountingEol = CommsEOLSettings.NoEOL;
-        private CommsEOLSetting _HwAckRountingEol = CommsEOLSettings.NoEOL;
+        private CommsEOLSetting _HwFireRoutingEol = CommsEOLSettings.NoEOL;
+        private CommsEOLSetting _HwFaultRoutingEol = CommsEOLSettings.NoEOL;
+        private CommsEOLSetting _HwAckRoutingEol = CommsEOLSettings.NoEOL;
         private StructuredText _Input1AckTimeout = new StructuredText("0", 3, TextValidator.PanelNumericValidator, TextValidator.ValidNumerics);
         private StructuredText _Input2AckTimeout = new StructuredText("0", 3, TextValidator.PanelNumericValidator, TextValidator.ValidNumerics);
         /// <summary>
@@ -455,45 +455,45 @@ namespace CaldaTia
         /// <summary>
         /// Do we enabled EOL for the fire input
         /// </summary>
-        public CommsEOLSetting HwFireRountingEol
+        public CommsEOLSetting HwFireRoutingEol
         {
             get
             {
-                return _HwFireRountingEol;
+                return _HwFireRoutingEol;
             }
             set
             {
-                _HwFireRountingEol = value;
+                _HwFireRoutingEol = value;
             }
         }
 
         /// <summary>
         /// Do we enabled EOL for the fault input
         /// </summary>
-        public CommsEOLSetting HwFaultRountingEol
+        public CommsEOLSetting HwFaultRoutingEol
         {
             get
             {
-                return _HwFaultRountingEol;
+                return _HwFaultRoutingEol;
             }
             set
             {
-                _HwFaultRountingEol = value;
+                _HwFaultRoutingEol = value;
             }
         }
 
         /// <summary>
         /// Do we enabled EOL for the acknowledgement input
         /// </summary>
-        public CommsEOLSetting HwAckRountingEol
+        public CommsEOLSetting HwAckRoutingEol
         {
             get
             {
-                return _HwAckRountingEol;
+                return _HwAckRoutingEol;
             }
             set
             {
-                _HwAckRountingEol = value;
+                _HwAckRoutingEol = value;
             }
         }
 
@@ -796,7 +796,7 @@ namespace CaldaTia
                     IsPresent = ARCConnection.Value == CommsSettings.ExternalHardWired ? HwCommsIsPresent.Present : HwCommsIsPresent.NotPresent,
                     IsFireOutConnected = HwFireRoutingOutput.Value, IsFaultOutConnected = HwFaultRoutingOutput.Value,
                     IsFireFaultInput = HwFireRoutingInput.Value, IsFaultFaultInput = HwFaultRoutingInput.Value, IsAckInput = HwAckRoutingInput.Value,
-                    IsFireFaultInputEol = HwFireRountingEol.Value, IsFaultFaultInputEol = HwFaultRountingEol.Value, IsAckInputEol = HwAckRountingEol.Value,
+                    IsFireFaultInputEol = HwFireRoutingEol.Value, IsFaultFaultInputEol = HwFaultRoutingEol.Value, IsAckInputEol = HwAckRoutingEol.Value,
                     IsFireFaultInvert = HwFireRoutingInvert.Value, IsFaultFaultInvert = HwFaultRoutingInvert.Value, IsAckInvert = HwAckRoutingInvert.Value,
                     AckTimeout = 0
                 };
@@ -824,9 +824,9 @@ namespace CaldaTia
                 HwFireRoutingInput = _HwCommsSettings.IsFireFaultInput;
                 HwFaultRoutingInput = _HwCommsSettings.IsFaultFaultInput;
                 HwAckRoutingInput = _HwCommsSettings.IsAckInput;
-                HwFireRountingEol = _HwCommsSettings.IsFireFaultInputEol;
-                HwFaultRountingEol = _HwCommsSettings.IsFaultFaultInputEol;
-                HwAckRountingEol = _HwCommsSettings.IsAckInputEol;
+                HwFireRoutingEol = _HwCommsSettings.IsFireFaultInputEol;
+                HwFaultRoutingEol = _HwCommsSettings.IsFaultFaultInputEol;
+                HwAckRoutingEol = _HwCommsSettings.IsAckInputEol;
                 // Inverts are applied after the inputs so the channel sharing is already known.
                 // Fault is written last, so its invert applies to both when fire and fault share a
                 // channel.
@@ -865,9 +865,9 @@ namespace CaldaTia
 
             // These attribute names, spelling included, are the file format. Changing them makes
             // saved EOL settings unreadable.
-            XMLOutput.WriteAttributeString("CommsSettingsHwFireRountingEol", HwFireRountingEol.Value.ToString());
-            XMLOutput.WriteAttributeString("CommsSettingsHwFaultRountingEol", HwFaultRountingEol.Value.ToString());
-            XMLOutput.WriteAttributeString("CommsSettingsHwAckRountingEol", HwAckRountingEol.Value.ToString());
+            XMLOutput.WriteAttributeString("CommsSettingsHwFireRountingEol", HwFireRoutingEol.Value.ToString());
+            XMLOutput.WriteAttributeString("CommsSettingsHwFaultRountingEol", HwFaultRoutingEol.Value.ToString());
+            XMLOutput.WriteAttributeString("CommsSettingsHwAckRountingEol", HwAckRoutingEol.Value.ToString());
 
             // ARCNumber holds the custom ARC number, while ARCIndex holds the selected ARC's
             // Number. The reader matches them by these names.
@@ -991,19 +991,19 @@ namespace CaldaTia
             AttributeData = XMLInput.GetAttribute("CommsSettingsHwFireRountingEol");
             if (AttributeData != null)
             {
-                HwFireRountingEol = (CommsEOLSettings)Enum.Parse(typeof(CommsEOLSettings), AttributeData);
+                HwFireRoutingEol = (CommsEOLSettings)Enum.Parse(typeof(CommsEOLSettings), AttributeData);
             }
 
             AttributeData = XMLInput.GetAttribute("CommsSettingsHwFaultRountingEol");
             if (AttributeData != null)
             {
-                HwFaultRountingEol = (CommsEOLSettings)Enum.Parse(typeof(CommsEOLSettings), AttributeData);
+                HwFaultRoutingEol = (CommsEOLSettings)Enum.Parse(typeof(CommsEOLSettings), AttributeData);
             }
 
             AttributeData = XMLInput.GetAttribute("CommsSettingsHwAckRountingEol");
             if (AttributeData != null)
             {
-                HwAckRountingEol = (CommsEOLSettings)Enum.Parse(typeof(CommsEOLSettings), AttributeData);
+                HwAckRoutingEol = (CommsEOLSettings)Enum.Parse(typeof(CommsEOLSettings), AttributeData);
             }
 
             // import the ARC selection, hope the data block contains both of these things (if one doesn't, we'll waste time importing the other)

@@ -862,14 +862,14 @@ namespace TalvoMex
             }
             Comms.HwFireRoutingOutput.Value = (CommsOutputSettings)(Record[1] - '0');
             Comms.HwFireRoutingInput.Value = (CommsChannelSettings)(Record[2] - '0');
-            Comms.HwFireRountingEol.Value = (CommsEOLSettings)(Record[3] - '0');
+            Comms.HwFireRoutingEol.Value = (CommsEOLSettings)(Record[3] - '0');
             Comms.HwFireRoutingInvert.Value = (CommsInputInvertSettings)(Record[4] - '0');
             Comms.HwAckRoutingInput.Value = (CommsChannelSettings)(Record[5] - '0');
-            Comms.HwAckRountingEol.Value = (CommsEOLSettings)(Record[6] - '0');
+            Comms.HwAckRoutingEol.Value = (CommsEOLSettings)(Record[6] - '0');
             Comms.HwAckRoutingInvert.Value = (CommsInputInvertSettings)(Record[7] - '0');
             Comms.HwFaultRoutingOutput.Value = (CommsOutputSettings)(Record[10] - '0');
             Comms.HwFaultRoutingInput.Value = (CommsChannelSettings)(Record[11] - '0');
-            Comms.HwFaultRountingEol.Value = (CommsEOLSettings)(Record[12] - '0');
+            Comms.HwFaultRoutingEol.Value = (CommsEOLSettings)(Record[12] - '0');
             Comms.HwFaultRoutingInvert.Value = (CommsInputInvertSettings)(Record[13] - '0');
         }
     }
