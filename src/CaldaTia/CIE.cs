@@ -1834,7 +1834,7 @@ namespace CaldaTia
         /// On mauanls call point setting to indicate that the manual call points will activate regardless
         /// of the global setting
         /// </summary>
-        public bool MaunaulCallpointOverride_Warning
+        public bool ManualCallpointOverride_Warning
         {
             get
             {

@@ -365,7 +365,7 @@ namespace QuadeTo.UIComponents.WPF
                 Item.ParentNodeName = SubHeading.Name;
                 Item.TheConfiguration = _TheConfig;
                 Item.Device = TheCIE;
-                Item.ShowWarning = TheCIE.MaunaulCallpointOverride_Warning;
+                Item.ShowWarning = TheCIE.ManualCallpointOverride_Warning;
                 SubHeading.Items.Add(Item);
 
                 Item = new DropDownTreeViewItem(_TheWidth - indent)
