@@ -262,9 +262,9 @@ public partial class TELLERA_UI_DiffTreeProject : UserControl
 			FileInfo[] Files = info.GetFiles();
 			
 			var prDirs = Directories.Where(dir => (dir.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden && (dir.Attributes & FileAttributes.System) != FileAttributes.System && dir.Name != "Diagnostics" && dir.Name != "Image Files" && dir.Name != "Maps").ToArray();
-			string ext = new FileType(FileTypes.Configurationdata).ExtentionLabel.ToUpper();
+			string ext = new FileType(FileTypes.Configurationdata).ExtensionLabel.ToUpper();
 			// The extension test ignores case. FileInfo.Extension includes the dot, so
-			// ExtentionLabel must include it too, or no file is listed.
+			// ExtensionLabel must include it too, or no file is listed.
 			var prFiles = Files.Where(file => (file.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden && (file.Attributes & FileAttributes.System) != FileAttributes.System && file.Extension.ToUpper() == ext).ToArray();
 			
 			// A folder with nothing to show keeps its existing children instead of being cleared.
@@ -376,7 +376,7 @@ public partial class TELLERA_UI_DiffTreeProject : UserControl
 	private void AddSCZFilesToNode(DirectoryInfo dirInfo, ref FolderTreeViewItem AddToNode)
 	{
 		FileInfo[] lFiles = dirInfo.GetFiles();
-		string ext = new FileType(FileTypes.Configurationdata).ExtentionLabel.ToUpper();
+		string ext = new FileType(FileTypes.Configurationdata).ExtensionLabel.ToUpper();
 		var files = lFiles.Where(file => (file.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden && (file.Attributes & FileAttributes.System) != FileAttributes.System && file.Extension.ToUpper() == ext).ToArray();
 		foreach(FileInfo fi in files)
 		{

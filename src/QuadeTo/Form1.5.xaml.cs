@@ -154,7 +154,7 @@ namespace QuadeTo
                 // concatenates as empty, so the prefix is just "Panel ".
                 string DefaultFilenameStart = "Panel " + TheProject.TheConfig.GetCIEDevice().GetIdent()?.ToString();
                 string ResultingPath = TheProject.TheConfig.UserDocumentsPath + "\\SmartCell Projects\\Projects\\" + TheProject.TheConfig.ProjectName;
-                string SearchString = "*" + new TorraRel.FileType(TorraRel.FileTypes.Configurationdata).ExtentionLabel.ToUpper();
+                string SearchString = "*" + new TorraRel.FileType(TorraRel.FileTypes.Configurationdata).ExtensionLabel.ToUpper();
                 // The search covers every subfolder of the project folder. Directory.GetFiles
                 // throws DirectoryNotFoundException when ResultingPath does not exist.
                 string[] Files = System.IO.Directory.GetFiles(ResultingPath, DefaultFilenameStart + SearchString, System.IO.SearchOption.AllDirectories);
@@ -187,7 +187,7 @@ namespace QuadeTo
 
                 // "D3" pads to at least three digits (5 becomes "005"); from 1000 upward the
                 // number prints in full and is still parsed back by the loop above.
-                TheProject.TheConfig.ConfigFilename = DefaultFilenameStart + '-' + Sequence.ToString("D3") + new TorraRel.FileType(TorraRel.FileTypes.Configurationdata).ExtentionLabel.ToUpper();
+                TheProject.TheConfig.ConfigFilename = DefaultFilenameStart + '-' + Sequence.ToString("D3") + new TorraRel.FileType(TorraRel.FileTypes.Configurationdata).ExtensionLabel.ToUpper();
             }
             SetTitle(TheProject.TheConfig.ProjectName, TheProject.TheConfig.ConfigFilename, true);
         }

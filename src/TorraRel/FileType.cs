@@ -16,7 +16,7 @@ namespace TorraRel
         /// The extension with its dot, e.g. ".scz" for configuration data; empty for a type
         /// whose files have no fixed extension.
         /// </summary>
-        public string ExtentionLabel
+        public string ExtensionLabel
         {
             get
             {

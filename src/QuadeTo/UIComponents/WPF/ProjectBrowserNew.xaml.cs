@@ -382,7 +382,7 @@ namespace QuadeTo.UIComponents.WPF
 
 				SetCombinedName();
 
-				string ext = new FileType(FileTypes.Configurationdata).ExtentionLabel.ToUpper();
+				string ext = new FileType(FileTypes.Configurationdata).ExtensionLabel.ToUpper();
 
                 UiServices.SetBusyState();
 
@@ -1133,7 +1133,7 @@ namespace QuadeTo.UIComponents.WPF
             if (sender.GetType() == typeof(FileTreeViewItem))
             {
                 FileTreeViewItem fnode = (FileTreeViewItem)sender;
-                string ext = new FileType(FileTypes.Configurationdata).ExtentionLabel.ToUpper();
+                string ext = new FileType(FileTypes.Configurationdata).ExtensionLabel.ToUpper();
 
                 if (fnode.TheFile.Extension.ToUpper() == ext)
                 {
@@ -1301,7 +1301,7 @@ namespace QuadeTo.UIComponents.WPF
 				// stays empty, and the next selection tries again.
 				if (node.HasItems == false)
 				{
-					string ext = new FileType(FileTypes.Configurationdata).ExtentionLabel.ToUpper();
+					string ext = new FileType(FileTypes.Configurationdata).ExtensionLabel.ToUpper();
                     UiServices.SetBusyState();
 
                     DirectoryInfo[] folders = new DirectoryInfo[0];
