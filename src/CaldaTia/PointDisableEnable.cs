@@ -474,7 +474,7 @@ namespace CaldaTia
                 // A null value throws here. An unchanged value queues nothing.
                 if (_EnableAll.Value != value.Value)
                 {
-                    switch ((EnableDisableSettings)value.Value)
+                    switch (value.Value)
                     {
                         case EnableDisableSettings.Enabled:
                         case EnableDisableSettings.Disabled:

@@ -673,11 +673,11 @@ namespace CaldaTia
             {
                 if (CountGoodBackupPaths() > 0)
                 {
-                    return ((int)CountGoodBackupPaths()).ToString();
+                    return CountGoodBackupPaths().ToString();
                 }
                 else if (CountLowBackupPaths() > 0)
                 {
-                    return (-1 * (int)CountLowBackupPaths()).ToString();
+                    return (-1 * CountLowBackupPaths()).ToString();
                 }
                 else
                 {
