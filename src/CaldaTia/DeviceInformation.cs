@@ -200,8 +200,7 @@ namespace CaldaTia
         {
             if (other != null)
             {
-                EnumDef other1 = other;
-                return EqualityComparer<EnumDef>.Default.Equals(_Value, other1);
+                return EqualityComparer<EnumDef>.Default.Equals(_Value, other);
             }
 
             return false;

@@ -16,8 +16,7 @@ namespace CaldaTia
         public StructuredText()
         {
             _validchars = "";
-            char[] space = Array.Empty<char>();
-            _Text = new string(space);
+            _Text = new string(Array.Empty<char>());
             // With a limit of zero, any non-empty text set later is cut to empty and throws until
             // MaxLength is raised.
             _MaxLength = 0;
@@ -285,8 +284,7 @@ namespace CaldaTia
         public ValidPINCharacters()
         {
             // Only the digits 1 to 4 are accepted.
-            string validpin = "1234";
-            _validchars = validpin;
+            _validchars = "1234";
         }
 
         public string ValidPINChars
@@ -301,8 +299,7 @@ namespace CaldaTia
 
         public ValidExtPINCharacters()
         {
-            string validextpin = "1234567890";
-            _validchars = validextpin;
+            _validchars = "1234567890";
         }
 
         public string ValidExtPINChars
@@ -318,8 +315,7 @@ namespace CaldaTia
         public ValidIdentCharacters()
         {
             // Hex digits in both upper and lower case.
-            string validident = "0123456789ABCDEFabcdef";
-            _validchars = validident;
+            _validchars = "0123456789ABCDEFabcdef";
         }
 
         public string ValidIdentChars
@@ -335,8 +331,7 @@ namespace CaldaTia
 
         public ValidNumericCharacters()
         {
-            string validnumeric = "1234567890";
-            _validchars = validnumeric;
+            _validchars = "1234567890";
         }
 
         public string ValidNumericChars
