@@ -286,7 +286,7 @@ namespace SELTETIA
 
                 // The uint identifier is cast to int for the seed, so values above int.MaxValue
                 // wrap to a negative seed, which System.Random accepts.
-                for (j = 0; j < 32; j++)
+                for (j = 0; j < u8MAXIMUM_NODES_IN_SYSTEM; j++)
                 {
                     // Entry 0 holds node 0's pair. Once filled, both of its channels are excluded
                     // from every later pick in either map. On the first pass they are still 0xFF
@@ -394,7 +394,7 @@ namespace SELTETIA
                 // here are exclusive.
                 if (ChannelBands.GET_LO_CHANNEL == cbHiLoChannel)
                 {
-                    u8ChannelRandomLower = 1;
+                    u8ChannelRandomLower = u8FIRST_USER_CHANNEL;
                     u8ChannelRandomUpper = u8FIRST_USER_CHANNEL_HI_BAND;
                 }
                 else if (ChannelBands.GET_HI_CHANNEL == cbHiLoChannel)
@@ -404,7 +404,7 @@ namespace SELTETIA
                 }
                 else
                 {
-                    u8ChannelRandomLower = 1;
+                    u8ChannelRandomLower = u8FIRST_USER_CHANNEL;
                     u8ChannelRandomUpper = (byte)((u8LAST_USER_CHANNEL + 1));
                 }
 

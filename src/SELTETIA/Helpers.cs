@@ -55,7 +55,7 @@ namespace SELTETIA
             ByteString inBytes = new ByteString(InData);
             // Bytes 2 and 3 split the packet into segments. The rebuild after the masking loop
             // writes these same two bytes back in fixed positions.
-            char[] listofspecials = new char[] { (char)2, (char)3 };
+            char[] listofspecials = new char[] { (char)ascii.STX, (char)ascii.ETX };
             // bits[0] is whatever precedes the first delimiter, and the last element is whatever
             // follows the final one. Only the elements in between are candidates for masking.
             ByteString[] bits = inBytes.Split(inBytes, listofspecials);
@@ -159,12 +159,12 @@ namespace SELTETIA
                                         }
                                         break;
                                     }
-                                // Operation codes 7 and 50 are matched by raw number and masked by
+                                // Operation codes 7 and 50 (open comms read and write) are masked by
                                 // segment length. A 2-character segment passes through. Segments
                                 // of 6, 8 or 10 characters keep their first two characters and
                                 // star the rest. Any other length is left as it is.
-                                case 7:
-                                case 50:
+                                case (int)OperatingCodes.OPENCOMMSREAD:
+                                case (int)OperatingCodes.OPENCOMMSWRITE:
                                     switch (bits[i].Length)
                                     {
                                         case 2:
@@ -293,7 +293,7 @@ namespace SELTETIA
                         // and only when it is 0x36. isACommandCode is incremented after this
                         // check, so 7 here means seven bytes have already been printed. The same
                         // value anywhere else prints as itself.
-                        if ((isACommandCode == 7) && (ui == 0x36)) {
+                        if ((isACommandCode == 7) && (ui == ABORT)) {
                             lineString.Append((char)0x003C);
                             lineString.Append('A');
                             lineString.Append('B');
