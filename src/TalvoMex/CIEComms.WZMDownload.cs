@@ -1645,7 +1645,7 @@ namespace TalvoMex
                             // A fresh struct is built on every entry, so no user's permissions
                             // carry over to the next user.
                             case Stages.StageUserFunc:
-                                GetUserFunctionalityPacket.AllowedFunctionStruct newUserWanrantiesStruct = new GetUserFunctionalityPacket.AllowedFunctionStruct();
+                                GetUserFunctionalityPacket.AllowedFunctionStruct newUserWarrantiesStruct = new GetUserFunctionalityPacket.AllowedFunctionStruct();
 
                                 if (UserIndex < NumberOfUsers)
                                 {
@@ -1654,20 +1654,20 @@ namespace TalvoMex
 
                                     if ((AddUser != null) && (AddUser.CodeFeature.Value == BrabeTra.AccessLevels.AccessLevel2))
                                     {
-                                        newUserWanrantiesStruct.UserNumber = AddUser.UserIndex;
-                                        newUserWanrantiesStruct.SoundAlarmsButton = AddUser.SoundAlarmsButton;
-                                        newUserWanrantiesStruct.SilenceAlarmsButton = AddUser.SilenceAlarmsButton;
-                                        newUserWanrantiesStruct.ResetButton = AddUser.ResetButton;
-                                        newUserWanrantiesStruct.Function1Button = AddUser.Function1Button;
-                                        newUserWanrantiesStruct.Function2Button = AddUser.Function2Button;
-                                        newUserWanrantiesStruct.ConfigureDisablements = AddUser.ConfigureDisablements;
-                                        newUserWanrantiesStruct.SetTimeDate = AddUser.SetTimeDate;
-                                        newUserWanrantiesStruct.ViewEventLogs = AddUser.ViewEventLogs;
+                                        newUserWarrantiesStruct.UserNumber = AddUser.UserIndex;
+                                        newUserWarrantiesStruct.SoundAlarmsButton = AddUser.SoundAlarmsButton;
+                                        newUserWarrantiesStruct.SilenceAlarmsButton = AddUser.SilenceAlarmsButton;
+                                        newUserWarrantiesStruct.ResetButton = AddUser.ResetButton;
+                                        newUserWarrantiesStruct.Function1Button = AddUser.Function1Button;
+                                        newUserWarrantiesStruct.Function2Button = AddUser.Function2Button;
+                                        newUserWarrantiesStruct.ConfigureDisablements = AddUser.ConfigureDisablements;
+                                        newUserWarrantiesStruct.SetTimeDate = AddUser.SetTimeDate;
+                                        newUserWarrantiesStruct.ViewEventLogs = AddUser.ViewEventLogs;
 
                                         // The PIN is left-padded with zeros to 8 characters, so
                                         // "1234" becomes "00001234". PadLeft never shortens, so a
                                         // longer PIN is sent as it is.
-                                        newPacket = new SetUserFunctionalityPacket(newUserWanrantiesStruct, this._TheComms.PinCode.PadLeft(8, '0'));
+                                        newPacket = new SetUserFunctionalityPacket(newUserWarrantiesStruct, this._TheComms.PinCode.PadLeft(8, '0'));
 
                                         newPacket.SetEvent(WZMDownloadConfigPacket_OnEvent);
                                         this._TheComms.SendPacket(newPacket, true);
