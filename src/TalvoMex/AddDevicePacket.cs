@@ -23,10 +23,10 @@ namespace TalvoMex
 
             // Zero-pad the ident on the left to the ident field width; with a width of 4, "12"
             // becomes "0012".
-            TheIdent = TheIdent.PadLeft((int)Ident.Width, '0');
+            TheIdent = TheIdent.PadLeft(Ident.Width, '0');
             // A longer ident keeps only its rightmost Width characters; at width 4, "123456"
             // becomes "3456".
-            if (TheIdent.Length > Ident.Width) TheIdent = TheIdent.Substring(TheIdent.Length - (int)Ident.Width, (int)Ident.Width);
+            if (TheIdent.Length > Ident.Width) TheIdent = TheIdent.Substring(TheIdent.Length - Ident.Width, Ident.Width);
 
             // The order of these parts is the message layout, so it must not be changed.
             ByteString TheData = TheOp + TheDeviceType + (string)TheAddress + TheDomain + TheIdent + (string)ThePath + TheZone + PointAllocations;

@@ -466,67 +466,67 @@ namespace TalvoMex
                newheaders.PanelName = Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, count).ToArray()).TrimEnd(' ');
                bitshiftcount += count;
                // this value should contain a unique ident for the panel String(uint)
-               newheaders.PanelIdent = Encoding.UTF8.GetString(theresponse.Skip(bitshiftcount).Take((int) ident.Width).ToArray()); // ident is a string is represents
+               newheaders.PanelIdent = Encoding.UTF8.GetString(theresponse.Skip(bitshiftcount).Take(ident.Width).ToArray()); // ident is a string is represents
                // The ident width comes from the zero-initialised element. Skip/Take returns fewer
                // bytes instead of throwing when the reply is short.
-               bitshiftcount += (int) ident.Width;
+               bitshiftcount += ident.Width;
                // next is the hardware type
                if (theresponse.Count >= bitshiftcount + panelType.Width) // make sure there is enough data!
                {
-                  panelType = (MessageElementStandard<PanelType>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, (int) panelType.Width).ToArray());
-                  bitshiftcount += (int) panelType.Width;
+                  panelType = (MessageElementStandard<PanelType>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, panelType.Width).ToArray());
+                  bitshiftcount += panelType.Width;
                }
                if (theresponse.Count >= bitshiftcount + panelBrand.Width)
                {
-                  panelBrand = (MessageElementStandard<PanelBrand>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, (int) panelBrand.Width).ToArray());
-                  bitshiftcount += (int) panelBrand.Width;
+                  panelBrand = (MessageElementStandard<PanelBrand>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, panelBrand.Width).ToArray());
+                  bitshiftcount += panelBrand.Width;
                }
                // then compatibility
                if (theresponse.Count >= bitshiftcount + compatibility.Width)
                {
-                  compatibility = (MessageElementStandard<PanelCompatibility>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, (int) compatibility.Width).ToArray());
-                  bitshiftcount += (int) compatibility.Width;
+                  compatibility = (MessageElementStandard<PanelCompatibility>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, compatibility.Width).ToArray());
+                  bitshiftcount += compatibility.Width;
                }
                if (theresponse.Count >= bitshiftcount + hwVersionmajor.Width)
                {
-                  hwVersionmajor = (MessageElementStandard<VersionMajor>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, (int) hwVersionmajor.Width).ToArray());
-                  bitshiftcount += (int) hwVersionmajor.Width; // hwVersionmajor
+                  hwVersionmajor = (MessageElementStandard<VersionMajor>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, hwVersionmajor.Width).ToArray());
+                  bitshiftcount += hwVersionmajor.Width; // hwVersionmajor
                }
                if (theresponse.Count >= bitshiftcount + hwVersionminor.Width)
                {
-                  hwVersionminor = (MessageElementStandard<VersionMinor>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, (int) hwVersionminor.Width).ToArray());
-                  bitshiftcount += (int) hwVersionminor.Width; // hwVersionmajor
+                  hwVersionminor = (MessageElementStandard<VersionMinor>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, hwVersionminor.Width).ToArray());
+                  bitshiftcount += hwVersionminor.Width; // hwVersionmajor
                }
                if (theresponse.Count >= bitshiftcount + hwhotFix.Width)
                {
-                  hwhotFix = (MessageElementStandard<VersionHotFix>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, (int) hwhotFix.Width).ToArray());
-                  bitshiftcount += (int) hwhotFix.Width; // hwVersionmajor
+                  hwhotFix = (MessageElementStandard<VersionHotFix>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, hwhotFix.Width).ToArray());
+                  bitshiftcount += hwhotFix.Width; // hwVersionmajor
                }
                if (theresponse.Count >= bitshiftcount + hwbuildNumber.Width)
                {
-                  hwbuildNumber = (MessageElementStandard<VersionBuildNumber>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, (int) hwbuildNumber.Width).ToArray());
-                  bitshiftcount += (int) hwbuildNumber.Width; // hwVersionmajor
+                  hwbuildNumber = (MessageElementStandard<VersionBuildNumber>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, hwbuildNumber.Width).ToArray());
+                  bitshiftcount += hwbuildNumber.Width; // hwVersionmajor
                }
                if (theresponse.Count >= bitshiftcount + swVersionmajor.Width)
                {
-                  swVersionmajor = (MessageElementStandard<VersionMajor>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, (int) swVersionmajor.Width).ToArray());
-                  bitshiftcount += (int) swVersionmajor.Width; // swVersionmajor
+                  swVersionmajor = (MessageElementStandard<VersionMajor>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, swVersionmajor.Width).ToArray());
+                  bitshiftcount += swVersionmajor.Width; // swVersionmajor
                }
                if (theresponse.Count >= bitshiftcount + swVersionminor.Width)
                {
-                  swVersionminor = (MessageElementStandard<VersionMinor>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, (int) swVersionminor.Width).ToArray());
-                  bitshiftcount += (int) swVersionminor.Width; // swVersionmajor
+                  swVersionminor = (MessageElementStandard<VersionMinor>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, swVersionminor.Width).ToArray());
+                  bitshiftcount += swVersionminor.Width; // swVersionmajor
                }
                if (theresponse.Count >= bitshiftcount + protocolVersionmajor.Width)
                {
-                  protocolVersionmajor = (MessageElementStandard<VersionMajor>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, (int) protocolVersionmajor.Width).ToArray());
-                  bitshiftcount += (int) protocolVersionmajor.Width; // protocolversionmajor
+                  protocolVersionmajor = (MessageElementStandard<VersionMajor>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, protocolVersionmajor.Width).ToArray());
+                  bitshiftcount += protocolVersionmajor.Width; // protocolversionmajor
                }
                if (theresponse.Count >= bitshiftcount + protocolVersionminor.Width)
                {
                   // The offset is not advanced after the last field because nothing after it is
                   // read.
-                  protocolVersionminor = (MessageElementStandard<VersionMinor>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, (int) protocolVersionminor.Width).ToArray());
+                  protocolVersionminor = (MessageElementStandard<VersionMinor>) Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, protocolVersionminor.Width).ToArray());
                   // we don't really need to check and count anymore
                }
 
@@ -784,23 +784,23 @@ namespace TalvoMex
                   };
                   if (theresponse.Count >= bitshiftcount + versionmajor.Width)
                   {
-                     versionmajor = (MessageElementStandard<VersionMajor>)Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, (int)versionmajor.Width).ToArray());
-                     bitshiftcount += (int)versionmajor.Width; // versionmajor
+                     versionmajor = (MessageElementStandard<VersionMajor>)Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, versionmajor.Width).ToArray());
+                     bitshiftcount += versionmajor.Width; // versionmajor
                   }
                   if (theresponse.Count >= bitshiftcount + versionminor.Width)
                   {
-                     versionminor = (MessageElementStandard<VersionMinor>)Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, (int)versionminor.Width).ToArray());
-                     bitshiftcount += (int)versionminor.Width; // versionmajor
+                     versionminor = (MessageElementStandard<VersionMinor>)Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, versionminor.Width).ToArray());
+                     bitshiftcount += versionminor.Width; // versionmajor
                   }
                   if (theresponse.Count >= bitshiftcount + hotFix.Width)
                   {
-                     hotFix = (MessageElementStandard<VersionHotFix>)Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, (int)hotFix.Width).ToArray());
-                     bitshiftcount += (int)hotFix.Width; // versionmajor
+                     hotFix = (MessageElementStandard<VersionHotFix>)Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, hotFix.Width).ToArray());
+                     bitshiftcount += hotFix.Width; // versionmajor
                   }
                   if (theresponse.Count >= bitshiftcount + buildNumber.Width)
                   {
                      // The offset is not advanced because this is the last field read.
-                     buildNumber = (MessageElementStandard<VersionBuildNumber>)Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, (int)buildNumber.Width).ToArray());
+                     buildNumber = (MessageElementStandard<VersionBuildNumber>)Encoding.UTF8.GetString(theresponse.GetRange(bitshiftcount, buildNumber.Width).ToArray());
                      // we don't really need to check and count anymore
                   }
                   

@@ -233,13 +233,13 @@ namespace TalvoMex
 
             int position = 0;
 
-            operatingCode = (MessageElement<OperatingCodes>)payload.Skip( position ).Take( (int)operatingCode.Width ).ToArray( );
-            position += (int)operatingCode.Width;
+            operatingCode = (MessageElement<OperatingCodes>)payload.Skip( position ).Take( operatingCode.Width ).ToArray( );
+            position += operatingCode.Width;
 
             if( (OperatingCodes)operatingCode == OperatingCodes.RETURNLONG )
             {
-                extendedVariableCode = (MessageElement<ExtendedVariableCodes>)payload.Skip( position ).Take( (int)extendedVariableCode.Width ).ToArray( );
-                position += (int)extendedVariableCode.Width;
+                extendedVariableCode = (MessageElement<ExtendedVariableCodes>)payload.Skip( position ).Take( extendedVariableCode.Width ).ToArray( );
+                position += extendedVariableCode.Width;
 
                 if( (ExtendedVariableCodes)extendedVariableCode == ExtendedVariableCodes.NUMBER_OF_CONFIGURATIONS )
                 {
@@ -289,13 +289,13 @@ namespace TalvoMex
 
             int position = 0;
 
-            operatingCode = (MessageElement<OperatingCodes>)payload.Skip( position ).Take( (int)operatingCode.Width ).ToArray( );
-            position += (int)operatingCode.Width;
+            operatingCode = (MessageElement<OperatingCodes>)payload.Skip( position ).Take( operatingCode.Width ).ToArray( );
+            position += operatingCode.Width;
 
             if( (OperatingCodes)operatingCode == OperatingCodes.RETURNLONG )
             {
-                extendedVariableCode = (MessageElement<ExtendedVariableCodes>)payload.Skip( position ).Take( (int)extendedVariableCode.Width ).ToArray( );
-                position += (int)extendedVariableCode.Width;
+                extendedVariableCode = (MessageElement<ExtendedVariableCodes>)payload.Skip( position ).Take( extendedVariableCode.Width ).ToArray( );
+                position += extendedVariableCode.Width;
                 if( (ExtendedVariableCodes)extendedVariableCode == ExtendedVariableCodes.ACTIVE_CONFIGURATION )
                 {
                     activeConfiguration = (MessageElement<SystemPartitionCodes>)payload.Skip( position ).ToArray( );
@@ -423,13 +423,13 @@ namespace TalvoMex
 
             int position = 0;
 
-            operatingCode = (MessageElement<OperatingCodes>)payload.Skip( position ).Take( (int)operatingCode.Width ).ToArray( );
-            position += (int)operatingCode.Width;
+            operatingCode = (MessageElement<OperatingCodes>)payload.Skip( position ).Take( operatingCode.Width ).ToArray( );
+            position += operatingCode.Width;
 
             if( (OperatingCodes)operatingCode == OperatingCodes.RETURNLONG )
             {
-                extendedVariableCode = (MessageElement<ExtendedVariableCodes>)payload.Skip( position ).Take( (int)extendedVariableCode.Width ).ToArray( );
-                position += (int)extendedVariableCode.Width;
+                extendedVariableCode = (MessageElement<ExtendedVariableCodes>)payload.Skip( position ).Take( extendedVariableCode.Width ).ToArray( );
+                position += extendedVariableCode.Width;
                 if( (ExtendedVariableCodes)extendedVariableCode == ExtendedVariableCodes.SELECTED_CONFIGURATION )
                 {
                     selectedConfiguration = (MessageElement<SystemPartitionCodes>)payload.Skip( position ).ToArray( );

@@ -747,7 +747,7 @@ namespace TalvoMex
                                                                     // take a VariableCodes value and LONG operations an
                                                                     // ExtendedVariableCodes value.
                                                                     op = (MessageElement<OperatingCodes>)TempList.Skip(index).ToArray();
-                                                                    index += (int)op.Width;
+                                                                    index += op.Width;
 
                                                                     if (((OperatingCodes)op == OperatingCodes.RETURN) || ((OperatingCodes)op == OperatingCodes.SET))
                                                                     {

@@ -123,19 +123,19 @@ namespace TalvoMex
             // Each element reports its own width, and ReadPosition moves past it before the next
             // element is read.
             MessageElement<OperatingCodes> theOp = TheResponseMessage.Skip(ReadPosition).ToArray();
-            ReadPosition += (int)theOp.Width;
+            ReadPosition += theOp.Width;
 
             switch ((OperatingCodes)theOp)
             {
                 case OperatingCodes.RETURN:
                     {
                         MessageElement<VariableCodes> theJob = TheResponseMessage.Skip(ReadPosition).ToArray();
-                        ReadPosition += (int)theJob.Width;
+                        ReadPosition += theJob.Width;
 
                         if (theJob == VariableCodes.DEVICEDISABLEMENT)
                         {
                             MessageElement<OperatingCodes> thisScope = TheResponseMessage.Skip(ReadPosition).ToArray();
-                            ReadPosition += (int)thisScope.Width;
+                            ReadPosition += thisScope.Width;
 
                             // Only INDIVIDUAL records are reported. Other scopes, and RETURN
                             // replies for other jobs, are ignored and leave the packet unfinished.
@@ -144,10 +144,10 @@ namespace TalvoMex
                                 Response theResponse = new Response();
 
                                 MessageElementStandard<AddressType> theAddress = TheResponseMessage.Skip(ReadPosition).ToArray();
-                                ReadPosition += (int)theAddress.Width;
+                                ReadPosition += theAddress.Width;
 
                                 MessageElement<DomainCodes> theDomain = TheResponseMessage.Skip(ReadPosition).ToArray();
-                                ReadPosition += (int)theDomain.Width;
+                                ReadPosition += theDomain.Width;
 
                                 // The setting is the last element, so ReadPosition is not advanced
                                 // past it.
@@ -300,19 +300,19 @@ namespace TalvoMex
             int ReadPosition = 0;
 
             MessageElement<OperatingCodes> theOp = TheResponseMessage.Skip(ReadPosition).ToArray();
-            ReadPosition += (int)theOp.Width;
+            ReadPosition += theOp.Width;
 
             if (theOp == OperatingCodes.RETURN)
             {
                 MessageElement<VariableCodes> theJob = TheResponseMessage.Skip(ReadPosition).ToArray();
-                ReadPosition += (int)theJob.Width;
+                ReadPosition += theJob.Width;
 
                 // A RETURN for a different job sets neither an event nor Finished, so the packet
                 // keeps waiting.
                 if (theJob == VariableCodes.COMMSDISABLEMENT)
                 {
                     MessageElement<VariableCodes> theCommunicator = TheResponseMessage.Skip(ReadPosition).ToArray();
-                    ReadPosition += (int)theCommunicator.Width;
+                    ReadPosition += theCommunicator.Width;
 
                     MessageElementStandard<BoolSetting> theSettingCommand = TheResponseMessage.Skip(ReadPosition).ToArray();
 

@@ -149,19 +149,19 @@ namespace TalvoMex
                 int arrayPosition = 0;
 
                 OpStream = list.Skip(arrayPosition).ToArray();
-                arrayPosition += (int)OpStream.Width;
+                arrayPosition += OpStream.Width;
 
                 if ((OperatingCodes)OpStream == OperatingCodes.RETURN)
                 {
                     CommandStream = list.Skip(arrayPosition).ToArray();
-                    arrayPosition += (int)CommandStream.Width;
+                    arrayPosition += CommandStream.Width;
 
                     if ((VariableCodes)CommandStream == VariableCodes.VALIDATE_FIRMWARE)
                     {
                         // The result is ePublish.Width ASCII decimal digits after the op and
                         // variable codes, so "0001" gives 1. GetRange throws if fewer bytes
                         // remain, and uint.Parse throws on non-digits.
-                        theresult = uint.Parse(Encoding.UTF8.GetString(list.GetRange(arrayPosition, (int)ePublish.Width).ToArray()));
+                        theresult = uint.Parse(Encoding.UTF8.GetString(list.GetRange(arrayPosition, ePublish.Width).ToArray()));
 
                         TriggerEvent(theresult);
                         Finished = true;

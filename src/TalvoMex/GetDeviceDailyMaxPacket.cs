@@ -70,25 +70,25 @@ namespace TalvoMex
 
             // Each element parses from the remaining bytes, and Pointer then moves past its Width.
             theOp = TheData.Skip(Pointer).ToArray();
-            Pointer += (int)theOp.Width;
+            Pointer += theOp.Width;
             if ((OperatingCodes)theOp == OperatingCodes.RETURN)
             {
                 theJob = TheData.Skip(Pointer).ToArray();
-                Pointer += (int)theJob.Width;
+                Pointer += theJob.Width;
                 if ((VariableCodes)theJob == VariableCodes.DEVICEDAILYMAX)
                 {
                     Address = TheData.Skip(Pointer).ToArray();
-                    Pointer += (int)Address.Width;
+                    Pointer += Address.Width;
                     Domain = TheData.Skip(Pointer).ToArray();
-                    Pointer += (int)Domain.Width;
+                    Pointer += Domain.Width;
                     // A reply for another address or domain is ignored, and the packet stays
                     // unfinished.
                     if (Address == SentAddress && (DomainCodes)Domain == SentDomainCode)
                     {
                         // GetRange throws if fewer bytes remain than the signal level width.
-                        ProximityNear = TheData.GetRange(Pointer, (int)ProximityNear.Width).ToArray();
-                        Pointer += (int)ProximityNear.Width;
-                        ProximityFar = TheData.GetRange(Pointer, (int)ProximityFar.Width).ToArray();
+                        ProximityNear = TheData.GetRange(Pointer, ProximityNear.Width).ToArray();
+                        Pointer += ProximityNear.Width;
+                        ProximityFar = TheData.GetRange(Pointer, ProximityFar.Width).ToArray();
                         theResponse.Domain = Domain;
                         theResponse.Address = Address;
                         // This is the local time the reply arrived, not a time sent by the panel.

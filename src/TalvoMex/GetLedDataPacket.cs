@@ -46,12 +46,12 @@ namespace TalvoMex
             int Pointer = 0;
 
             theOp = TheData.Skip(Pointer).ToArray();
-            Pointer += (int)theOp.Width;
+            Pointer += theOp.Width;
             // Any other operating code, SET included, leaves the packet unfinished.
             if ((OperatingCodes)theOp == OperatingCodes.RETURN)
             {
                 theJob = TheData.Skip(Pointer).ToArray();
-                Pointer += (int)theJob.Width;
+                Pointer += theJob.Width;
                 if ((VariableCodes)theJob == VariableCodes.LEDDATA)
                 {
                         // All bytes after the two codes are LED data; if none follow, the result

@@ -108,7 +108,7 @@ namespace TalvoMex
 
                         // The time field is text holding whole minutes, so "30" becomes 30
                         // minutes.
-                        if (Int32.TryParse(Encoding.UTF8.GetString(Cmd.GetRange(point, (int)time_t.Width).ToArray()), out timeInMin))
+                        if (Int32.TryParse(Encoding.UTF8.GetString(Cmd.GetRange(point, time_t.Width).ToArray()), out timeInMin))
                             Result.TheTime = TimeSpan.FromMinutes(timeInMin);
 
                         Result.Domain = td;

@@ -57,27 +57,27 @@ namespace TalvoMex
 
             // Each field is read at the current offset, and the offset then moves on by that
             // element's Width. The fields must stay in wire order.
-            OpStream = list.Skip(arrayPosition).Take((int)OpStream.Width).ToArray();
-            arrayPosition += (int)OpStream.Width;
+            OpStream = list.Skip(arrayPosition).Take(OpStream.Width).ToArray();
+            arrayPosition += OpStream.Width;
 
             if ((OperatingCodes)OpStream == OperatingCodes.RETURN)
             {
-                CommandStream = list.Skip(arrayPosition).Take((int)CommandStream.Width).ToArray();
-                arrayPosition += (int)CommandStream.Width;
+                CommandStream = list.Skip(arrayPosition).Take(CommandStream.Width).ToArray();
+                arrayPosition += CommandStream.Width;
 
                 if ((VariableCodes)CommandStream == VariableCodes.RADIOCHANNELS)
                 {
                     RadioChannel1Stream = list.Skip(arrayPosition).ToArray();
-                    arrayPosition += (int)RadioChannel1Stream.Width;
+                    arrayPosition += RadioChannel1Stream.Width;
 
                     RadioChannel2Stream = list.Skip(arrayPosition).ToArray();
-                    arrayPosition += (int)RadioChannel2Stream.Width;
+                    arrayPosition += RadioChannel2Stream.Width;
 
                     RadioChannel3Stream = list.Skip(arrayPosition).ToArray();
-                    arrayPosition += (int)RadioChannel3Stream.Width;
+                    arrayPosition += RadioChannel3Stream.Width;
 
                     RadioChannel4Stream = list.Skip(arrayPosition).ToArray();
-                    arrayPosition += (int)RadioChannel4Stream.Width;
+                    arrayPosition += RadioChannel4Stream.Width;
 
                     // The offset is not advanced after the fifth channel because nothing further
                     // is read.

@@ -64,21 +64,21 @@ namespace TalvoMex
             int pos = 0;
 
             TheOp = TheBytesList.Skip(pos).ToArray();
-            pos += (int)TheOp.Width;
+            pos += TheOp.Width;
 
             if (TheOp == OperatingCodes.RETURN)
             {
                 TheVariable = TheBytesList.Skip(pos).ToArray();
-                pos += (int)TheVariable.Width;
+                pos += TheVariable.Width;
 
                 if (TheVariable == VariableCodes.SENSORTYPE)
                 {
                     // The reply carries the address before the domain, the same order as the
                     // request.
                     TheAddress = TheBytesList.Skip(pos).ToArray();
-                    pos += (int)TheAddress.Width;
+                    pos += TheAddress.Width;
                     TheDomain = TheBytesList.Skip(pos).ToArray();
-                    pos += (int)TheDomain.Width;
+                    pos += TheDomain.Width;
 
                     if ((uint)TheAddress == SentAddress && (DomainCodes)TheDomain == SentDomainCode)
                     {

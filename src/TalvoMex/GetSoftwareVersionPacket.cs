@@ -82,33 +82,33 @@ namespace TalvoMex
             int pos = 0;
 
             TheOp = TheBytesList.Skip(pos).ToArray();
-            pos += (int)TheOp.Width;
+            pos += TheOp.Width;
 
             if (TheOp == OperatingCodes.RETURN)
             {
                 TheVariable = TheBytesList.Skip(pos).ToArray();
-                pos += (int)TheVariable.Width;
+                pos += TheVariable.Width;
 
                 // The byte count must be at least the combined widths of the domain, address and
                 // four version fields.
-                if (TheVariable == VariableCodes.SOFTWAREVERSION && TheBytesList.Count >= (int)(Domain.Width + TheAddress.Width + Major.Width + Minor.Width + Hotfix.Width + BuildNumber.Width))
+                if (TheVariable == VariableCodes.SOFTWAREVERSION && TheBytesList.Count >= Domain.Width + TheAddress.Width + Major.Width + Minor.Width + Hotfix.Width + BuildNumber.Width)
                 {
                     Domain = TheBytesList.Skip(pos).ToArray();
-                    pos += (int)Domain.Width;
+                    pos += Domain.Width;
 
                     TheAddress = TheBytesList.Skip(pos).ToArray();
-                    pos += (int)TheAddress.Width;
+                    pos += TheAddress.Width;
 
                     // A reply for a different device leaves Finished unset, so null is raised
                     // further down.
                     if ((uint)TheAddress == _SentAddress && (DomainCodes)Domain == _SentDomain)
                     {
                         Major = TheBytesList.Skip(pos).ToArray();
-                        pos += (int)Major.Width;
+                        pos += Major.Width;
                         Minor = TheBytesList.Skip(pos).ToArray();
-                        pos += (int)Minor.Width;
+                        pos += Minor.Width;
                         Hotfix = TheBytesList.Skip(pos).ToArray();
-                        pos += (int)Hotfix.Width;
+                        pos += Hotfix.Width;
                         BuildNumber = TheBytesList.Skip(pos).ToArray();
 
                         ReturnVal.TheDomain = (DomainCodes)Domain;

@@ -72,12 +72,12 @@ namespace TalvoMex
             int pos = 0;
 
             TheOp = TheBytesList.Skip(pos).ToArray();
-            pos += (int)TheOp.Width;
+            pos += TheOp.Width;
 
             if (TheOp == OperatingCodes.RETURN)
             {
                 TheVariable = TheBytesList.Skip(pos).ToArray();
-                pos += (int)TheVariable.Width;
+                pos += TheVariable.Width;
 
                 if (TheVariable == VariableCodes.TIMEDATE)
                 {
@@ -86,30 +86,30 @@ namespace TalvoMex
                     Finished = true;
                     // Each field is decimal text of its element's width, and int.Parse throws on
                     // anything else.
-                    int iTheHour = (int.Parse(Encoding.UTF8.GetString(TheBytesList.Skip(pos).Take((int)TheHour.Width).ToArray())));
-                    pos += (int)TheHour.Width;
-                    int iTheMinute = (int.Parse(Encoding.UTF8.GetString(TheBytesList.Skip(pos).Take((int)TheMinute.Width).ToArray())));
-                    pos += (int)TheMinute.Width;
+                    int iTheHour = (int.Parse(Encoding.UTF8.GetString(TheBytesList.Skip(pos).Take(TheHour.Width).ToArray())));
+                    pos += TheHour.Width;
+                    int iTheMinute = (int.Parse(Encoding.UTF8.GetString(TheBytesList.Skip(pos).Take(TheMinute.Width).ToArray())));
+                    pos += TheMinute.Width;
 
-                    int iTheDay = (int.Parse(Encoding.UTF8.GetString(TheBytesList.Skip(pos).Take((int)TheDay.Width).ToArray())));
-                    pos += (int)TheDay.Width;
+                    int iTheDay = (int.Parse(Encoding.UTF8.GetString(TheBytesList.Skip(pos).Take(TheDay.Width).ToArray())));
+                    pos += TheDay.Width;
 
-                    int iTheMonth = (int.Parse(Encoding.UTF8.GetString(TheBytesList.Skip(pos).Take((int)TheMonth.Width).ToArray())));
-                    pos += (int)TheMonth.Width;
+                    int iTheMonth = (int.Parse(Encoding.UTF8.GetString(TheBytesList.Skip(pos).Take(TheMonth.Width).ToArray())));
+                    pos += TheMonth.Width;
 
                     // The panel sends a two-digit year, read as 2000 plus the value.
-                    int iTheYear = (int.Parse(Encoding.UTF8.GetString(TheBytesList.Skip(pos).Take((int)TheYear.Width).ToArray()))) + 2000;
-                    pos += (int)TheYear.Width;
+                    int iTheYear = (int.Parse(Encoding.UTF8.GetString(TheBytesList.Skip(pos).Take(TheYear.Width).ToArray()))) + 2000;
+                    pos += TheYear.Width;
 
                     // Day of week is parsed only to step past it.
-                    int iTheDoW = (int.Parse(Encoding.UTF8.GetString(TheBytesList.Skip(pos).Take((int)TheDoW.Width).ToArray())));
-                    pos += (int)TheDoW.Width;
+                    int iTheDoW = (int.Parse(Encoding.UTF8.GetString(TheBytesList.Skip(pos).Take(TheDoW.Width).ToArray())));
+                    pos += TheDoW.Width;
                     // The time zone field is optional. Without it, the index from the constructor
                     // is used.
                     if (pos < TheBytesList.Count)
                     {
                         // GetRange throws if fewer bytes than the field width remain.
-                        if (int.TryParse(Encoding.UTF8.GetString((TheBytesList.GetRange(pos, (int)TheTimeZone.Width)).ToArray()),
+                        if (int.TryParse(Encoding.UTF8.GetString((TheBytesList.GetRange(pos, TheTimeZone.Width)).ToArray()),
                             out var RespVal))
                         {
                             _paneltimezoneindex = RespVal;

@@ -65,36 +65,36 @@ namespace TalvoMex
             List<byte> TheResponseList = TheResponse.Payload.GetCommand().ToList();
             int TheStartPoint = 0;
             operatingCodeReceived = (MessageElement<OperatingCodes>)TheResponseList.Skip(TheStartPoint).ToArray();
-            TheStartPoint += (int)operatingCodeReceived.Width;
+            TheStartPoint += operatingCodeReceived.Width;
 
             // Any other operating code is ignored and leaves Finished false.
             if ((OperatingCodes)operatingCodeReceived == OperatingCodes.RETURN || 
                 (OperatingCodes)operatingCodeReceived == OperatingCodes.SET)
             {
                 variableCodeReceived = (MessageElement<VariableCodes>)TheResponseList.Skip(TheStartPoint).ToArray();
-                TheStartPoint += (int)variableCodeReceived.Width;
+                TheStartPoint += variableCodeReceived.Width;
 
                 if ((VariableCodes)variableCodeReceived == VariableCodes.ZONEDISABLEMENT)
                 {
                     operatingCodeSecondReceived = (MessageElement<OperatingCodes>)TheResponseList.Skip(TheStartPoint).ToArray();
-                    TheStartPoint += (int)operatingCodeSecondReceived.Width;
+                    TheStartPoint += operatingCodeSecondReceived.Width;
 
                     if ((OperatingCodes)operatingCodeSecondReceived == OperatingCodes.INDIVIDUAL)
                     {
                         // The zone id and domain come back as fixed-width text and are converted
                         // from UTF-8.
-                        ZoneIdReceived = Encoding.UTF8.GetString(TheResponseList.GetRange(TheStartPoint, (int)ZoneIdReceived.Width).ToArray());
-                        TheStartPoint += (int)ZoneIdReceived.Width;
+                        ZoneIdReceived = Encoding.UTF8.GetString(TheResponseList.GetRange(TheStartPoint, ZoneIdReceived.Width).ToArray());
+                        TheStartPoint += ZoneIdReceived.Width;
 
-                        DomainReceived = Encoding.UTF8.GetString(TheResponseList.GetRange(TheStartPoint, (int)DomainReceived.Width).ToArray());
-                        TheStartPoint += (int)DomainReceived.Width;
+                        DomainReceived = Encoding.UTF8.GetString(TheResponseList.GetRange(TheStartPoint, DomainReceived.Width).ToArray());
+                        TheStartPoint += DomainReceived.Width;
 
                         // A reply for a different zone or domain is skipped and Finished stays
                         // false.
                         if (SentZoneId.Value == ZoneIdReceived.Value && SentDomain.Value == DomainReceived.Value)
                         {
                             boolSettingReceived = (MessageElement<BoolSetting>)TheResponseList.Skip(TheStartPoint).ToArray();
-                            TheStartPoint += (int)boolSettingReceived.Width;
+                            TheStartPoint += boolSettingReceived.Width;
 
                             // The bytes after the setting hold the disable time in minutes as
                             // decimal text, so "30" gives 30 minutes. If they do not parse, no

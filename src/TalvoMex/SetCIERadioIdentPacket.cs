@@ -20,7 +20,7 @@ namespace TalvoMex
             string Temp = string.Format("{0:X" + NumBytes.Width.ToString() + "}", ident);
             if (Temp.Length > NumBytes.Width)
             {
-                Temp = Temp.Substring(Temp.Length - (int)NumBytes.Width, (int)NumBytes.Width);
+                Temp = Temp.Substring(Temp.Length - NumBytes.Width, NumBytes.Width);
             }
 
             ByteString bs = OpStream + CommandStream + Temp;

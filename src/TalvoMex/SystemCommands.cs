@@ -453,7 +453,7 @@ namespace TalvoMex
                             // This zero-valued DeviceIdent element is built only for its Width,
                             // which sets how many identity characters are read.
                             var mes = new CIEComms.MessageElementStandard<CIEComms.DeviceIdent>(0);
-                            payload = Encoding.UTF8.GetString(buffer.Skip(start).Take((int)(mes.Width)).ToArray());
+                            payload = Encoding.UTF8.GetString(buffer.Skip(start).Take(mes.Width).ToArray());
 
                             TriggerEvent(payload);
                             Finished = true;
