@@ -284,11 +284,11 @@ namespace TalvoMex
       // bitshiftcount is a byte offset into the command list, advanced by each element's Width.
       var bitshiftcount = 0;
       var res = (MessageElement<OperatingCodes>) theresponse.Skip(bitshiftcount).ToArray();
-         bitshiftcount = (int) (bitshiftcount + res.Width);
+         bitshiftcount = bitshiftcount + res.Width;
          if (res == OperatingCodes.RETURN)
          {
          var msg = (MessageElement<VariableCodes>) theresponse.Skip(bitshiftcount).ToArray();
-            bitshiftcount = (int) (bitshiftcount + msg.Width);
+            bitshiftcount = bitshiftcount + msg.Width;
             if (msg == VariableCodes.LCDDISPLAY)
             {
                // Everything after the two codes is display data. An empty remainder gives a
@@ -450,11 +450,11 @@ namespace TalvoMex
       var theresponse = TheResponse.Payload.GetCommand().ToList();
       var bitshiftcount = 0;
       var res = (MessageElement<OperatingCodes>) theresponse.Skip(bitshiftcount).ToArray();
-         bitshiftcount = (int) (bitshiftcount + res.Width);
+         bitshiftcount = bitshiftcount + res.Width;
          if (res == OperatingCodes.RETURN)
          {
          var msg = (MessageElement<VariableCodes>) theresponse.Skip(bitshiftcount).ToArray();
-            bitshiftcount = (int) (bitshiftcount + msg.Width);
+            bitshiftcount = bitshiftcount + msg.Width;
             if (msg == VariableCodes.PANELINFORMATION)
             {
                // need a panel headers constructor..
@@ -761,17 +761,17 @@ namespace TalvoMex
          var theresponse = TheResponse.Payload.GetCommand().ToList();
          var bitshiftcount = 0;
          var res = (MessageElement<OperatingCodes>)theresponse.Skip(bitshiftcount).ToArray();
-         bitshiftcount = (int)(bitshiftcount + res.Width);
+         bitshiftcount = bitshiftcount + res.Width;
          if (res == OperatingCodes.RETURNLONG)
          {
             var msg = (MessageElement<ExtendedVariableCodes>)theresponse.Skip(bitshiftcount).ToArray();
-            bitshiftcount = (int)(bitshiftcount + msg.Width);
+            bitshiftcount = bitshiftcount + msg.Width;
             if (msg == ExtendedVariableCodes.DEVICE_VERSION)
             {
                var address = (MessageElementStandard<AddressType>)theresponse.Skip(bitshiftcount).ToArray();
-               bitshiftcount = (int)(bitshiftcount + address.Width);
+               bitshiftcount = bitshiftcount + address.Width;
                var domain = (MessageElement<DomainCodes>)theresponse.Skip(bitshiftcount).ToArray();
-               bitshiftcount =(int)(bitshiftcount + domain.Width);
+               bitshiftcount =bitshiftcount + domain.Width;
                // A reply for another address or domain is not decoded and ends with null, so
                // GetDevicesVersion moves on without copying values.
                if (address == SentAddress && domain == SentDomain)

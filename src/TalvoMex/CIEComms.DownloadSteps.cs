@@ -237,7 +237,7 @@ namespace TalvoMex
                         // This sets TheDevice and TheCIE, and many later stages read the TheCIE
                         // field without fetching it again.
                         TheDevice = TheConfiguration.TheCIEDevice;
-                        TheCIE = (CIE)TheConfiguration.TheCIEDevice;
+                        TheCIE = TheConfiguration.TheCIEDevice;
 
                         Form1.TheForm1.Dispatcher.BeginInvoke(new UpdateProgressTextDelegate(this.UpdateProgressText), Stages.Stage1);
 
@@ -257,7 +257,7 @@ namespace TalvoMex
                     case DownloadStages.DOWNLOAD_CONFIGNAME:
                         Form1.TheForm1.Dispatcher.BeginInvoke(new UpdateProgressTextDelegate(this.UpdateProgressText), Stages.Stage1);
 
-                        TheCIE = (CIE)TheConfiguration.TheCIEDevice;
+                        TheCIE = TheConfiguration.TheCIEDevice;
                         TheDevice = TheConfiguration.TheCIEDevice;
 
                         // Only the file name without folder or extension is sent, with the
@@ -284,7 +284,7 @@ namespace TalvoMex
                         break;
 
                     case DownloadStages.DOWNLOAD_RADIOCHANNELS:
-                        TheCIE = (CIE)TheConfiguration.TheCIEDevice;
+                        TheCIE = TheConfiguration.TheCIEDevice;
                         TheDevice = TheConfiguration.TheCIEDevice;
 
                         // TheDevice was just set from TheCIEDevice, so the path is CIE here. The
@@ -703,7 +703,7 @@ namespace TalvoMex
                                         int TempVar = 0;
                                         // This re-reads the panel into a local that hides the
                                         // TheCIE field inside this block.
-                                        var TheCIE = (CIE)TheConfiguration.GetCIEDevice();
+                                        var TheCIE = TheConfiguration.GetCIEDevice();
 
                                         // Setting is actually on a per device basis - so the electronically isolated outputs can be programmed differently!
                                         // Including legacy panel settings, but only for some options like fault and silence
@@ -1408,7 +1408,7 @@ namespace TalvoMex
                                             break;
                                     }
 
-                                    var TheCIE = (CIE)TheConfiguration.GetCIEDevice();
+                                    var TheCIE = TheConfiguration.GetCIEDevice();
                                     if (TheCIE.FirmwareLevel >= new FirmwareLevelType(6, 0, 0, PanelTypeSettings.SmartCellCIE))
                                     {
                                         // The extended packet, which carries the IS3218Mode flag,
@@ -2058,7 +2058,7 @@ namespace TalvoMex
                             } // No more account data left....
                             else
                             {
-                                var TheCIE = (CIE)TheConfiguration.GetCIEDevice();
+                                var TheCIE = TheConfiguration.GetCIEDevice();
                                 // Firmware 6.0.0 and later has already sent timers, SKUs, PIN mode
                                 // and comms before reaching here. It runs RIM triggers and smart
                                 // doors next, and user details come at the end of that chain.
@@ -2292,7 +2292,7 @@ namespace TalvoMex
                         DownloadConfigPacket.SetEvent(NewDownloadConfigPacket_OnEvent);
                         // Firmware 6.0.0 and later continues to the comms settings, internal
                         // channel first. Older firmware goes to users, starting at StageUserCount.
-                        if (((CIE)TheConfiguration.GetCIEDevice()).FirmwareLevel >= new FirmwareLevelType(6, 0, 0, PanelTypeSettings.SmartCellCIE))
+                        if (TheConfiguration.GetCIEDevice().FirmwareLevel >= new FirmwareLevelType(6, 0, 0, PanelTypeSettings.SmartCellCIE))
                         {
                             DownloadStage = DownloadStages.DOWNLOAD_COMMSSETTINGS;
                             Channel = CommsChannel.Internal;

@@ -1092,7 +1092,7 @@ namespace TalvoMex
                                             // level of 6.0.0 or higher and a MaxExtendedCode of at
                                             // least 120. Otherwise the plain alert type packet is
                                             // sent.
-                                            if ((((CaldaTia.CIE)TheConfiguration.GetCIEDevice()).FirmwareLevel >= new CaldaTia.FirmwareLevelType(6, 0, 0, CaldaTia.PanelTypeSettings.SmartCellCIE)))
+                                            if ((TheConfiguration.GetCIEDevice().FirmwareLevel >= new CaldaTia.FirmwareLevelType(6, 0, 0, CaldaTia.PanelTypeSettings.SmartCellCIE)))
                                             {
                                                 if ((int)Form1.TheForm1.MaxExtendedCode >= 120)
                                                 {

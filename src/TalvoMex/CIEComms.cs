@@ -655,7 +655,7 @@ namespace TalvoMex
                 // is ignored.
                 if (OnResult != null)
                 {
-                    OnResult((QuadeTo.Configuration)_TheConfig, (ICommsStream)_TheComms, (string)ReturnedData, DateTime.Now);
+                    OnResult(_TheConfig, _TheComms, (string)ReturnedData, DateTime.Now);
                 }
                 else
                 {

@@ -195,7 +195,7 @@ namespace TalvoMex
         /// </summary>
         public void SendPacket(Packet Data)
         {
-            OutBuffer.Add((Packet)Data);
+            OutBuffer.Add(Data);
             GenerateRequiredTxData(ASCIICodes.NEW_MESSAGE, Data.TheOp, Data.TheJob, Data.TheExtJob);
         }
 

@@ -30,7 +30,7 @@ namespace TalvoMex
 				// The timeout timer ticks once a second, so the millisecond interval becomes a
 				// tick count. For example, 30000 gives 30 ticks, and integer division turns 2500
 				// into 2.
-				TimeoutCounter = (int)TimeoutInterval / 1000;
+				TimeoutCounter = TimeoutInterval / 1000;
 				// This is kept so that every progress reply restarts the countdown from the full
 				// value.
 				TimeoutReset = TimeoutCounter;

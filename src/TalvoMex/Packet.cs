@@ -344,7 +344,7 @@ namespace TalvoMex
                 // payload. The parser checks the same span.
                 var _1toEnd = TheData.Skip(1).ToArray();
                 var crc = CalculateCRC(_1toEnd);
-              TheData += ((ushort)crc).ToString("X4");
+              TheData += crc.ToString("X4");
 
                 TheData += (byte)0x04;
 

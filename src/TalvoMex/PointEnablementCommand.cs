@@ -998,13 +998,13 @@ namespace TalvoMex
                     // Enabled. The panel device is cast to CIE to reach the communicator settings.
                     if (DevState.Communicator == VariableCodes.INTERNALCOMMUNICATOR)
                     {
-                        ((CIE) _TheConfig.GetCIEDevice()).IntCommsEnable = DevState.Setting == false
+                        _TheConfig.GetCIEDevice().IntCommsEnable = DevState.Setting == false
                             ? EnableDisableSettings.Disabled
                             : EnableDisableSettings.Enabled;
                     }
                     else if (DevState.Communicator == VariableCodes.EXTERNALCOMMUNICATOR)
                     {
-                        ((CIE) _TheConfig.GetCIEDevice()).ExtCommsEnable = DevState.Setting == false
+                        _TheConfig.GetCIEDevice().ExtCommsEnable = DevState.Setting == false
                             ? EnableDisableSettings.Disabled
                             : EnableDisableSettings.Enabled;
                     }

@@ -31,7 +31,7 @@ namespace TalvoMex
 
             // The ack timeout is always sent as zero. "00" is encoded as two UTF-8 characters, the
             // same hex-text form the get packet parses.
-            string filterHex = ((int)0).ToString("X2");
+            string filterHex = 0.ToString("X2");
             MessageElementStandard<HwCommsSettingAckTimeout> HWAckTimeout = Encoding.UTF8.GetBytes(filterHex);
 
             ThePacketMode = PacketMode.TransparentPacketMode;

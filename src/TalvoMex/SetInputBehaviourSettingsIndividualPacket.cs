@@ -15,7 +15,7 @@ namespace TalvoMex
             MessageElement<OperatingCodes> CommandSetCommand = OperatingCodes.SETLONG;
             MessageElement<ExtendedVariableCodes> CommandVariable = ExtendedVariableCodes.INPUT_BEHAVIOUR_SETTINGS;
             MessageElement<OperatingCodes> CommandIndividual = OperatingCodes.INDIVIDUAL;
-            MessageElementStandard<AddressType> ZoneAddress = (int)Address;
+            MessageElementStandard<AddressType> ZoneAddress = Address;
             MessageElement<DomainCodes> ZoneDomain = DomainCode;
             MessageElement<InputBehaviour> ZoneInput1Behaviour = Input1;
             MessageElement<InputBehaviour> ZoneInput2Behaviour = Input2;

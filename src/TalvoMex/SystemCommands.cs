@@ -91,17 +91,17 @@ namespace TalvoMex
 
             var TheOperator = new CIEComms.MessageElement<CIEComms.OperatingCodes>(CIEComms.OperatingCodes.SET);
             var TheVariable = new CIEComms.MessageElement<CIEComms.VariableCodes>(CIEComms.VariableCodes.DAYLIGHTSAVINGS);
-            var startday_1 = new CIEComms.MessageElementStandard<CIEComms.DaySetting>((int)TimeFrom.Day);
-            var startmonth_1 = new CIEComms.MessageElementStandard<CIEComms.MonthSetting>((int)TimeFrom.Month);
+            var startday_1 = new CIEComms.MessageElementStandard<CIEComms.DaySetting>(TimeFrom.Day);
+            var startmonth_1 = new CIEComms.MessageElementStandard<CIEComms.MonthSetting>(TimeFrom.Month);
             // The century is dropped, so only the last two digits of the year are sent.
-            var startyr_1 = new CIEComms.MessageElementStandard<CIEComms.ShortYearSetting>((int)TimeFrom.Year % 100);
-            var starthr_1 = new CIEComms.MessageElementStandard<CIEComms.HourSetting>((int)TimeFrom.Hour);
-            var startmin_1 = new CIEComms.MessageElementStandard<CIEComms.MinuteSetting>((int)TimeFrom.Minute);
-            var endday_2 = new CIEComms.MessageElementStandard<CIEComms.DaySetting>((int)TimeTo.Day);
-            var endmonth_2 = new CIEComms.MessageElementStandard<CIEComms.MonthSetting>((int)TimeTo.Month);
-            var endyr_2 = new CIEComms.MessageElementStandard<CIEComms.ShortYearSetting>((int)TimeTo.Year % 100);
-            var endhr_2 = new CIEComms.MessageElementStandard<CIEComms.HourSetting>((int)TimeTo.Hour);
-            var endmin_2 = new CIEComms.MessageElementStandard<CIEComms.MinuteSetting>((int)TimeTo.Minute);
+            var startyr_1 = new CIEComms.MessageElementStandard<CIEComms.ShortYearSetting>(TimeFrom.Year % 100);
+            var starthr_1 = new CIEComms.MessageElementStandard<CIEComms.HourSetting>(TimeFrom.Hour);
+            var startmin_1 = new CIEComms.MessageElementStandard<CIEComms.MinuteSetting>(TimeFrom.Minute);
+            var endday_2 = new CIEComms.MessageElementStandard<CIEComms.DaySetting>(TimeTo.Day);
+            var endmonth_2 = new CIEComms.MessageElementStandard<CIEComms.MonthSetting>(TimeTo.Month);
+            var endyr_2 = new CIEComms.MessageElementStandard<CIEComms.ShortYearSetting>(TimeTo.Year % 100);
+            var endhr_2 = new CIEComms.MessageElementStandard<CIEComms.HourSetting>(TimeTo.Hour);
+            var endmin_2 = new CIEComms.MessageElementStandard<CIEComms.MinuteSetting>(TimeTo.Minute);
 
             OnResponse += SetDaylightSavingsPacket_OnResponse;
 
@@ -259,7 +259,7 @@ namespace TalvoMex
                     case CIEComms.VariableCodes.CONFIGSIZE:
                         // Everything after the operator and variable is read as decimal text.
                         // Int32.Parse throws on an empty or non-numeric remainder.
-                        payload = Encoding.UTF8.GetString(buffer.Skip(start).Take((int)(buffer.Count - start)).ToArray());
+                        payload = Encoding.UTF8.GetString(buffer.Skip(start).Take(buffer.Count - start).ToArray());
                         TriggerEvent(Int32.Parse(payload));
                         Finished = true;
                         break; // END OF CONFIGSIZE

@@ -92,7 +92,7 @@ namespace TalvoMex
                         // follows and no further zones are sent.
                         return;
                     }
-                    MessageElementStandard<ZoneIdType> ZoneAddress = (uint)TheZone.ID;
+                    MessageElementStandard<ZoneIdType> ZoneAddress = TheZone.ID;
 
                     // Only Timed carries a duration. For other settings the zone's DisableTime is
                     // cleared in the configuration to match what is sent.
@@ -150,7 +150,7 @@ namespace TalvoMex
                     {
                         return;
                     }
-                    MessageElementStandard<ZoneIdType> ZoneAddress = (uint)TheZone.ID;
+                    MessageElementStandard<ZoneIdType> ZoneAddress = TheZone.ID;
 
                     if (TheZone.Enabled.Value != EnableDisableSettings.Timed)
                     {
@@ -204,7 +204,7 @@ namespace TalvoMex
                     {
                         TheSetting = EnableDisableSettings.Disabled;
                     }
-                    MessageElementStandard<GroupIdType> GroupAddress = (uint)TheGroup.ID;
+                    MessageElementStandard<GroupIdType> GroupAddress = TheGroup.ID;
 
                     // ZoneTime is never changed from zero, so group packets never carry a disable
                     // duration.
@@ -257,7 +257,7 @@ namespace TalvoMex
                         TheSetting = EnableDisableSettings.Disabled;
                     }
 
-                    ZoneAddress = (uint)TheZone.ID;
+                    ZoneAddress = TheZone.ID;
 
                     SetZoneDisablementPacket ZonePacket = new SetZoneDisablementPacket(Domain, ZoneAddress, TheSetting, ZoneTime);
                     ZonePacket.SetEvent(ZoneEnable_OnEvent);
@@ -287,7 +287,7 @@ namespace TalvoMex
                         return;
                     }
 
-                    ZoneAddress = (uint)TheZone.ID;
+                    ZoneAddress = TheZone.ID;
 
                     // The reply goes to ZonePacket_OnEvent, which writes the panel's state into
                     // the configuration and then re-enters this method.
@@ -338,7 +338,7 @@ namespace TalvoMex
                         TheSetting = EnableDisableSettings.Disabled;
                     }
 
-                    GroupAddress = (uint)TheGroup.ID;
+                    GroupAddress = TheGroup.ID;
 
                     SetZoneDisablementPacket ZonePacket = new SetZoneDisablementPacket(Domain, (uint)GroupAddress, TheSetting, ZoneTime);
                     ZonePacket.SetEvent(GroupEnable_OnEvent);
@@ -373,7 +373,7 @@ namespace TalvoMex
                         TheSetting = EnableDisableSettings.Disabled;
                     }
 
-                    GroupAddress = (uint)TheGroup.ID;
+                    GroupAddress = TheGroup.ID;
 
                     GetZoneDisablementIndividualPacket ZonePacket = new GetZoneDisablementIndividualPacket((DomainCodes)Domain, (uint)GroupAddress);
                     ZonePacket.SetEvent(GroupPacket_OnEvent);
@@ -423,7 +423,7 @@ namespace TalvoMex
                         // time maps the flag to Enabled or Disabled.
                         if (TheData.TheTime == TimeSpan.Zero)
                         {
-                            TheZone.Enabled = (EnableDisableSettings)(TheData.TheSetting == true ? EnableDisableSettings.Enabled : EnableDisableSettings.Disabled);
+                            TheZone.Enabled = TheData.TheSetting == true ? EnableDisableSettings.Enabled : EnableDisableSettings.Disabled;
                         }
                         else
                         {

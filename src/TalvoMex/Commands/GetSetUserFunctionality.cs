@@ -145,7 +145,7 @@ namespace TalvoMex.Commands
             functions += (uint)((userfunc.ConfigureDisablements == true) ? 0x00000020 : 0x00000000);
             functions += (uint)((userfunc.SetTimeDate == true) ? 0x00000040 : 0x00000000);
             functions += (uint)((userfunc.ViewEventLogs == true) ? 0x00000080 : 0x00000000);
-            functions += (uint)((userfunc.MasterUser == true) ? 0x80000000 : 0x00000000);
+            functions += (userfunc.MasterUser == true) ? 0x80000000 : 0x00000000;
             functions += (uint)((userfunc.KeyUser == true) ? 0x40000000 : 0x00000000);
 
             // "X8" gives eight uppercase hex digits with leading zeros, e.g. 0x21 becomes
