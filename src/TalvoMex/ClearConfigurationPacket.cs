@@ -12,7 +12,7 @@ namespace TalvoMex
             MessageElement<OperatingCodes> Temp = OperatingCodes.CLEARCONFIGURATION;
             Payload.Add(Temp);
 
-            OnResponse += new Packet.ResponsePacketDelegate(ClearConfiguationPacket_OnResponse);
+            OnResponse += new Packet.ResponsePacketDelegate(ClearConfigurationPacket_OnResponse);
         }
 
         public ClearConfigurationPacket(SystemPartitionCodes partition)
@@ -26,14 +26,14 @@ namespace TalvoMex
             ByteString bs = CommandStream + PartitionStream;
             Payload.Add(bs);
             
-            OnResponse += new Packet.ResponsePacketDelegate(ClearConfiguationPacket_OnResponse);
+            OnResponse += new Packet.ResponsePacketDelegate(ClearConfigurationPacket_OnResponse);
         }
 
         /// <summary>
         /// Only Ack and AckBusy raise the event. Other reply types produce no event, and Finished
         /// is never set here.
         /// </summary>
-        void ClearConfiguationPacket_OnResponse(Packet TheResponse)
+        void ClearConfigurationPacket_OnResponse(Packet TheResponse)
         {
             if (TheResponse.Payload.PayloadType == Payload.PayloadTypes.Ack)
             {
