@@ -12,7 +12,7 @@ namespace TalvoMex
 	/// </summary>
 	public class GetConfigActivationProgress : Packet
 	{
-		public delegate void ProgressStepEventDelegate(int pecentage);
+		public delegate void ProgressStepEventDelegate(int percentage);
 		public event ProgressStepEventDelegate ProgressStepEvent;
 
 		public GetConfigActivationProgress()
