@@ -13,7 +13,7 @@ namespace TalvoMex
         /// </summary>
         public SetHwCommsModuleSettingsPacket(CaldaTia.HwCommsModuleSettingsStruct HWSettings)
         {
-            MessageElementStandard<HwCommsSettingPresent> HWIsPresenent = (int)HWSettings.IsPresent;
+            MessageElementStandard<HwCommsSettingPresent> HWIsPresent = (int)HWSettings.IsPresent;
             MessageElementStandard<HwCommsSettingOutputConnected> HWIsFireOutputConnected = (int)HWSettings.IsFireOutConnected.Value;
             MessageElementStandard<HwCommsSettingInputNumber> HWIsFireFaultInput = (int)HWSettings.IsFireFaultInput.Value;
             MessageElementStandard<HwCommsSettingInputEol> HWIsFireFaultInputEol = (int)HWSettings.IsFireFaultInputEol.Value;
@@ -45,7 +45,7 @@ namespace TalvoMex
             // The wire order differs from the declaration order above. It must match the order
             // GetHwCommsModuleSettingsPacket reads: each input's invert follows its EOL, and the
             // ack timeout comes before the fault output.
-            ByteString fullCommand = CommandSetCommand + CommandVariable + HWIsPresenent + HWIsFireOutputConnected + HWIsFireFaultInput + HWIsFireFaultInputEol + HWIsFireFaultInvert + HWIsAckInput + HWIsAckInputEol+ HWIsAckInvert + HWAckTimeout+ HWIsFaultOutputConnected + HWIsFaultFaultInput + HWIsFaultFaultInputEol + HWIsFaultFaultInvert;
+            ByteString fullCommand = CommandSetCommand + CommandVariable + HWIsPresent + HWIsFireOutputConnected + HWIsFireFaultInput + HWIsFireFaultInputEol + HWIsFireFaultInvert + HWIsAckInput + HWIsAckInputEol+ HWIsAckInvert + HWAckTimeout+ HWIsFaultOutputConnected + HWIsFaultFaultInput + HWIsFaultFaultInputEol + HWIsFaultFaultInvert;
             Payload.Add(fullCommand);
 
             TheOp = CommandSetCommand;
