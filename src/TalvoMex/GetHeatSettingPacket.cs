@@ -54,14 +54,14 @@ namespace TalvoMex
                 if (jobCode == VariableCodes.HEATSETTING)
                 {
                     // The reply echoes address, then domain, ahead of the setting.
-                    var recievedAddress = (MessageElementStandard<AddressType>)workingCopy.Skip(ptr).ToArray();
-                    ptr += recievedAddress.Width;
-                    var recievedDomainCode = (MessageElement<DomainCodes>)workingCopy.Skip(ptr).ToArray();
-                    ptr += recievedDomainCode.Width;
+                    var receivedAddress = (MessageElementStandard<AddressType>)workingCopy.Skip(ptr).ToArray();
+                    ptr += receivedAddress.Width;
+                    var receivedDomainCode = (MessageElement<DomainCodes>)workingCopy.Skip(ptr).ToArray();
+                    ptr += receivedDomainCode.Width;
 
                     // A reply for a different device gives null rather than that device's setting.
-                    if ((uint)recievedAddress == SentAddress &&
-                        (DomainCodes)recievedDomainCode == SentDomainCode)
+                    if ((uint)receivedAddress == SentAddress &&
+                        (DomainCodes)receivedDomainCode == SentDomainCode)
                     {
                         var heatSetting = (MessageElement<HeatSettingCodes>)workingCopy.Skip(ptr).ToArray();
                         TriggerEvent((HeatSettingCodes)heatSetting);

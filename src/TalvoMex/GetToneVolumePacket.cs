@@ -57,14 +57,14 @@ namespace TalvoMex
 
                 if (jobCode == VariableCodes.FIRETONEVOLUME)
                 {
-                    var recievedAddress = (MessageElementStandard<AddressType>)workingCopy.Skip(ptr).ToArray();
-                    ptr += recievedAddress.Width;
-                    var recievedDomainCode = (MessageElement<DomainCodes>)workingCopy.Skip(ptr).ToArray();
-                    ptr += recievedDomainCode.Width;
+                    var receivedAddress = (MessageElementStandard<AddressType>)workingCopy.Skip(ptr).ToArray();
+                    ptr += receivedAddress.Width;
+                    var receivedDomainCode = (MessageElement<DomainCodes>)workingCopy.Skip(ptr).ToArray();
+                    ptr += receivedDomainCode.Width;
 
                     // A reply for another device or domain counts as no answer and gives null.
-                    if ((uint)recievedAddress == SentAddress &&
-                        (DomainCodes)recievedDomainCode == SentDomainCode)
+                    if ((uint)receivedAddress == SentAddress &&
+                        (DomainCodes)receivedDomainCode == SentDomainCode)
                     {
                         var volume = (MessageElement<ToneVolumeCodes>)workingCopy.Skip(ptr).ToArray();
                         TriggerEvent((ToneVolumeCodes)volume);
