@@ -597,12 +597,12 @@ namespace TalvoMex
                                     // A single packet carries both delays. The beacon delay is
                                     // taken from Outputs[1] only when that output is an
                                     // Output_Beacon, and otherwise stays NotDelayed.
-                                    OutputDelayCodes SitrnerDelay = OutputDelayCodes.NotDelayed;
+                                    OutputDelayCodes SounderDelay = OutputDelayCodes.NotDelayed;
                                     OutputDelayCodes BeaconDelay = OutputDelayCodes.NotDelayed;
 
                                     if (((Output_Sounder)TheDevice.Outputs[OutputOffset]).IndividualSounderDelay.Value == EnableDisableSettings.Enabled)
                                     {
-                                        SitrnerDelay = OutputDelayCodes.Delayed;
+                                        SounderDelay = OutputDelayCodes.Delayed;
                                     }
 
                                     if (TheDevice.Outputs.Count() > 1)
@@ -617,7 +617,7 @@ namespace TalvoMex
                                             }
                                         }
                                     }
-                                    OutputPacket = new SetIndividualDelayPacket((uint)TheDevice.GetAddress(), DomainType, SitrnerDelay, BeaconDelay);
+                                    OutputPacket = new SetIndividualDelayPacket((uint)TheDevice.GetAddress(), DomainType, SounderDelay, BeaconDelay);
                                     OverRide = true;
                                 }
                                 break;
@@ -641,18 +641,18 @@ namespace TalvoMex
                                     Output_Beacon Output1 = TheDevice.Outputs[1] as Output_Beacon;
                                     if (Output1 != null)
                                     {
-                                        OutputDelayCodes SitrnerDelay = OutputDelayCodes.NotDelayed;
+                                        OutputDelayCodes SounderDelay = OutputDelayCodes.NotDelayed;
                                         OutputDelayCodes BeaconDelay = OutputDelayCodes.NotDelayed;
 
                                         if (Output0.IndividualSounderDelay.Value == EnableDisableSettings.Enabled)
                                         {
-                                            SitrnerDelay = OutputDelayCodes.Delayed;
+                                            SounderDelay = OutputDelayCodes.Delayed;
                                         }
                                         if (Output1.IndividualBeaconDelay.Value == EnableDisableSettings.Enabled)
                                         {
                                             BeaconDelay = OutputDelayCodes.Delayed;
                                         }
-                                        OutputPacket = new SetIndividualDelayPacket((uint)TheDevice.GetAddress(), DomainType, SitrnerDelay, BeaconDelay);
+                                        OutputPacket = new SetIndividualDelayPacket((uint)TheDevice.GetAddress(), DomainType, SounderDelay, BeaconDelay);
                                     }
                                     else if (((Output_Beacon)TheDevice.Outputs[OutputOffset]).IndividualBeaconDelay.Value == EnableDisableSettings.Enabled)
                                     {
