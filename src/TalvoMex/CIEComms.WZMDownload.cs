@@ -564,27 +564,27 @@ namespace TalvoMex
                         break;
 
                     case DownloadStages.DOWNLOAD_USERBUZZER:
-                        bool buzzerk = false, buzzert = false;
+                        bool buzzer = false, tonePitch = false;
 
-                        // High turns both buzzer flags on, Low only buzzerk, and Off neither.
+                        // High turns both buzzer flags on, Low only buzzer, and Off neither.
                         switch (this.TheCIE.Buzzer_Keypad.Value)
                         {
                             case CaldaTia.HighLowType.High:
-                                buzzerk = true;
-                                buzzert = true;
+                                buzzer = true;
+                                tonePitch = true;
                                 break;
                             case CaldaTia.HighLowType.Low:
-                                buzzerk = true;
-                                buzzert = false;
+                                buzzer = true;
+                                tonePitch = false;
                                 break;
                             case CaldaTia.HighLowType.Off:
-                                buzzerk = false;
-                                buzzert = false;
+                                buzzer = false;
+                                tonePitch = false;
                                 break;
                         }
 
-                        newPacket = new SetUserBuzzerPacket(buzzerk,
-                                                            buzzert,
+                        newPacket = new SetUserBuzzerPacket(buzzer,
+                                                            tonePitch,
                                                             this.TheCIE.Buzzer_Alarm.Value == CaldaTia.EnableDisableSettings.Enabled,
                                                             this.TheCIE.Buzzer_Fault.Value == CaldaTia.EnableDisableSettings.Enabled,
                                                             this.TheCIE.Buzzer_Information_Alerts.Value == CaldaTia.EnableDisableSettings.Enabled,
