@@ -65,7 +65,7 @@ namespace QuadeTo
 
                 // Now save out the child devices
 
-                foreach (TELLERABasicDevice item in GetAllDevicesExludingParents())
+                foreach (TELLERABasicDevice item in GetAllDevicesExcludingParents())
                 {
                     item.ExportDetailsToXML(TextWriter, FilePath);
                 }
@@ -849,7 +849,7 @@ namespace QuadeTo
 
                         case "QuadeTo.TELLERAConfigDiffTool":
                             SelectedDevices = GetAllRangeExtenders();
-                            foreach (TELLERABasicDevice item in GetAllDevicesExludingParents())
+                            foreach (TELLERABasicDevice item in GetAllDevicesExcludingParents())
                             {
                                 SelectedDevices.Add(item);
                             }
@@ -858,7 +858,7 @@ namespace QuadeTo
                 else
                 {
                     SelectedDevices = GetAllRangeExtenders();
-                    foreach (TELLERABasicDevice item in GetAllDevicesExludingParents())
+                    foreach (TELLERABasicDevice item in GetAllDevicesExcludingParents())
                     {
                         SelectedDevices.Add(item);
                     }

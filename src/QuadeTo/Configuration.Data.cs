@@ -610,7 +610,7 @@ namespace QuadeTo
 
         public Collection<TELLERABasicDevice> GetAllSounderAndOutputDevices()
         {
-            return new Collection<TELLERABasicDevice>(GetAllDevicesExludingParents(true).Where(d => d.Outputs.Length > 0).ToList());
+            return new Collection<TELLERABasicDevice>(GetAllDevicesExcludingParents(true).Where(d => d.Outputs.Length > 0).ToList());
         }
 
         public Collection<TELLERABasicDevice> GetAllSounderAndOutputDevices(FireInfoType Type)
@@ -630,13 +630,13 @@ namespace QuadeTo
 
         public Collection<TELLERABasicDevice> GetAllAudioVisualDevices(bool Sorted)
         {
-            return new Collection<TELLERABasicDevice>(GetAllDevicesExludingParents(Sorted)
+            return new Collection<TELLERABasicDevice>(GetAllDevicesExcludingParents(Sorted)
                 .Where(d => d.FireInfoType.Value == FireInfoType.Fire && d.Outputs.Any(o => o is Output_Sounder || o is Output_Beacon)).ToList());
         }
 
         public Collection<TELLERABasicDevice> GetAllAuxiliaryDevices(bool Sorted)
         {
-            return new Collection<TELLERABasicDevice>(GetAllDevicesExludingParents(Sorted)
+            return new Collection<TELLERABasicDevice>(GetAllDevicesExcludingParents(Sorted)
                 .Where(d => d.FireInfoType.Value == FireInfoType.Fire && (d.Inputs.Any(i => i is Input_Input) || d.Outputs.Any(o => o is Output_Output))).ToList());
         }
 
@@ -650,7 +650,7 @@ namespace QuadeTo
         /// </summary>
         public Collection<TELLERABasicDevice> GetAllDelayedDevices(bool Sorted)
         {
-            return new Collection<TELLERABasicDevice>(GetAllDevicesExludingParents(Sorted)
+            return new Collection<TELLERABasicDevice>(GetAllDevicesExcludingParents(Sorted)
                 .Where(d => d.Outputs.Any(o => (o is Output_Sounder TheSounder && TheSounder.IndividualSounderDelay.Value == EnableDisableSettings.Enabled)
                                             || (o is Output_Beacon TheBeacon && TheBeacon.IndividualBeaconDelay.Value == EnableDisableSettings.Enabled)
                                             || (o is Output_Output TheOutput && TheOutput.IndividualOutputDelay.Value == EnableDisableSettings.Enabled))).ToList());
@@ -658,7 +658,7 @@ namespace QuadeTo
 
         private Collection<TELLERABasicDevice> DevicesWith<TInput>(bool Sorted)
         {
-            return new Collection<TELLERABasicDevice>(GetAllDevicesExludingParents(Sorted)
+            return new Collection<TELLERABasicDevice>(GetAllDevicesExcludingParents(Sorted)
                 .Where(d => d.FireInfoType.Value == FireInfoType.Fire && d.Inputs.Any(i => i is TInput)).ToList());
         }
 

@@ -604,7 +604,7 @@ namespace QuadeTo
             return new Collection<TELLERABasicDevice>(ReturnCollection);
         }
 
-        public Collection<TELLERABasicDevice> GetAllDevicesExludingParents()
+        public Collection<TELLERABasicDevice> GetAllDevicesExcludingParents()
         {
             List<TELLERABasicDevice> ReturnCollection = new List<TELLERABasicDevice>();
 
@@ -627,7 +627,7 @@ namespace QuadeTo
             return new Collection<TELLERABasicDevice>(ReturnCollection);
         }
 
-        public Collection<TELLERABasicDevice> GetAllDevicesExludingParents(bool Sorted)
+        public Collection<TELLERABasicDevice> GetAllDevicesExcludingParents(bool Sorted)
         {
             List<TELLERABasicDevice> ReturnCollection = new List<TELLERABasicDevice>();
 

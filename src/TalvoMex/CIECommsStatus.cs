@@ -114,7 +114,7 @@ namespace TalvoMex
 
                     if (WithDisables)
                     {
-                        foreach (TELLERABasicDevice ControlledDevice in TheConfig.GetAllDevicesExludingParents(true))
+                        foreach (TELLERABasicDevice ControlledDevice in TheConfig.GetAllDevicesExcludingParents(true))
                         {
                             // When the panel reports an extended code of at least EXTENDED_DEVICEDISABLEMENT, each
                             // device gets one whole-device entry. Below that, each device gets one

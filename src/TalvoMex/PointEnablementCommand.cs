@@ -407,7 +407,7 @@ namespace TalvoMex
                         case (int)DomainCodes.PHYSICAL_FIRE_DEVICE:
                         {
                             // find the device in the config
-                            TheDevice = _TheConfig.GetAllDevicesExludingParents()
+                            TheDevice = _TheConfig.GetAllDevicesExcludingParents()
                                 .Where((dev) => dev.FireInfoType.Value == FireInfoType.Fire &&
                                                 dev.GetAddress() == addr).FirstOrDefault();
                             break;
@@ -416,7 +416,7 @@ namespace TalvoMex
                         case (int)DomainCodes.PHYSICAL_INFO_DEVICE:
                         {
                             // find the device in the config
-                            TheDevice = _TheConfig.GetAllDevicesExludingParents()
+                            TheDevice = _TheConfig.GetAllDevicesExcludingParents()
                                 .Where((dev) => dev.FireInfoType.Value == FireInfoType.Info &&
                                                 dev.GetAddress() == addr).FirstOrDefault();
                             break;
@@ -543,7 +543,7 @@ namespace TalvoMex
                             case (int)DomainCodes.PHYSICAL_FIRE_DEVICE:
                             {
                                 // find the device in the config
-                                TheDevice = _TheConfig.GetAllDevicesExludingParents()
+                                TheDevice = _TheConfig.GetAllDevicesExcludingParents()
                                     .Where((dev) => dev.FireInfoType.Value == FireInfoType.Fire &&
                                                     dev.GetAddress() == addr).FirstOrDefault();
                                 break;
@@ -552,7 +552,7 @@ namespace TalvoMex
                             case (int) DomainCodes.PHYSICAL_INFO_DEVICE:
                             {
                                 // find the device in the config
-                                TheDevice = _TheConfig.GetAllDevicesExludingParents()
+                                TheDevice = _TheConfig.GetAllDevicesExcludingParents()
                                     .Where((dev) => dev.FireInfoType.Value == FireInfoType.Info &&
                                                     dev.GetAddress() == addr).FirstOrDefault();
                                 break;
@@ -842,7 +842,7 @@ namespace TalvoMex
                             case (int) DomainCodes.PHYSICAL_FIRE_DEVICE:
                             {
                                 // find the device in the config
-                                TheDevice = _TheConfig.GetAllDevicesExludingParents()
+                                TheDevice = _TheConfig.GetAllDevicesExcludingParents()
                                     .Where((dev) => dev.FireInfoType.Value == FireInfoType.Fire &&
                                                     dev.GetAddress() == addr).FirstOrDefault();
                                 if (TheDevice == null)
@@ -890,7 +890,7 @@ namespace TalvoMex
                             case (int) DomainCodes.PHYSICAL_INFO_DEVICE:
                             {
                                 // find the device in the config
-                                TheDevice = _TheConfig.GetAllDevicesExludingParents()
+                                TheDevice = _TheConfig.GetAllDevicesExcludingParents()
                                     .Where((dev) => dev.FireInfoType.Value == FireInfoType.Info &&
                                                     dev.GetAddress() == addr).FirstOrDefault();
                                 if (TheDevice == null)

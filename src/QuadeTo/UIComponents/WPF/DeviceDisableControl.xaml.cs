@@ -888,7 +888,7 @@ namespace QuadeTo.UIComponents.WPF
 
         /// <summary>
         /// Stops only the control timer and detaches device handlers; the refresh and one-minute
-        /// timers keep running until Dispose. It walks GetAllDevicesExludingParents, which is a
+        /// timers keep running until Dispose. It walks GetAllDevicesExcludingParents, which is a
         /// different call from the fire and info lists that Setup subscribed.
         /// </summary>
         public void KillTimer()
@@ -900,7 +900,7 @@ namespace QuadeTo.UIComponents.WPF
             }
             
 
-            var AllDevices = this.TheConfig.GetAllDevicesExludingParents();
+            var AllDevices = this.TheConfig.GetAllDevicesExcludingParents();
 
             foreach(TELLERABasicDevice disableDevice in AllDevices)
             {
