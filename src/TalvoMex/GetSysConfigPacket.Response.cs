@@ -470,7 +470,7 @@ namespace TalvoMex
                         // User number, name (18 characters).
                         case VariableCodes.USERNAME:
                             MessageElementStandard<UserNumberValue> NameUser = Command.Skip(Position).ToArray();
-                            TheConfig.TheCIEDevice.UpdateUserName((int)NameUser, new ConvertPanelToText(Command.Skip(Position + NameUser.Width).Take(18).ToArray()).UTF8String.TrimEnd(' '));
+                            TheConfig.TheCIEDevice.UpdateUserName((int)NameUser, new ConvertPanelToText(Command.Skip(Position + NameUser.Width).Take(UserNameLength).ToArray()).UTF8String.TrimEnd(' '));
                             break;
 
                         // User number, the allowed functions as eight hex digits (the bits of

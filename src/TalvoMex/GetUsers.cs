@@ -315,11 +315,11 @@ namespace TalvoMex
 
                         // GetRange throws if fewer than 18 bytes remain after the level. A short
                         // reply therefore raises an exception instead of the null event.
-                        string text = new ConvertPanelToText(cmd.GetRange(index, 18).ToArray(), 18).UTF8String;
+                        string text = new ConvertPanelToText(cmd.GetRange(index, UserNameLength).ToArray(), UserNameLength).UTF8String;
                         // Only trailing spaces are removed. The name is then wrapped with the same
                         // 18 limit and the panel text validator.
                         text = text.TrimEnd(' ');
-                        ret.UserName = new CaldaTia.StructuredText(text, 18, CaldaTia.TextValidator.PanelTextValidator, CaldaTia.TextValidator.ValidCharacters);
+                        ret.UserName = new CaldaTia.StructuredText(text, UserNameLength, CaldaTia.TextValidator.PanelTextValidator, CaldaTia.TextValidator.ValidCharacters);
                         // If either number fails to parse, Finished stays false and the fallback
                         // below sends null.
                         if (int.TryParse(cfgpinnumber.ToString(), out ret.UserNumber) && int.TryParse(cfgpinlevel.ToString(), out ret.UserLevel))
