@@ -338,8 +338,7 @@ namespace TalvoMex
       {
          _TheComms = TheComms; // we don't do an exception test here... it will be done when the packet is sent..
          // get the SCT version
-         var separators = new[] { '.', ' ' };
-         var split =  SCTVersion.Split(separators);
+         var split =  SCTVersion.Split(new[] { '.', ' ' });
          uint versionmajor = 0;
          uint versionminor = 0;
          uint hotfix = 0;

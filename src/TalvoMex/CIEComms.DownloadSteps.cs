@@ -171,8 +171,7 @@ namespace TalvoMex
                             // A NULL_JOB arrives here as a bare OperatingCodes rather than a
                             // Packet. It counts like an Ack, so the progress count stays in step
                             // with the packets sent.
-                            OperatingCodes returnedOp = (OperatingCodes)ReturnedData;
-                            if (returnedOp == OperatingCodes.NULL_JOB)
+                            if ((OperatingCodes)ReturnedData == OperatingCodes.NULL_JOB)
                             {
                                 Progress.PacketCountSoFar = Progress.PacketCountSoFar + 1;
                                 EventCount = Progress.PacketCountSoFar;

@@ -816,9 +816,7 @@ namespace TalvoMex
 
 							// The value is taken through BoolSetting to int so that a raw 0 is
 							// checked before the ON comparison.
-							var ResultVal = (int)(BoolSetting)Result;
-
-							if (ResultVal == 0)
+							if ((int)(BoolSetting)Result == 0)
 							{
 								// A raw 0 is reported as OnReset and ON as OnFireClear. Any other
 								// raw value is reported as null, the same result as a malformed

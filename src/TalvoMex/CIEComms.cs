@@ -325,9 +325,7 @@ namespace TalvoMex
                 // overload then reports anything, through OnTimeOut.
                 if (ReturnedData is bool)
                 {
-                    var resultreturned = (bool)ReturnedData;
-
-                    if (resultreturned)
+                    if ((bool)ReturnedData)
                     {
                         GetCIERadioIdentPacket RequestCieIdent = new GetCIERadioIdentPacket(new Packet())
                         {

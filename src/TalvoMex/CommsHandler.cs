@@ -509,8 +509,7 @@ namespace TalvoMex
                             {
                                 Packet TheInPacket = new Packet(InputDataString);
 
-                                var InPayloadType = TheInPacket.Payload.PayloadType;
-                                switch (InPayloadType)
+                                switch (TheInPacket.Payload.PayloadType)
                                 {
                                     // Completes the first queued packet with the same packet mode.
                                     // The break after Remove is required, because continuing the

@@ -20,8 +20,7 @@ namespace TalvoMex
             {
                 byte[] Data = (byte[])ReturnedData;
                 // Bytes above 127 decode as '?' under ASCII.
-                string DataString = new string(Encoding.ASCII.GetString(Data).ToCharArray());
-                Requester.ReceiveLEDData(DataString);
+                Requester.ReceiveLEDData(new string(Encoding.ASCII.GetString(Data).ToCharArray()));
             }
         }
     }

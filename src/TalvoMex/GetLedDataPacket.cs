@@ -56,9 +56,7 @@ namespace TalvoMex
                 {
                         // All bytes after the two codes are LED data; if none follow, the result
                         // is an empty array, not null.
-                        int NumBytes = TheData.Count - Pointer;
-                        byte[] Result = TheData.GetRange(Pointer, NumBytes).ToArray();
-                        TriggerEvent(Result);
+                        TriggerEvent(TheData.GetRange(Pointer, TheData.Count - Pointer).ToArray());
                         Acked = true;
                         Finished = true;
                 }

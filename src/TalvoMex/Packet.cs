@@ -342,8 +342,7 @@ namespace TalvoMex
 
                 // The CRC covers everything after the 0x01 start byte up to the end of the
                 // payload. The parser checks the same span.
-                var _1toEnd = TheData.Skip(1).ToArray();
-                var crc = CalculateCRC(_1toEnd);
+                var crc = CalculateCRC(TheData.Skip(1).ToArray());
               TheData += crc.ToString("X4");
 
                 TheData += (byte)0x04;

@@ -298,9 +298,7 @@ namespace TalvoMex
 
           while (!InputFileStream.EndOfStream)
           {
-            var inputline = InputFileStream.ReadLine();
-
-            var IncomingPacketData = new List<byte>(System.Text.Encoding.ASCII.GetBytes(inputline));
+            var IncomingPacketData = new List<byte>(System.Text.Encoding.ASCII.GetBytes(InputFileStream.ReadLine()));
             // CommsSender records each payload without its first and last byte. Here those two
             // places are filled with 0x02 and 0x03 before the line is framed again.
             IncomingPacketData.Insert(0, 0x02);
@@ -395,8 +393,7 @@ namespace TalvoMex
         if (_DebugOutputEnabled)
         {
             // Prefixes every line of the dump with "out : ", not just the first.
-            string outstr = "out : " + Helpers.HexDump(Data, Helpers.MessageType.CIEComms).Replace("\n", "\r\nout : ");
-            CommsIOWindow.OutText = outstr;
+            CommsIOWindow.OutText = "out : " + Helpers.HexDump(Data, Helpers.MessageType.CIEComms).Replace("\n", "\r\nout : ");
         }
 
         // Any failure here, such as a bad frame or a payload under two bytes, is dropped so that

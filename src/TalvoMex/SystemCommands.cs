@@ -627,8 +627,7 @@ namespace TalvoMex
                         {
                             case CIEComms.VariableCodes.EVENTLOG:
                                 //finished true when the file has been closed in the eventlogform class.
-                                SELTETIA.ConvertPanelToText convert = new SELTETIA.ConvertPanelToText(buffer.Skip(start).ToArray());
-                                payload = convert.UTF8String;
+                                payload = new SELTETIA.ConvertPanelToText(buffer.Skip(start).ToArray()).UTF8String;
                                 // A closed StreamWriter reports a null BaseStream. Once the file
                                 // is closed, each further record is dropped and the download is
                                 // marked finished.
