@@ -26,7 +26,7 @@ namespace QuadeTo
             // This sets the shared font field, not a local. The row count below depends on its
             // height, so changing the font here changes the pagination passed to BuildDeviceList.
             font = new System.Drawing.Font("Verdana", 8);
-            CaldaTia.CIE TheCIE = (CaldaTia.CIE)GetCIEDevice();
+            CaldaTia.CIE TheCIE = GetCIEDevice();
             // This document is only used to read the page and margin sizes for the given printer.
             // Nothing is printed from it.
             PrintDocument pd = new PrintDocument();

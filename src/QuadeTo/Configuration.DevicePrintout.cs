@@ -28,7 +28,7 @@ namespace QuadeTo
             // text must not contain one.
             string delimit = "`";
             string devType = "";
-            CIE cie = (CIE)GetCIEDevice();
+            CIE cie = GetCIEDevice();
 
             // Indent 0
             if (dev.GetType() == typeof(RangeExtender)) { devType = QuadeTo.Properties.Resources.AddDevice_RangeExt; }
@@ -280,7 +280,7 @@ namespace QuadeTo
                         // The fault type row is only printed from firmware 5.0.0. Fire devices
                         // show OutputFireFaultType and Info devices show OutputAlertFaultType. Any
                         // other FireInfoType prints no fault row at all.
-                        if ( ((CIE)GetCIEDevice()).FirmwareLevel >= new FirmwareLevelType(5, 0, 0, PanelTypeSettings.SmartCellCIE))
+                        if ( GetCIEDevice().FirmwareLevel >= new FirmwareLevelType(5, 0, 0, PanelTypeSettings.SmartCellCIE))
                         {
                             switch (dev.FireInfoType.Value)
                             {
@@ -295,7 +295,7 @@ namespace QuadeTo
                         indent_level--;
                         OutputList.Add(new PrintLine(indent_level, Properties.Resources.SystemOptions_Output2, true));
                         indent_level++;
-                        if (((CIE)GetCIEDevice()).FirmwareLevel >= new FirmwareLevelType(5, 0, 0, PanelTypeSettings.SmartCellCIE))
+                        if (GetCIEDevice().FirmwareLevel >= new FirmwareLevelType(5, 0, 0, PanelTypeSettings.SmartCellCIE))
                         {
                             switch (dev.FireInfoType.Value)
                             {

@@ -40,36 +40,36 @@ namespace QuadeTo
 			PrintLines.Add(new PrintLine(0, GetCIEDevice().Description, true));
 			PrintLines.Add(new PrintLine(1, Properties.Resources.CIE_General_Tab, true));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_General_SystemIdent + seperator + GetCIEDevice().GetIdent()));
-			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_General_SoftwarePack + seperator + ((CIE)GetCIEDevice()).Software_Package.Description));
-			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_General_FrontScreen + seperator + ((CIE)GetCIEDevice()).LocationTexts[0]));
+			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_General_SoftwarePack + seperator + GetCIEDevice().Software_Package.Description));
+			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_General_FrontScreen + seperator + GetCIEDevice().LocationTexts[0]));
 			// Voltage and fascia language come from the SKU table entry for the panel's SKU
 			// number, not from the panel itself.
-			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_VoltageSelection + seperator + Form1.TheSKUManager.GetValidSKUbySKU_Number(((CIE)GetCIEDevice()).SKU_Number).Voltage.Description));
-			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_FasciaLanguage + seperator + Form1.TheSKUManager.GetValidSKUbySKU_Number(((CIE)GetCIEDevice()).SKU_Number).Language.Description));
+			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_VoltageSelection + seperator + Form1.TheSKUManager.GetValidSKUbySKU_Number(GetCIEDevice().SKU_Number).Voltage.Description));
+			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_FasciaLanguage + seperator + Form1.TheSKUManager.GetValidSKUbySKU_Number(GetCIEDevice().SKU_Number).Language.Description));
 			PrintLines.Add(new PrintLine(1, Properties.Resources.CIE_ZoneMonitor_Tab, true));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.PanelOptions_SystemTime, true));
 			// The time and date are the clock at print time shifted by SystemTimeOffset, not a
 			// stored value.
 			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_Time + seperator + DateTime.Now.Add(SystemTimeOffset).ToShortTimeString()));
 			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_Date + seperator + DateTime.Now.Add(SystemTimeOffset).ToShortDateString()));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_DateFormat + seperator + ((CIE)GetCIEDevice()).SysTimeDateFormat.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_DateFormat + seperator + GetCIEDevice().SysTimeDateFormat.Description));
 			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_TimeZone + seperator + SystemTimeZone));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.PanelOptions_Maintenance, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_MaintReminder + seperator + ((CIE)GetCIEDevice()).MaintenanceReminder.Description));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_MaintDate + seperator + ((CIE)GetCIEDevice()).MaintenanceDate.ToShortDateString()));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_MaintMsg + seperator + ((CIE)GetCIEDevice()).MaintenanceMessage));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_MaintReminder + seperator + GetCIEDevice().MaintenanceReminder.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_MaintDate + seperator + GetCIEDevice().MaintenanceDate.ToShortDateString()));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_MaintMsg + seperator + GetCIEDevice().MaintenanceMessage));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.PanelOptions_ControlPanel, true));
 			// FunctionButtons needs at least two entries.
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_Func1 + seperator + ((CIE)GetCIEDevice()).FunctionButtons[0].Description));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_Func2 + seperator + ((CIE)GetCIEDevice()).FunctionButtons[1].Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_Func1 + seperator + GetCIEDevice().FunctionButtons[0].Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_Func2 + seperator + GetCIEDevice().FunctionButtons[1].Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.PanelOptions_ControlBuzzer, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_BuzzFire + seperator + ((CIE)GetCIEDevice()).Buzzer_Alarm.Description));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_BuzzFault + seperator + ((CIE)GetCIEDevice()).Buzzer_Fault.Description));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_KeyVol + seperator + ((CIE)GetCIEDevice()).Buzzer_Keypad.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_BuzzFire + seperator + GetCIEDevice().Buzzer_Alarm.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_BuzzFault + seperator + GetCIEDevice().Buzzer_Fault.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_KeyVol + seperator + GetCIEDevice().Buzzer_Keypad.Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.PanelOptions_HostPanel, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_HostPanel + seperator + ((CIE)GetCIEDevice()).ZoneMonitorHostPanel.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_HostPanel + seperator + GetCIEDevice().ZoneMonitorHostPanel.Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.Device_Edit_009, true)); // Sounders
-			string DefaultToneNum = ((CIE)GetCIEDevice()).FireTone.Value.ToString();
+			string DefaultToneNum = GetCIEDevice().FireTone.Value.ToString();
 			string DefaultSoundName = "ToneNames_" + DefaultToneNum;
 			// The tone name is looked up by resource key in the current UI culture; e.g. FireTone
 			// 3 reads "ToneNames_3". A missing key gives null, which concatenates as empty,
@@ -77,25 +77,25 @@ namespace QuadeTo
 			string FinalName = "Tone " + DefaultToneNum + "  " + Properties.Resources.ResourceManager.GetString(DefaultSoundName, System.Globalization.CultureInfo.CurrentUICulture);
 			PrintLines.Add(new PrintLine(3, Properties.Resources.ZoneMonitor_DefaultTone + seperator + FinalName));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.SystemOptions_SounderDur, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_SounderDur + seperator + ((CIE)GetCIEDevice()).ResoundSounderDuration.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_SounderDur + seperator + GetCIEDevice().ResoundSounderDuration.Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.ZoneMonitor_SounderActivation, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.ZoneMonitor_SounderActivation + seperator + ((CIE)GetCIEDevice()).ZoneMonitorAutoSoundActivate.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.ZoneMonitor_SounderActivation + seperator + GetCIEDevice().ZoneMonitorAutoSoundActivate.Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.ZoneMonitor_SounderOff, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.ZoneMonitor_SounderOff + seperator + ((CIE)GetCIEDevice()).ZoneMonitorAutoSoundOff.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.ZoneMonitor_SounderOff + seperator + GetCIEDevice().ZoneMonitorAutoSoundOff.Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.ZoneMonitor_PulsedOutput, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_FireRelay + seperator + ((CIE)GetCIEDevice()).ZoneMonitorPulseDelayFire.Description));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_FaultRelay + seperator + ((CIE)GetCIEDevice()).ZoneMonitorPulseDelayFault.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_FireRelay + seperator + GetCIEDevice().ZoneMonitorPulseDelayFire.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_FaultRelay + seperator + GetCIEDevice().ZoneMonitorPulseDelayFault.Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.SystemOptions_DeviceLED, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_DeviceHealthy + seperator + ((CIE)GetCIEDevice()).DeviceHealthyLED.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_DeviceHealthy + seperator + GetCIEDevice().DeviceHealthyLED.Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.ZoneMonitorPanelLEDs, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.ZoneMonitorPanelLEDs + seperator + ((CIE)GetCIEDevice()).ZoneMonitorPanelLEDs.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.ZoneMonitorPanelLEDs + seperator + GetCIEDevice().ZoneMonitorPanelLEDs.Description));
 			PrintLines.Add(new PrintLine(1, Properties.Resources.SystemOptions_RadioChannels, true)); // Radio Channel
 			PrintLines.Add(new PrintLine(2, Properties.Resources.SystemOptions_RadioChannelsInUse, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel1 + seperator + ((CIE)GetCIEDevice()).ChannelUsed1.ToString()));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel2 + seperator + ((CIE)GetCIEDevice()).ChannelUsed2.ToString()));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel3 + seperator + ((CIE)GetCIEDevice()).ChannelUsed3.ToString()));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel4 + seperator + ((CIE)GetCIEDevice()).ChannelUsed4.ToString()));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel5 + seperator + ((CIE)GetCIEDevice()).ChannelUsed5.ToString()));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel1 + seperator + GetCIEDevice().ChannelUsed1.ToString()));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel2 + seperator + GetCIEDevice().ChannelUsed2.ToString()));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel3 + seperator + GetCIEDevice().ChannelUsed3.ToString()));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel4 + seperator + GetCIEDevice().ChannelUsed4.ToString()));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel5 + seperator + GetCIEDevice().ChannelUsed5.ToString()));
 			PrintLines.Add(new PrintLine(1, Properties.Resources.CIE_User_Tab, true));
 			PrintLines.Add(new PrintLine(1, Properties.Resources.AddDevice_Fire, true));
 			foreach (TELLERABasicDevice CurDev in GetDevicesByTypeExcludingParents(FireInfoType.Fire).OrderBy(dev => dev.GetAddress()))

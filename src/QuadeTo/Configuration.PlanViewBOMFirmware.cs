@@ -217,14 +217,14 @@ namespace QuadeTo
             Lines.Add(new PrintLine(0, LegendText, true));
             // The panel row always has quantity 1. Voltage and language share the variation
             // column, separated by two spaces.
-            Lines.Add(new PrintLine(0, GetCIEDevice().Description + Dlim + Form1.TheSKUManager.GetValidSKUbySKU_Number(((CIE)(GetCIEDevice())).SKU_Number).Voltage.Description + "  " + Form1.TheSKUManager.GetValidSKUbySKU_Number(((CIE)(GetCIEDevice())).SKU_Number).Language.Description + Dlim + "1" + Dlim + ((CIE)(GetCIEDevice())).SKU_Number));
+            Lines.Add(new PrintLine(0, GetCIEDevice().Description + Dlim + Form1.TheSKUManager.GetValidSKUbySKU_Number(GetCIEDevice().SKU_Number).Voltage.Description + "  " + Form1.TheSKUManager.GetValidSKUbySKU_Number(GetCIEDevice().SKU_Number).Language.Description + Dlim + "1" + Dlim + GetCIEDevice().SKU_Number));
             // The software section appears only when a software SKU number is set.
-            if (((CIE)(GetCIEDevice())).Software_SKUNumber != "")
+            if (GetCIEDevice().Software_SKUNumber != "")
             {
                 Lines.Add(new PrintLine(0, ""));
                 Lines.Add(new PrintLine(0, QuadeTo.Properties.Resources.SubMenu_BOM_Software, true));
                 Lines.Add(new PrintLine(0, LegendText, true));
-                Lines.Add(new PrintLine(0, GetCIEDevice().Description + " Software " + Dlim + Form1.TheSKUManager.GetValidSKUbySKU_Number(((CIE)(GetCIEDevice())).Software_SKUNumber).SW_Pack.Description + Dlim + "1" + Dlim + ((CIE)(GetCIEDevice())).Software_SKUNumber));
+                Lines.Add(new PrintLine(0, GetCIEDevice().Description + " Software " + Dlim + Form1.TheSKUManager.GetValidSKUbySKU_Number(GetCIEDevice().Software_SKUNumber).SW_Pack.Description + Dlim + "1" + Dlim + GetCIEDevice().Software_SKUNumber));
             }
 
 

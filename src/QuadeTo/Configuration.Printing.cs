@@ -662,7 +662,7 @@ namespace QuadeTo
 
                 // Output the panel data - separated by '`' which is converted into ','
 
-                PrintLine TheArray = new PrintLine(0, GetCIEDevice().Description + listDelimiter[0] + Form1.TheSKUManager.GetValidSKUbySKU_Number((GetCIEDevice() as CIE).SKU_Number).Voltage.Description + " " + Form1.TheSKUManager.GetValidSKUbySKU_Number((GetCIEDevice() as CIE).SKU_Number).Language.Description + listDelimiter[0] + "1" + listDelimiter[0] + (GetCIEDevice() as CIE).SKU_Number);
+                PrintLine TheArray = new PrintLine(0, GetCIEDevice().Description + listDelimiter[0] + Form1.TheSKUManager.GetValidSKUbySKU_Number(GetCIEDevice().SKU_Number).Voltage.Description + " " + Form1.TheSKUManager.GetValidSKUbySKU_Number(GetCIEDevice().SKU_Number).Language.Description + listDelimiter[0] + "1" + listDelimiter[0] + GetCIEDevice().SKU_Number);
                 TheSegmentedText = TheArray.Text.Split(listDelimiter);
                 if (TheSegmentedText.Count() >= 4)
                 {
@@ -673,9 +673,9 @@ namespace QuadeTo
                     theFile.WriteLine(TheData);
                 }
                 // The software row is written only when a software SKU is set.
-                if ((GetCIEDevice() as CIE).Software_SKUNumber != "")
+                if (GetCIEDevice().Software_SKUNumber != "")
                 {
-                    TheArray = new PrintLine(0, GetCIEDevice().Description + " Software" + listDelimiter[0] + Form1.TheSKUManager.GetValidSKUbySKU_Number((GetCIEDevice() as CIE).Software_SKUNumber).SW_Pack.Description + listDelimiter[0] + "1" + listDelimiter[0] + (GetCIEDevice() as CIE).Software_SKUNumber);
+                    TheArray = new PrintLine(0, GetCIEDevice().Description + " Software" + listDelimiter[0] + Form1.TheSKUManager.GetValidSKUbySKU_Number(GetCIEDevice().Software_SKUNumber).SW_Pack.Description + listDelimiter[0] + "1" + listDelimiter[0] + GetCIEDevice().Software_SKUNumber);
                     TheSegmentedText = TheArray.Text.Split(listDelimiter);
                     if (TheSegmentedText.Count() >= 4)
                     {

@@ -90,7 +90,7 @@ namespace QuadeTo
         {
             InfoStruct TheNewItem;
 
-            CIE TheCIE = (CIE)TheCompareConfig.GetCIEDevice();
+            CIE TheCIE = TheCompareConfig.GetCIEDevice();
 
             // Device rows reuse the Device_Edit_002 label but append the type address to their
             // keys, so this panel row never collides with them.
@@ -116,7 +116,7 @@ namespace QuadeTo
         {
             InfoStruct TheNewItem;
 
-            CIE TheCIE = (CIE)TheCompareConfig.GetCIEDevice();
+            CIE TheCIE = TheCompareConfig.GetCIEDevice();
 
             // Time and date are the PC's current clock shifted by the configuration's
             // SystemTimeOffset, not a stored setting. For example, a clock reading of 14:20 with
@@ -298,7 +298,7 @@ namespace QuadeTo
         {
             InfoStruct TheNewItem;
 
-            CIE TheCIE = (CIE)TheCompareConfig.GetCIEDevice();
+            CIE TheCIE = TheCompareConfig.GetCIEDevice();
 
             int FireToneValue = BasicDescriptionLookup<ToneSettings>.Choices
                 .Where(choice => choice.Value == (int)TheCIE.FireTone.Value)
@@ -366,7 +366,7 @@ namespace QuadeTo
         {
             InfoStruct TheNewItem;
 
-            CIE TheCIE = (CIE)TheCompareConfig.GetCIEDevice();
+            CIE TheCIE = TheCompareConfig.GetCIEDevice();
 
             int FireToneValue = BasicDescriptionLookup<ToneSettings>.Choices
                 .Where(choice => choice.Value == (int)TheCIE.FireTone.Value)
@@ -468,7 +468,7 @@ namespace QuadeTo
         {
             InfoStruct TheNewItem;
 
-            CIE TheCIE = (CIE)TheCompareConfig.GetCIEDevice();
+            CIE TheCIE = TheCompareConfig.GetCIEDevice();
 
             // Read once so all five channels are resolved with the same selection method.
             ChannelSelection SelChan = TheCIE.ChannelSelectMethod.Value;
@@ -593,7 +593,7 @@ namespace QuadeTo
             TheList.Add(InternalExternalType.Int);
             TheList.Add(InternalExternalType.Ext);
 
-            CIE TheCIE = (CIE)TheCompareConfig.GetCIEDevice();
+            CIE TheCIE = TheCompareConfig.GetCIEDevice();
 
             TheNewItem = new InfoStruct { Property = Properties.Resources.Account_Company, Value = TheCIE.AccountSettings.Company.ToString() };
             TheNewItem.Name = "Account_Company";
@@ -676,7 +676,7 @@ namespace QuadeTo
         {
             InfoStruct TheNewItem;
 
-            CIE TheCIE = (CIE)TheCompareConfig.GetCIEDevice();
+            CIE TheCIE = TheCompareConfig.GetCIEDevice();
 
             TheNewItem = new InfoStruct { Property = Properties.Resources.Communications_Services, Value = TheCIE.CommsSettings.Services.Description };
             TheNewItem.Name = "Communications_Services";
@@ -842,7 +842,7 @@ namespace QuadeTo
 
             InfoStruct TheNewItem;
 
-            CIE TheCIE = (CIE)TheCompareConfig.GetCIEDevice();
+            CIE TheCIE = TheCompareConfig.GetCIEDevice();
 
             TheNewItem = new InfoStruct { Property = Properties.Resources.PinMode_Heading, Value = TheCIE.PinMode.Description };
             TheNewItem.Name = "PinMode";
@@ -1280,7 +1280,7 @@ namespace QuadeTo
                     // configuration's CIE device. Fire units show the fire/fault type and info
                     // units the alert/fault type, both under the same key, so a unit changed
                     // between fire and info compares under one key.
-                    if (((CIE)TheCompareConfig.GetCIEDevice()).FirmwareLevel >= new FirmwareLevelType(5, 0, 0, PanelTypeSettings.SmartCellCIE))
+                    if (TheCompareConfig.GetCIEDevice().FirmwareLevel >= new FirmwareLevelType(5, 0, 0, PanelTypeSettings.SmartCellCIE))
                     {
                         switch (dev.FireInfoType.Value)
                         {
@@ -1311,7 +1311,7 @@ namespace QuadeTo
                     TheNewOutput.Name = "Device_Edit_025" + dev.GetTypeAddress();
                     TheDict.Add(TheNewOutput.Name, TheNewOutput);
 
-                    if (((CIE)TheCompareConfig.GetCIEDevice()).FirmwareLevel >= new FirmwareLevelType(5, 0, 0, PanelTypeSettings.SmartCellCIE))
+                    if (TheCompareConfig.GetCIEDevice().FirmwareLevel >= new FirmwareLevelType(5, 0, 0, PanelTypeSettings.SmartCellCIE))
                     {
                         switch (dev.FireInfoType.Value)
                         {

@@ -386,12 +386,9 @@ namespace QuadeTo
                     this.Cursor = System.Windows.Input.Cursors.Arrow;
                     if (IsValid)
                     {
-                        // this might be a bit confusing, but TheProject.TheConfig.GetCIEDevice
-                        // is an TELLERADevice item, and the PanelVersionNumbers are in CIE items.
-                        // so we need to cast our TELLERADevice item to a CIE item. 
                         // The start-up configuration has no panel: the version is then only shown.
                         if (TheProject.TheConfig.GetCIEDevice() != null)
-                            ((CIE)TheProject.TheConfig.GetCIEDevice()).
+                            TheProject.TheConfig.GetCIEDevice().
                                 PanelVersionNumbers = VersionValues;
 
                         // now build a string for the res

@@ -1256,7 +1256,7 @@ namespace QuadeTo
                                 // branch MenuBarsVisible is left as it is.
                                 if (theWorkArea.SelectedDevices[0] is CaldaTia.CIE)
                                 {
-                                    TheProject.TheConfig.ViewAndEditCIE((CaldaTia.CIE)TheProject.TheConfig.GetCIEDevice());
+                                    TheProject.TheConfig.ViewAndEditCIE(TheProject.TheConfig.GetCIEDevice());
                                 }
                                 else
                                 {
@@ -1266,7 +1266,7 @@ namespace QuadeTo
                             }
                             else
                             {
-                                TheProject.TheConfig.ViewAndEditCIE((CaldaTia.CIE)TheProject.TheConfig.GetCIEDevice());
+                                TheProject.TheConfig.ViewAndEditCIE(TheProject.TheConfig.GetCIEDevice());
                             }
                         }
                         else if (_TheWorkArea is TELLERAMatrixViewNew areaNew)
@@ -1280,7 +1280,7 @@ namespace QuadeTo
 
                                 if (areaNew.SelectedDevices[0] is CaldaTia.CIE)
                                 {
-                                    TheProject.TheConfig.ViewAndEditCIE((CaldaTia.CIE)TheProject.TheConfig.GetCIEDevice());
+                                    TheProject.TheConfig.ViewAndEditCIE(TheProject.TheConfig.GetCIEDevice());
                                     TheProject.MenuBarsVisible = true;
                                 }
                                 else
@@ -1291,7 +1291,7 @@ namespace QuadeTo
                             }
                             else
                             {
-                                TheProject.TheConfig.ViewAndEditCIE((CaldaTia.CIE)TheProject.TheConfig.GetCIEDevice());
+                                TheProject.TheConfig.ViewAndEditCIE(TheProject.TheConfig.GetCIEDevice());
                             }
                         }
 
@@ -2050,7 +2050,7 @@ namespace QuadeTo
                             // The date format is sent only when the config's UpdateCIETime is set;
                             // otherwise warning 006 is shown. The format comes from the config's
                             // CIE device.
-                            TalvoMex.CIEComms.SetDateFormat newFormat = new TalvoMex.CIEComms.SetDateFormat(TheProject.TheCommsStream, ((CaldaTia.CIE)TheProject.TheConfig.GetCIEDevice()).SysTimeDateFormat, add);
+                            TalvoMex.CIEComms.SetDateFormat newFormat = new TalvoMex.CIEComms.SetDateFormat(TheProject.TheCommsStream, TheProject.TheConfig.GetCIEDevice().SysTimeDateFormat, add);
                             newFormat.OnCompleted += SetDateFormat_OnCompleted;
 
                         }

@@ -203,7 +203,7 @@ namespace QuadeTo
                 NewConfig.New(TheProject, true, "000000");
                 // The configuration is at the firmware level of the panel it is read from.
                 if (IsValid)
-                    ((CIE)NewConfig.GetCIEDevice()).SetFirmwareLevel(ConnectedPanelVersion);
+                    NewConfig.GetCIEDevice().SetFirmwareLevel(ConnectedPanelVersion);
                 NewConfig.IsUploading = true;
                 ListenToNotifications(NewConfig);
 

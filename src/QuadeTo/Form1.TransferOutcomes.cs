@@ -639,13 +639,13 @@ namespace QuadeTo
                 if (VerifyConfig.ConfigFilename == null)
                     VerifyConfig.ConfigFilename = Properties.Resources.DiffTool_Upload + VerifyConfig.GetCIEDevice().GetIdent()?.ToString();
 
-                CaldaTia.CIE PanelDevice = (CaldaTia.CIE)VerifyConfig.GetCIEDevice();
+                CaldaTia.CIE PanelDevice = VerifyConfig.GetCIEDevice();
                 // The read-back holds no panel version: it gets the connected panel's, which the search read from it.
                 CaldaTia.FirmwareLevelType Connected = TheProject.TheCommsStream.ConnectedPanelVersion;
                 PanelDevice.PanelVersionNumbers = new CaldaTia.VersionValues { VersionMajor = Connected.Major_version, VersionMinor = Connected.Minor_version,
                     VersionHotFix = Connected.Revision, PanelType = Connected.Panel_type, FirmwareLevel = Connected };
                 // Its firmware level is the written configuration's, which chose what the download sent.
-                PanelDevice.SetFirmwareLevel(((CaldaTia.CIE)_ConfigToDownload.GetCIEDevice()).FirmwareLevel);
+                PanelDevice.SetFirmwareLevel(_ConfigToDownload.GetCIEDevice().FirmwareLevel);
                 CaldaTia.SoftwarePackages SwPackage = CaldaTia.SoftwarePackages.NA;
 
                 // The software package depends only on the major version: 5 gives Pack3, 6 gives
@@ -667,12 +667,12 @@ namespace QuadeTo
                         }
                         break;
                 }
-                ((CaldaTia.CIE)VerifyConfig.GetCIEDevice()).Software_Package = (CaldaTia.Software_Package_State)SwPackage;
+                VerifyConfig.GetCIEDevice().Software_Package = (CaldaTia.Software_Package_State)SwPackage;
                 PanelDevice.Software_Package = (CaldaTia.Software_Package_State)SwPackage;
             }
 
             ConfigurationCompare Compare = new();
-            CaldaTia.DeviceTypeSetting DownloadDeviceType = (CaldaTia.DeviceTypeSetting)((CaldaTia.CIE)_ConfigToDownload.GetCIEDevice()).DeviceType.Value;
+            CaldaTia.DeviceTypeSetting DownloadDeviceType = (CaldaTia.DeviceTypeSetting)_ConfigToDownload.GetCIEDevice().DeviceType.Value;
             // The expected side is always rebuilt from _ConfigToDownload. VerifyDict is rebuilt
             // only when a read-back configuration arrives; otherwise it keeps its previous value.
             // Its remote indicators' entries first take the current zone and device names, as the
@@ -688,7 +688,7 @@ namespace QuadeTo
                 if (VerifyConfig.GetAllRIMDevices().Count > 0)
                     VerifyConfig.AddRemoveRIMZonesAddresses();
 
-                CaldaTia.DeviceTypeSetting VerifyDeviceType = (CaldaTia.DeviceTypeSetting)((CaldaTia.CIE)VerifyConfig.GetCIEDevice()).DeviceType.Value;
+                CaldaTia.DeviceTypeSetting VerifyDeviceType = (CaldaTia.DeviceTypeSetting)VerifyConfig.GetCIEDevice().DeviceType.Value;
                 VerifyDict = Compare.BuildInfoStructDictionary(VerifyDeviceType, VerifyConfig, WithZones);
             }
 
