@@ -42,7 +42,7 @@ namespace QuadeTo
 
             SlotType LastUsedFire = null;
 
-            SlotType FreeFireNoDependancy = null;
+            SlotType FreeFireNoDependency = null;
 
 
 
@@ -50,7 +50,7 @@ namespace QuadeTo
 
             SlotType LastUsedInfo = null;
 
-            SlotType FreeInfoNoDependancy = null;
+            SlotType FreeInfoNoDependency = null;
 
 
 
@@ -102,11 +102,11 @@ namespace QuadeTo
 
             if (FireUnusedSlots > 0)
             {
-                // FreeFire is the first unused Fire slot in the map. FreeFireNoDependancy is the
+                // FreeFire is the first unused Fire slot in the map. FreeFireNoDependency is the
                 // last one. They are the same slot when only one is unused.
                 FreeFire = devicemap.Where(dev => dev.PossibleType == FireInfoType.Fire && dev.ActualType == FireInfoType.Unused).First();
 
-                FreeFireNoDependancy = devicemap.Where(dev => dev.PossibleType == FireInfoType.Fire && dev.ActualType == FireInfoType.Unused).Last();
+                FreeFireNoDependency = devicemap.Where(dev => dev.PossibleType == FireInfoType.Fire && dev.ActualType == FireInfoType.Unused).Last();
 
             }
 
@@ -121,7 +121,7 @@ namespace QuadeTo
             {
                 FreeInfo = devicemap.Where(dev => dev.PossibleType == FireInfoType.Info && dev.ActualType == FireInfoType.Unused).First();
 
-                FreeInfoNoDependancy = devicemap.Where(dev => dev.PossibleType == FireInfoType.Info && dev.ActualType == FireInfoType.Unused).Last();
+                FreeInfoNoDependency = devicemap.Where(dev => dev.PossibleType == FireInfoType.Info && dev.ActualType == FireInfoType.Unused).Last();
 
             }
 
@@ -219,7 +219,7 @@ namespace QuadeTo
                             {
                                 // A Fire device is allowed only if the last unused Info slot comes
                                 // after the last used Info slot. Otherwise -1 is returned.
-                                if (FreeInfoNoDependancy != null && FreeInfoNoDependancy.Index > LastUsedInfo.Index)
+                                if (FreeInfoNoDependency != null && FreeInfoNoDependency.Index > LastUsedInfo.Index)
                                 {
                                     if (LastUsedFire != null)
                                     {
@@ -249,14 +249,14 @@ namespace QuadeTo
                     case FireInfoType.Info:
                         if (FireUnusedSlots > 0)
                         {
-                            if (FreeFireNoDependancy != null)
+                            if (FreeFireNoDependency != null)
                             {
                                 if (LastUsedFire != null)
                                 {
                                     // An Info device is allowed only if the last unused Fire slot
                                     // comes after the last used Fire slot. Otherwise -2 is
                                     // returned.
-                                    if (FreeFireNoDependancy.Index > LastUsedFire.Index)
+                                    if (FreeFireNoDependency.Index > LastUsedFire.Index)
                                     {
                                         if (LastUsedInfo != null)
                                         {
