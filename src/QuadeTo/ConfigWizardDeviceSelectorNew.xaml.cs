@@ -20,7 +20,7 @@ namespace QuadeTo
 		/// <summary>
 		/// List of All Resizeable Display items
 		/// </summary>
-		public List<Object> AllResizableDesplayObjects = new List<Object>();
+		public List<Object> AllResizableDisplayObjects = new List<Object>();
 
 		/// <summary>
 		///Remaining DetectName and total number of detectors.
@@ -359,7 +359,7 @@ namespace QuadeTo
 					tempAD.VB1.Height = rend_y;
 
 					//Add this displyaible objects to all resizeable list
-					AllResizableDesplayObjects.Add(tempAD);
+					AllResizableDisplayObjects.Add(tempAD);
 
 					TheCanvas.Children.Add(tempAD);
 
