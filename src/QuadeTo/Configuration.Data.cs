@@ -100,7 +100,7 @@ namespace QuadeTo
 
         #region Data
 
-        public const string SmartcellConfigurationExtention = "SCR";
+        public const string SmartcellConfigurationExtension = "SCR";
         public const int MAXIMUM_DEVICES = 64;
 
         public Project TheProject;

@@ -193,7 +193,7 @@ namespace QuadeTo
                 // New did, and onNewProject is not raised.
                 if (New(TheProject, true, "000000"))
                 {
-                    isOk = LoadCustomFormat(SmartcellConfigurationExtention, openFileDialog1.FileName);
+                    isOk = LoadCustomFormat(SmartcellConfigurationExtension, openFileDialog1.FileName);
                 }
 
                 if (isOk)
@@ -249,7 +249,7 @@ namespace QuadeTo
                 saveFileDialog1.FileName = Properties.Resources.PageLabel_NewProject + ".SCR";
 
             saveFileDialog1.FilterIndex = 0;
-            saveFileDialog1.DefaultExt = SmartcellConfigurationExtention;
+            saveFileDialog1.DefaultExt = SmartcellConfigurationExtension;
             saveFileDialog1.RestoreDirectory = true;
 
             if (saveFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
