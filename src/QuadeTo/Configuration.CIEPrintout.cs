@@ -155,15 +155,15 @@ namespace QuadeTo
             string firetone2 = "Tone " + firetone + "  " + QuadeTo.Properties.Resources.ResourceManager.GetString(firetonename, System.Globalization.CultureInfo.CurrentUICulture);
             printableContent.Add(new PrintLine(3, QuadeTo.Properties.Resources.SystemOptions_FireTone + DELIM + firetone2));
             // Same pattern as the fire tone, applied to the two-stage alert tone.
-            string twostonetone = TheCIE.AlertTone.Value.ToString();
-            string twostonetonename = "ToneNames_" + twostonetone;
-            string twostonetone2 = "Tone " + twostonetone + "  " + QuadeTo.Properties.Resources.ResourceManager.GetString(twostonetonename, System.Globalization.CultureInfo.CurrentUICulture);
-            printableContent.Add(new PrintLine(3, QuadeTo.Properties.Resources.SystemOptions_TwoStageTone + DELIM + twostonetone2));
+            string twostagetone = TheCIE.AlertTone.Value.ToString();
+            string twostagetonename = "ToneNames_" + twostagetone;
+            string twostagetone2 = "Tone " + twostagetone + "  " + QuadeTo.Properties.Resources.ResourceManager.GetString(twostagetonename, System.Globalization.CultureInfo.CurrentUICulture);
+            printableContent.Add(new PrintLine(3, QuadeTo.Properties.Resources.SystemOptions_TwoStageTone + DELIM + twostagetone2));
             // Same pattern again for the information tone.
-            string informaltcalltone = TheCIE.InformationTone.Value.ToString();
-            string informaltonetonename = "ToneNames_" + informaltcalltone;
-            string informaltonetone2 = "Tone " + informaltcalltone + "  " + QuadeTo.Properties.Resources.ResourceManager.GetString(informaltonetonename, System.Globalization.CultureInfo.CurrentUICulture);
-            printableContent.Add(new PrintLine(3, QuadeTo.Properties.Resources.SystemOptions_InfoTone + DELIM + informaltonetone2));
+            string infotone = TheCIE.InformationTone.Value.ToString();
+            string infotonename = "ToneNames_" + infotone;
+            string infotone2 = "Tone " + infotone + "  " + QuadeTo.Properties.Resources.ResourceManager.GetString(infotonename, System.Globalization.CultureInfo.CurrentUICulture);
+            printableContent.Add(new PrintLine(3, QuadeTo.Properties.Resources.SystemOptions_InfoTone + DELIM + infotone2));
 
             printableContent.Add(new PrintLine(2, QuadeTo.Properties.Resources.SystemOptions_SounderDur, true));
             printableContent.Add(new PrintLine(3, QuadeTo.Properties.Resources.SystemOptions_SounderDur + DELIM + TheCIE.ResoundSounderDuration.Description));
