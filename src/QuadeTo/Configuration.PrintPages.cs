@@ -357,7 +357,7 @@ namespace QuadeTo
             // and 1 get two cells, 250 units apart. Elements 2 to 6 get a ruled row with a third
             // cell that is optional.
             char[] firstColumnSeparator = new char[] { '`' };
-            string columnSpliter = "`";
+            string columnSplitter = "`";
             // One row fewer than fits within the margin bounds. For example, a margin height of
             // 900 with a font height of 18 gives 900 / 18 - 1 = 49 rows. The cast truncates any
             // partial row.
@@ -386,7 +386,7 @@ namespace QuadeTo
                     {
                         // The Contains check guarantees that Split yields at least two parts, so
                         // lineElements[1] exists.
-                        if (elements[0].Contains(columnSpliter))
+                        if (elements[0].Contains(columnSplitter))
                         {
                             string[] lineElements = elements[0].Split(firstColumnSeparator);
                             ev_args.Graphics.DrawString(lineElements[0], aFont, Brushes.Black, leftPos, publicHeight, new StringFormat());
@@ -406,7 +406,7 @@ namespace QuadeTo
                     }
                     if (elements.Count() > 1)
                     {
-                        if (elements[1].Contains(columnSpliter))
+                        if (elements[1].Contains(columnSplitter))
                         {
                             string[] lineElements = elements[1].Split(firstColumnSeparator);
                             ev_args.Graphics.DrawString(lineElements[0], aFont, Brushes.Black, leftPos, publicHeight, new StringFormat());
@@ -421,7 +421,7 @@ namespace QuadeTo
                     }
                     if (elements.Count() > 2)
                     {
-                        if (elements[2].Contains(columnSpliter))
+                        if (elements[2].Contains(columnSplitter))
                         {
                             string[] lineElements = elements[2].Split(firstColumnSeparator);
                             // Columns 425, 760 and 1000 are fixed page coordinates, independent of
@@ -459,7 +459,7 @@ namespace QuadeTo
                     // Columns 3 to 6 repeat the column 2 layout at the indent reached so far.
                     if (elements.Count() > 3)
                     {
-                        if (elements[3].Contains(columnSpliter))
+                        if (elements[3].Contains(columnSplitter))
                         {
                             string[] lineElements = elements[3].Split(firstColumnSeparator);
                             ev_args.Graphics.DrawLine(pen, new PointF(leftPos, publicHeight + font.GetHeight(ev_args.Graphics)), new PointF(leftPos, publicHeight));
@@ -487,7 +487,7 @@ namespace QuadeTo
                     }
                     if (elements.Count() > 4)
                     {
-                        if (elements[4].Contains(columnSpliter))
+                        if (elements[4].Contains(columnSplitter))
                         {
                             string[] lineElements = elements[4].Split(firstColumnSeparator);
                             ev_args.Graphics.DrawLine(pen, new PointF(leftPos, publicHeight + font.GetHeight(ev_args.Graphics)), new PointF(leftPos, publicHeight));
@@ -518,7 +518,7 @@ namespace QuadeTo
                     }
                     if (elements.Count() > 5)
                     {
-                        if (elements[5].Contains(columnSpliter))
+                        if (elements[5].Contains(columnSplitter))
                         {
                             string[] lineElements = elements[5].Split(firstColumnSeparator);
                             ev_args.Graphics.DrawLine(pen, new PointF(leftPos, publicHeight + font.GetHeight(ev_args.Graphics)), new PointF(leftPos, publicHeight));
@@ -551,7 +551,7 @@ namespace QuadeTo
                     // printed.
                     if (elements.Count() > 6)
                     {
-                        if (elements[6].Contains(columnSpliter))
+                        if (elements[6].Contains(columnSplitter))
                         {
                             string[] lineElements = elements[6].Split(firstColumnSeparator);
                             ev_args.Graphics.DrawLine(pen, new PointF(leftPos, publicHeight + font.GetHeight(ev_args.Graphics)), new PointF(leftPos, publicHeight));
