@@ -21,7 +21,7 @@ namespace QuadeTo
 		{
 			// Each label/value line is one string with this character between label and value, so
 			// a backtick inside a value cannot be told apart from it.
-			const string seperator = "`";
+			const string separator = "`";
 
 			// This must be set before the page length is worked out, since its line height is the
 			// divisor.
@@ -39,35 +39,35 @@ namespace QuadeTo
 			// line.
 			PrintLines.Add(new PrintLine(0, GetCIEDevice().Description, true));
 			PrintLines.Add(new PrintLine(1, Properties.Resources.CIE_General_Tab, true));
-			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_General_SystemIdent + seperator + GetCIEDevice().GetIdent()));
-			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_General_SoftwarePack + seperator + GetCIEDevice().Software_Package.Description));
-			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_General_FrontScreen + seperator + GetCIEDevice().LocationTexts[0]));
+			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_General_SystemIdent + separator + GetCIEDevice().GetIdent()));
+			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_General_SoftwarePack + separator + GetCIEDevice().Software_Package.Description));
+			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_General_FrontScreen + separator + GetCIEDevice().LocationTexts[0]));
 			// Voltage and fascia language come from the SKU table entry for the panel's SKU
 			// number, not from the panel itself.
-			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_VoltageSelection + seperator + Form1.TheSKUManager.GetValidSKUbySKU_Number(GetCIEDevice().SKU_Number).Voltage.Description));
-			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_FasciaLanguage + seperator + Form1.TheSKUManager.GetValidSKUbySKU_Number(GetCIEDevice().SKU_Number).Language.Description));
+			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_VoltageSelection + separator + Form1.TheSKUManager.GetValidSKUbySKU_Number(GetCIEDevice().SKU_Number).Voltage.Description));
+			PrintLines.Add(new PrintLine(2, Properties.Resources.CIE_FasciaLanguage + separator + Form1.TheSKUManager.GetValidSKUbySKU_Number(GetCIEDevice().SKU_Number).Language.Description));
 			PrintLines.Add(new PrintLine(1, Properties.Resources.CIE_ZoneMonitor_Tab, true));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.PanelOptions_SystemTime, true));
 			// The time and date are the clock at print time shifted by SystemTimeOffset, not a
 			// stored value.
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_Time + seperator + DateTime.Now.Add(SystemTimeOffset).ToShortTimeString()));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_Date + seperator + DateTime.Now.Add(SystemTimeOffset).ToShortDateString()));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_DateFormat + seperator + GetCIEDevice().SysTimeDateFormat.Description));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_TimeZone + seperator + SystemTimeZone));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_Time + separator + DateTime.Now.Add(SystemTimeOffset).ToShortTimeString()));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_Date + separator + DateTime.Now.Add(SystemTimeOffset).ToShortDateString()));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_DateFormat + separator + GetCIEDevice().SysTimeDateFormat.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_TimeZone + separator + SystemTimeZone));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.PanelOptions_Maintenance, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_MaintReminder + seperator + GetCIEDevice().MaintenanceReminder.Description));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_MaintDate + seperator + GetCIEDevice().MaintenanceDate.ToShortDateString()));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_MaintMsg + seperator + GetCIEDevice().MaintenanceMessage));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_MaintReminder + separator + GetCIEDevice().MaintenanceReminder.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_MaintDate + separator + GetCIEDevice().MaintenanceDate.ToShortDateString()));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_MaintMsg + separator + GetCIEDevice().MaintenanceMessage));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.PanelOptions_ControlPanel, true));
 			// FunctionButtons needs at least two entries.
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_Func1 + seperator + GetCIEDevice().FunctionButtons[0].Description));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_Func2 + seperator + GetCIEDevice().FunctionButtons[1].Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_Func1 + separator + GetCIEDevice().FunctionButtons[0].Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_Func2 + separator + GetCIEDevice().FunctionButtons[1].Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.PanelOptions_ControlBuzzer, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_BuzzFire + seperator + GetCIEDevice().Buzzer_Alarm.Description));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_BuzzFault + seperator + GetCIEDevice().Buzzer_Fault.Description));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_KeyVol + seperator + GetCIEDevice().Buzzer_Keypad.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_BuzzFire + separator + GetCIEDevice().Buzzer_Alarm.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_BuzzFault + separator + GetCIEDevice().Buzzer_Fault.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_KeyVol + separator + GetCIEDevice().Buzzer_Keypad.Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.PanelOptions_HostPanel, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_HostPanel + seperator + GetCIEDevice().ZoneMonitorHostPanel.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.PanelOptions_HostPanel + separator + GetCIEDevice().ZoneMonitorHostPanel.Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.Device_Edit_009, true)); // Sounders
 			string DefaultToneNum = GetCIEDevice().FireTone.Value.ToString();
 			string DefaultSoundName = "ToneNames_" + DefaultToneNum;
@@ -75,27 +75,27 @@ namespace QuadeTo
 			// 3 reads "ToneNames_3". A missing key gives null, which concatenates as empty,
 			// leaving just "Tone 3  ".
 			string FinalName = "Tone " + DefaultToneNum + "  " + Properties.Resources.ResourceManager.GetString(DefaultSoundName, System.Globalization.CultureInfo.CurrentUICulture);
-			PrintLines.Add(new PrintLine(3, Properties.Resources.ZoneMonitor_DefaultTone + seperator + FinalName));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.ZoneMonitor_DefaultTone + separator + FinalName));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.SystemOptions_SounderDur, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_SounderDur + seperator + GetCIEDevice().ResoundSounderDuration.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_SounderDur + separator + GetCIEDevice().ResoundSounderDuration.Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.ZoneMonitor_SounderActivation, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.ZoneMonitor_SounderActivation + seperator + GetCIEDevice().ZoneMonitorAutoSoundActivate.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.ZoneMonitor_SounderActivation + separator + GetCIEDevice().ZoneMonitorAutoSoundActivate.Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.ZoneMonitor_SounderOff, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.ZoneMonitor_SounderOff + seperator + GetCIEDevice().ZoneMonitorAutoSoundOff.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.ZoneMonitor_SounderOff + separator + GetCIEDevice().ZoneMonitorAutoSoundOff.Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.ZoneMonitor_PulsedOutput, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_FireRelay + seperator + GetCIEDevice().ZoneMonitorPulseDelayFire.Description));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_FaultRelay + seperator + GetCIEDevice().ZoneMonitorPulseDelayFault.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_FireRelay + separator + GetCIEDevice().ZoneMonitorPulseDelayFire.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_FaultRelay + separator + GetCIEDevice().ZoneMonitorPulseDelayFault.Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.SystemOptions_DeviceLED, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_DeviceHealthy + seperator + GetCIEDevice().DeviceHealthyLED.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_DeviceHealthy + separator + GetCIEDevice().DeviceHealthyLED.Description));
 			PrintLines.Add(new PrintLine(2, Properties.Resources.ZoneMonitorPanelLEDs, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.ZoneMonitorPanelLEDs + seperator + GetCIEDevice().ZoneMonitorPanelLEDs.Description));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.ZoneMonitorPanelLEDs + separator + GetCIEDevice().ZoneMonitorPanelLEDs.Description));
 			PrintLines.Add(new PrintLine(1, Properties.Resources.SystemOptions_RadioChannels, true)); // Radio Channel
 			PrintLines.Add(new PrintLine(2, Properties.Resources.SystemOptions_RadioChannelsInUse, true));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel1 + seperator + GetCIEDevice().ChannelUsed1.ToString()));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel2 + seperator + GetCIEDevice().ChannelUsed2.ToString()));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel3 + seperator + GetCIEDevice().ChannelUsed3.ToString()));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel4 + seperator + GetCIEDevice().ChannelUsed4.ToString()));
-			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel5 + seperator + GetCIEDevice().ChannelUsed5.ToString()));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel1 + separator + GetCIEDevice().ChannelUsed1.ToString()));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel2 + separator + GetCIEDevice().ChannelUsed2.ToString()));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel3 + separator + GetCIEDevice().ChannelUsed3.ToString()));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel4 + separator + GetCIEDevice().ChannelUsed4.ToString()));
+			PrintLines.Add(new PrintLine(3, Properties.Resources.SystemOptions_Channel5 + separator + GetCIEDevice().ChannelUsed5.ToString()));
 			PrintLines.Add(new PrintLine(1, Properties.Resources.CIE_User_Tab, true));
 			PrintLines.Add(new PrintLine(1, Properties.Resources.AddDevice_Fire, true));
 			foreach (TELLERABasicDevice CurDev in GetDevicesByTypeExcludingParents(FireInfoType.Fire).OrderBy(dev => dev.GetAddress()))
