@@ -1810,7 +1810,7 @@ namespace QuadeTo
                             // repeats every second until stopped. Anything in
                             // UIWaitTimer_UpdateSignals that touches WPF therefore has to go
                             // through the dispatcher.
-                            UIWaitTimer = new System.Timers.Timer(1000);
+                            UIWaitTimer = new System.Timers.Timer(ONE_SECOND);
                             UIWaitTimer.Elapsed += UIWaitTimer_UpdateSignals;
                             UIWaitTimer.Start();
                         }
@@ -1909,7 +1909,7 @@ namespace QuadeTo
                             TheProject.TheConfig.CurrentView.RefreshView();
                             // Same timer pattern as UpdateSignals: Elapsed fires every 1000 ms on
                             // a thread-pool thread until the timer is stopped.
-                            UIWaitTimer = new System.Timers.Timer(1000);
+                            UIWaitTimer = new System.Timers.Timer(ONE_SECOND);
                             UIWaitTimer.Elapsed += UIWaitTimer_UpdateStatus;
                             UIWaitTimer.Start();
                         }

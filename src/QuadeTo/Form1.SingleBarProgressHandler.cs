@@ -57,7 +57,7 @@ namespace QuadeTo
 
                 // Created but not started; only the completion event starts it, and Finished
                 // follows 2000 ms later.
-                _FinishTimer = new Timer { Interval = 2000 };
+                _FinishTimer = new Timer { Interval = TWO_SECONDS };
                 _FinishTimer.Elapsed += _FinishTimer_Elapsed;
             }
             /// <summary>

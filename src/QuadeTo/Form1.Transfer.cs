@@ -33,7 +33,7 @@ namespace QuadeTo
             }
             ValidSerialPorts = new List<Serial>();
             SerialCIEsList.Clear();
-            Serial.SearchForPanels(5000, SerialPanelFound);
+            Serial.SearchForPanels(FIVE_SECONDS, SerialPanelFound);
         }
 
         private void SerialPanelFound(Serial ThePort)
@@ -167,7 +167,7 @@ namespace QuadeTo
             }
 
             TheProgressBar = new IProgressType();
-            GetConfigActivation Activation = new GetConfigActivation(TheProject.TheCommsStream, TheProgressBar, Properties.Resources.ProgressBar_Activating, true, 30000, Activation_OnTimeout);
+            GetConfigActivation Activation = new GetConfigActivation(TheProject.TheCommsStream, TheProgressBar, Properties.Resources.ProgressBar_Activating, true, THIRTY_SECONDS, Activation_OnTimeout);
             TriplePktHandler.ProgressHandlerActivate = Activation.Progress;
             Activation.OnComplete += Activation_OnComplete;
         }
@@ -232,7 +232,7 @@ namespace QuadeTo
                 }
 
                 TheProject.TheConfig = TheConfig;
-                Waiter = new Timer(1000);
+                Waiter = new Timer(ONE_SECOND);
                 Waiter.Elapsed += OnWaitDisablementElapsed;
                 Waiter.Start();
             }));

@@ -497,7 +497,7 @@ namespace QuadeTo
             }
             // The 2000 ms delay comes before the comms port is closed and the outcome dialog is
             // raised.
-            CloseDelay = new System.Timers.Timer(2000);
+            CloseDelay = new System.Timers.Timer(TWO_SECONDS);
             CloseDelay.Elapsed += CloseDelay_Elapsed;
             CloseDelay.Start();
         }
@@ -693,7 +693,7 @@ namespace QuadeTo
             }
 
             // The comparison is deferred by 1 s and then run on the UI thread.
-            DeferVerifyTimer = new System.Timers.Timer(1000);
+            DeferVerifyTimer = new System.Timers.Timer(ONE_SECOND);
             DeferVerifyTimer.Elapsed += DeferVerifyTimer_Elapsed;
             DeferVerifyTimer.Start();
         }

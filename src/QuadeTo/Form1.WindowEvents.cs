@@ -627,7 +627,7 @@ namespace QuadeTo
 					if (DialogTimer == null)
 					{
 						DialogTimer = new Timer();
-						DialogTimer.Interval = 500;
+						DialogTimer.Interval = HALF_SECOND;
 						DialogTimer.Elapsed += new ElapsedEventHandler(DialogTimer_Elapsed);
 						DialogTimer.Start();
 					}
