@@ -494,7 +494,7 @@ namespace QuadeTo
                 Idx;                    // Counter
             UInt32
                 FireCount = 0,          // Count of fire devices
-                MaxSlots = 64;          // Maximum slots total available
+                MaxSlots = MAXIMUM_DEVICES;          // Maximum slots total available
             SlotType
                 FirstUnusedFireSlot = null,         // First fire unused slot - use with 'FireCount' to determine next fire slot to use base on address
                 LastUnusedFireSlot = null,  // Last unused fire slot or first slot if none
