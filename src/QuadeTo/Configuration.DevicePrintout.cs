@@ -535,8 +535,7 @@ namespace QuadeTo
                             // DeviceIconPath must be an absolute URI, or the Uri constructor
                             // throws UriFormatException. Devices with no icon path get a row
                             // without an image.
-                            var imgpath = new Uri(dev.DeviceIconPath); 
-                            BOMList.Add(new PrintLine( imgpath, 0, desc+ delimit + count.ToString()+ delimit + dev.SKU_Number ) );
+                            BOMList.Add(new PrintLine( new Uri(dev.DeviceIconPath), 0, desc+ delimit + count.ToString()+ delimit + dev.SKU_Number ) );
                         }
                         else BOMList.Add(new PrintLine(0, desc + delimit + count.ToString() + delimit + dev.SKU_Number ) );
                         // Stops after the first device that has this SKU, so each part number gets

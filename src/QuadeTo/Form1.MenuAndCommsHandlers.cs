@@ -316,8 +316,7 @@ namespace QuadeTo
             // way.
             if (Program.TELLERAMenu.Level2Items[(int)Index].Enabled)
             {
-                MenuStructure.MenuEvents ev = Program.TELLERAMenu.Level2Items[(int)Index].Clicked();
-                ProcessEvent(ev);
+                ProcessEvent(Program.TELLERAMenu.Level2Items[(int)Index].Clicked());
             }
 
             UpdateMenuDisplay(0);

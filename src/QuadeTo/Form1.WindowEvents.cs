@@ -234,8 +234,7 @@ namespace QuadeTo
 						ViewEditCIE2 sss = (ViewEditCIE2)TheProject.TheConfig.CurrentView;
 						// Tabs are matched by their x:Name; a tab not listed keeps the main index
 						// page.
-						string ss = (sss.CIEEditTabControl.SelectedItem as TabItem).Name;
-						switch (ss)
+						switch ((sss.CIEEditTabControl.SelectedItem as TabItem).Name)
 						{
 							case "PanelSettingsTab":
 								HelpFileName = MoreTextStrings.HelpFile_PanelSettings;
@@ -668,8 +667,7 @@ namespace QuadeTo
 				test.VB1.Height = this.NotificationWorkArea.Height * 0.8;
 				test.VB1.Width = this.NotificationWorkArea.Width * 0.8;
 			}
-			Brush bb = Brushes.Transparent;
-			NotificationArea.Background = bb;
+			NotificationArea.Background = Brushes.Transparent;
 		}
 
 		/// <summary>
