@@ -496,11 +496,11 @@ namespace QuadeTo
                 FireCount = 0,          // Count of fire devices
                 MaxSlots = MAXIMUM_DEVICES;          // Maximum slots total available
             SlotType
-                FirstUnusedFireSlot = null,         // First fire unused slot - use with 'FireCount' to determine next fire slot to use base on address
-                LastUnusedFireSlot = null,  // Last unused fire slot or first slot if none
+                LastUnusedFireSlot = null,         // Last unused fire slot, taken by an info device that finds no room in the Info region
+                FirstUnusedInfoSlot = null,  // First unused info slot; info addresses are offsets from it
                 LastFireSlot = null;
             Int32
-                HighestInfoSlotID = 0;
+                UsedFireSlotCount = 0;
 
             // Dim -
             SlotType[] DeviceMap = new SlotType[MAXIMUM_DEVICES + 1];   // 0-63 (64)
@@ -532,7 +532,7 @@ namespace QuadeTo
             {
                 // This holds the lowest-index Info slot that is still Unused. With nothing loaded
                 // yet, that is the first slot past 32.
-                LastUnusedFireSlot = DeviceMap.Where(dev => dev.PossibleType == FireInfoType.Info && dev.ActualType == FireInfoType.Unused).First();
+                FirstUnusedInfoSlot = DeviceMap.Where(dev => dev.PossibleType == FireInfoType.Info && dev.ActualType == FireInfoType.Unused).First();
             }
 
             // 2) Now, we set 'possible slot' types based on device types...CIE, only allow CIE - Fire devices, only allow Fire, etc.
@@ -584,7 +584,7 @@ namespace QuadeTo
                                 // kept.
                                 if (DeviceMap.Where(dev => dev.PossibleType == FireInfoType.Info && dev.ActualType == FireInfoType.Unused).ToList().Count() > 0)
                                 {
-                                    LastUnusedFireSlot = DeviceMap.Where(dev => dev.PossibleType == FireInfoType.Info && dev.ActualType == FireInfoType.Unused).First();
+                                    FirstUnusedInfoSlot = DeviceMap.Where(dev => dev.PossibleType == FireInfoType.Info && dev.ActualType == FireInfoType.Unused).First();
                                 }
                                 break;
                             }
@@ -594,13 +594,13 @@ namespace QuadeTo
 
                                 if (DeviceMap.Where(dev => dev.PossibleType == FireInfoType.Info && dev.ActualType == FireInfoType.Unused).ToList().Count() > 0) // These are a)undefined  to be 'fire' type or b)not used yet
                                 {   // Available Given Address - One or more undefined ActualType slots = also undefined PossibleType slots (this is important for the logic that follows)!!
-                                    if (LastUnusedFireSlot != null)
+                                    if (FirstUnusedInfoSlot != null)
                                     {
                                         // An info address is an offset from the first unused Info
                                         // slot. With that slot at 33, info address 5 maps to slot
                                         // 37.
                                         Int32
-                                            IndexTest = LastUnusedFireSlot.Index + (DevAddress - 1);
+                                            IndexTest = FirstUnusedInfoSlot.Index + (DevAddress - 1);
 
                                         // MaxSlots is 64 less one per repeater, so with two
                                         // repeaters any target slot above 62 is not used. The
@@ -615,11 +615,10 @@ namespace QuadeTo
                                             // device is left out of the map.
                                             if (DeviceMap.Where(dev => dev.PossibleType == FireInfoType.Fire && dev.ActualType == FireInfoType.Unused).ToList().Count() > 0)
                                             {
-                                                // Last() picks the highest-index unused Fire slot,
-                                                // whatever the variable name says.
-                                                FirstUnusedFireSlot = DeviceMap.Where(dev => dev.PossibleType == FireInfoType.Fire && dev.ActualType == FireInfoType.Unused).Last();
+                                                // Last() picks the highest-index unused Fire slot.
+                                                LastUnusedFireSlot = DeviceMap.Where(dev => dev.PossibleType == FireInfoType.Fire && dev.ActualType == FireInfoType.Unused).Last();
 
-                                                DeviceMap[FirstUnusedFireSlot.Index] = new SlotType(FirstUnusedFireSlot.Index, DevAddress, d.FireInfoType.Value, d.FireInfoType.Value);
+                                                DeviceMap[LastUnusedFireSlot.Index] = new SlotType(LastUnusedFireSlot.Index, DevAddress, d.FireInfoType.Value, d.FireInfoType.Value);
                                             }
                                         }
                                     }
@@ -630,13 +629,13 @@ namespace QuadeTo
                                     // borrow an unused Fire slot.
                                     if (DeviceMap.Where(dev => dev.PossibleType == FireInfoType.Fire && dev.ActualType == FireInfoType.Unused).ToList().Count() > 0)
                                     {
-                                        FirstUnusedFireSlot = DeviceMap.Where(dev => dev.PossibleType == FireInfoType.Fire && dev.ActualType == FireInfoType.Unused).Last();
+                                        LastUnusedFireSlot = DeviceMap.Where(dev => dev.PossibleType == FireInfoType.Fire && dev.ActualType == FireInfoType.Unused).Last();
                                     }
 
                                     // This is the number of occupied Fire slots, not a slot index.
-                                    HighestInfoSlotID = DeviceMap.Where(dev => dev.PossibleType == FireInfoType.Fire && dev.ActualType == FireInfoType.Fire).ToList().Count();
+                                    UsedFireSlotCount = DeviceMap.Where(dev => dev.PossibleType == FireInfoType.Fire && dev.ActualType == FireInfoType.Fire).ToList().Count();
 
-                                    if (HighestInfoSlotID > 0)
+                                    if (UsedFireSlotCount > 0)
                                     {
                                         LastFireSlot = DeviceMap.Where(dev => dev.PossibleType == FireInfoType.Fire && dev.ActualType == FireInfoType.Fire).Last();
                                     }
@@ -644,13 +643,13 @@ namespace QuadeTo
                                     // The info device takes the highest unused Fire slot only when
                                     // no fire device is placed yet, or when that slot lies above
                                     // the last occupied fire slot.
-                                    if (HighestInfoSlotID == 0 || (HighestInfoSlotID > 0 && FirstUnusedFireSlot.Index > LastFireSlot.Index))
+                                    if (UsedFireSlotCount == 0 || (UsedFireSlotCount > 0 && LastUnusedFireSlot.Index > LastFireSlot.Index))
                                     {
                                         // No real fire devices exist...or if some already exist...then use this device's address in place of the unused fire address
                                         // (ie. In a loop Range 17-48 repeater scenario we used addresses 49-61, however fire slots 17-48 go unused)
                                         // so we should move this device to the unused fire slot.  Pointless (will always be faster overall keeping same address)
                                         // but consistent
-                                        DeviceMap[FirstUnusedFireSlot.Index] = new SlotType(FirstUnusedFireSlot.Index, DevAddress, d.FireInfoType.Value, d.FireInfoType.Value);
+                                        DeviceMap[LastUnusedFireSlot.Index] = new SlotType(LastUnusedFireSlot.Index, DevAddress, d.FireInfoType.Value, d.FireInfoType.Value);
                                     }
                                 }
                                 break;
