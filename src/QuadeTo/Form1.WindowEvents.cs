@@ -626,7 +626,7 @@ namespace QuadeTo
 					if (DialogTimer == null)
 					{
 						DialogTimer = new Timer();
-						DialogTimer.Interval = HALF_SECOND;
+						DialogTimer.Interval = 500;
 						DialogTimer.Elapsed += new ElapsedEventHandler(DialogTimer_Elapsed);
 						DialogTimer.Start();
 					}
