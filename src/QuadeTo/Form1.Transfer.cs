@@ -73,9 +73,9 @@ namespace QuadeTo
             _ConfigToDownload = TheConfig;
 
             OutputFileStream = new FileStream(System.IO.Path.GetTempFileName(), FileMode.Create, FileAccess.Write, FileShare.None, 4096, FileOptions.DeleteOnClose);
-            TheNulIOStream = new StoredCommsPort(OutputFileStream, true, false);
-            NullConfigSetter = new TalvoMex.CIEComms.DownloadAllDevicesToCIE(TheNulIOStream, TheConfig, new IProgressType(), TalvoMex.CIEComms.SystemPartitionCodes.Inactive, 0);
-            ((StoredCommsPort)TheNulIOStream).FlushInput();
+            TheNullIOStream = new StoredCommsPort(OutputFileStream, true, false);
+            NullConfigSetter = new TalvoMex.CIEComms.DownloadAllDevicesToCIE(TheNullIOStream, TheConfig, new IProgressType(), TalvoMex.CIEComms.SystemPartitionCodes.Inactive, 0);
+            ((StoredCommsPort)TheNullIOStream).FlushInput();
             ThePacketCount = NullConfigSetter.PacketCount;
             // Only the file is closed: disposing the stored port's handler would stop the timer
             // the live link shares.

@@ -221,7 +221,7 @@ namespace QuadeTo
         private SingleBarProgressHandler SinglePktHandler;
         private DualPacketProgressHandler DualPktHandler;
         private TriplePacketProgressHandler TriplePktHandler;
-        private ICommsStream TheNulIOStream;
+        private ICommsStream TheNullIOStream;
         private DownloadAllDevicesToCIE NullConfigSetter;
         private int ThePacketCount;
         private int TheProgressCount;
