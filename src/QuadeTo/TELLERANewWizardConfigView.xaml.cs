@@ -309,7 +309,7 @@ namespace QuadeTo
                 }
                 else
                 {
-                    //If there are no devices then just show the matrix structure always. TELLERA-1401
+                    //If there are no devices then just show the matrix structure always.
                     TheConfig.RequestView(new TELLERAMatrixViewNew(TheConfig.MAXIMUM_CONFIG_INFO_DEVICES,
                                                              TheConfig.MAXIMUM_CONFIG_FIRE_DEVICES,
                                                              TheConfig.MatrixViewSettings));
