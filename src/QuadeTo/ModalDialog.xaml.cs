@@ -374,7 +374,7 @@ namespace QuadeTo
             double factor = 1.5;
             if (Form1.TheForm1 != null)
             {
-                ratio = (double)Form1.TheForm1.ActualWidth / (double)Form1.TheForm1.ActualHeight;
+                ratio = Form1.TheForm1.ActualWidth / Form1.TheForm1.ActualHeight;
             }
             // The aspect ratio is taken from the content-based height before the width changes, so
             // the new height keeps the same shape.
@@ -384,9 +384,9 @@ namespace QuadeTo
                 // Example: a 1200×600 main form has a ratio of 2, which is above 1.5, so the width
                 // is 1200 / 4.25 ≈ 282.4. With a 500×150 viewbox, the height becomes 282.4 / 3.33
                 // ≈ 84.7.
-                VB1.Width = (double)Form1.TheForm1.ActualWidth / (ratio > 1.5 ? 4.25d : 3);
+                VB1.Width = Form1.TheForm1.ActualWidth / (ratio > 1.5 ? 4.25d : 3);
                 VB1.Height = VB1.Width / ratio1;
-                factor = (double)Form1.TheForm1.ActualWidth / (double)Form1.TheForm1.NotificationArea.ActualWidth;
+                factor = Form1.TheForm1.ActualWidth / Form1.TheForm1.NotificationArea.ActualWidth;
             }
             VB1.Height *= factor;
             VB1.Width *= factor;

@@ -773,27 +773,27 @@ namespace QuadeTo
                         // The first matching used channel sets the flag. Otherwise the flag is
                         // cleared, so a channel no longer used in a new configuration loses its
                         // mark.
-                        if (TheCIE.ChannelUsed1 == (int)Value.Channel + 1)
+                        if (TheCIE.ChannelUsed1 == Value.Channel + 1)
                         {
                             Value.ChannelInUse = true;
                         }
                         else
-                            if (TheCIE.ChannelUsed2 == (int)Value.Channel + 1)
+                            if (TheCIE.ChannelUsed2 == Value.Channel + 1)
                         {
                             Value.ChannelInUse = true;
                         }
                         else
-                            if (TheCIE.ChannelUsed3 == (int)Value.Channel + 1)
+                            if (TheCIE.ChannelUsed3 == Value.Channel + 1)
                         {
                             Value.ChannelInUse = true;
                         }
                         else
-                            if (TheCIE.ChannelUsed4 == (int)Value.Channel + 1)
+                            if (TheCIE.ChannelUsed4 == Value.Channel + 1)
                         {
                             Value.ChannelInUse = true;
                         }
                         else
-                            if (TheCIE.ChannelUsed5 == (int)Value.Channel + 1)
+                            if (TheCIE.ChannelUsed5 == Value.Channel + 1)
                         {
                             Value.ChannelInUse = true;
                         }

@@ -226,7 +226,7 @@ namespace QuadeTo
                 int v2 = 0;
                 int v3 = 0;
                 // Value 0 is excluded for every firmware level.
-                if ((int)entry.Value == 0)
+                if (entry.Value == 0)
                 {
                     //Never show IZM
                     continue;
@@ -235,12 +235,12 @@ namespace QuadeTo
                 // and 2 are offered.
                 if (_TheCIEDevice.FirmwareLevel >= new CaldaTia.FirmwareLevelType(6, 0, 0, CaldaTia.PanelTypeSettings.SmartCellCIE))
                 {
-                    if ((int)entry.Value < 3)
+                    if (entry.Value < 3)
                         continue;
                 }
                 else
                 {
-                    if ((int)entry.Value > 2)
+                    if (entry.Value > 2)
                         continue;
                 }
                 // The ref arguments follow GetPackDimensions' parameter order. Of the five

@@ -28,7 +28,7 @@ namespace QuadeTo
             BasicDescriptionLookup<CaldaTia.SoftwarePackages>.ValueClass thepack = (BasicDescriptionLookup<CaldaTia.SoftwarePackages>.ValueClass)e.AddedItems[0];
             // Compared before the assignment below so it sees the old package. A changed package
             // rebuilds the whole view at the end of this method.
-            if ((int)this._TheCIEDevice.Software_Package.Value != (int)thepack.Value)
+            if ((int)this._TheCIEDevice.Software_Package.Value != thepack.Value)
             {
                 this.needtoreload = true;
             }
@@ -150,7 +150,7 @@ namespace QuadeTo
 
         private void MaintenanceReminder_Changed(object sender, RoutedEventArgs e)
         {
-            this._TheCIEDevice.MaintenanceReminder = (EnableDisableSetting)(bool)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
+            this._TheCIEDevice.MaintenanceReminder = (EnableDisableSetting)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
             // The main and ZM sets of maintenance controls are shown and hidden together. Hidden
             // rather than Collapsed keeps their layout space.
             if (((System.Windows.Controls.CheckBox)sender).IsChecked.Value)
@@ -185,7 +185,7 @@ namespace QuadeTo
         }
         private void EnergySaveMode_Changed(object sender, RoutedEventArgs e)
         {
-            this._TheCIEDevice.EnergySaveMode = (EnableDisableSetting)(bool)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
+            this._TheCIEDevice.EnergySaveMode = (EnableDisableSetting)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
             if (this._TheCIEDevice.EnergySaveMode.Value == EnableDisableSettings.Enabled)
             {
                 EnergyImage.Source = new BitmapImage(new Uri("pack://application:,,,/Graphics\\Misc Icons\\GreenLeafNew.png"));
@@ -198,13 +198,13 @@ namespace QuadeTo
         }
         private void FaultsLatching_Changed(object sender, RoutedEventArgs e)
         {
-            this._TheCIEDevice.FaultsLatching = (EnableDisableSetting)(bool)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
+            this._TheCIEDevice.FaultsLatching = (EnableDisableSetting)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
             this._TheConfiguration.DirtyFlag = true;
         }
 
         private void PanelBuzzer_Alarm_Changed(object sender, RoutedEventArgs e)
         {
-            this._TheCIEDevice.Buzzer_Alarm = (EnableDisableSetting)(bool)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
+            this._TheCIEDevice.Buzzer_Alarm = (EnableDisableSetting)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
             // Turning the alarm buzzer off is flagged as an EN54 conflict on both markers for this
             // setting.
             if (((System.Windows.Controls.CheckBox)sender).IsChecked.Value == false)
@@ -225,7 +225,7 @@ namespace QuadeTo
         {
             // Writes the same Buzzer_Alarm setting as the handler above but updates only the ZM
             // marker.
-            this._TheCIEDevice.Buzzer_Alarm = (EnableDisableSetting)(bool)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
+            this._TheCIEDevice.Buzzer_Alarm = (EnableDisableSetting)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
             if (((System.Windows.Controls.CheckBox)sender).IsChecked.Value == false)
             {
                 ZMEN54_Exclaim2.Visibility = Visibility.Visible;
@@ -240,7 +240,7 @@ namespace QuadeTo
 
         private void PanelBuzzer_Fault_Changed(object sender, RoutedEventArgs e)
         {
-            this._TheCIEDevice.Buzzer_Fault = (EnableDisableSetting)(bool)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
+            this._TheCIEDevice.Buzzer_Fault = (EnableDisableSetting)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
             // Turning the fault buzzer off is flagged as an EN54 conflict on both markers.
             if (((System.Windows.Controls.CheckBox)sender).IsChecked.Value == false)
             {
@@ -260,7 +260,7 @@ namespace QuadeTo
         {
             // Writes the same Buzzer_Fault setting as PanelBuzzer_Fault_Changed but updates only
             // the ZM marker.
-            this._TheCIEDevice.Buzzer_Fault = (EnableDisableSetting)(bool)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
+            this._TheCIEDevice.Buzzer_Fault = (EnableDisableSetting)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
             if (((System.Windows.Controls.CheckBox)sender).IsChecked.Value == false)
             {
                 ZMEN54_Exclaim3.Visibility = Visibility.Visible;
@@ -275,12 +275,12 @@ namespace QuadeTo
 
         private void PanelBuzzer_Information_Alerts_Changed(object sender, RoutedEventArgs e)
         {
-            this._TheCIEDevice.Buzzer_Information_Alerts = (EnableDisableSetting)(bool)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
+            this._TheCIEDevice.Buzzer_Information_Alerts = (EnableDisableSetting)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
             this._TheConfiguration.DirtyFlag = true;
         }
         private void PanelBuzzer_Information_Faults_Changed(object sender, RoutedEventArgs e)
         {
-            this._TheCIEDevice.Buzzer_Information_Faults = (EnableDisableSetting)(bool)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
+            this._TheCIEDevice.Buzzer_Information_Faults = (EnableDisableSetting)(((System.Windows.Controls.CheckBox)sender).IsChecked.Value);
             this._TheConfiguration.DirtyFlag = true;
         }
 
@@ -506,7 +506,7 @@ namespace QuadeTo
         }
         private void cb_CallpointOverride_Click(System.Object sender, System.Windows.RoutedEventArgs e)
         {
-            this._TheCIEDevice.ManualCallpointOverride = (EnableDisableSetting)((bool)(this.cb_CallpointOverride.IsChecked == true) ? EnableDisableSettings.Enabled : EnableDisableSettings.Disabled);
+            this._TheCIEDevice.ManualCallpointOverride = (EnableDisableSetting)((this.cb_CallpointOverride.IsChecked == true) ? EnableDisableSettings.Enabled : EnableDisableSettings.Disabled);
             // Disabling the callpoint override is flagged as an EN54 conflict.
             if (this.cb_CallpointOverride.IsChecked == false)
             {
@@ -522,7 +522,7 @@ namespace QuadeTo
         private void cb_ResoundNewFireSame_Click(System.Object sender,
     System.Windows.RoutedEventArgs e)
         {
-            this._TheCIEDevice.ResoundInSameZone = (EnableDisableSetting)((bool)(this.cb_ResoundNewFireSame.IsChecked == true) ? EnableDisableSettings.Enabled : EnableDisableSettings.Disabled);
+            this._TheCIEDevice.ResoundInSameZone = (EnableDisableSetting)((this.cb_ResoundNewFireSame.IsChecked == true) ? EnableDisableSettings.Enabled : EnableDisableSettings.Disabled);
             // Unlike the other checkboxes here, this warning shows when the option is ticked and
             // uses the "unselect" conflict text.
             if (this.cb_ResoundNewFireSame.IsChecked == true)
@@ -539,7 +539,7 @@ namespace QuadeTo
         private void cb_ResoundNewFireOther_Click(System.Object sender,
     System.Windows.RoutedEventArgs e)
         {
-            this._TheCIEDevice.ResoundInOtherZone = (EnableDisableSetting)((bool)(this.cb_ResoundNewFireOther.IsChecked == true) ? EnableDisableSettings.Enabled : EnableDisableSettings.Disabled);
+            this._TheCIEDevice.ResoundInOtherZone = (EnableDisableSetting)((this.cb_ResoundNewFireOther.IsChecked == true) ? EnableDisableSettings.Enabled : EnableDisableSettings.Disabled);
 
             // This marker is always hidden; no state of this option raises a warning.
             EN54_Exclaim15.Visibility = Visibility.Hidden;

@@ -30,7 +30,7 @@ namespace QuadeTo
                         // release set for a single door.
                         foreach (TELLERABasicDevice device in _TheConfiguration.GetAllDevicesByDeviceType(typeof(CaldaTia.SmartDoor), FireInfoType.Fire, true))
                         {
-                            ((CaldaTia.SmartDoor)(object)device).IndividualDailyTimedRelease = _TheCIEDevice.SmartDoorAllReleased;
+                            ((CaldaTia.SmartDoor)device).IndividualDailyTimedRelease = _TheCIEDevice.SmartDoorAllReleased;
                         }
                         break;
                     default:

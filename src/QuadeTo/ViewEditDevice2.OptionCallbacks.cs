@@ -39,7 +39,7 @@ namespace QuadeTo
 
             if (sd != null)
             {
-                switch ((string)thecb.Name)
+                switch (thecb.Name)
                 {
                     case ("cb_IndivRelease"):
                         {

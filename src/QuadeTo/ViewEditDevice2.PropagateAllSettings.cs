@@ -1208,7 +1208,7 @@ namespace QuadeTo
                             if (TheEditDevice.FireInfoType.Value == FireInfoType.Fire)
                             {
                                 var fireChoices = BasicDescriptionLookup<FireFaultType>.Choices
-                                    .Where(choice => (int)choice.Value < 2)
+                                    .Where(choice => choice.Value < 2)
                                     .ToArray();
 
                                 OutputType2.ItemsSource = fireChoices;
