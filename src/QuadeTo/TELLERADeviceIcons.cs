@@ -176,9 +176,7 @@ namespace QuadeTo
         /// </summary>
         static BitmapImage ScaleImageDownToGoodSize(string InputImageName)
         {
-            BitmapImage Icon = new BitmapImage(new Uri(InputImageName));
-
-            return Icon;
+            return new BitmapImage(new Uri(InputImageName));
         }
 
         public static void LoadIcons()

@@ -23,8 +23,7 @@ namespace QuadeTo
 		/// </summary>
 		void rb_Input_Click( object sender, RoutedEventArgs e )
 		{
-			var name_in = ( (RadioButton)sender ).Name;
-			string name = name_in;
+			string name = ( (RadioButton)sender ).Name;
 			switch( name )
 			{
 			case "rb_Input1_1":
