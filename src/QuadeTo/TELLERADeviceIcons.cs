@@ -174,7 +174,7 @@ namespace QuadeTo
         /// <summary>
         /// The image comes back as stored in the resource. No resizing is done here.
         /// </summary>
-        static BitmapImage ScaleImageDownToGoodSize(string InputImageName)
+        static BitmapImage LoadIconImage(string InputImageName)
         {
             return new BitmapImage(new Uri(InputImageName));
         }
@@ -184,29 +184,29 @@ namespace QuadeTo
             // Each call replaces the whole map, so icons fetched earlier stay as separate objects.
             IconDictionary = new Dictionary<IconType, BitmapImage>()
             {
-                {IconType.Callpoint,ScaleImageDownToGoodSize("pack://application:,,,/Graphics\\Device Icons\\callpoint.png") },
-                {IconType.InformationCallpoint,ScaleImageDownToGoodSize("pack://application:,,,/Graphics\\Device Icons\\callpoint-white.png") },
+                {IconType.Callpoint,LoadIconImage("pack://application:,,,/Graphics\\Device Icons\\callpoint.png") },
+                {IconType.InformationCallpoint,LoadIconImage("pack://application:,,,/Graphics\\Device Icons\\callpoint-white.png") },
 
-                {IconType.Sounder,ScaleImageDownToGoodSize("pack://application:,,,/Graphics\\Device Icons\\red-sounder.png") },
-                {IconType.SounderWithBeacon,ScaleImageDownToGoodSize("pack://application:,,,/Graphics\\Device Icons\\sounder-with-beacon.png") },
-                {IconType.InformationSounderWithBeacon,ScaleImageDownToGoodSize("pack://application:,,,/Graphics\\Device Icons\\info-sounder-with-beacon-blue.png") },
+                {IconType.Sounder,LoadIconImage("pack://application:,,,/Graphics\\Device Icons\\red-sounder.png") },
+                {IconType.SounderWithBeacon,LoadIconImage("pack://application:,,,/Graphics\\Device Icons\\sounder-with-beacon.png") },
+                {IconType.InformationSounderWithBeacon,LoadIconImage("pack://application:,,,/Graphics\\Device Icons\\info-sounder-with-beacon-blue.png") },
 
-                {IconType.DualDetector,ScaleImageDownToGoodSize("pack://application:,,,/Graphics\\Device Icons\\detector.png") },
-                {IconType.CombinedSounderDetector,ScaleImageDownToGoodSize("pack://application:,,,/Graphics\\Device Icons\\combined-sounder-detector.png") },
-                {IconType.CombinedSounderDetectorBeacon,ScaleImageDownToGoodSize("pack://application:,,,/Graphics\\Device Icons\\combined-sounder-detector-with-beacon.png") },
+                {IconType.DualDetector,LoadIconImage("pack://application:,,,/Graphics\\Device Icons\\detector.png") },
+                {IconType.CombinedSounderDetector,LoadIconImage("pack://application:,,,/Graphics\\Device Icons\\combined-sounder-detector.png") },
+                {IconType.CombinedSounderDetectorBeacon,LoadIconImage("pack://application:,,,/Graphics\\Device Icons\\combined-sounder-detector-with-beacon.png") },
 
-                {IconType.DualIOUnit,ScaleImageDownToGoodSize("pack://application:,,,/Graphics\\Device Icons\\io-unit with arrows.png") },
-                {IconType.InfoDualIOUnit,ScaleImageDownToGoodSize("pack://application:,,,/Graphics\\Device Icons\\io-unit with arrows.png") },
+                {IconType.DualIOUnit,LoadIconImage("pack://application:,,,/Graphics\\Device Icons\\io-unit with arrows.png") },
+                {IconType.InfoDualIOUnit,LoadIconImage("pack://application:,,,/Graphics\\Device Icons\\io-unit with arrows.png") },
 
-                {IconType.RemoteIndicator,ScaleImageDownToGoodSize("pack://application:,,,/Graphics\\Device Icons\\rim_white_render.png") },
+                {IconType.RemoteIndicator,LoadIconImage("pack://application:,,,/Graphics\\Device Icons\\rim_white_render.png") },
 
-                {IconType.SmartDoor,ScaleImageDownToGoodSize("pack://application:,,,/Graphics\\Device Icons\\smartdoor_white_render.png") },
+                {IconType.SmartDoor,LoadIconImage("pack://application:,,,/Graphics\\Device Icons\\smartdoor_white_render.png") },
 
-                {IconType.SingleInputInformationDevice,ScaleImageDownToGoodSize("pack://application:,,,/Graphics\\Device Icons\\information-device.png") },
+                {IconType.SingleInputInformationDevice,LoadIconImage("pack://application:,,,/Graphics\\Device Icons\\information-device.png") },
 
-                {IconType.RangeExtender,ScaleImageDownToGoodSize("pack://application:,,,/Graphics\\Device Icons\\range-extender with waves.png") },
+                {IconType.RangeExtender,LoadIconImage("pack://application:,,,/Graphics\\Device Icons\\range-extender with waves.png") },
 
-                {IconType.CIE,ScaleImageDownToGoodSize("pack://application:,,,/Graphics\\Device Icons\\CIE.png") },
+                {IconType.CIE,LoadIconImage("pack://application:,,,/Graphics\\Device Icons\\CIE.png") },
             };
         }
 
