@@ -39,7 +39,7 @@ namespace QuadeTo
         double YOffset;
         readonly SolidColorBrush BlackBrush;
         readonly SolidColorBrush TransBrush;
-        bool Intialised;
+        bool Initialised;
         CaldaTia.DeviceTypeSettings TheConfigtype = CaldaTia.DeviceTypeSettings.CIE;
         static TELLERA_UI_PopupDialog PopupDialog;
 #endregion
@@ -322,10 +322,10 @@ namespace QuadeTo
         void TELLERAEstimateView_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The device list is built once, on the first size change.
-            if (!Intialised)
+            if (!Initialised)
             {
                RebuildDeviceList();
-                Intialised = true;
+                Initialised = true;
             }
             VB1.Width = Form1.TheForm1.WorkArea.ActualWidth;
             VB1.Height = Form1.TheForm1.WorkArea.ActualHeight;

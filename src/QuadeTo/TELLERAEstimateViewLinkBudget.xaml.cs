@@ -40,7 +40,7 @@ namespace QuadeTo {
         //! Popup dialog
         private static TELLERA_UI_PopupDialog PopupDialog;
         //! Initialized flag
-        private bool Intialised;
+        private bool Initialised;
         //! Mouse device storage
         private static TELLERAEstViewDeviceNew _MouseDevice;
         //! Tooltip timer <see cref="ToolTipTimer_Elapsed"/>
@@ -347,9 +347,9 @@ namespace QuadeTo {
         {
             // The first SizeChanged is the earliest point with a nonzero RenderSize, so the
             // initial build is deferred to it.
-            if (!Intialised) {
+            if (!Initialised) {
                 RebuildDeviceList();
-                Intialised = true;
+                Initialised = true;
             }
             //This forces a draw
             VB1.Width = Form1.TheForm1.WorkArea.ActualWidth;

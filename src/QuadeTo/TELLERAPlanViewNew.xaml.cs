@@ -1929,7 +1929,7 @@ namespace QuadeTo
         /// </summary>
         private void TELLERAPlanViewNew_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            if (!Intialised)
+            if (!Initialised)
             {
                 UpdateDeviceList();
                 RefreshLinks();
@@ -1970,7 +1970,7 @@ namespace QuadeTo
                 {
                     Device6Selector.Visibility = Visibility.Collapsed;
                 }
-                Intialised = true;
+                Initialised = true;
             }
         }
 
@@ -2232,7 +2232,7 @@ namespace QuadeTo
         }
 
         private const int Vadj = 55; // vert. height of button+label
-        private bool Intialised;
+        private bool Initialised;
 
 
         /// <summary>
