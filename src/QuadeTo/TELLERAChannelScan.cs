@@ -81,7 +81,7 @@ namespace QuadeTo
         /// <summary>
         /// Picks in the same band must differ by more than this, meaning at least 4 channels apart.
         /// </summary>
-        private const int MIN_CHANNEL_SEPERATION = 3;
+        private const int MIN_CHANNEL_SEPARATION = 3;
 
         private const double
             XPaddingLeft = 40;
@@ -708,7 +708,7 @@ namespace QuadeTo
                     // least 4 apart.
                     for (int ListOneOffset = 0; ListOneOffset < ListOne.Count; ListOneOffset++)
                     {
-                        if (Math.Abs(ListOne[ListOneOffset] - Low[LowOffset]) <= MIN_CHANNEL_SEPERATION)
+                        if (Math.Abs(ListOne[ListOneOffset] - Low[LowOffset]) <= MIN_CHANNEL_SEPARATION)
                         {
                             ListOneOffset = -1;
                             LowOffset++;
@@ -731,7 +731,7 @@ namespace QuadeTo
                 {
                     for (int ListTwoOffset = 0; ListTwoOffset < ListTwo.Count; ListTwoOffset++)
                     {
-                        if (Math.Abs(ListTwo[ListTwoOffset] - High[HighOffset]) <= MIN_CHANNEL_SEPERATION)
+                        if (Math.Abs(ListTwo[ListTwoOffset] - High[HighOffset]) <= MIN_CHANNEL_SEPARATION)
                         {
                             ListTwoOffset = -1;
                             HighOffset++;
