@@ -102,7 +102,7 @@ namespace QuadeTo
             YPaddingBottom = 40;
 
         private const double
-            AxisPertrude = 2;
+            AxisProtrude = 2;
 
         private const int
             MaximumRSSIValue = -20;
@@ -365,13 +365,13 @@ namespace QuadeTo
             {
                 HorizAxisGroup.Children.Add(
                     new LineGeometry(
-                        new System.Windows.Point(Settings.GraphMinXPos + XMarginLeft - AxisPertrude, HorizontalGridPosition),
+                        new System.Windows.Point(Settings.GraphMinXPos + XMarginLeft - AxisProtrude, HorizontalGridPosition),
                         new System.Windows.Point(Settings.GraphMinXPos + XMarginLeft, HorizontalGridPosition)));
 
                 HorizAxisGroup.Children.Add(
                     new LineGeometry(
                         new System.Windows.Point(Settings.GraphMaxXPos - XMarginRight, HorizontalGridPosition),
-                        new System.Windows.Point(Settings.GraphMaxXPos + AxisPertrude - XMarginRight, HorizontalGridPosition)));
+                        new System.Windows.Point(Settings.GraphMaxXPos + AxisProtrude - XMarginRight, HorizontalGridPosition)));
 
                 HorizLineGroup.Children.Add(
                     new LineGeometry(
