@@ -166,7 +166,7 @@ namespace QuadeTo
             {
                 if (TheForm1.ProgressFormDual != null)
                 {
-                    TheForm1.ProgressFormDual.VeriftyStartCount = StartCount;
+                    TheForm1.ProgressFormDual.VerifyStartCount = StartCount;
                     TheForm1.ProgressFormDual.StepsVerify = ExpectedCount;
                     TheForm1.ProgressFormDual.CurrentStepVerify = CurrentCount;
                     TheForm1.ProgressFormDual.NotificationText = Status;

@@ -276,7 +276,7 @@ namespace QuadeTo
             set => Dispatcher.BeginInvoke(new ValueDelegate(SetStartDownloadCount), new object[] { value });
         }
 
-        public int VeriftyStartCount
+        public int VerifyStartCount
         {
             set => Dispatcher.BeginInvoke(new ValueDelegate(SetStartVerifyCount), new object[] { value });
         }
