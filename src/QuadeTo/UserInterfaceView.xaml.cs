@@ -55,7 +55,7 @@ namespace QuadeTo
 
 			OnPageBackwardEvent += UserInterfaceView_OnPageBackwardEvent;
 
-			PropogateDeviceInformation();
+			PropagateDeviceInformation();
 
 			LEDList = new List<LedMapping>
 			{
@@ -529,7 +529,7 @@ namespace QuadeTo
 			}
 		}
 
-		private void PropogateDeviceInformation()
+		private void PropagateDeviceInformation()
 		{
 			// Initialise the canvas to display the device information
 
