@@ -1486,9 +1486,9 @@ namespace QuadeTo
         /// </summary>
         public void SavePlanView()
         {
-            foreach (TELLERAPlanViewDeviceNew devive in _PlanViewDevices)
+            foreach (TELLERAPlanViewDeviceNew device in _PlanViewDevices)
             {
-                devive.ViewSettings.CanMoveDevice = true;
+                device.ViewSettings.CanMoveDevice = true;
             }
             FloorControlViewBox.Visibility = Visibility.Hidden;
             if (FloorPanelActivated)
@@ -2196,7 +2196,7 @@ namespace QuadeTo
             double ParentX = Canvas.GetLeft(ParentDeviceViewer);
             double ParentY = Canvas.GetTop(ParentDeviceViewer);
             double ParentBottom = Canvas.GetBottom(ParentDeviceViewer);
-            double ParentRigth = Canvas.GetRight(ParentDeviceViewer);
+            double ParentRight = Canvas.GetRight(ParentDeviceViewer);
 
             Point ParentLocation = new(ParentX, ParentY);
             Size ParentSize = new(ParentDeviceViewer.ActualWidth, ParentDeviceViewer.ActualHeight);

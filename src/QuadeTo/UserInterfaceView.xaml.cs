@@ -486,9 +486,9 @@ namespace QuadeTo
 
 		private void UpdateLCD()
 		{
-			Char[] Delimeter = { '|' };
+			Char[] Delimiter = { '|' };
 
-			String[] Items = LCDData.Split(Delimeter);
+			String[] Items = LCDData.Split(Delimiter);
 
 			// Only a reply of exactly five '|' fields is used: a test state flag and then four
 			// display lines. Any other count leaves the display unchanged.

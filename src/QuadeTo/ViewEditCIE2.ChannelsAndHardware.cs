@@ -520,10 +520,10 @@ namespace QuadeTo
         /// </summary>
         private void EN54_Exclaim_MouseLeave(object sender, MouseEventArgs e)
         {
-            System.Windows.Controls.Image exlaim = sender as System.Windows.Controls.Image;
-            if (exlaim.ToolTip as ToolTip != null)
+            System.Windows.Controls.Image exclaim = sender as System.Windows.Controls.Image;
+            if (exclaim.ToolTip as ToolTip != null)
             {
-                (exlaim.ToolTip as ToolTip).IsOpen = false;
+                (exclaim.ToolTip as ToolTip).IsOpen = false;
             }
         }
 

@@ -358,10 +358,10 @@ namespace QuadeTo
                                 RimAddressesText.Text = Properties.Resources.RIM_None;
                                 break;
                             case 1:
-                                var TheAddressess = RimAddressList.FirstOrDefault(x => x.IsChecked);
-                                if (TheAddressess != null)
+                                var CheckedAddress = RimAddressList.FirstOrDefault(x => x.IsChecked);
+                                if (CheckedAddress != null)
                                 {
-                                    RimAddressesText.Text = TheAddressess.Name;
+                                    RimAddressesText.Text = CheckedAddress.Name;
                                 }
                                 break;
                             default:

@@ -182,8 +182,8 @@ namespace QuadeTo
                 }
                 else
                 {
-                    MessageBoxResult theres = MessageBox.Show(Properties.Resources.WarningMessage_003, Properties.Resources.WarningMessage_000, MessageBoxButton.YesNo);
-                    switch (theres)
+                    MessageBoxResult answer = MessageBox.Show(Properties.Resources.WarningMessage_003, Properties.Resources.WarningMessage_000, MessageBoxButton.YesNo);
+                    switch (answer)
                     {
                         case MessageBoxResult.Yes:
                             {
