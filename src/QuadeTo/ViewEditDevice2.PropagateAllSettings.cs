@@ -124,7 +124,7 @@ namespace QuadeTo
             DualDetectorTab.Visibility = Visibility.Collapsed;
             SounderDetectorTab.Visibility = Visibility.Collapsed;
             SounderDetectorBeaconTab.Visibility = Visibility.Collapsed;
-            DualInputOuputTab.Visibility = Visibility.Collapsed;
+            DualInputOutputTab.Visibility = Visibility.Collapsed;
             DualAuxiliaryTab.Visibility = Visibility.Collapsed;
             InformationCallPointTab.Visibility = Visibility.Collapsed;
             InformationInputTab.Visibility = Visibility.Collapsed;
@@ -403,7 +403,7 @@ namespace QuadeTo
                     break;
 
                 case DeviceTypeSettings.DualIOUnit:
-                    DualInputOuputTab.Visibility = Visibility.Visible;
+                    DualInputOutputTab.Visibility = Visibility.Visible;
 
                     // The input type selectors need SmartCellCIE firmware 6.1.0 or later. Info
                     // devices get the type selectors but no latching option. Fire devices get
