@@ -1130,12 +1130,12 @@ namespace QuadeTo
                         }
                     }
 
-                    DualInputOuput_IndividualOutputDelay1.IsChecked =
+                    DualInputOutput_IndividualOutputDelay1.IsChecked =
                         ((Output_Output)TheEditDevice.Outputs[0]).IndividualOutputDelay.Value ==
                         EnableDisableSettings.Enabled;
-                    DualInputOuput_IndividualOutputDelay1.Click +=
+                    DualInputOutput_IndividualOutputDelay1.Click +=
                         ((Output_Output)TheEditDevice.Outputs[0]).IndividualOutputDelay.OnClick;
-                    DualInputOuput_IndividualOutputDelay1.Click += IndividualOutputDelay1_Click;
+                    DualInputOutput_IndividualOutputDelay1.Click += IndividualOutputDelay1_Click;
 
                     DualAuxiliary_IndividualOutputDelay1.IsChecked =
                         ((Output_Output)TheEditDevice.Outputs[0]).IndividualOutputDelay.Value ==
