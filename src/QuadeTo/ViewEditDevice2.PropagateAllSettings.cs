@@ -1244,12 +1244,12 @@ namespace QuadeTo
                         }
                     }
 
-                    DualInputOuput_IndividualOutputDelay2.IsChecked =
+                    DualInputOutput_IndividualOutputDelay2.IsChecked =
                         ((Output_Output)TheEditDevice.Outputs[1]).IndividualOutputDelay.Value ==
                         EnableDisableSettings.Enabled;
-                    DualInputOuput_IndividualOutputDelay2.Click +=
+                    DualInputOutput_IndividualOutputDelay2.Click +=
                         ((Output_Output)TheEditDevice.Outputs[1]).IndividualOutputDelay.OnClick;
-                    DualInputOuput_IndividualOutputDelay2.Click +=
+                    DualInputOutput_IndividualOutputDelay2.Click +=
                         IndividualOutputDelay2_Click;
 
                     DualAuxiliary_IndividualOutputDelay2.IsChecked =
