@@ -137,7 +137,7 @@ namespace QuadeTo
             (TheEditDevice.Outputs[1] as Output_Output).InGroupID = NewGroup;
             TheConfig.DirtyFlag = true;
         }
-        private void OutputOuput0_OnChange(Group NewGroup)
+        private void OutputOutput0_OnChange(Group NewGroup)
         {
             (TheEditDevice.Outputs[0] as Output_Output).InGroupID = NewGroup;
             TheConfig.DirtyFlag = true;
