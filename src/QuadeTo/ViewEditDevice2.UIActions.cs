@@ -132,7 +132,7 @@ namespace QuadeTo
         {
         }
 
-        private void OutputOuput1_OnChange(Group NewGroup)
+        private void OutputOutput1_OnChange(Group NewGroup)
         {
             (TheEditDevice.Outputs[1] as Output_Output).InGroupID = NewGroup;
             TheConfig.DirtyFlag = true;
