@@ -1040,7 +1040,7 @@ namespace QuadeTo
         private bool CanCopy = true;
         #endregion
 
-        #region Pacakge Classes
+        #region Package Classes
         public class HeaderType
         {
             public HeaderType(string header, int index, string ident)

@@ -69,7 +69,7 @@ namespace QuadeTo
         private bool TimeError;
         #endregion
 
-        #region CONSRTUCTOR
+        #region CONSTRUCTOR
         /// <summary>
         /// Constructor that provides the capability for editing a CIE in a configuration.
         /// </summary>
@@ -182,7 +182,7 @@ namespace QuadeTo
         public event OnTimeZoneUpdateDelegate OnTimeZoneUpdate;
         #endregion
 
-        #region Mangement of this type of UI element
+        #region Management of this type of UI element
 
         /// <summary>
         /// The class lists IDisposable again, so calls through IDisposable reach this method. Calls
