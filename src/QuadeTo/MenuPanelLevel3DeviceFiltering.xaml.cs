@@ -149,7 +149,7 @@ namespace QuadeTo
             dragging = false;
             // A null list leaves every button in its default XAML state, with no handlers
             // attached.
-            List<MenuStructure.TELLERAMenuItem> buttons = MenuStructure.choices1_2_7_1();
+            List<MenuStructure.TELLERAMenuItem> buttons = MenuStructure.DeviceFilterMenuItems();
             if (buttons != null)
             {
                 MouseMove += new MouseEventHandler(MenuPanelLevel3AddDevices_MouseMove);

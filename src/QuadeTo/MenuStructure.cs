@@ -222,7 +222,7 @@ namespace QuadeTo
         /// <summary>
         /// The device filter buttons, in the order of the filter panel's buttons.
         /// </summary>
-        public static List<TELLERAMenuItem> choices1_2_7_1()
+        public static List<TELLERAMenuItem> DeviceFilterMenuItems()
         {
             return new List<TELLERAMenuItem>
             {
