@@ -388,7 +388,7 @@ namespace QuadeTo
 				BitmapImage _bitmapSource = new BitmapImage(new Uri("Graphics/Buttons/button1.png", UriKind.Relative));
 				BitmapImage _bitmapSource2 = new BitmapImage(new Uri("Graphics/Buttons/button1_overlay1.png", UriKind.Relative));
 
-				return CreateImage(TheColour, _bitmapSource, _bitmapSource2, null, default(Color), 255);
+				return CreateImage(TheColour, _bitmapSource, _bitmapSource2, null, default(Color), No_Opacity);
 			}
 			catch
 			{

@@ -676,7 +676,7 @@ namespace QuadeTo
             // The button ends up highlighted only when this call leaves the scale bar shown.
             ScaleBarSelector.TheButton.Selected = false;
             // No scale bar in the four-floor view.
-            if (SelectedFloor != 4)
+            if (SelectedFloor != MAX_FLOORS)
             {
                 TheMapScale.ScaleFactor = Settings.FloorScale[SelectedFloor];
                 TheMapScale.PixelFactor = Settings.PixelScale[SelectedFloor];
@@ -1364,7 +1364,7 @@ namespace QuadeTo
             if (page == 5)
                 return ALL_FLOORS;
 
-            if ((page < 1) || (page > 4))
+            if ((page < 1) || (page > MAX_FLOORS))
             {
                 throw new SELTETIA.TELLERAError(ResultCode.ERROR_RANGE);
             }

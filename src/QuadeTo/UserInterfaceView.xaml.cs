@@ -199,21 +199,21 @@ namespace QuadeTo
 
 			// Update slow flash state every 4 ticks
 
-			if (0 == (_flashcount % 4))
+			if (0 == (_flashcount % SLOW_FLASH))
 			{
 				_slowflash = !_slowflash;
 			}
 
 			// Update the LED state every 10 ticks
 
-			if (0 == (_flashcount % 10))
+			if (0 == (_flashcount % REFRESH_LEDS))
 			{
 				_fetchLEDs = true;
 			}
 
 			// Update LCD's every 10 ticks
 
-			if (0 == (_flashcount % 10))
+			if (0 == (_flashcount % REFRESH_LCD))
 			{
 				_fetchLCD = true;
 			}
