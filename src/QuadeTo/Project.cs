@@ -171,7 +171,7 @@ namespace QuadeTo
             
             // The panel is found through the main form's project, so the firmware filter uses that
             // project's configuration.
-            var theCie = (CIE)Form1.TheForm1.TheProject.TheConfig.GetCIEDevice();
+            var theCie = Form1.TheForm1.TheProject.TheConfig.GetCIEDevice();
 
             Dictionary<String, SKU_NumberType> map = new Dictionary<string, SKU_NumberType>();
             if (sorted)

@@ -763,7 +763,7 @@ namespace QuadeTo
             if (TheConfig != null)
             {
                 CaldaTia.CIE
-                    TheCIE = (CaldaTia.CIE)TheConfig.GetCIEDevice();
+                    TheCIE = TheConfig.GetCIEDevice();
 
                 if (TheCIE != null)
                 {

@@ -351,7 +351,7 @@ namespace QuadeTo
 
                 PanelFirmwareCB.SelectionChanged -= PanelFirmwareCB_SelectionChanged;
                 PanelFirmwareCB.ItemsSource = packskus;
-                var firmwareTest = ( (CIE) _TheConfiguration.GetCIEDevice() ).FirmwareLevel.ShortVersion;
+                var firmwareTest = _TheConfiguration.GetCIEDevice().FirmwareLevel.ShortVersion;
                 PanelFirmwareCB.SelectedItem = firmwareTest;
                 PanelFirmwareCB.SelectionChanged += PanelFirmwareCB_SelectionChanged;
 

@@ -124,9 +124,7 @@ namespace QuadeTo
             }
 
 
-            // A null result passes through the cast, but a non-CIE object throws
-            // InvalidCastException.
-            TheCIEDevice = (CIE) _TheConfig.GetCIEDevice();
+            TheCIEDevice = _TheConfig.GetCIEDevice();
 
             // This matches on the pack type's name, so renaming a value breaks it. Any unlisted
             // value leaves the zone controls as they were. Hidden keeps their layout space.
