@@ -1235,8 +1235,7 @@ namespace QuadeTo
                 List<TELLERABasicDevice> TheCollection = new();
                 TheCollection.AddRange(_PlanViewDevices.Where(dev => dev.Selected && dev.Device != null).Select(dev => dev.Device).ToList());
 
-                Collection<TELLERABasicDevice> Collection2 = new(TheCollection);
-                return (Collection2);
+                return new Collection<TELLERABasicDevice>(TheCollection);
             }
         }
 

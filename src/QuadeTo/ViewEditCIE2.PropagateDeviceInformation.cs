@@ -335,8 +335,7 @@ namespace QuadeTo
                 var ChosenPack = _TheCIEDevice.Software_Package.Value;
                 List<string> packskus = new List<string>();
                 var paneltype = PanelTypeSettings.SmartCellCIE;
-                var verlist = _TheConfiguration.FirmwareVersions;
-                foreach (var variable in verlist)
+                foreach (var variable in _TheConfiguration.FirmwareVersions)
                 {
                     if (ChosenPack == SoftwarePackages.CIE)
                     {
