@@ -269,8 +269,8 @@ namespace QuadeTo.UIComponents.WPF
                         // pixcm is plan pixels per length unit. For example, PixelScale 500 over
                         // FloorScale 1000 gives 0.5. Ratios of 0.1 or less are treated as an unset
                         // scale.
-                        pixcm = (double)((TELLERA_UI_PathView)sender)._theOwner.Settings.PixelScale[curfloor] /
-                                        (double)((TELLERA_UI_PathView)sender)._theOwner.Settings.FloorScale[curfloor];
+                        pixcm = ((TELLERA_UI_PathView)sender)._theOwner.Settings.PixelScale[curfloor] /
+                                        ((TELLERA_UI_PathView)sender)._theOwner.Settings.FloorScale[curfloor];
                     }
                 }
                 else
@@ -279,8 +279,8 @@ namespace QuadeTo.UIComponents.WPF
 
                 if (((TELLERA_UI_PathView)sender)._theOwner.Settings.FloorScale[floor] > 0.0)
                     {
-                        pixcm = (double)((TELLERA_UI_PathView)sender)._theOwner.Settings.PixelScale[floor] /
-                                        (double)((TELLERA_UI_PathView)sender)._theOwner.Settings.FloorScale[floor];
+                        pixcm = ((TELLERA_UI_PathView)sender)._theOwner.Settings.PixelScale[floor] /
+                                        ((TELLERA_UI_PathView)sender)._theOwner.Settings.FloorScale[floor];
                     }
                 }
 
@@ -291,7 +291,7 @@ namespace QuadeTo.UIComponents.WPF
                     (res != 0)
                     )
                 {
-                    ((TELLERA_UI_PathView)sender).PathLength = Math.Floor(res / pixcm / (double)((TELLERA_UI_PathView)sender).BGZoom);
+                    ((TELLERA_UI_PathView)sender).PathLength = Math.Floor(res / pixcm / ((TELLERA_UI_PathView)sender).BGZoom);
                     ((TELLERA_UI_PathView)sender).TheDevice.GetParentIndex();
                 }
             
@@ -334,15 +334,15 @@ namespace QuadeTo.UIComponents.WPF
                 {
                 if (((TELLERA_UI_PathView)sender)._theOwner.Settings.FloorScale[curfloor] > 0.0)
                     {
-                        pixcm = (double)((TELLERA_UI_PathView)sender)._theOwner.Settings.PixelScale[curfloor] /
-                                        (double)((TELLERA_UI_PathView)sender)._theOwner.Settings.FloorScale[curfloor];
+                        pixcm = ((TELLERA_UI_PathView)sender)._theOwner.Settings.PixelScale[curfloor] /
+                                        ((TELLERA_UI_PathView)sender)._theOwner.Settings.FloorScale[curfloor];
                     }
                 }
                 if (
                     pixcm > 0.1 && 
                     res != 0)
                 {
-                    ((TELLERA_UI_PathView)sender).PathLength = Math.Floor(res / pixcm) / (double)((TELLERA_UI_PathView)sender).BGZoom;
+                    ((TELLERA_UI_PathView)sender).PathLength = Math.Floor(res / pixcm) / ((TELLERA_UI_PathView)sender).BGZoom;
                     ((TELLERA_UI_PathView)sender).TheDevice.GetParentIndex();
                 }
             
@@ -395,8 +395,8 @@ namespace QuadeTo.UIComponents.WPF
                     {
                         if (((TELLERA_UI_PathView)sender)._theOwner.Settings.FloorScale[curfloor] > 0.0)
                         {
-                            pixcm = (double)((TELLERA_UI_PathView)sender)._theOwner.Settings.PixelScale[curfloor] /
-                                            (double)((TELLERA_UI_PathView)sender)._theOwner.Settings.FloorScale[curfloor];
+                            pixcm = ((TELLERA_UI_PathView)sender)._theOwner.Settings.PixelScale[curfloor] /
+                                            ((TELLERA_UI_PathView)sender)._theOwner.Settings.FloorScale[curfloor];
                         }
                     }
                     if (pixcm > 0.1 && res != 0)
