@@ -22,7 +22,7 @@ namespace QuadeTo.UIComponents.WPF
             TheConfiguration = TargetConfiguration;
 
             // If GetCIEDevice returns null, the reads below throw a NullReferenceException.
-            CaldaTia.CIE tempVal = (CaldaTia.CIE)TheConfiguration.GetCIEDevice();
+            CaldaTia.CIE tempVal = TheConfiguration.GetCIEDevice();
             TheEditDevice = tempVal;
 
             // The address fields are objects that are shown with ToString and written with

@@ -23,7 +23,7 @@ namespace QuadeTo.UIComponents.WPF
             // The explicit cast throws InvalidCastException if the configuration's CIE device is
             // of another type. A null device passes the cast and then fails at the first
             // AccountSettings access.
-            CaldaTia.CIE TheCIEConfig = (CaldaTia.CIE)_TheConfig.GetCIEDevice();
+            CaldaTia.CIE TheCIEConfig = _TheConfig.GetCIEDevice();
 
             HeaderTreeViewItem header;
             HeaderTreeViewItem child;

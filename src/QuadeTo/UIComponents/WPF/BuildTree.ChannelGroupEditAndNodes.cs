@@ -27,7 +27,7 @@ namespace QuadeTo.UIComponents.WPF
             // one is kept.
             BuildTree cie_tree = _parent as BuildTree;
             if (cie_tree != null) { TheBuildTree = cie_tree; }
-            CIE TheDevice = (CIE)_TheConfig.GetCIEDevice();
+            CIE TheDevice = _TheConfig.GetCIEDevice();
             ChannelSelection _chansel = TheDevice.ChannelSelectMethod.Value;
 
             indent = indent_level * indent_size;

@@ -19,7 +19,7 @@ namespace QuadeTo.UIComponents.WPF
                 TheBuildTree = asBuild;
             }
 
-            CIE TheCIE = (CIE)_TheConfig.GetCIEDevice();
+            CIE TheCIE = _TheConfig.GetCIEDevice();
             CommunicationsSettings comms = TheCIE.CommsSettings;
             const string TabName = "MainMenuItem_ConnectionSetup";
 
@@ -104,7 +104,7 @@ namespace QuadeTo.UIComponents.WPF
             }
 
             HeaderTreeViewItem HeaderViewItem;
-            CIE TheCIE = (CIE)_TheConfig.GetCIEDevice();
+            CIE TheCIE = _TheConfig.GetCIEDevice();
 
             indent = indent_level * indent_size;
             HeaderTreeItem = new HeaderTreeViewItem(_TheWidth - indent)

@@ -56,7 +56,7 @@ namespace QuadeTo.UIComponents.WPF
             if (_parent is BuildTree v)
                 TheBuildTree = v;
 
-            TheCIE = (CIE)_TheConfig.GetCIEDevice();
+            TheCIE = _TheConfig.GetCIEDevice();
             List<string> packages = new List<string>();
             foreach (BasicDescriptionLookup<SoftwarePackages>.ValueClass package_value in BasicDescriptionLookup<SoftwarePackages>.Choices)
             {

@@ -25,7 +25,7 @@ namespace QuadeTo.UIComponents.WPF
       // value below is copied into the rows as text when the tree is built, so the rows do not
       // follow later edits to the settings.
       CIE TheCIE;
-      TheCIE = (CIE)_TheConfig.GetCIEDevice();
+      TheCIE = _TheConfig.GetCIEDevice();
 
       // indent and HeaderTreeItem are fields shared by every builder, so each call overwrites what
       // the previous call left. Width shrinks with depth: for example, with indent_size 10 and
@@ -254,7 +254,7 @@ namespace QuadeTo.UIComponents.WPF
       // Each section is a header at level+1 with rows at level+2.
       HeaderTreeViewItem HeaderViewItem = null;
       InfoTreeViewItem InfoViewItem = null;
-      CIE TheCIE = (CIE)_TheConfig.GetCIEDevice();
+      CIE TheCIE = _TheConfig.GetCIEDevice();
 
       indent = indent_level * indent_size;
       HeaderTreeItem = new HeaderTreeViewItem(_TheWidth - indent)
@@ -523,7 +523,7 @@ namespace QuadeTo.UIComponents.WPF
       // flashing LED, coincidence and sounder mode. Each section is a header at level+1 with rows
       // at level+2.
       CIE TheCIE;
-      TheCIE = (CIE)_TheConfig.GetCIEDevice();
+      TheCIE = _TheConfig.GetCIEDevice();
 
       indent = indent_level * indent_size;
       HeaderTreeItem = new HeaderTreeViewItem(_TheWidth - indent)
@@ -671,7 +671,7 @@ namespace QuadeTo.UIComponents.WPF
       // This builds the wireless channel list. It is returned directly rather than attached to a
       // page header.
       CIE TheCIE;
-      TheCIE = (CIE)_TheConfig.GetCIEDevice();
+      TheCIE = _TheConfig.GetCIEDevice();
      // The selection method is read once, so all five channels below are resolved with the same
      // method.
      ChannelSelection select = TheCIE.ChannelSelectMethod.Value;

@@ -36,7 +36,7 @@ namespace QuadeTo.UIComponents.WPF
 
             // A direct cast throws InvalidCastException if the configuration's CIE device is not a
             // CIE.
-            CIE TheCIE = (CIE)_TheConfig.GetCIEDevice();
+            CIE TheCIE = _TheConfig.GetCIEDevice();
 
             // Each nesting level narrows an item by indent_size. For example, if indent_size were
             // 20, a level-3 item would be _TheWidth minus 60 wide.
@@ -501,7 +501,7 @@ namespace QuadeTo.UIComponents.WPF
 
             #endregion
 
-            CIE TheCIE = (CIE)_TheConfig.GetCIEDevice();
+            CIE TheCIE = _TheConfig.GetCIEDevice();
 
             indent = indent_level * indent_size;
             HeaderTreeItem = new HeaderTreeViewItem(_TheWidth - indent)

@@ -135,7 +135,7 @@ namespace QuadeTo.UIComponents.WPF
             // The explicit cast throws `InvalidCastException` if the config's CIE device is of
             // another type. If it returns null, the first `cie.AccountSettings` access throws. A
             // CIE device must therefore be present before this tree is built.
-            CaldaTia.CIE cie = (CaldaTia.CIE)_TheConfig.GetCIEDevice();
+            CaldaTia.CIE cie = _TheConfig.GetCIEDevice();
             indent = indent_level * indent_size;
             // This replaces whatever `HeaderTreeItem` held from an earlier build. Callers keep the
             // returned reference.

@@ -82,7 +82,7 @@ namespace QuadeTo.UIComponents.WPF
                 lngCommsLow;
             // The cast throws an InvalidCastException if GetCIEDevice returns anything other than
             // a CIE.
-            var abc = (CaldaTia.CIE)_TheConfig.GetCIEDevice();
+            var abc = _TheConfig.GetCIEDevice();
             var lstTheSoftwarePackages = new List<string>();
             foreach (var v in CaldaTia.BasicDescriptionLookup<CaldaTia.SoftwarePackages>.Choices)
             {
@@ -151,7 +151,7 @@ namespace QuadeTo.UIComponents.WPF
             InfoTreeViewItem TreeBranch;
             HeaderTreeViewItem ThisBranch;
             indent = indent_level * indent_size;
-            var abc = (CaldaTia.CIE)_TheConfig.GetCIEDevice();
+            var abc = _TheConfig.GetCIEDevice();
             HeaderTreeItem = new HeaderTreeViewItem(_TheWidth - indent)
             {
                 Tag = indent_level,
@@ -627,7 +627,7 @@ namespace QuadeTo.UIComponents.WPF
             // example, the third user's name row is "UserName3". The user header itself is named
             // from UserIndex instead.
             int index1 = 0;
-            var abc = (CaldaTia.CIE)_TheConfig.GetCIEDevice();
+            var abc = _TheConfig.GetCIEDevice();
             indent = indent_level * indent_size;
             HeaderTreeItem = new HeaderTreeViewItem(_TheWidth - indent)
             {

@@ -174,7 +174,7 @@ namespace QuadeTo.UIComponents.WPF
             // get the configuration
             TheConfiguration = TargetConfiguration;
             // get the CIE, with UserList
-            TheCIE = (CIE)TheConfiguration.GetCIEDevice();
+            TheCIE = TheConfiguration.GetCIEDevice();
             // Must be set before the validator choice and the PIN length setup below, which both
             // read PinMode.
             PinMode = pintype;

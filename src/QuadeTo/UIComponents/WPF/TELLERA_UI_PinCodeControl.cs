@@ -105,7 +105,7 @@ namespace QuadeTo.UIComponents.WPF
 
             TheConfiguration = TargetConfiguration;
 
-            TheCIE = (CaldaTia.CIE)TheConfiguration.GetCIEDevice();
+            TheCIE = TheConfiguration.GetCIEDevice();
 
             // The panel's PIN mode replaces the Basic default. It picks the character validators
             // below, and the length limits and value bands used by CheckCodeValidity.

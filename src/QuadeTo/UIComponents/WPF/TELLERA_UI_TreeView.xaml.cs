@@ -167,7 +167,7 @@ namespace QuadeTo.UIComponents.WPF
             _TheWidth = TheWidth;
             _TheDiffType = TheDiffType;
 
-            CaldaTia.CIE TheCIE = (CaldaTia.CIE)_TheConfig.GetCIEDevice();
+            CaldaTia.CIE TheCIE = _TheConfig.GetCIEDevice();
 
 
             // Matches on the enum member's name. Any name not listed falls to the default case and
@@ -607,11 +607,11 @@ namespace QuadeTo.UIComponents.WPF
             // Combo index 0 maps to package value 1. With nothing selected, index -1 casts to 0.
             ComboBox SoftwarePack = (ComboBox)sender;
 
-            ((CaldaTia.CIE)_TheConfig.GetCIEDevice()).Software_Package = new CaldaTia.Software_Package_State((CaldaTia.SoftwarePackages)(SoftwarePack.SelectedIndex + 1));
+            _TheConfig.GetCIEDevice().Software_Package = new CaldaTia.Software_Package_State((CaldaTia.SoftwarePackages)(SoftwarePack.SelectedIndex + 1));
 
             // Must follow the assignment above, since ConfigurePack is given the new package
             // value.
-            _TheConfig.ConfigurePack(((CaldaTia.CIE)_TheConfig.GetCIEDevice()).Software_Package.Value);
+            _TheConfig.ConfigurePack(_TheConfig.GetCIEDevice().Software_Package.Value);
 
             _TheConfig.DirtyFlag = true;
         }

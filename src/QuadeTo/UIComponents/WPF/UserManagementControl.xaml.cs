@@ -34,7 +34,7 @@ namespace QuadeTo.UIComponents.WPF
         public void Setup(Configuration TargetConfiguration)
         {
             TheConfig = TargetConfiguration;
-            TheCIE = (CIE)TheConfig.GetCIEDevice();
+            TheCIE = TheConfig.GetCIEDevice();
             RefreshList();
         }
 
