@@ -22,8 +22,7 @@ namespace QuadeTo.UIComponents.WPF
             TheConfiguration = TargetConfiguration;
 
             // If GetCIEDevice returns null, the reads below throw a NullReferenceException.
-            CaldaTia.CIE tempVal = TheConfiguration.GetCIEDevice();
-            TheEditDevice = tempVal;
+            TheEditDevice = TheConfiguration.GetCIEDevice();
 
             // The address fields are objects that are shown with ToString and written with
             // SetString. The serial and account numbers below are plain strings.
