@@ -157,15 +157,15 @@ namespace QuadeTo.UIComponents.WPF
 
             foreach (var splittedAddress in splittedAddresses)
             {
-                var anAdress = splittedAddress.Split(separators2);
+                var anAddress = splittedAddress.Split(separators2);
                 // A part without angle brackets is taken whole; otherwise the text between '<' and
                 // '>' is the address.
-                if (anAdress.GetLength(0) == 1)
+                if (anAddress.GetLength(0) == 1)
                 {
-                    addressList.Add(anAdress[0].Trim().ToLower() + "; ");
-                }else if (anAdress.GetLength(0) > 1)
+                    addressList.Add(anAddress[0].Trim().ToLower() + "; ");
+                }else if (anAddress.GetLength(0) > 1)
                 {
-                    addressList.Add(anAdress[1].Trim().ToLower() + "; ");
+                    addressList.Add(anAddress[1].Trim().ToLower() + "; ");
                 }
             }
 

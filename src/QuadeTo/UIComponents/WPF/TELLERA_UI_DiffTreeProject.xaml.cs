@@ -88,15 +88,15 @@ public partial class TELLERA_UI_DiffTreeProject : UserControl
 				FolderTreeViewItem personalRoot = new FolderTreeViewItem() { TheFolder = Environment.GetFolderPath(Environment.SpecialFolder.Personal), FontSize = 12.0, TheText = "My Documents" };
 				personalRoot.Name = "Node_" + node_number++;
 				//persoanl items
-				DirectoryInfo persoanlDI = new DirectoryInfo(TargetConfiguration.UserDocumentsPath);
+				DirectoryInfo personalDI = new DirectoryInfo(TargetConfiguration.UserDocumentsPath);
 				// Hidden and system folders and those named Diagnostics, Image Files or Maps are
 				// never listed. Every folder listing in this file uses the same filter.
-				var persoalDirs = persoanlDI.GetDirectories().Where(dir => (dir.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden && (dir.Attributes & FileAttributes.System) != FileAttributes.System && dir.Name != "Diagnostics" && dir.Name != "Image Files" && dir.Name != "Maps").ToArray();
+				var personalDirs = personalDI.GetDirectories().Where(dir => (dir.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden && (dir.Attributes & FileAttributes.System) != FileAttributes.System && dir.Name != "Diagnostics" && dir.Name != "Image Files" && dir.Name != "Maps").ToArray();
 				
 				
 				
 				
-				foreach(DirectoryInfo folder in persoalDirs)
+				foreach(DirectoryInfo folder in personalDirs)
 				{
 					FolderTreeViewItem fil = new FolderTreeViewItem() { FontSize = 12.0, TheText = folder.Name };
 					fil.Name = "Node_" + node_number++;

@@ -478,7 +478,7 @@ namespace QuadeTo.UIComponents.WPF
             //First update the current node and subscribe to the expand and collapse events...
 
             HeaderTreeViewItem _headertvi = Tvi as HeaderTreeViewItem;
-            ImageTreeViewItem _imaheheadertvi = Tvi as ImageTreeViewItem;
+            ImageTreeViewItem _imageheadertvi = Tvi as ImageTreeViewItem;
             
             
             if (_headertvi != null)
@@ -490,15 +490,15 @@ namespace QuadeTo.UIComponents.WPF
                 _headertvi.Expanded += new RoutedEventHandler(TheBuildTree.OnHeaderTreeItem_Expanded);
                 _headertvi.Collapsed += new RoutedEventHandler(TheBuildTree.OnHeaderTreeItem_Collapsed);
             }
-            else if(_imaheheadertvi != null)
+            else if(_imageheadertvi != null)
             {
                 //Correct to ensure no multiple subscriptions...
-                _imaheheadertvi.Expanded -= TheBuildTree.OnHeaderTreeItem_Expanded;
-                _imaheheadertvi.Collapsed -= TheBuildTree.OnHeaderTreeItem_Collapsed;
+                _imageheadertvi.Expanded -= TheBuildTree.OnHeaderTreeItem_Expanded;
+                _imageheadertvi.Collapsed -= TheBuildTree.OnHeaderTreeItem_Collapsed;
 
 
-                _imaheheadertvi.Expanded += new RoutedEventHandler(TheBuildTree.OnHeaderTreeItem_Expanded);
-                _imaheheadertvi.Collapsed += new RoutedEventHandler(TheBuildTree.OnHeaderTreeItem_Collapsed);
+                _imageheadertvi.Expanded += new RoutedEventHandler(TheBuildTree.OnHeaderTreeItem_Expanded);
+                _imageheadertvi.Collapsed += new RoutedEventHandler(TheBuildTree.OnHeaderTreeItem_Collapsed);
             }
 
             
