@@ -82,7 +82,7 @@ namespace QuadeTo.UIComponents.WPF
                 lngCommsLow;
             // The cast throws an InvalidCastException if GetCIEDevice returns anything other than
             // a CIE.
-            var abc = _TheConfig.GetCIEDevice();
+            var cie = _TheConfig.GetCIEDevice();
             var lstTheSoftwarePackages = new List<string>();
             foreach (var v in CaldaTia.BasicDescriptionLookup<CaldaTia.SoftwarePackages>.Choices)
             {
@@ -128,7 +128,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.CIE_General_SoftwarePack;
-            TreeBranch.Value.Text = abc.Software_Package.Description;
+            TreeBranch.Value.Text = cie.Software_Package.Description;
             TreeBranch.Name = "CIE_General_SoftwarePack";
             HeaderTreeItem.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -137,7 +137,7 @@ namespace QuadeTo.UIComponents.WPF
             };
             TreeBranch.Property.Text = Properties.Resources.CIE_General_FrontScreen;
             // LocationTexts must have a slot 0, or indexing throws.
-            TreeBranch.Value.Text = abc.LocationTexts[0].ToString();
+            TreeBranch.Value.Text = cie.LocationTexts[0].ToString();
             TreeBranch.Name = "CIE_General_FrontScreen";
             HeaderTreeItem.Items.Add(TreeBranch);
             return HeaderTreeItem;
@@ -151,7 +151,7 @@ namespace QuadeTo.UIComponents.WPF
             InfoTreeViewItem TreeBranch;
             HeaderTreeViewItem ThisBranch;
             indent = indent_level * indent_size;
-            var abc = _TheConfig.GetCIEDevice();
+            var cie = _TheConfig.GetCIEDevice();
             HeaderTreeItem = new HeaderTreeViewItem(_TheWidth - indent)
             {
                 Tag = indent_level,
@@ -193,7 +193,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_DateFormat;
-            TreeBranch.Value.Text = abc.SysTimeDateFormat.Description;
+            TreeBranch.Value.Text = cie.SysTimeDateFormat.Description;
             TreeBranch.Name = "PanelOptions_DateFormat";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -209,7 +209,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_UpdateComms;
-            TreeBranch.Value.Text = abc.SystimeUpdateViaCommsModule.Description;
+            TreeBranch.Value.Text = cie.SystimeUpdateViaCommsModule.Description;
             TreeBranch.Name = "PanelOptions_UpdateComms";
             ThisBranch.Items.Add(TreeBranch);
             // Step back to the group level before the next sibling header is built, so it gets the
@@ -219,7 +219,7 @@ namespace QuadeTo.UIComponents.WPF
             HeaderTreeItem.Items.Add(ThisBranch);
             // The door release group exists only from firmware 6.0.0 of this panel type. The
             // comparison relies on FirmwareLevelType's ordering operator.
-            if (abc.FirmwareLevel >= new CaldaTia.FirmwareLevelType(6, 0, 0, CaldaTia.PanelTypeSettings.SmartCellCIE))
+            if (cie.FirmwareLevel >= new CaldaTia.FirmwareLevelType(6, 0, 0, CaldaTia.PanelTypeSettings.SmartCellCIE))
             {
                 ThisBranch = new HeaderTreeViewItem(_TheWidth - indent)
                 {
@@ -234,7 +234,7 @@ namespace QuadeTo.UIComponents.WPF
                     Tag = indent_level
                 };
                 TreeBranch.Property.Text = Properties.Resources.SmartDoor_ReleaseRequired;
-                TreeBranch.Value.Text = abc.SmartDoorReleaseTimeRequired.Description;
+                TreeBranch.Value.Text = cie.SmartDoorReleaseTimeRequired.Description;
                 TreeBranch.Name = "SmartDoor_ReleaseRequired";
                 ThisBranch.Items.Add(TreeBranch);
                 TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -243,7 +243,7 @@ namespace QuadeTo.UIComponents.WPF
                 };
                 TreeBranch.Property.Text = Properties.Resources.SmartDoor_ReleaseTime;
                 // Shown as two-digit hours and minutes on a 24-hour clock.
-                TreeBranch.Value.Text = abc.ReleaseTime.ToString("HH:mm");
+                TreeBranch.Value.Text = cie.ReleaseTime.ToString("HH:mm");
                 TreeBranch.Name = "SmartDoor_ReleaseTime";
                 ThisBranch.Items.Add(TreeBranch);
                 TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -251,7 +251,7 @@ namespace QuadeTo.UIComponents.WPF
                     Tag = indent_level
                 };
                 TreeBranch.Property.Text = Properties.Resources.SmartDoor_DaysOfWeek;
-                TreeBranch.Value.Text = abc.SmartDoorDaysOfWeekText;
+                TreeBranch.Value.Text = cie.SmartDoorDaysOfWeekText;
                 TreeBranch.Name = "SmartDoor_DaysOfWeek";
                 ThisBranch.Items.Add(TreeBranch);
                 TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -259,7 +259,7 @@ namespace QuadeTo.UIComponents.WPF
                     Tag = indent_level
                 };
                 TreeBranch.Property.Text = Properties.Resources.SmartDoor_AllReleased;
-                TreeBranch.Value.Text = abc.SmartDoorAllReleased.Description;
+                TreeBranch.Value.Text = cie.SmartDoorAllReleased.Description;
                 TreeBranch.Name = "SmartDoor_AllReleased";
                 ThisBranch.Items.Add(TreeBranch);
                 // Step back out of the door release rows before the maintenance header is built.
@@ -280,7 +280,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_MaintReminder;
-            TreeBranch.Value.Text = abc.MaintenanceReminder.Description;
+            TreeBranch.Value.Text = cie.MaintenanceReminder.Description;
             TreeBranch.Name = "PanelOptions_MaintReminder";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -290,7 +290,7 @@ namespace QuadeTo.UIComponents.WPF
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_MaintDate;
             // ToShortDateString follows the current culture, not the panel's SysTimeDateFormat
             // shown above.
-            TreeBranch.Value.Text = abc.MaintenanceDate.ToShortDateString();
+            TreeBranch.Value.Text = cie.MaintenanceDate.ToShortDateString();
             TreeBranch.Name = "PanelOptions_MaintDate";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -298,7 +298,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_MaintMsg;
-            TreeBranch.Value.Text = abc.MaintenanceMessage.ToString();
+            TreeBranch.Value.Text = cie.MaintenanceMessage.ToString();
             TreeBranch.Name = "PanelOptions_MaintMsg";
             ThisBranch.Items.Add(TreeBranch);
             indent_level -= 1;
@@ -317,7 +317,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_SilBeforeReset;
-            TreeBranch.Value.Text = abc.ButtonSilenceBeforeReset.Description;
+            TreeBranch.Value.Text = cie.ButtonSilenceBeforeReset.Description;
             TreeBranch.Name = "PanelOptions_SilBeforeReset";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -326,7 +326,7 @@ namespace QuadeTo.UIComponents.WPF
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_Func1;
             // FunctionButtons must hold at least two entries, or indexing throws.
-            TreeBranch.Value.Text = abc.FunctionButtons[0].Description;
+            TreeBranch.Value.Text = cie.FunctionButtons[0].Description;
             TreeBranch.Name = "PanelOptions_Func1";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -334,7 +334,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_Func2;
-            TreeBranch.Value.Text = abc.FunctionButtons[1].Description;
+            TreeBranch.Value.Text = cie.FunctionButtons[1].Description;
             TreeBranch.Name = "PanelOptions_Func2";
             ThisBranch.Items.Add(TreeBranch);
             indent_level -= 1;
@@ -353,7 +353,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_BuzzFire;
-            TreeBranch.Value.Text = abc.Buzzer_Alarm.Description;
+            TreeBranch.Value.Text = cie.Buzzer_Alarm.Description;
             TreeBranch.Name = "PanelOptions_BuzzFire";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -361,7 +361,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_BuzzFault;
-            TreeBranch.Value.Text = abc.Buzzer_Fault.Description;
+            TreeBranch.Value.Text = cie.Buzzer_Fault.Description;
             TreeBranch.Name = "PanelOptions_BuzzFault";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -369,7 +369,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_BuzzAlert;
-            TreeBranch.Value.Text = abc.Buzzer_Information_Alerts.Description;
+            TreeBranch.Value.Text = cie.Buzzer_Information_Alerts.Description;
             TreeBranch.Name = "PanelOptions_BuzzAlert";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -377,7 +377,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_BuzzInfoFault;
-            TreeBranch.Value.Text = abc.Buzzer_Information_Faults.Description;
+            TreeBranch.Value.Text = cie.Buzzer_Information_Faults.Description;
             TreeBranch.Name = "PanelOptions_BuzzInfoFault";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -385,7 +385,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_KeyVol;
-            TreeBranch.Value.Text = abc.Buzzer_Keypad.Description;
+            TreeBranch.Value.Text = cie.Buzzer_Keypad.Description;
             TreeBranch.Name = "PanelOptions_KeyVol";
             ThisBranch.Items.Add(TreeBranch);
             indent_level -= 1;
@@ -407,21 +407,21 @@ namespace QuadeTo.UIComponents.WPF
             // "mm\\:ss" is a TimeSpan custom format, and the colon must be escaped or formatting
             // throws a FormatException. Only minutes and seconds are shown, so whole hours drop
             // out: 1:05:30 displays as 05:30.
-            TreeBranch.Value.Text = abc.FireDelayTime.ToString("mm\\:ss");
+            TreeBranch.Value.Text = cie.FireDelayTime.ToString("mm\\:ss");
             // The Name drops the trailing 1 of the label's resource key. Lookups by Name must use
             // "PanelOptions_DelayTime".
             TreeBranch.Name = "PanelOptions_DelayTime";
             ThisBranch.Items.Add(TreeBranch);
             // The second delay row is added only from firmware 6.0.0. Older panels show the first
             // delay followed directly by the fire relay delay.
-            if (abc.FirmwareLevel >= new CaldaTia.FirmwareLevelType(6, 0, 0, CaldaTia.PanelTypeSettings.SmartCellCIE))
+            if (cie.FirmwareLevel >= new CaldaTia.FirmwareLevelType(6, 0, 0, CaldaTia.PanelTypeSettings.SmartCellCIE))
             {
                 TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
                 {
                     Tag = indent_level
                 };
                 TreeBranch.Property.Text = Properties.Resources.PanelOptions_2ndDelayTime1;
-                TreeBranch.Value.Text = abc.Fire2ndDelayTime.ToString("mm\\:ss");
+                TreeBranch.Value.Text = cie.Fire2ndDelayTime.ToString("mm\\:ss");
                 // The Name drops the trailing 1 of the label's resource key, as with the first
                 // delay.
                 TreeBranch.Name = "PanelOptions_2ndDelayTime";
@@ -432,7 +432,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_FireRlyDelay;
-            TreeBranch.Value.Text = abc.DelayFireRelay.Description;
+            TreeBranch.Value.Text = cie.DelayFireRelay.Description;
             TreeBranch.Name = "PanelOptions_FireRlyDelay";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -441,7 +441,7 @@ namespace QuadeTo.UIComponents.WPF
             };
             // The label is two resource strings joined by a space.
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_SoundDelay + " " + Properties.Resources.PanelOptions_SoundDelay1;
-            TreeBranch.Value.Text = abc.DelayGlobalSoundersAndOutputs.Description;
+            TreeBranch.Value.Text = cie.DelayGlobalSoundersAndOutputs.Description;
             TreeBranch.Name = "PanelOptions_SoundDelay";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -449,7 +449,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_FaultRlyDelay;
-            TreeBranch.Value.Text = abc.DelayFaultRelay.Description;
+            TreeBranch.Value.Text = cie.DelayFaultRelay.Description;
             TreeBranch.Name = "PanelOptions_FaultRlyDelay";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -457,7 +457,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_FaultDelay;
-            TreeBranch.Value.Text = abc.FaultDelayTime.ToString("mm\\:ss");
+            TreeBranch.Value.Text = cie.FaultDelayTime.ToString("mm\\:ss");
             TreeBranch.Name = "PanelOptions_FaultDelay";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -465,7 +465,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_SilenceOutputsEnable;
-            TreeBranch.Value.Text = abc.DelayGlobalSilence.Description;
+            TreeBranch.Value.Text = cie.DelayGlobalSilence.Description;
             TreeBranch.Name = "PanelOptions_SilenceOutputsEnable";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -475,7 +475,7 @@ namespace QuadeTo.UIComponents.WPF
             // The label is two resource strings joined by a space. The Name repeats only the first
             // key.
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_DelayToSilence1 + " " + Properties.Resources.PanelOptions_DelayToSilence2;
-            TreeBranch.Value.Text = abc.AlarmToSilenceDelay.ToString("mm\\:ss");
+            TreeBranch.Value.Text = cie.AlarmToSilenceDelay.ToString("mm\\:ss");
             TreeBranch.Name = "PanelOptions_DelayToSilence1";
             ThisBranch.Items.Add(TreeBranch);
             indent_level -= 1;
@@ -494,7 +494,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_Input1Type;
-            TreeBranch.Value.Text = abc.PanelIOType1.Description;
+            TreeBranch.Value.Text = cie.PanelIOType1.Description;
             TreeBranch.Name = "PanelOptions_Input1Type";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -504,19 +504,19 @@ namespace QuadeTo.UIComponents.WPF
             // Both input zone rows share one label and are told apart only by the 1 or 2 suffix on
             // Name.
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_InputZone;
-            TreeBranch.Value.Text = abc.PanelIOZone1.ToString();
+            TreeBranch.Value.Text = cie.PanelIOZone1.ToString();
             TreeBranch.Name = "PanelOptions_InputZone1";
             ThisBranch.Items.Add(TreeBranch);
             // The non-latching row for each input appears only from firmware 6.1.0, one minor
             // level later than the other gated items.
-            if (abc.FirmwareLevel >= new CaldaTia.FirmwareLevelType(6, 1, 0, CaldaTia.PanelTypeSettings.SmartCellCIE))
+            if (cie.FirmwareLevel >= new CaldaTia.FirmwareLevelType(6, 1, 0, CaldaTia.PanelTypeSettings.SmartCellCIE))
             {
                 TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
                 {
                     Tag = indent_level
                 };
                 TreeBranch.Property.Text = Properties.Resources.PanelOptions_NonLatching1;
-                TreeBranch.Value.Text = abc.PanelIOLatching1.Description;
+                TreeBranch.Value.Text = cie.PanelIOLatching1.Description;
                 TreeBranch.Name = "PanelOptions_NonLatching1";
                 ThisBranch.Items.Add(TreeBranch);
             }
@@ -528,7 +528,7 @@ namespace QuadeTo.UIComponents.WPF
             // Location slots are fixed. Slot 1 is the panel name, slot 2 is input 1 text, slot 3
             // is input 2 text, and LocationTexts[0] is the front screen. Changing an index shows a
             // different text under the same label.
-            TreeBranch.Value.Text = abc.GetLocation(2);
+            TreeBranch.Value.Text = cie.GetLocation(2);
             TreeBranch.Name = "PanelOptions_Input1Text";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -536,7 +536,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_Input2Type;
-            TreeBranch.Value.Text = abc.PanelIOType2.Description;
+            TreeBranch.Value.Text = cie.PanelIOType2.Description;
             TreeBranch.Name = "PanelOptions_Input2Type";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -545,17 +545,17 @@ namespace QuadeTo.UIComponents.WPF
             };
             // Same label as the input 1 zone row. The Name suffix 2 keeps the two rows distinct.
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_InputZone;
-            TreeBranch.Value.Text = abc.PanelIOZone2.ToString();
+            TreeBranch.Value.Text = cie.PanelIOZone2.ToString();
             TreeBranch.Name = "PanelOptions_InputZone2";
             ThisBranch.Items.Add(TreeBranch);
-            if (abc.FirmwareLevel >= new CaldaTia.FirmwareLevelType(6, 1, 0, CaldaTia.PanelTypeSettings.SmartCellCIE))
+            if (cie.FirmwareLevel >= new CaldaTia.FirmwareLevelType(6, 1, 0, CaldaTia.PanelTypeSettings.SmartCellCIE))
             {
                 TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
                 {
                     Tag = indent_level
                 };
                 TreeBranch.Property.Text = Properties.Resources.PanelOptions_NonLatching2;
-                TreeBranch.Value.Text = abc.PanelIOLatching2.Description;
+                TreeBranch.Value.Text = cie.PanelIOLatching2.Description;
                 TreeBranch.Name = "PanelOptions_NonLatching2";
                 ThisBranch.Items.Add(TreeBranch);
             }
@@ -564,7 +564,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_Input2Text;
-            TreeBranch.Value.Text = abc.GetLocation(3);
+            TreeBranch.Value.Text = cie.GetLocation(3);
             TreeBranch.Name = "PanelOptions_Input2Text";
             ThisBranch.Items.Add(TreeBranch);
             indent_level -= 1;
@@ -583,7 +583,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_EnergySave;
-            TreeBranch.Value.Text = abc.EnergySaveMode.Description;
+            TreeBranch.Value.Text = cie.EnergySaveMode.Description;
             TreeBranch.Name = "PanelOptions_EnergySave";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -591,7 +591,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_FaultEvntLatch;
-            TreeBranch.Value.Text = abc.FaultsLatching.Description;
+            TreeBranch.Value.Text = cie.FaultsLatching.Description;
             TreeBranch.Name = "PanelOptions_FaultEvntLatch";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -599,7 +599,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_ZonalOverride;
-            TreeBranch.Value.Text = abc.ZoneDisplayOverride.Description;
+            TreeBranch.Value.Text = cie.ZoneDisplayOverride.Description;
             TreeBranch.Name = "PanelOptions_ZonalOverride";
             ThisBranch.Items.Add(TreeBranch);
             TreeBranch = new InfoTreeViewItem(_TheWidth - indent)
@@ -607,7 +607,7 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             TreeBranch.Property.Text = Properties.Resources.PanelOptions_PanelName;
-            TreeBranch.Value.Text = abc.GetLocation(1);
+            TreeBranch.Value.Text = cie.GetLocation(1);
             TreeBranch.Name = "PanelOptions_PanelName";
             ThisBranch.Items.Add(TreeBranch);
             indent_level -= 1;
@@ -627,7 +627,7 @@ namespace QuadeTo.UIComponents.WPF
             // example, the third user's name row is "UserName3". The user header itself is named
             // from UserIndex instead.
             int index1 = 0;
-            var abc = _TheConfig.GetCIEDevice();
+            var cie = _TheConfig.GetCIEDevice();
             indent = indent_level * indent_size;
             HeaderTreeItem = new HeaderTreeViewItem(_TheWidth - indent)
             {
@@ -650,13 +650,13 @@ namespace QuadeTo.UIComponents.WPF
                 Tag = indent_level
             };
             Infobranch.Property.Text = Properties.Resources.PinMode_Setting;
-            Infobranch.Value.Text = abc.PinMode.Description;
+            Infobranch.Value.Text = cie.PinMode.Description;
             Infobranch.Name = "PinModeSetting";
             HeaderBranch.Items.Add(Infobranch);
             HeaderTreeItem.Items.Add(HeaderBranch);
             indent_level -= 1;
             // Each user header sits at the group level, with its rows one level deeper.
-            foreach (var obj in abc.UserList)
+            foreach (var obj in cie.UserList)
             {
                 index1 += 1;
                 HeaderBranch = new HeaderTreeViewItem(_TheWidth - indent)
