@@ -344,8 +344,7 @@ namespace QuadeTo.UIComponents.WPF
             FrameworkElementFactory yay = new(typeof(TELLERA_UI_CheckBoxDelay));
             yay.SetBinding(TELLERA_UI_CheckBoxDelay.SetValueProperty, yb);
             yay.SetValue(TELLERA_UI_CheckBoxDelay.TextProperty, Properties.Resources.GroupEditor_Enabled);
-            DataTemplate habibi = new() { VisualTree = yay };
-            dgtc.CellTemplate = habibi;
+            dgtc.CellTemplate = new() { VisualTree = yay };
 
             if (ShowDisable)
             {
@@ -374,8 +373,7 @@ namespace QuadeTo.UIComponents.WPF
             FrameworkElementFactory zay = new(typeof(TELLERA_UI_CheckBoxDelay));
             zay.SetBinding(TELLERA_UI_CheckBoxDelay.SetValueProperty, zb);
             zay.SetValue(TELLERA_UI_CheckBoxDelay.TextProperty, Properties.Resources.GroupEditor_Delayed);
-            DataTemplate day = new() { VisualTree = zay };
-            yourboi.CellTemplate = day;
+            yourboi.CellTemplate = new() { VisualTree = zay };
 
             if (ShowDelayed)
             {
