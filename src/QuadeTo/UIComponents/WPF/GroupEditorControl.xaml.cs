@@ -334,17 +334,17 @@ namespace QuadeTo.UIComponents.WPF
 
             // EnabledDisabledConverter converts between the group's EnableDisableSettings value
             // and the checkbox's value.
-            Binding yb = new Binding("Enabled")
+            Binding enabledBinding = new Binding("Enabled")
             {
                 Mode = BindingMode.TwoWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                 Converter = new EnabledDisabledConverter(),
             };
 
-            FrameworkElementFactory yay = new(typeof(TELLERA_UI_CheckBoxDelay));
-            yay.SetBinding(TELLERA_UI_CheckBoxDelay.SetValueProperty, yb);
-            yay.SetValue(TELLERA_UI_CheckBoxDelay.TextProperty, Properties.Resources.GroupEditor_Enabled);
-            dgtc.CellTemplate = new() { VisualTree = yay };
+            FrameworkElementFactory enabledCheckBoxFactory = new(typeof(TELLERA_UI_CheckBoxDelay));
+            enabledCheckBoxFactory.SetBinding(TELLERA_UI_CheckBoxDelay.SetValueProperty, enabledBinding);
+            enabledCheckBoxFactory.SetValue(TELLERA_UI_CheckBoxDelay.TextProperty, Properties.Resources.GroupEditor_Enabled);
+            dgtc.CellTemplate = new() { VisualTree = enabledCheckBoxFactory };
 
             if (ShowDisable)
             {
@@ -357,34 +357,34 @@ namespace QuadeTo.UIComponents.WPF
 
             TheDataGrid.Columns.Add(dgtc);
 
-            DataGridTemplateColumn yourboi = new()
+            DataGridTemplateColumn delayedColumn = new()
             {
                 Header = Properties.Resources.GroupEditor_Delayed,
                 Width = 150,
             };
 
-            Binding zb = new Binding("Delayed")
+            Binding delayedBinding = new Binding("Delayed")
             {
                 Mode = BindingMode.TwoWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                 Converter = new EnabledDisabledConverter()
             };
 
-            FrameworkElementFactory zay = new(typeof(TELLERA_UI_CheckBoxDelay));
-            zay.SetBinding(TELLERA_UI_CheckBoxDelay.SetValueProperty, zb);
-            zay.SetValue(TELLERA_UI_CheckBoxDelay.TextProperty, Properties.Resources.GroupEditor_Delayed);
-            yourboi.CellTemplate = new() { VisualTree = zay };
+            FrameworkElementFactory delayedCheckBoxFactory = new(typeof(TELLERA_UI_CheckBoxDelay));
+            delayedCheckBoxFactory.SetBinding(TELLERA_UI_CheckBoxDelay.SetValueProperty, delayedBinding);
+            delayedCheckBoxFactory.SetValue(TELLERA_UI_CheckBoxDelay.TextProperty, Properties.Resources.GroupEditor_Delayed);
+            delayedColumn.CellTemplate = new() { VisualTree = delayedCheckBoxFactory };
 
             if (ShowDelayed)
             {
-                yourboi.Visibility = Visibility.Visible;
+                delayedColumn.Visibility = Visibility.Visible;
             }
             else
             {
-                yourboi.Visibility = Visibility.Collapsed;
+                delayedColumn.Visibility = Visibility.Collapsed;
             }
 
-            TheDataGrid.Columns.Add(yourboi);
+            TheDataGrid.Columns.Add(delayedColumn);
         }
 
         private void EnableAllFireGroups(object sender, RoutedEventArgs e)
