@@ -140,15 +140,15 @@ namespace QuadeTo.UIComponents.WPF
             PathSegmentCollection pSc1 = new PathSegmentCollection();
             PathSegmentCollection pSc2 = new PathSegmentCollection();
 
-            Point pt1 = new Point((21 * Math.Cos(secangle)) + 23, (21 * Math.Sin(secangle)) + 23);
-            Point pt2 = new Point((14 * Math.Cos(minangle)) + 23, (14 * Math.Sin(minangle)) + 23);
+            Point pt1 = new Point((21 * Math.Cos(secangle)) + TicOffset, (21 * Math.Sin(secangle)) + TicOffset);
+            Point pt2 = new Point((14 * Math.Cos(minangle)) + TicOffset, (14 * Math.Sin(minangle)) + TicOffset);
 
             if (_DrawArc)
             {
                 // The figure goes from the centre to 12 o'clock, arcs to the seconds point, then
                 // returns to the centre, giving a filled wedge.
-                LineSegment l1 = new LineSegment(new Point(23, 2), true);
-                LineSegment l2 = new LineSegment(new Point(23, 23), true);
+                LineSegment l1 = new LineSegment(new Point(TicOffset, 2), true);
+                LineSegment l2 = new LineSegment(new Point(TicOffset, TicOffset), true);
                 ArcSegment aS1 = new ArcSegment
                 {
                     Point = pt1,

@@ -793,7 +793,7 @@ namespace QuadeTo.UIComponents.WPF
             DeviceColumnSuper.Binding = DeviceZoneBinding;
             // Must stay equal to ZONETEXTWIDTH, or measured row heights no longer fit the wrapped
             // zone text.
-            DeviceColumnSuper.Width = new DataGridLength(100);
+            DeviceColumnSuper.Width = new DataGridLength(ZONETEXTWIDTH);
             DeviceColumnSuper.ElementStyle = ElementStyle2;
             DeviceColumnSuper.CellStyle = CellStyle;
             DeviceColumnSuper.CanUserSort = false;
@@ -803,7 +803,7 @@ namespace QuadeTo.UIComponents.WPF
             DeviceColumnLoop1.Binding = DeviceSuperZoneBinding;
             // Must stay equal to LOCATIONTEXTWIDTH, or measured row heights no longer fit the
             // wrapped location text.
-            DeviceColumnLoop1.Width = new DataGridLength(250);
+            DeviceColumnLoop1.Width = new DataGridLength(LOCATIONTEXTWIDTH);
             DeviceColumnLoop1.ElementStyle = ElementStyle1;
             DeviceColumnLoop1.CellStyle = CellStyle;
             DeviceColumnLoop1.CanUserSort = false;
