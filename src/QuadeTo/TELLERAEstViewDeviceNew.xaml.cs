@@ -67,7 +67,7 @@ namespace QuadeTo
 			{
 				return;
 			}
-			pathViewer.RecalulateLoss();
+			pathViewer.RecalculateLoss();
 		}
 
 		public object TheOwner
@@ -140,7 +140,7 @@ namespace QuadeTo
 			{
 				return;
 			}
-			pathviewer.RecalulateLoss();
+			pathviewer.RecalculateLoss();
 		}
 
 		private void _UpdateVisuals()
@@ -339,7 +339,7 @@ namespace QuadeTo
 			{
 				return;
 			}
-			pathViewer.RecalulateLoss();
+			pathViewer.RecalculateLoss();
 		}
 
 		public void Node_LayoutUpdated(object sender, EventArgs e)

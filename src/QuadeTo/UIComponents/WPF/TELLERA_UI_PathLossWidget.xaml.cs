@@ -24,12 +24,12 @@ namespace QuadeTo.UIComponents.WPF
         private readonly Func<double> PathLoss;
 
         public TELLERA_UI_PathLossWidget(TELLERA_UI_PathView PathView)
-            : this(PathView.TheDevice, PathView.MaterialTypesList, PathView.RecalulateLoss, () => PathView.PathLength, () => PathView.ObscurationLoss, () => PathView.PathLoss)
+            : this(PathView.TheDevice, PathView.MaterialTypesList, PathView.RecalculateLoss, () => PathView.PathLength, () => PathView.ObscurationLoss, () => PathView.PathLoss)
         {
         }
 
         public TELLERA_UI_PathLossWidget(TELLERA_UI_PathView2 PathView)
-            : this(PathView.TheDevice, PathView.MaterialTypesList, PathView.RecalulateLoss, () => PathView.PV2PathLength, () => PathView.ObscurationLoss, () => PathView.PathLoss)
+            : this(PathView.TheDevice, PathView.MaterialTypesList, PathView.RecalculateLoss, () => PathView.PV2PathLength, () => PathView.ObscurationLoss, () => PathView.PathLoss)
         {
         }
 

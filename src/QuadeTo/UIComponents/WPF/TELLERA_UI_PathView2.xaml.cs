@@ -96,10 +96,10 @@ namespace QuadeTo.UIComponents.WPF
 
         private static void OnPathLengthChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            ((TELLERA_UI_PathView2)sender).RecalulateLoss();
+            ((TELLERA_UI_PathView2)sender).RecalculateLoss();
         }
 
-        public void RecalulateLoss()
+        public void RecalculateLoss()
         {
             Dispatcher.BeginInvoke(new Action(_RecalculateLoss));
         }

@@ -411,12 +411,12 @@ namespace QuadeTo.UIComponents.WPF
         public double BGZoom
         {
             get { return (double)GetValue(BackgroundZoomProperty); }
-            // Only assignments through this wrapper run RecalulateLoss. A binding or a direct
+            // Only assignments through this wrapper run RecalculateLoss. A binding or a direct
             // SetValue reaches only OnBackgroundZoomChanged.
             set
             {
                 SetValue(BackgroundZoomProperty, value);
-                RecalulateLoss();
+                RecalculateLoss();
             }
         }
         public static readonly DependencyProperty PathLengthProperty =
@@ -433,7 +433,7 @@ namespace QuadeTo.UIComponents.WPF
             {
                 SetValue(PathLengthProperty, value);
                 _theParent.PathLength = value;
-                RecalulateLoss(); 
+                RecalculateLoss(); 
             }
         }
         public static readonly DependencyProperty ObstructionLossProperty =
@@ -528,7 +528,7 @@ namespace QuadeTo.UIComponents.WPF
 
         public delegate void RecalculateDelegate();
 
-        public void RecalulateLoss()
+        public void RecalculateLoss()
         {
             // The recalculation is queued, so it runs after the current property change completes
             // and reads the final PathLength. Each call queues its own run.
