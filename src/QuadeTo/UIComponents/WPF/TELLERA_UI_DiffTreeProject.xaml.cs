@@ -120,8 +120,7 @@ public partial class TELLERA_UI_DiffTreeProject : UserControl
 								FolderTreeViewItem prNode = new FolderTreeViewItem() { FontSize = 12.0, TheText = "Projects" };
 								prNode.Name = "Node_" + node_number++;
 								FolderTreeViewItem RootNodejr = prNode;
-								DirectoryInfo[] array = prDirs;
-								foreach(DirectoryInfo Folder in array)
+								foreach(DirectoryInfo Folder in prDirs)
 								{
 									FolderTreeViewItem fi = new FolderTreeViewItem() { FontSize = 12.0, TheText = Folder.Name };
 									fi.Name = "Node_" + node_number++;
@@ -300,8 +299,7 @@ public partial class TELLERA_UI_DiffTreeProject : UserControl
 								FolderTreeViewItem RootNodeProject = new FolderTreeViewItem() { FontSize = 12.0, TheText = "Projects" };
 								RootNodeProject.Name = "Node_" + node_number++;
 								FolderTreeViewItem RootNodejr = RootNodeProject;
-								DirectoryInfo[] array = prDirs2;
-								foreach(DirectoryInfo prFolder in array)
+								foreach(DirectoryInfo prFolder in prDirs2)
 								{
 									FolderTreeViewItem fi2 = new FolderTreeViewItem() { FontSize = 12.0, TheText = prFolder.Name };
 									fi2.Name = "Node_" + node_number++;

@@ -543,12 +543,11 @@ namespace QuadeTo.UIComponents.WPF
 				}
 				PopupText.Text = "";
 				PopupText.TextWrapping = TextWrapping.NoWrap;
-				string[] array2 = array;
 				// A line of the form "label|value" with exactly one '|' gets its label padded to
 				// the column and its value left-trimmed. Any other line, including one with two or
 				// more '|', is copied unchanged. The empty entry at the end of the split still
 				// adds a "\n".
-				foreach (string text2 in array2)
+				foreach (string text2 in array)
 				{
 					string[] array3 = text2.Split(separator2);
 					if (array3.Count() == 2)
