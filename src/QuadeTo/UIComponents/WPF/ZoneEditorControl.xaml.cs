@@ -189,13 +189,13 @@ namespace QuadeTo.UIComponents.WPF
 
         private void OnZoneTextChanged(Object sender, RoutedEventArgs e)
         {
-            var zz = sender as TELLERA_UI_LCDscreen;
-            if (zz != null)
+            var screen = sender as TELLERA_UI_LCDscreen;
+            if (screen != null)
             {
                 var et = e as SELTETIA.StructuredTextChangedEventArgs;
                 if (et != null)
                 {
-                    var TZ = zz.DataContext as Zone;
+                    var TZ = screen.DataContext as Zone;
                     if (TZ != null)
                     {
                         String Tnew = et.Value;
