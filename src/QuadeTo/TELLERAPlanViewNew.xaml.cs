@@ -1989,14 +1989,9 @@ namespace QuadeTo
                     TELLERABasicDevice theDevice = TELLERADeviceIcons.CreateDeviceFromIconType(NewDevice.IconType, NewDevice.UseDefaults);
                     Point pt_pos = e.GetPosition(PVCanvas);
                     // SelectedFloor is 0-based and PlanCoords.Floor is 1-based. In the four-floor
-                    // view the floor is taken from the quadrant that received the drop, and the
-                    // point is turned into full-size floor coordinates as for a moved device.
-                    theDevice.PlanCoords.Floor = (SelectedFloor < MAX_FLOORS) ? SelectedFloor + 1 : 1 + ((pt_pos.X >= (ActualWidth / 2)) ? 1 : 0) + ((pt_pos.Y >= (ActualHeight / 2)) ? 2 : 0);
-                    if (SelectedFloor == MAX_FLOORS)
-                    {
-                        pt_pos.X = (((pt_pos.X >= (ActualWidth / 2)) ? pt_pos.X - (ActualWidth / 2) : pt_pos.X) * 2) + ADJUST_X_POSITION;
-                        pt_pos.Y = (((pt_pos.Y >= (ActualHeight / 2)) ? pt_pos.Y - (ActualHeight / 2) : pt_pos.Y) * 2) + ADJUST_Y_POSITION;
-                    }
+                    // view the floor is taken from the quadrant that received the drop, as for a
+                    // moved device.
+                    theDevice.PlanCoords.Floor = (SelectedFloor < MAX_FLOORS) ? SelectedFloor + 1 : QuadrantFloor(ref pt_pos);
                     // If AddDevice raises onDeviceAdded, this page handles it through
                     // Dispatcher.BeginInvoke. The view is then built after this handler returns
                     // and sees the coordinates set below.
@@ -2051,54 +2046,12 @@ namespace QuadeTo
                     Canvas.SetTop(Dragged, newpos.Y);
 
 
-                    // Four-floor view: find the quadrant that received the drop and turn the
-                    // quarter-size canvas point into full-size floor coordinates. Example: with
-                    // ActualWidth 1200 and ActualHeight 800, a drop at (700, 100) lands in the
-                    // top-right quadrant. That is floor 2, stored as ((700 - 600) * 2, 100 * 2) =
-                    // (200, 200). PositionDevice maps it back with (1200 + 200) / 2 = 700 and 200
-                    // / 2 = 100. Dropping into another quadrant moves the device to that floor.
+                    // Four-floor view: the quadrant that received the drop gives the floor, and
+                    // dropping into another quadrant moves the device to that floor.
                     if (SelectedFloor == MAX_FLOORS)
                     {
                         TELLERABasicDevice Device = ((TELLERAPlanViewDeviceNew)DraggedObject).Device;
-                        int dest = 1;
-                        if ((newpos.X < (ActualWidth / 2)) && (newpos.Y < (ActualHeight / 2)))
-                        {
-                            newpos.X = newpos.X * 2;
-                            newpos.Y = newpos.Y * 2;
-                            newpos.Y = newpos.Y + ADJUST_Y_POSITION;
-                            newpos.X = newpos.X + ADJUST_X_POSITION;
-                            dest = 1;
-                        }
-                        else if ((newpos.X >= (ActualWidth / 2)) && (newpos.Y < (ActualHeight / 2)))
-                        {
-                            newpos.X = newpos.X - (ActualWidth / 2);
-                            newpos.X = newpos.X * 2;
-                            newpos.Y = newpos.Y * 2;
-                            newpos.Y = newpos.Y + ADJUST_Y_POSITION;
-                            newpos.X = newpos.X + ADJUST_X_POSITION;
-                            dest = 2;
-                        }
-                        else if ((newpos.X < (ActualWidth / 2)) && (newpos.Y >= (ActualHeight / 2)))
-                        {
-                            newpos.Y = newpos.Y - (ActualHeight / 2);
-                            newpos.X = newpos.X * 2;
-                            newpos.Y = newpos.Y * 2;
-                            newpos.Y = newpos.Y + ADJUST_Y_POSITION;
-                            newpos.X = newpos.X + ADJUST_X_POSITION;
-                            dest = 3;
-                        }
-                        else if ((newpos.X >= (ActualWidth / 2)) && (newpos.Y >= (ActualHeight / 2)))
-                        {
-                            newpos.X = newpos.X - (ActualWidth / 2);
-                            newpos.Y = newpos.Y - (ActualHeight / 2);
-                            newpos.X = newpos.X * 2;
-                            newpos.Y = newpos.Y * 2;
-                            newpos.Y = newpos.Y + ADJUST_Y_POSITION;
-                            newpos.X = newpos.X + ADJUST_X_POSITION;
-                            dest = 4;
-                        }
-
-                        Device.PlanCoords.Floor = dest;
+                        Device.PlanCoords.Floor = QuadrantFloor(ref newpos);
                         Device.PlanCoords.Xposition = newpos.X;
                         Device.PlanCoords.Yposition = newpos.Y;
 
@@ -3314,6 +3267,31 @@ namespace QuadeTo
 
 
 
+        }
+
+        /// <summary>
+        /// Four-floor view: the floor (1 to 4) of the quadrant holding a quarter-size canvas point,
+        /// with the point turned into full-size floor coordinates. Example: with ActualWidth 1200
+        /// and ActualHeight 800, (700, 100) lies in the top-right quadrant. That is floor 2, stored
+        /// as ((700 - 600) * 2, 100 * 2) = (200, 200). PositionDevice maps it back with
+        /// (1200 + 200) / 2 = 700 and 200 / 2 = 100.
+        /// </summary>
+        private int QuadrantFloor(ref Point pos)
+        {
+            int floor = FLOOR_1;
+            if (pos.X >= (ActualWidth / 2))
+            {
+                pos.X = pos.X - (ActualWidth / 2);
+                floor += 1;
+            }
+            if (pos.Y >= (ActualHeight / 2))
+            {
+                pos.Y = pos.Y - (ActualHeight / 2);
+                floor += 2;
+            }
+            pos.X = (pos.X * 2) + ADJUST_X_POSITION;
+            pos.Y = (pos.Y * 2) + ADJUST_Y_POSITION;
+            return floor;
         }
 
         /// <summary>
