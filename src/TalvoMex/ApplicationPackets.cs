@@ -675,7 +675,15 @@ namespace TalvoMex
             TheDevice = _SelectedDevices[CurrentIndex++];
             if (TheDevice != null)
             {
-               if (TheDevice.FireInfoType.Value == CaldaTia.FireInfoType.Fire)
+               if (TheDevice is CaldaTia.RangeExtender)
+               {
+                  DomainType = DomainCodes.RANGE_EXTENDER;
+               }
+               else if (TheDevice is CaldaTia.CIE)
+               {
+                  DomainType = DomainCodes.CIE;
+               }
+               else if (TheDevice.FireInfoType.Value == CaldaTia.FireInfoType.Fire)
                {
                   DomainType = DomainCodes.PHYSICAL_FIRE_DEVICE;
                }
