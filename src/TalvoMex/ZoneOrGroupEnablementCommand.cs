@@ -252,6 +252,10 @@ namespace TalvoMex
                     {
                         TheSetting = EnableDisableSettings.Enabled;
                     }
+                    else if (TheZone.Enabled.Value == EnableDisableSettings.Timed)
+                    {
+                        TheSetting = EnableDisableSettings.Timed;
+                    }
                     else
                     {
                         TheSetting = EnableDisableSettings.Disabled;
@@ -259,7 +263,8 @@ namespace TalvoMex
 
                     ZoneAddress = TheZone.ID;
 
-                    SetZoneDisablementPacket ZonePacket = new SetZoneDisablementPacket(Domain, ZoneAddress, TheSetting, ZoneTime);
+                    // Only Timed sends the zone's DisableTime; the packet sends zero for the rest.
+                    SetZoneDisablementPacket ZonePacket = new SetZoneDisablementPacket(Domain, ZoneAddress, TheSetting, TheZone.DisableTime);
                     ZonePacket.SetEvent(ZoneEnable_OnEvent);
                     _TheZoneGetStateList.Enqueue(TheZone);
                     _TheComms.SendPacketWriteMode(ZonePacket);

@@ -154,6 +154,28 @@ namespace QuadeTo.Tests
         }
 
         [Fact]
+        public void TimedZoneAfterTheFirstKeepsItsTimeOnThePanel()
+        {
+            // SET ZONEDISABLEMENT INDIVIDUAL (03 39 11), zone, fire zone domain (4), off (0) and
+            // minutes: fire zone 01 off, then fire zone 02 off for 30 minutes.
+            using (var panel = new StandInPanel(new Dictionary<string, string>()))
+            {
+                var link = new WebWayOneCommsPort("localhost", panel.Port);
+                var zones = new TELLERA_System.TELLERA_System_Structure.ZoneCollection(2, 0).List;
+                zones[1].Enabled = CaldaTia.EnableDisableSettings.Disabled;
+                zones[2].Enabled = CaldaTia.EnableDisableSettings.Timed;
+                zones[2].DisableTime = System.TimeSpan.FromMinutes(30);
+                var queue = new System.Collections.Concurrent.ConcurrentQueue<TELLERA_System.TELLERA_System_Structure.Zone>(new[] { zones[1], zones[2] });
+
+                new ZoneOrGroupEnablementCommand(link, null, queue, false, null);
+
+                SpinWait.SpinUntil(() => { lock (panel.Received) return panel.Received.Count(c => c.StartsWith("033911")) == 2; }, 10000);
+                lock (panel.Received) Assert.Equal(new[] { "03391101400000", "03391102400030" }, panel.Received.Where(c => c.StartsWith("033911")));
+                link.Dispose();
+            }
+        }
+
+        [Fact]
         public void ReplyThatLeavesTheRequestOpenStillTimesOut()
         {
             var sent = new List<byte[]>();
