@@ -85,11 +85,11 @@ namespace CaldaTia
                     break;
 
                 case DetectionTypes.SmokeOnly:
-                    DisableText = QuadeTo.Properties.Resources.FaultStateHeatDis;
+                    DisableText = QuadeTo.Properties.Resources.FaultStateSmokeDis;
                     break;
 
                 case DetectionTypes.HeatOnly:
-                    DisableText = QuadeTo.Properties.Resources.FaultStateSmokeDis;
+                    DisableText = QuadeTo.Properties.Resources.FaultStateHeatDis;
                     break;
             }
             // An index other than 0 or 1 leaves InputSensorType unset.
