@@ -366,12 +366,12 @@ namespace QuadeTo
                 TheConfig.ProjectName = ProjectFileName[ProjectFileName.Count() - 1];
             }
             
-            //remove all values from the configuration and set it to new
-            TheConfig.DeleteAll();
-            TheConfig.New(this, true, "000000");
-            
             if (!Directory.Exists(NewProjectFilePath))
             {
+                //remove all values from the configuration and set it to new
+                TheConfig.DeleteAll();
+                TheConfig.New(this, true, "000000");
+
                 try
                 {
                     Directory.CreateDirectory(NewProjectFilePath);
