@@ -558,8 +558,8 @@ namespace QuadeTo
                 }
             }
 
-            // This path is kept so that a No answer to the overwrite prompt can put the folder
-            // back.
+            // This path is kept so that the images can be copied from its folder and a No answer
+            // to the overwrite prompt can put the folder back.
             this.OldFilePath = Path.Combine(this.TheConfig.FilePath, this.TheConfig.ConfigFilename);
             
             // Without a project name, saving is handed to the project browser handlers. SaveAs
@@ -630,13 +630,14 @@ namespace QuadeTo
 
                     try
                     {
-                        files = Directory.GetFiles(this.TheConfig.FilePath + @"\Image Files", "*.*");
+                        // The images come from the folder that was current when SaveAs began.
+                        files = Directory.GetFiles(System.IO.Path.GetDirectoryName(this.OldFilePath) + @"\Image Files", "*.*");
                     }
                     catch (Exception)
                     {
-                        // If the image folder cannot be listed, the handler ends before the
-                        // configuration file is written.
-                        return;
+                        // A configuration not yet saved in a project folder has no images to
+                        // copy, and the configuration file is still written.
+                        files = new string[0];
                     }
 
                     // This is set back to true on each run so that a Cancel during an earlier copy
