@@ -592,11 +592,9 @@ namespace QuadeTo
 			if (null != _TheCommsStream)
 			{
 				TheButton = CIEComms.ButtonTypeCodes.Reset_button;
-				new PanelButtonPress(_TheCommsStream, TheButton);
-
-				// Fetch the LCD State
-
-				new GetLCDDisplay(this, _TheCommsStream);
+				QuadeTo.UIComponents.WPF.PinCode PinCodeDialogBox = new QuadeTo.UIComponents.WPF.PinCode(TheConfig, Brushes.Transparent, "");
+				PinCodeDialogBox.onOK += PinCodeDialogBox_onOK;
+				PinCodeDialogBox.onCancel += PinCodeDialogBox_onCancel;
 			}
 		}
 
