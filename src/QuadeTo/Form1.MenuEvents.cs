@@ -1580,9 +1580,9 @@ namespace QuadeTo
 
                         // StartToWrite keeps a second write from starting while one is under way.
                         // It is set before any other check. It is reset to false on the paths that
-                        // do not start a download: the wizard path and the bootloader path. After
-                        // InitiateDownload it stays true. A repeat request while it is true shows
-                        // the download-busy message.
+                        // do not start a download: the wizard path, the bootloader path and the two
+                        // transfer-busy paths. After InitiateDownload it stays true. A repeat
+                        // request while it is true shows the download-busy message.
                         if (!StartToWrite)
                         {
                             StartToWrite = true;
@@ -1615,10 +1615,12 @@ namespace QuadeTo
                             else if (TalvoMex.CIEComms.DownloadAllDevicesToCIE.InProgress)
                             {
                                 ShowModalDialog(MoreTextStrings.Error_DownloadBusy, Properties.Resources.ErrorMessage_000);
+                                StartToWrite = false;
                             }
                             else if (TalvoMex.CIEComms.UploadAllDevicesFromCIE.InProgress)
                             {
                                 ShowModalDialog(MoreTextStrings.Error_UploadBusy, Properties.Resources.ErrorMessage_000);
+                                StartToWrite = false;
                             }
                         }
                         else
