@@ -41,12 +41,10 @@ namespace QuadeTo
                 case WM_RBUTTONDOWN:
                     if (this.MouseDown != null)
                     {
+                        // Every click is raised, also one at the position of the last move or click.
                         Point ptm = Control.MousePosition;
-                        if ((lastMousePos.X != ptm.X) || (lastMousePos.Y != ptm.Y))
-                        {
-                            lastMousePos = ptm;
-                            this.MouseDown(null, new MouseEventArgs(Control.MouseButtons, 1, ptm.X, ptm.Y, 0));
-                        }
+                        lastMousePos = ptm;
+                        this.MouseDown(null, new MouseEventArgs(Control.MouseButtons, 1, ptm.X, ptm.Y, 0));
                     }
                     break;
             }
