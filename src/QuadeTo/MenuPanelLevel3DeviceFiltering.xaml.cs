@@ -99,8 +99,8 @@ namespace QuadeTo
         }
 
         /// <summary>
-        /// Indices 7 and 11 have a slot type but no icon type, so they reach the throwing default
-        /// here, as does -1.
+        /// The auxiliary output module at index 7 is the information IO unit. -1 reaches the
+        /// throwing default.
         /// </summary>
         private TELLERADeviceIcons.IconType GetIconTypeFromButton(TELLERAButton button)
         {
@@ -113,9 +113,11 @@ namespace QuadeTo
                 case 4: return TELLERADeviceIcons.IconType.CombinedSounderDetector;
                 case 5: return TELLERADeviceIcons.IconType.CombinedSounderDetectorBeacon;
                 case 6: return TELLERADeviceIcons.IconType.DualIOUnit;
+                case 7: return TELLERADeviceIcons.IconType.InfoDualIOUnit;
                 case 8: return TELLERADeviceIcons.IconType.InformationCallpoint;
                 case 9: return TELLERADeviceIcons.IconType.SingleInputInformationDevice;
                 case 10: return TELLERADeviceIcons.IconType.InformationSounderWithBeacon;
+                case 11: return TELLERADeviceIcons.IconType.RangeExtender;
                 default: throw new TELLERAError(ResultCode.ERROR_INVALID_OPTION);
             }
         }
@@ -215,6 +217,7 @@ namespace QuadeTo
                 case TELLERADeviceIcons.IconType.CombinedSounderDetectorBeacon: CallEventHandler(MenuStructure.MenuEvents.FilterCombinedSounderDetectorWithBeacon); break;
                 case TELLERADeviceIcons.IconType.DualDetector: CallEventHandler(MenuStructure.MenuEvents.FilterDualDetector); break;
                 case TELLERADeviceIcons.IconType.DualIOUnit: CallEventHandler(MenuStructure.MenuEvents.FilterIOUnit); break;
+                case TELLERADeviceIcons.IconType.InfoDualIOUnit: CallEventHandler(MenuStructure.MenuEvents.FilterDualAuxiliaryOutputModule); break;
                 case TELLERADeviceIcons.IconType.RangeExtender: CallEventHandler(MenuStructure.MenuEvents.FilterRangeExtender); break;
                 case TELLERADeviceIcons.IconType.Sounder: CallEventHandler(MenuStructure.MenuEvents.FilterSounder); break;
                 case TELLERADeviceIcons.IconType.SounderWithBeacon: CallEventHandler(MenuStructure.MenuEvents.FilterSounderWithBeacon); break;
