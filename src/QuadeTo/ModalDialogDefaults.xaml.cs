@@ -47,7 +47,7 @@ namespace QuadeTo
         }
 
         public ModalDialogDefaults(string Header = "")
-            : this(null, MessageBoxButtons.OK, Header)
+            : this(new DefaultSettings(), MessageBoxButtons.OK, Header)
         {
         }
 
