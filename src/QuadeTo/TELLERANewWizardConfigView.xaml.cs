@@ -154,10 +154,6 @@ namespace QuadeTo
             // 3 means CIE, 4 means IZM, 5 means VZM, 0 means nothing checked. Only 3 changes page;
             // the other values go straight on to the description store.
             int PackChoice = 0;
-            // Both shared menu handlers are removed before any page change, whichever choice was
-            // made.
-            Form1.TheForm1.EditorMenu.NextButton.OnSingleClick -= this.NextButton_Click;
-            Form1.TheForm1.EditorMenu.PriorButton.OnSingleClick -= this.BackButton_Click;
             // IsChecked is bool?, so a null state counts as not checked.
             if (CIE_Select.IsChecked == true) PackChoice = 3;
             else if (IZM_Select.IsChecked == true) PackChoice = 4;
@@ -168,6 +164,10 @@ namespace QuadeTo
                 //Case for the CIE package
                 if ((PackChoice == 3))
                 {
+                    // Both shared menu handlers are removed before the page change. Without the
+                    // CIE choice they stay, so Next and Back still work on this page.
+                    Form1.TheForm1.EditorMenu.NextButton.OnSingleClick -= this.NextButton_Click;
+                    Form1.TheForm1.EditorMenu.PriorButton.OnSingleClick -= this.BackButton_Click;
                     // The pack is configured before the CIE page is built, so that page sees the
                     // chosen pack.
                     TheConfig.ConfigurePack(CaldaTia.SoftwarePackages.CIE);
