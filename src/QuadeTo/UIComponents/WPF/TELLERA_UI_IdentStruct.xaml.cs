@@ -98,6 +98,7 @@ namespace QuadeTo.UIComponents.WPF
                     else
                     {
                         CurrentIdentSet = false;
+                        TheIdent = new StructuredText("", 6);
                     }
                     IdentTextBox.Text = Ident.ToString();
                 }
