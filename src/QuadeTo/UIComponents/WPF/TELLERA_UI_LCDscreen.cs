@@ -260,6 +260,8 @@ namespace QuadeTo.UIComponents.WPF
       }
       // Null is ignored. The text is kept as InitialString for Escape and cut to the value's
       // MaxLength in display form. That MaxLength becomes MaxTextLength, capped by MaxLength.
+      // The caret and selection are kept inside the new text, so typing after a cut, paste or undo
+      // does not index past its end.
       set
       {
         if (value == null) return;
@@ -272,6 +274,7 @@ namespace QuadeTo.UIComponents.WPF
           _theDisplayText = lcdText;
         else
           _theDisplayText = lcdText.Substring(0, (int)value.MaxLength);
+        SelectStartPos = SelectEndPos = CaretPos = Math.Min(CaretPos, _theDisplayText.Length);
 
         MaxTextLength = value.MaxLength;
         InvalidateTextArea();
