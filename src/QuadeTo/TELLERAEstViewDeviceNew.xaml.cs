@@ -58,7 +58,9 @@ namespace QuadeTo
 			this.TheCanvas = TheOwnerCanvas;
 			this.Device = TheDevice;
 			this._theOwner = TheOwner;
-			this.PathLossSettings = _pathlosssettings;
+			// The settings for the chosen distance units win; the passed-in settings stand in only
+			// when the units matched neither.
+			this.PathLossSettings = this.PathLossSettings ?? _pathlosssettings;
 			base.LayoutUpdated += new EventHandler(this.Node_LayoutUpdated);
 			base.SetValue(TELLERAEstViewDeviceNew.DeviceEnabledProperty, true);
 			this.PathViewer2 = new TELLERA_UI_PathView2(TheDevice, this);
@@ -407,7 +409,8 @@ namespace QuadeTo
 			SignalPathLossSettingsMeters _losssettings = new SignalPathLossSettingsMeters();
 			// An owner can supply its own settings through a public GetPathLossSettings method,
 			// whose result must be a SignalPathLossSettingsMeters. Otherwise, the default meters
-			// settings are used.
+			// settings are passed. The tile uses them only when the distance units match neither
+			// meters nor feet.
 			MethodInfo m = theOwner.GetType().GetMethod("GetPathLossSettings");
 			if (m != null)
 			{
