@@ -850,7 +850,7 @@ namespace QuadeTo
                     valid_address = (slotnumber == 1);
                     break;
                 case SlotClass.RangeExtender:
-                    valid_address = (slotnumber >= 1) && (slotnumber <= 0);
+                    valid_address = (slotnumber >= 1) && (slotnumber <= (int)TalvoMex.CIEComms.SignalPathCodes.EXTENDER4);
                     break;
                 case SlotClass.Fire:
                     valid_address = (slotnumber >= 1) && (slotnumber <= TELLERAMatrixViewNew.MaxFireSlots);

@@ -74,8 +74,7 @@ namespace QuadeTo
         /// <summary>
         /// Every slot is offered for selection (Filtered): only then does it draw its selection,
         /// its device colour and the status and signal readings of a selected device. The class is
-        /// set directly: the slot's SetAddress takes no range extender number and only 1 for the
-        /// panel, whose address is 0.
+        /// set directly: the slot's SetAddress takes only 1 for the panel, whose address is 0.
         /// </summary>
         private TELLERAMatrixViewDeviceNew NewSlot(SlotClass TheClass, int Number)
         {
