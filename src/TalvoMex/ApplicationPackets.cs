@@ -675,22 +675,7 @@ namespace TalvoMex
             TheDevice = _SelectedDevices[CurrentIndex++];
             if (TheDevice != null)
             {
-               if (TheDevice is CaldaTia.RangeExtender)
-               {
-                  DomainType = DomainCodes.RANGE_EXTENDER;
-               }
-               else if (TheDevice is CaldaTia.CIE)
-               {
-                  DomainType = DomainCodes.CIE;
-               }
-               else if (TheDevice.FireInfoType.Value == CaldaTia.FireInfoType.Fire)
-               {
-                  DomainType = DomainCodes.PHYSICAL_FIRE_DEVICE;
-               }
-               else
-               {
-                  DomainType = DomainCodes.PHYSICAL_INFO_DEVICE;
-               }
+               DomainType = DeviceDomain(TheDevice);
                var packet = new GetDeviceVersionIndividualPacket(DomainType, TheDevice.GetAddress());
                packet.SetEvent(EventHandler);
                _TheComms.SendPacket(packet);
