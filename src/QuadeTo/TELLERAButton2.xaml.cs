@@ -247,6 +247,11 @@ namespace QuadeTo
 
         private void ConvertImagetoBytes(BitmapSource source, out ImageDetails target)
         {
+            // RenderImage tints 4-byte B, G, R, A pixels, so any other format is converted first.
+            if (source.Format != PixelFormats.Bgra32)
+            {
+                source = new FormatConvertedBitmap(source, PixelFormats.Bgra32, null, 0);
+            }
             // Bytes per row with no padding. A 100-pixel-wide 32 bpp image gives 100 * 4 = 400
             // bytes per row and 400 * height bytes in all.
             target.stride = source.PixelWidth * (source.Format.BitsPerPixel / 8);

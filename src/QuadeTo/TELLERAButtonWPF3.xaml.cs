@@ -254,6 +254,11 @@ namespace QuadeTo
 
 		private void ConvertImagetoBytes(BitmapSource source, out ImageDetails target)
 		{
+			// RenderImage tints 4-byte B, G, R, A pixels, so any other format is converted first.
+			if (source.Format != PixelFormats.Bgra32)
+			{
+				source = new FormatConvertedBitmap(source, PixelFormats.Bgra32, null, 0);
+			}
 			// For example, 100 px wide at 32 bpp gives 400 bytes per row, and the buffer holds 400
 			// × height bytes.
 			target.stride = source.PixelWidth * (source.Format.BitsPerPixel / 8);
