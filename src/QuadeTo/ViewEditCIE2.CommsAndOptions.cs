@@ -641,9 +641,9 @@ namespace QuadeTo
             // from that same list. An index outside it throws ArgumentOutOfRangeException here.
             TimeZoneInfo tst1 = TimeZoneInfo.GetSystemTimeZones()[_TheConfiguration.TimeZoneIndex];
 
-            // The mode is stored only through md_OnClick with Yes. Choices that match the zone's
-            // daylight-saving support, and Automatic, pass Yes directly. A mismatch shows the
-            // warning first and leaves the outcome to the dialog's result.
+            // The mode is stored only through md_OnClick with Yes or OK. Choices that match the
+            // zone's daylight-saving support, and Automatic, pass Yes directly. A mismatch shows
+            // the warning first and leaves the outcome to the dialog's result.
             switch (TheSetting.Value)
             {
                 case (int)CaldaTia.DaylightSavingModeType.Off:
@@ -668,8 +668,9 @@ namespace QuadeTo
         }
         void md_OnClick(ModalDialog Owner, ModalDialog.DialogResultValue Result)
         {
-            // Any result other than Yes leaves the panel's daylight-saving mode unchanged.
-            if (Result == ModalDialog.DialogResultValue.Yes)
+            // Yes comes from a direct call, OK from the warning's only button. Any other result
+            // (the header's Close) leaves the panel's daylight-saving mode unchanged.
+            if (Result == ModalDialog.DialogResultValue.Yes || Result == ModalDialog.DialogResultValue.OK)
             {
                 _TheCIEDevice.PanelDaylightSavingMode = (CaldaTia.DaylightSavingModeTypeSetting)(CaldaTia.DaylightSavingModeType)TheSetting.Value;
                 _TheConfiguration.DirtyFlag = true;
