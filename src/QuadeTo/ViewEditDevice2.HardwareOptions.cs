@@ -308,36 +308,42 @@ namespace QuadeTo
             if (TheEditDevice is Callpoint tempType)
             {
                 var RESult = Form1.TheSKUManager.GetValidSKU(tempType, SelectedVoltage, SelectedLanguage, SelectedMount, SelectedColour, SelectedFlash);
-
-                tempType.SKU_Number = RESult.SKUNumber;
-                tempType.BodyColour = RESult.Colour;
-
-                this.Product_Code_CP.SelectionChanged -= Product_Code_Callpoint_SelectionChanged;
-                this.Product_Code_CP.SelectedItem = tempType.SKU_Number;
-                this.Product_Code_CP.SelectionChanged += Product_Code_Callpoint_SelectionChanged;
-
-                DeviceImage.Source = null;
-                // The callpoint icon is chosen by body colour. Any colour other than RED or BLUE
-                // leaves the image empty after it was cleared above.
-                switch (tempType.BodyColour.Value)
+                if (RESult != null)
                 {
-                    case Colours.RED:
-                        BMP = new BitmapImage(new Uri(@"pack://application:,,,/Graphics\Device Icons\callpoint.png"));
-                        break;
+                    tempType.SKU_Number = RESult.SKUNumber;
+                    tempType.BodyColour = RESult.Colour;
 
-                    case Colours.BLUE:
-                        BMP = new BitmapImage(new Uri(@"pack://application:,,,/Graphics\Device Icons\Hausalarm.png"));
-                        break;
+                    this.Product_Code_CP.SelectionChanged -= Product_Code_Callpoint_SelectionChanged;
+                    this.Product_Code_CP.SelectedItem = tempType.SKU_Number;
+                    this.Product_Code_CP.SelectionChanged += Product_Code_Callpoint_SelectionChanged;
+
+                    DeviceImage.Source = null;
+                    // The callpoint icon is chosen by body colour. Any colour other than RED or BLUE
+                    // leaves the image empty after it was cleared above.
+                    switch (tempType.BodyColour.Value)
+                    {
+                        case Colours.RED:
+                            BMP = new BitmapImage(new Uri(@"pack://application:,,,/Graphics\Device Icons\callpoint.png"));
+                            break;
+
+                        case Colours.BLUE:
+                            BMP = new BitmapImage(new Uri(@"pack://application:,,,/Graphics\Device Icons\Hausalarm.png"));
+                            break;
+                    }
+                    if (BMP != null)
+                    {
+                        // A frozen bitmap cannot change, so WPF skips change tracking for it.
+                        BMP.Freeze();
+                        DeviceImage.Source = BMP;
+                    }
+                    DeviceTypeText.Text = tempType.Description;
+
+                    UpdateProductCodeCombos(PossibleSKUList, RESult.SKUNumber, TheEditDevice.DeviceType.Value);
                 }
-                if (BMP != null)
+                else
                 {
-                    // A frozen bitmap cannot change, so WPF skips change tracking for it.
-                    BMP.Freeze();
-                    DeviceImage.Source = BMP;
+                    var Dialog = new ModalDialog(Properties.Resources.WarningMessage_010, Properties.Resources.WarningMessage_000);
                 }
-                DeviceTypeText.Text = tempType.Description;
-
-                UpdateProductCodeCombos(PossibleSKUList, RESult.SKUNumber, TheEditDevice.DeviceType.Value);
             }
             else
             {
