@@ -368,17 +368,24 @@ namespace QuadeTo
             if (TheEditDevice is Sounder tempType)
             {
                 var RESult = Form1.TheSKUManager.GetValidSKU(tempType, SelectedVoltage, SelectedLanguage, SelectedMount, SelectedColour, SelectedFlash);
-                tempType.SKU_Number = RESult.SKUNumber;
-                tempType.BodyColour = RESult.Colour;
+                if (RESult != null)
+                {
+                    tempType.SKU_Number = RESult.SKUNumber;
+                    tempType.BodyColour = RESult.Colour;
 
-                this.Product_Code_Sounder.SelectionChanged -= Product_Code_Sounder_SelectionChanged;
-                this.Product_Code_Sounder.SelectedItem = tempType.SKU_Number;
-                this.Product_Code_Sounder.SelectionChanged += Product_Code_Sounder_SelectionChanged;
+                    this.Product_Code_Sounder.SelectionChanged -= Product_Code_Sounder_SelectionChanged;
+                    this.Product_Code_Sounder.SelectedItem = tempType.SKU_Number;
+                    this.Product_Code_Sounder.SelectionChanged += Product_Code_Sounder_SelectionChanged;
 
-                DeviceImage.Source = null;
-                DeviceImage.Source = (BitmapSource)tempType.DeviceIcon;
+                    DeviceImage.Source = null;
+                    DeviceImage.Source = (BitmapSource)tempType.DeviceIcon;
 
-                UpdateProductCodeCombos(PossibleSKUList, RESult.SKUNumber, TheEditDevice.DeviceType.Value);
+                    UpdateProductCodeCombos(PossibleSKUList, RESult.SKUNumber, TheEditDevice.DeviceType.Value);
+                }
+                else
+                {
+                    var Dialog = new ModalDialog(Properties.Resources.WarningMessage_010, Properties.Resources.WarningMessage_000);
+                }
             }
         else
         {
