@@ -616,9 +616,9 @@ namespace QuadeTo
 
         private void SounderBeaconMountingAngle_KeyDown(object sender, KeyEventArgs e)
         {
-            // Only top-row and keypad digit keys get through. Every other key is marked handled
-            // here, Backspace and Delete included; KeyUp still fires for Tab and Return because it
-            // is a separate event.
+            // Only top-row and keypad digit keys, Backspace and Delete get through. Every other key
+            // is marked handled here; KeyUp still fires for Tab and Return because it is a
+            // separate event.
             if (e.Key == Key.D0 || e.Key == Key.D1 ||
                 e.Key == Key.D2 || e.Key == Key.D3 ||
                 e.Key == Key.D4 || e.Key == Key.D5 ||
@@ -631,9 +631,9 @@ namespace QuadeTo
                 e.Key == Key.NumPad8 || e.Key == Key.NumPad9
                 )
             {
-                // Once the box holds three characters, any further digit is swallowed whatever the
-                // current value.
-                if (SounderBeaconMountingAngle.Text.Length >= 3)
+                // Once the box holds three characters that the digit would not replace, any
+                // further digit is swallowed whatever the current value.
+                if (SounderBeaconMountingAngle.Text.Length - SounderBeaconMountingAngle.SelectionLength >= 3)
                 {
                     if (Int32.TryParse(SounderBeaconMountingAngle.Text, out int currentRotation) && currentRotation <= 359)
                         e.Handled = true;
@@ -644,7 +644,7 @@ namespace QuadeTo
                     e.Handled = false;
             }
             else
-                e.Handled = true;
+                e.Handled = e.Key != Key.Back && e.Key != Key.Delete;
         }
 
         private void SounderBeaconMountingAngle_LostFocus(object sender, RoutedEventArgs e)
