@@ -310,6 +310,9 @@ namespace QuadeTo.UIComponents.WPF
                 // navigation keys, raises nothing.
                 if (_textchanged && text != InitialText.ToString())
                 {
+                    // The edit copy takes the typed text first, so Text and the handlers below
+                    // read it.
+                    EditText.SetString(text);
                     // The bound StructuredText is updated in place rather than replaced, so
                     // OnTextValueChanged does not run and InitialText stays the same.
                     if (TextValue != null)
