@@ -213,7 +213,9 @@ namespace QuadeTo.UIComponents.WPF {
                     if(TheConfig.GetAllFireDevicesByZone(z).Count > 0 && z.Enabled.Value == EnableDisableSettings.Timed) {
                         ZoneFetchList.Enqueue(z);
                     }
+                }
 
+                foreach(Zone z in InfoZones) {
                     if(TheConfig.GetAllInfoDevicesByZone(z).Count > 0 && z.Enabled.Value == EnableDisableSettings.Timed) {
                         ZoneFetchList.Enqueue(z);
                     }
