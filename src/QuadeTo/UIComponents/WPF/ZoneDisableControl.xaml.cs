@@ -236,7 +236,7 @@ namespace QuadeTo.UIComponents.WPF {
         /// </summary>
         private void GetZoneStatus_OnComplete(TalvoMex.CIEComms.CompletionType CompletionType) {
             if(Form1.TheForm1.TheProgressBar != null) {
-                Form1.TheForm1.TheProgressBar.ProgressComplete("", TalvoMex.CIEComms.CompletionType.Success);
+                Form1.TheForm1.TheProgressBar.ProgressComplete("", CompletionType);
                 Form1.TheForm1.TheProgressBar.IsCompleted = true;
                 if(PktHandler != null) {
                     PktHandler.Dispose();
