@@ -16,8 +16,8 @@ namespace QuadeTo.UIComponents.WPF
     public partial class TELLERA_UI_StructTextBox : UserControl
     {
         /// <summary>
-        /// InitialText is the baseline for Escape and for detecting a change on focus loss;
-        /// EditText carries the edits.
+        /// InitialText is the baseline for Escape and for detecting a change on focus loss, and
+        /// moves on to each reported text; EditText carries the edits.
         /// </summary>
         private StructuredText InitialText;
         private StructuredText EditText;
@@ -314,7 +314,7 @@ namespace QuadeTo.UIComponents.WPF
                     // read it.
                     EditText.SetString(text);
                     // The bound StructuredText is updated in place rather than replaced, so
-                    // OnTextValueChanged does not run and InitialText stays the same.
+                    // OnTextValueChanged does not run.
                     if (TextValue != null)
                         TextValue.SetString(text);
 
@@ -332,7 +332,9 @@ namespace QuadeTo.UIComponents.WPF
                     }
                     if (OnNodeChanged != null)
                         OnNodeChanged(this);
-                        
+                    // The reported text (or the text a handler reverted to) becomes the new
+                    // baseline, so a later edit back to the earlier text is reported too.
+                    InitialText = new StructuredText(EditText);
                 }
             }
             catch (System.SystemException Ex)
