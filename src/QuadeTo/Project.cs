@@ -776,11 +776,12 @@ namespace QuadeTo
                 string[] name = this.TheConfig.FilePath.Split('\\');
                 this.TheConfig.ProjectName = name[name.Count() - 1];
 
-                // For a file that does not exist yet, the configuration is reset rather than
-                // written.
+                // A file that does not exist yet is written at once. An existing one is
+                // overwritten only after the user answers Yes.
                 if (!File.Exists(this.TheConfig.FilePath + "\\" + this.TheConfig.ConfigFilename))
                 {
-                    result = TheConfig.New(this, true, "000000");
+                    result = this.TheConfig.SaveConfig(FullPathName);
+                    Form1.TheForm1.SetTitle(this.TheConfig.ProjectName, this.TheConfig.ConfigFilename, this.TheConfig.IsDirty);
                 }
                 else
                 {
@@ -799,7 +800,7 @@ namespace QuadeTo
                 }
             }
 
-            // The Updated flag is cleared only when a reset or save reported success.
+            // The Updated flag is cleared only when the save reported success.
             if (result)
                 this._Updated = false;
         }
