@@ -948,9 +948,17 @@ namespace QuadeTo
         {
             get
             {
-                // Both Yes and No allow the caller to continue, and only Cancel blocks. This
-                // getter does not save anything itself.
-                if (CheckIfSaveRequired() != DialogResult.Cancel)
+                // Both Yes and No allow the caller to continue, and only Cancel blocks. A Yes
+                // saves first.
+                DialogResult Result = CheckIfSaveRequired();
+                if (Result == DialogResult.Yes)
+                {
+                    if (TheConfig.IsDefaultName)
+                        SaveAs();
+                    else
+                        Save(Path.Combine(TheConfig.FilePath, TheConfig.ConfigFilename));
+                }
+                if (Result != DialogResult.Cancel)
                 {
                     return true;
                 }
