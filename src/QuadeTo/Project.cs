@@ -621,6 +621,10 @@ namespace QuadeTo
                     Directory.CreateDirectory(projectfolder + @"\Diagnostics");
                     Directory.CreateDirectory(projectfolder + @"\Image Files");
                 }
+                // An existing folder without one gets the Image Files subfolder the images are
+                // copied into.
+                else if (!Directory.Exists(projectfolder + @"\Image Files"))
+                    Directory.CreateDirectory(projectfolder + @"\Image Files");
 
                 this.TheConfig.FilePath = projectfolder;
 
