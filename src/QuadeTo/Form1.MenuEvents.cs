@@ -1420,8 +1420,9 @@ namespace QuadeTo
                     case MenuStructure.MenuEvents.ConnectCIE:
                         if (TheProject.TheCommsStream == null)
                         {
-                            //Only connect if one available. There may be more than one available but all but the
-                            //first one listed are already TELLERA CIEs that are in-use and therefore we cannot connect to them.
+                            //Only connect if exactly one is listed. Each entry is a panel that answered on a port the
+                            //search could open, so with several the user picks one in the search wizard; the menu
+                            //greys Connect out then.
                             if (SerialCIEsList.Count() == 1)
                             {
                                 // With zero or several entries this case does nothing visible. The
