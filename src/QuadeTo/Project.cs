@@ -548,6 +548,13 @@ namespace QuadeTo
                                               "",
                                               true);
 
+                // Cancel ends the save as it does in the loop above.
+                if (this.NewFilename != null && this.NewFilename == "Cancel")
+                {
+                    this.NewFilename = "";
+                    return false;
+                }
+
                 if (this.NewFilename != null)
                 {
                     this.TheConfig.ConfigFilename = this.NewFilename + ".SCZ";
