@@ -556,7 +556,7 @@ namespace QuadeTo.UIComponents.WPF
 										FileInfo[] theFileFiles = fileslist
 											.Where(file => (file.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden
 	                                            && (file.Attributes & FileAttributes.System) != FileAttributes.System 
-	                                            && file.Extension == ext).ToArray();
+	                                            && file.Extension.ToUpper() == ext).ToArray();
 
 										if (Mode == BrowserMode.Open || Mode == BrowserMode.SaveConfig || Mode == BrowserMode.SaveNew)
 										{
@@ -637,7 +637,7 @@ namespace QuadeTo.UIComponents.WPF
 					{
 						FileInfo[] theFiles = Files.Where(file => (file.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden
                                     && (file.Attributes & FileAttributes.System) != FileAttributes.System 
-                                    && file.Extension == ext).ToArray();
+                                    && file.Extension.ToUpper() == ext).ToArray();
 
 						foreach (FileInfo file in theFiles)
 						{
