@@ -2025,14 +2025,13 @@ namespace QuadeTo.UIComponents.WPF
 
 			if (wholeword)
 			{
-				// The search text is used as a regular expression pattern, so characters such as
-				// '.' or '*' keep their pattern meaning. Callers pass ignoreCase true and
-				// wholeword false.
-				strRegx = "\\b" + strB + "\\b";
+				// The search text is escaped, so characters such as '.' or '(' match only
+				// themselves. Callers pass ignoreCase true and wholeword false.
+				strRegx = "\\b" + Regex.Escape(strB) + "\\b";
 			}
 			else
 			{
-				strRegx = strB;
+				strRegx = Regex.Escape(strB);
 			}
 
 			// An empty field never matches, so folders and drives are found by their text alone.
