@@ -1614,8 +1614,7 @@ namespace QuadeTo.UIComponents.WPF
 						}
 						else if (FolderTreeView.SelectedItem.GetType() == typeof(FileTreeViewItem))
 						{
-							_ProjectName = ((FolderTreeViewItem)((FileTreeViewItem)FolderTreeView.SelectedItem).Parent).TheFolder + "\\"
-								+ ((FileTreeViewItem)FolderTreeView.SelectedItem).TheFile;
+							_ProjectName = ((FileTreeViewItem)FolderTreeView.SelectedItem).TheFile.FullName;
 
 							if (File.Exists(_ProjectName))
 							{
