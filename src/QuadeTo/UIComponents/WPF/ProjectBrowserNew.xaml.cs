@@ -1501,7 +1501,10 @@ namespace QuadeTo.UIComponents.WPF
 							// Each change of IsSelected raises FolderTreeView_SelectedItemChanged,
 							// which recomputes FullyQualifiedPath. The loop therefore moves the
 							// selection up until it reaches a node named Projects or a root, and
-							// FullyQualifiedPath ends at that folder.
+							// FullyQualifiedPath ends at that folder. That handler also copies each
+							// folder's name into the box, so the typed name is kept first.
+							string typed_name = NewProjectName.Text;
+
 							while(FolderTreeView.SelectedItem != null)
 							{
 								if (FolderTreeView.SelectedItem.GetType() == typeof(FolderTreeViewItem))
@@ -1555,13 +1558,13 @@ namespace QuadeTo.UIComponents.WPF
 							// "Projects\" and the name "Site1", the result is
 							// "...\Projects\Site1". If the name text already occurs anywhere in
 							// the path, the path is passed on unchanged.
-							if (FullyQualifiedPath.Contains(NewProjectName.Text))
+							if (FullyQualifiedPath.Contains(typed_name))
 							{
 								onNew(this, FullyQualifiedPath);
 							}
 							else
 							{
-								onNew(this, FullyQualifiedPath + NewProjectName.Text);
+								onNew(this, FullyQualifiedPath + typed_name);
 							}
 						}
 				}
