@@ -1554,11 +1554,10 @@ namespace QuadeTo.UIComponents.WPF
 								}
 							}
 
-							// Contains is a substring test. With FullyQualifiedPath ending in
-							// "Projects\" and the name "Site1", the result is
-							// "...\Projects\Site1". If the name text already occurs anywhere in
-							// the path, the path is passed on unchanged.
-							if (FullyQualifiedPath.Contains(typed_name))
+							// With FullyQualifiedPath ending in "Projects\" and the name "Site1",
+							// the result is "...\Projects\Site1". Only when the path already ends
+							// in a folder of that name is it passed on unchanged.
+							if (Path.GetFileName(FullyQualifiedPath.TrimEnd('\\')) == typed_name)
 							{
 								onNew(this, FullyQualifiedPath);
 							}
