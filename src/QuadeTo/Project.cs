@@ -619,6 +619,9 @@ namespace QuadeTo
                     return;
                 }
 
+                // The browser passes the new project folder; the configuration keeps the file
+                // name chosen when SaveAs began.
+                _fullpathname = Path.Combine(_fullpathname, Path.GetFileName(this.OldFilePath));
                 string projectfolder = System.IO.Path.GetDirectoryName(_fullpathname);
 
                 // A new project folder always gets its Diagnostics and Image Files subfolders.
