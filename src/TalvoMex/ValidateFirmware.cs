@@ -5,7 +5,7 @@ namespace TalvoMex
 {
     /// <summary>
     /// Asks the panel to validate the downloaded firmware. A nonzero result starts the reboot step,
-    /// and the caller's result handler is passed on to it.
+    /// and the caller's result handler is passed on to it; a zero result reports Failed to it.
     /// </summary>
     public class ValidateFirmware : CIEComms
     {
@@ -25,12 +25,16 @@ namespace TalvoMex
         {
             uint TheValidateResult = (uint)ReturnedData;
 
-            // Zero ends the chain with no result callback. The packet also reports zero for an
-            // unrecognised reply.
+            // Zero, which the packet also reports for an unrecognised reply, is a failed
+            // validation and is reported as Failed.
             if (TheValidateResult != 0u)
             {
                 TestRebootFirmware Temp = new TestRebootFirmware(_TheComms);
                 Temp.OnFirmwareResult += _OnResult;
+            }
+            else
+            {
+                _OnResult?.Invoke(_TheComms, ResultTypeCodes.Failed);
             }
         }
     }

@@ -138,6 +138,24 @@ namespace QuadeTo.Tests
         }
 
         [Fact]
+        public void FailedFirmwareValidationIsReportedToTheCaller()
+        {
+            // GET VALIDATE_FIRMWARE (02 95) is answered with RETURN VALIDATE_FIRMWARE (04 95) and
+            // the result 0000, a failed validation.
+            using (StandInPanel Panel = new StandInPanel(new Dictionary<string, string> { { "0295", "0495" + "0000" } }))
+            {
+                WebWayOneCommsPort Link = new WebWayOneCommsPort("localhost", Panel.Port);
+                CIEComms.ResultTypeCodes? Result = null;
+                ManualResetEvent Done = new ManualResetEvent(false);
+                new ValidateFirmware(Link, (comms, result) => { Result = result; Done.Set(); });
+
+                Assert.True(Done.WaitOne(10000));
+                Assert.Equal(CIEComms.ResultTypeCodes.Failed, Result);
+                Link.Dispose();
+            }
+        }
+
+        [Fact]
         public void ZoneDisabledOnItsRowIsHandedToTheDisableEditor()
         {
             // The disable editor sends a zone to the panel when the zone tells it of a new state.
