@@ -142,13 +142,16 @@ namespace TalvoMex
         }
 
       /// <summary>
-      /// Delivers pending bytes without clearing them, so a second call delivers them again.
+      /// Snapshot and clear before delivering, as the handler's input flush does, so the flush
+      /// that ReceiveData raises does not deliver the same bytes again.
       /// </summary>
       public void FlushInput()
       {
         if (DataToSend.Count > 0)
         {
-          Handler.ReceiveData(DataToSend.ToArray(), "");
+          var bytestosend = DataToSend.ToArray();
+          DataToSend.Clear();
+          Handler.ReceiveData(bytestosend, "");
         }
       }
       
