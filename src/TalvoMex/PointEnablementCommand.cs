@@ -24,8 +24,9 @@ namespace TalvoMex
         readonly Configuration _TheConfig;
 
         /// <summary>
-        /// Only the point and comms read-back handler sets this. The other handlers test it before
-        /// closing the port and raising OnComplete.
+        /// Set by the point and comms read-back handler and when the chain ends with nothing
+        /// queued. The other handlers test it before closing the port and raising OnComplete, and
+        /// a handler attached to OnComplete once it is set is called at once.
         /// </summary>
         private bool JobDone;
 
@@ -43,7 +44,12 @@ namespace TalvoMex
         // This function is called to signal that this program is complete
         public delegate void CompletionDelegate();
         // Event call when function is complete to tell the caller tha the function is done
-        public event CompletionDelegate OnComplete;
+        public event CompletionDelegate OnComplete
+        {
+            add { _OnComplete += value; if (JobDone) value(); }
+            remove { _OnComplete -= value; }
+        }
+        private CompletionDelegate _OnComplete;
 
 
         /// <summary>
@@ -85,8 +91,8 @@ namespace TalvoMex
             if (_TheDeviceControlList.Count == 0)
             {
                 // With nothing to write, the read-back chain starts straight away. If the fetch
-                // queue is also empty, this closes the port and raises OnComplete before the
-                // constructor returns.
+                // queue is also empty, this closes the port and completes before the constructor
+                // returns, so the caller's handler is called as it is attached.
                 DeviceEnable_OnEvent(null);
                 return;
             }
@@ -375,9 +381,10 @@ namespace TalvoMex
             else
             {
                 // Reached only when both queues were already empty on entry, for example a start
-                // with nothing queued. It does not set JobDone.
+                // with nothing queued.
+                JobDone = true;
                 _TheComms.CloseCommsPort();
-                OnComplete?.Invoke();
+                _OnComplete?.Invoke();
             }
         }
 
@@ -509,7 +516,7 @@ namespace TalvoMex
             else if ((JobDone == false) && (_TheDeviceControlList.Count == 0) && (_TheDeviceGetStateList.Count == 0))
             {
                 _TheComms.CloseCommsPort();
-                OnComplete?.Invoke();
+                _OnComplete?.Invoke();
             }
         }
 
@@ -811,7 +818,7 @@ namespace TalvoMex
             else if ((JobDone == false) && (_TheDeviceControlList.Count == 0) && (_TheDeviceGetStateList.Count == 0))
             {
                 _TheComms.CloseCommsPort();
-                OnComplete?.Invoke();
+                _OnComplete?.Invoke();
             }
         }
 
@@ -1023,7 +1030,7 @@ namespace TalvoMex
             {
                 JobDone = true;
                 _TheComms.CloseCommsPort();
-                OnComplete?.Invoke();
+                _OnComplete?.Invoke();
             }
         }
     }
