@@ -20,10 +20,16 @@ namespace TalvoMex
     public class ZoneOrGroupEnablementCommand : CIEComms
     {
         public delegate void CompletionDelegate();
-        public event CompletionDelegate OnComplete;
+        public event CompletionDelegate OnComplete
+        {
+            add { _OnComplete += value; if (JobDone) value(); }
+            remove { _OnComplete -= value; }
+        }
+        private CompletionDelegate _OnComplete;
 
         /// <summary>
-        /// Set when ZoneEnable_OnEvent finds both zone queues empty, and never reset.
+        /// Set when ZoneEnable_OnEvent finds both zone queues empty, and never reset. A handler
+        /// attached to OnComplete once it is set is called at once.
         /// </summary>
         private bool JobDone;
 
@@ -63,8 +69,9 @@ namespace TalvoMex
             {
                 _TheZoneGetStateList = TheZoneList;
                 // Reading starts inside the constructor. With an empty queue, the port is closed
-                // and OnComplete raised before the caller can attach a handler. The control list
-                // is empty in this case, so the block below does nothing.
+                // and the job done before the caller can attach a handler, which is then called
+                // as it is attached. The control list is empty in this case, so the block below
+                // does nothing.
                 ZoneEnable_OnEvent(null);
             }
             else
@@ -306,7 +313,7 @@ namespace TalvoMex
             if (JobDone == true)
             { 
                 _TheComms.CloseCommsPort(); 
-                OnComplete?.Invoke();
+                _OnComplete?.Invoke();
             }
         }
 
@@ -389,7 +396,7 @@ namespace TalvoMex
             if ((_TheGroupControlList.Count == 0) && (_TheGroupGetStateList.Count == 0))
             {
                 _TheComms.CloseCommsPort(); 
-                OnComplete?.Invoke();
+                _OnComplete?.Invoke();
             }
         }
 

@@ -193,5 +193,22 @@ namespace QuadeTo.Tests
                 Link.Dispose();
             }
         }
+
+        [Fact]
+        public void ZoneFetchWithNothingQueuedTellsItsCallerItIsDone()
+        {
+            // Nothing to read: the job is done inside its constructor, before the caller attaches
+            // to OnComplete.
+            using (StandInPanel Panel = new StandInPanel(new Dictionary<string, string>()))
+            {
+                WebWayOneCommsPort Link = new WebWayOneCommsPort("localhost", Panel.Port);
+                bool Completed = false;
+                ZoneOrGroupEnablementCommand Job = new ZoneOrGroupEnablementCommand(Link, null, new ConcurrentQueue<TELLERA_System.TELLERA_System_Structure.Zone>(), true);
+                Job.OnComplete += () => Completed = true;
+
+                Assert.True(Completed);
+                Link.Dispose();
+            }
+        }
     }
 }
