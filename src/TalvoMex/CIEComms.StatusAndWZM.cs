@@ -218,9 +218,8 @@ namespace TalvoMex
                 else
                 {
                     // This runs inside the constructor, before any caller can attach to
-                    // OnComplete, so with no zones to query the Success completion reaches no
-                    // handler. DisablementsCompleted is still set, so this instance never raises
-                    // OnComplete afterwards.
+                    // OnComplete. DisablementsCompleted is set, so a handler attached afterwards
+                    // is given the Success completion as it is attached.
                     ZnCmnd_OnComplete();
                 }
             }
@@ -231,12 +230,17 @@ namespace TalvoMex
                 // comes from the command or from the empty-list path.
                 if (DisablementsCompleted == false)
                 {
-                    OnComplete?.Invoke(CompletionType.Success);
+                    _OnComplete?.Invoke(CompletionType.Success);
                     DisablementsCompleted = true;
                 }
             }
 
-            public event CompletionDelegate OnComplete;
+            public event CompletionDelegate OnComplete
+            {
+                add { _OnComplete += value; if (DisablementsCompleted) value(CompletionType.Success); }
+                remove { _OnComplete -= value; }
+            }
+            private CompletionDelegate _OnComplete;
         }
 
         // ================================================================================================
