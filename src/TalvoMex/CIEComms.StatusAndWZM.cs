@@ -421,7 +421,8 @@ namespace TalvoMex
 
 			public void SetWZMMode_Event(object ReturnData)
 			{
-				IsModeSet?.Invoke((bool)ReturnData);
+				// The packet passes on the panel's reply; only an Ack counts as set.
+				IsModeSet?.Invoke(((Packet)ReturnData).Payload.PayloadType == Payload.PayloadTypes.Ack);
 			}
 		}
 
@@ -567,7 +568,8 @@ namespace TalvoMex
 
 			public void SetWZMMode_Event(object ReturnData)
 			{
-				IsModeSet?.Invoke((bool)ReturnData);
+				// The packet passes on the panel's reply; only an Ack counts as set.
+				IsModeSet?.Invoke(((Packet)ReturnData).Payload.PayloadType == Payload.PayloadTypes.Ack);
 			}
 		}
 
@@ -709,7 +711,8 @@ namespace TalvoMex
 
 			public void SetWZMMode_Event(object ReturnData)
 			{
-				IsModeSet?.Invoke((bool)ReturnData);
+				// The packet passes on the panel's reply; only an Ack counts as set.
+				IsModeSet?.Invoke(((Packet)ReturnData).Payload.PayloadType == Payload.PayloadTypes.Ack);
 			}
 		}
 
@@ -869,7 +872,8 @@ namespace TalvoMex
 
 			public void SetWZMMode_Event(object ReturnData)
 			{
-				IsModeSet?.Invoke((bool)ReturnData);
+				// The packet passes on the panel's reply; only an Ack counts as set.
+				IsModeSet?.Invoke(((Packet)ReturnData).Payload.PayloadType == Payload.PayloadTypes.Ack);
 			}
 		}
 

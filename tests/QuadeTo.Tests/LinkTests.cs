@@ -156,6 +156,28 @@ namespace QuadeTo.Tests
         }
 
         [Fact]
+        public void ZoneMonitorPanelModeSetIsReportedWhenThePanelAcks()
+        {
+            // SETLONG WZM_PANEL_MODE is acked by the panel, so the mode is reported as set. The
+            // panel answers nothing until the handler is attached.
+            using (StandInPanel Panel = new StandInPanel(new Dictionary<string, string>()))
+            {
+                WebWayOneCommsPort Link = new WebWayOneCommsPort("localhost", Panel.Port);
+                bool? Result = null;
+                ManualResetEvent Done = new ManualResetEvent(false);
+                lock (Panel.Received)
+                {
+                    CIEComms.SetWZMPanelMode Job = new CIEComms.SetWZMPanelMode(Link, new ZoneMonitorPanelTypeSetting(ZoneMonitorPanelType.Addressable));
+                    Job.IsModeSet += result => { Result = result; Done.Set(); };
+                }
+
+                Assert.True(Done.WaitOne(10000));
+                Assert.True(Result);
+                Link.Dispose();
+            }
+        }
+
+        [Fact]
         public void ZoneDisabledOnItsRowIsHandedToTheDisableEditor()
         {
             // The disable editor sends a zone to the panel when the zone tells it of a new state.
