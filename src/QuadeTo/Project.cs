@@ -631,9 +631,9 @@ namespace QuadeTo
                     Directory.CreateDirectory(projectfolder + @"\Diagnostics");
                     Directory.CreateDirectory(projectfolder + @"\Image Files");
                 }
-                // An existing folder without one gets the Image Files subfolder the images are
-                // copied into.
-                else if (!Directory.Exists(projectfolder + @"\Image Files"))
+                // An existing folder gets the Image Files subfolder the images are copied into,
+                // where it has none.
+                else
                     Directory.CreateDirectory(projectfolder + @"\Image Files");
 
                 this.TheConfig.FilePath = projectfolder;
